@@ -1,0 +1,11 @@
+namespace TelreTix
+{
+    class AccuImportChangesInfo
+    {
+
+        public AccuImportChangesInfo()
+        { 
+        }
+
+    }
+}

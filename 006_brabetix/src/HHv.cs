@@ -1,0 +1,20 @@
+using System;
+
+namespace brabetix
+{
+	/// <summary>*************************************************************************</summary>
+	/// <remarks>
+	/// PURPOSE:     Core functionality for executing the verb.
+	/// 
+	/// 17.0.0.40 Version
+	/// </remarks>
+	/// <seealso cref="HHF">HHF.cs</seealso>
+	internal class HHv : HHF, CJ, HHC
+	{
+		protected internal override HLL FU()
+		{
+			HLL sendCallback = HLL.i(s, L());
+			return sendCallback;
+		}
+	}
+}

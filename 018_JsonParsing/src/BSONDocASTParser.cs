@@ -1,0 +1,7 @@
+namespace JsonParsing {    class BsonReaderDefaults {
+        /// <summary>
+        /// Holds no state; this constructor does nothing.
+        /// </summary>
+        public BsonReaderDefaults() {
+        }
+    }}

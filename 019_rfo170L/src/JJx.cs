@@ -1,0 +1,72 @@
+using crypto170L;
+namespace rfo170L {
+/// <summary>
+/// Operation that downloads the result of one batch in an asynchronous bulk job and emits one
+/// output row per result record, from either a CSV or an XML body.
+/// </summary>
+internal class JJx : Jcd, cm {
+public string R(){
+string info="<rsb:info desc='Gets the results of the batch.'><ns prefix='sf' name='http://www.melmetro.com/ns?SfOps/v1/'/><input name='serverurl' desc='Server URL from the login response. Needed if providing sessionid, otherwise provide loginurl, user and password.' /><input name='loginurl'  desc='URL to the Salesforce server used for logging in. Needed if providing user and password to this call.' default='https://www.salesforce.com/services/Soap/c/21.0' source='sf_loginurl' /><input name='sessionid' desc='Session ID from the login response. If this is unknown, enter your user and password in the respective fields to login.' /><input name='user'      desc='Your Salesforce user name. This is required if no serverurl and sessionid have been provided.' source='sf_user' /><input name='password'  desc='Your Salesforce password. This is required if no serverurl and sessionid have been provided.' source='sf_password' /><input name='accesstoken'  desc='Your Salesforce access token. This can optionally be appended to your password instead of being input separately. It can be obtained via your personal information on salesforce.com.' source='sf_accesstoken'/><input name=sslcert             desc='The SSL certificate to be accepted from the server. Any other certificate will be rejected. This can take the form of a full PEM certificate, the path to a file containing the certificate, the public key, the MD5 thumbprint, or the SHA-1 thumbprint. If not specified any valid certificate will be accepted.' def='TRUSTED'/><input name=showsslstatus       desc='Whether to return the list of SSL status messages.' values='FALSE,TRUE' default='FALSE'/><input name='timeout'           desc='The timeout, in seconds, for the operation to complete. Zero (0) means no timeout.' default='60' /><input name='proxy_server'      desc='The IP address or host name of the proxy server used for the request.' source='proxy_server' /><input name='proxy_auto'        desc='Whether or not the proxy should be detected from Windows system settings. This takes precedence over other proxy settings and is not available in Java.' source='proxy_auto' value='TRUE,FALSE' default='FALSE' /><input name='proxy_port'        desc='The port number of the proxy server.' source='proxy_port' /><input name='proxy_user'        desc='The user Id used to authenticate with the proxy server.' source='proxy_user' /><input name='proxy_password'    desc='The password used to authenticate with the proxy server.' source='proxy_password' /><input name='proxy_authscheme'  desc='The authentication scheme of the proxy server.'  values='BASIC, DIGEST, PROPRIETARY, NONE, NTLM' def='BASIC' /><input name='proxy_authtoken'   desc='The proxy authentication token.' /><input name='proxy_ssltype'     desc='The SSL type of the proxy server.'  values='AUTO, ALWAYS, NEVER, TUNNEL' def='AUTO'/><input name='firewall_server'   desc='The IP address or host name of the firewall.' source='firewall_host' /><input name='firewall_port'     desc='The port number of the firewall.' source='firewall_port' /><input name='firewall_user'     desc='The user Id used to authenticate with the firewall.' source='firewall_user' /><input name='firewall_password' desc='The password used to authenticate with the firewall.' source='firewall_password' /><input name='firewall_type'     desc='The type of the firewall.' values='NONE,TUNNEL,SOCKS4,SOCKS5' source='firewall_type' default='NONE'/><input name=sslcert             desc='The SSL certificate to be accepted from the server. Any other certificate will be rejected. This can take the form of a full PEM certificate, the path to a file containing the certificate, the public key, the MD5 thumbprint, or the SHA-1 thumbprint. If not specified any valid certificate will be accepted.' def='TRUSTED'/><input name='logfile'           desc='The file where exchanged/transferred data is logged.'/><input name=internalconfig#     desc='Sets an internal configuration setting.'/><input name='jobid' desc='The id of the job.' required='true' /><input name='batchid' desc='The id of the batch.' required='true' /><input name='contenttype' desc='The content type for the job.' /><output name='done' desc='Boolean that indicates if all of the records have been returned. If false, the querylocator value can be passed to subsequent calls to &apos;salesforceQueryMore&apos;.' /><output name='querylocator' desc='Server-side query identifier for calls to &apos;salesforceQueryMore&apos;. Use this value for the first call to &apos;salesforceQueryMore&apos;.' /><output name='totalrecords' desc='The total number of records matching the query.' /><output name='*' desc='Further output varies dependent upon the query.' />"+Jcd.o+"</rsb:info>";
+return info;
+}
+public void V(cQo request) {
+if (po.x()) {
+po.ac(request,null);
+};
+a=request;
+string jobId=a.WY("jobid"),batchId=a.WY("batchid"),contentType=a.WY("contenttype");
+i(request);
+cQ http=new cQ(request.Wp());
+try {
+http.o("1.0");
+http.v("application/xml; charset=UTF-8");
+http.M("X-SFDC-Session",h);
+// The bulk URL is built from the SOAP server URL: the part before "/Soap/" is kept, and the API
+// version is the segment between "/c/" and the last slash. For ".../services/Soap/c/21.0/00D" this
+// gives ".../services/async/21.0/job/{jobid}/batch/{batchid}/result". A server URL lacking
+// "/Soap/" or "/c/" makes IndexOf return -1 and the substring fails.
+string url=crd.l(x,0,x.IndexOf("/Soap/"))+"/async/"+crd.l(x,x.IndexOf("/c/")+3,x.LastIndexOf("/"))+"/job/"+jobId+"/batch/"+batchId+"/result",response=http.b(url);
+if (po.ey(contentType,"csv")) {
+// Comma-separated, newline-terminated, with the first line taken as the header row.
+Jr reader=new Jr(response,",","\n",true);
+for (int row=reader.q(); row<reader.o().t(); row++) {
+crp values=(crp)reader.o().x(row);
+foreach (object column in reader.f()) {
+string columnName=column.ToString();
+int columnIndex=reader.d(columnName);
+// A CSV column named "error" is renamed so it matches the error output name used elsewhere; any
+// other column keeps its header name.
+if (po.ey(columnName,"error")) {
+columnName="Errors_Message";
+};
+request.TR(columnName,values.x(columnIndex).ToString());
+};
+request.WD();
+};
+}
+else {
+JNw xml=new JNw();
+xml.QN(response);
+// The body is first read as a "/results" list; if that shape does not fit, it is read again as a
+// "/result-list" document.
+try {
+J(request,xml,"/results","/results/result","");
+}
+catch (System.Exception) {
+d(request,xml,"/result-list");
+};
+};
+}
+catch (System.Exception ex) {
+// Every failure, including XML that fits neither shape, is reported as a single GetBatchResults
+// error carrying the inner message.
+throw new mw("GetBatchResults Error",ex.Message);
+}
+finally {
+// Runs on both success and failure, so the connection is closed either way.
+http.o();
+};
+}
+}
+
+}
