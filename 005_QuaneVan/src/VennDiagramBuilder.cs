@@ -80,8 +80,6 @@ namespace QuaneVan
             get { return _circleDataTable; }
             set
             {
-                // Runs before Count is set in the DataTable constructor, so ValidateColumns sees
-                // Count as 0 and its loop checks no column.
                 var isValid = ValidateColumns(value, Enum.GetNames(typeof(SummaryReportFields1)));
                 if (!isValid)
                     throw new ArgumentException(
@@ -137,10 +135,10 @@ namespace QuaneVan
         /// <param name="circleData">Datatable from the summary reports containing the necessary datasource names and record counts</param>
         public VennDiagramBuilder(DataTable circleData)
         {
-            CircleDataTable = circleData;
             // One row per data source; Build and the script methods read rows 0 to Count-1 and
-            // fixed columns 1, 3, 4 and 5 by position.
-            Count = CircleDataTable.Rows.Count;
+            // fixed columns 1, 3, 4 and 5 by position. Set first, as ValidateColumns reads it.
+            Count = circleData.Rows.Count;
+            CircleDataTable = circleData;
             CircleData = new List<DataCircle>();
             Marks = new List<TextPoint>();
             // Left empty here and filled from the DataSourceName column in Build, before any
@@ -167,15 +165,15 @@ namespace QuaneVan
                 sb.AppendLine(string.Format("problem.addSet({0}, '{1}', {2});", 2, EscapeJavascript(SourceNames[2]), _countC));
             //Intersects(or Diagonals) among the samples/sets
             sb.AppendLine(string.Format("problem.addIntersection({{0:'{0}', 1:'{1}'}}, {2});",
-                EscapeJavascript(SourceNames[0] + "_" + SourceNames[1]), _countAB));
+                EscapeJavascript(SourceNames[0]), EscapeJavascript(SourceNames[1]), _countAB));
             if (Count == 3)
             {
                 sb.AppendLine(string.Format("problem.addIntersection({{0:'{0}', 1:'{1}'}}, {2});",
-                    EscapeJavascript(SourceNames[0] + "_" + SourceNames[2]), _countAC));
+                    EscapeJavascript(SourceNames[0]), EscapeJavascript(SourceNames[2]), _countAC));
                 sb.AppendLine(string.Format("problem.addIntersection({{0:'{0}', 1:'{1}'}}, {2});",
-                    EscapeJavascript(SourceNames[0] + "_" + SourceNames[1]), _countBC));
+                    EscapeJavascript(SourceNames[1]), EscapeJavascript(SourceNames[2]), _countBC));
                 sb.AppendLine(string.Format("problem.addIntersection({{0:'{0}', 1:'{1}', 2:'{2}'}}, {3});",
-                    EscapeJavascript(SourceNames[0] + "_" + SourceNames[1] + "_" + SourceNames[2]), _countABC));
+                    EscapeJavascript(SourceNames[0]), EscapeJavascript(SourceNames[1]), EscapeJavascript(SourceNames[2]), _countABC));
             }
             sb.AppendLine("var draw = venn.overlap(problem);");
             return sb.ToString();
@@ -197,17 +195,17 @@ namespace QuaneVan
                     circleDataTable.Rows[i][1]));
             }
             sb.AppendLine(string.Format("problem.addIntersection({{0:'{0}', 1:'{1}'}}, {2});",
-                EscapeJavascript(SourceNames[0] + "_" + SourceNames[1]), circleDataTable.Rows[0][3]));
+                EscapeJavascript(SourceNames[0]), EscapeJavascript(SourceNames[1]), circleDataTable.Rows[0][3]));
             if (Count == 3)
             {
                 sb.AppendLine(string.Format("problem.addIntersection({{0:'{0}', 1:'{1}'}}, {2});",
-                    EscapeJavascript(SourceNames[0] + "_" + SourceNames[2]),
+                    EscapeJavascript(SourceNames[0]), EscapeJavascript(SourceNames[2]),
                     circleDataTable.Rows[0][4]));
                 sb.AppendLine(string.Format("problem.addIntersection({{0:'{0}', 1:'{1}'}}, {2});",
-                    EscapeJavascript(SourceNames[0] + "_" + SourceNames[1]),
+                    EscapeJavascript(SourceNames[1]), EscapeJavascript(SourceNames[2]),
                     circleDataTable.Rows[1][4]));
                 sb.AppendLine(string.Format("problem.addIntersection({{0:'{0}', 1:'{1}', 2:'{2}'}}, {3});",
-                    EscapeJavascript(SourceNames[0] + "_" + SourceNames[1] + "_" + SourceNames[2]),
+                    EscapeJavascript(SourceNames[0]), EscapeJavascript(SourceNames[1]), EscapeJavascript(SourceNames[2]),
                     circleDataTable.Rows[0][5]));
             }
             sb.AppendLine("var draw = venn.overlap(problem);");

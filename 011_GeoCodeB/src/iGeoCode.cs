@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.IO;
 using System.Text.RegularExpressions;
+using GeoCodeB;
 
 /// <summary>
 /// Looks up a ZIP+4 in the .dat/.idx pair, or sends Canadian codes to iCanadaGeoCode. The TORDARIX_
@@ -132,7 +133,7 @@ public class iGeoCode
         FileInfo fi = new FileInfo(filePath);
         DirectoryInfo di = fi.Directory;
         // The Canada data lives in a "Canada" folder next to the US files.
-        string canadaDir = di.FullName + @"\Canada";
+        string canadaDir = Path.Combine(di.FullName, "Canada");
 
         icanadaGeoCode = new iCanadaGeoCode(canadaDir);
         bool isCanadaActive = icanadaGeoCode.isActive();
@@ -273,6 +274,10 @@ public class iGeoCode
                     }
                 }
             }
+            // A high byte past the last entry is absent too; without this the search below ran
+            // over every HighPlus4 entry and could return another plus-4's record.
+            if (i == LowPlus4.Length / 3)
+                return false;
 
             // HighPlus4 entries are the low byte followed by a 1-based record number of
             // largeData-1 bytes.
@@ -407,6 +412,8 @@ public class iGeoCode
                     }
                 }
             }
+            if (i == LowPlus4.Length / 3)
+                return Encoding.ASCII.GetString(blankRecTemp, 0, 32);
 
             while (numHigh_sum < numHigh)
             {

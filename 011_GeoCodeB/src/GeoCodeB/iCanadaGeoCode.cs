@@ -168,8 +168,8 @@ namespace GeoCodeB
             {
                 for (var i = 0; i < datafileNames.Length; i++)
                 {
-                    // Paths are built with a backslash separator, which matches Windows paths.
-                    if (!File.Exists(directory + "\\" + datafileNames[i]))
+                    // Paths are joined with the platform separator, so the folder also works under Mono.
+                    if (!File.Exists(Path.Combine(directory, datafileNames[i])))
                     {
                         valid = false;
                         // Also clears the field directly, although the constructor overwrites it
@@ -1742,7 +1742,7 @@ namespace GeoCodeB
                 // Every underscore is replaced, not only the last. For example, "V9_json" becomes
                 // "V9.json".
                 string file_name = what_file.Replace("_", ".");
-                FileInfo fi = new FileInfo(geocode_data_dir.FullName + "\\" + file_name);
+                FileInfo fi = new FileInfo(Path.Combine(geocode_data_dir.FullName, file_name));
                 string dataJSON = deCompressFile(fi);
                 // JObject.Parse requires a JSON object at the top level. A top-level array, or
                 // malformed text, throws, and the exception is rethrown below.

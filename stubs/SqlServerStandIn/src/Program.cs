@@ -1,0 +1,36 @@
+// Stand-in for SQL Server: no SQL Server runs on these machines, so this program listens on
+// 127.0.0.1, speaks the part of TDS that System.Data.SqlClient (Mono) uses, and runs the
+// statements on a SQLite database file.
+using System;
+using System.Threading;
+
+namespace SqlServerStandIn
+{
+	/// <summary>
+	/// Stand-in for SQL Server. Usage: SqlServerStandIn.exe --port 14330 --db /tmp/x.db
+	/// </summary>
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			int port = 14330;
+			string db = "standin.db";
+			for (int i = 0; i + 1 < args.Length; i++)
+			{
+				if (args[i] == "--port")
+				{
+					port = int.Parse(args[++i]);
+				}
+				else if (args[i] == "--db")
+				{
+					db = args[++i];
+				}
+			}
+			TdsServer server = new TdsServer(port, db);
+			server.Start();
+			Console.WriteLine("SQL Server stand-in listening on 127.0.0.1:" + server.Port + ", database " + db);
+			Thread.Sleep(Timeout.Infinite);
+			return 0;
+		}
+	}
+}
