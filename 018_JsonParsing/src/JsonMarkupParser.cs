@@ -458,9 +458,9 @@ namespace JsonParsing {    /// <summary>
                 return val;
             }
             else {
-                // Trimming makes " 'x' " count as quoted. The literal and number checks below use
-                // the untrimmed value, so " 5" still reaches int.Parse, which accepts surrounding
-                // whitespace by default.
+                // Trimming makes " 'x' " count as quoted, and "true\n" a literal. The number checks
+                // below use the untrimmed value, so " 5" still reaches int.Parse, which accepts
+                // surrounding whitespace by default.
                 var val = ((string)value).Trim();
                 if (JsonTokenHelper.IsQuoted(val)) {
                     retV.H = DT_STRING;
@@ -506,14 +506,14 @@ namespace JsonParsing {    /// <summary>
                         }
                     }
                     else {
-                        if (value.Equals(NullLiteral)) {
+                        if (val.Equals(NullLiteral)) {
                             retV.H = DT_NULL;
                             retV.U = NullLiteral;
                             return retV;
                         }
-                        else if (value.Equals(TrueLiteral) || value.Equals(FalseLiteral)) {
+                        else if (val.Equals(TrueLiteral) || val.Equals(FalseLiteral)) {
                             retV.H = DT_BOOLEAN;
-                            retV.U = (string)value;
+                            retV.U = val;
                             return retV;
                         }
                         else {

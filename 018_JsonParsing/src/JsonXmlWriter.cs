@@ -3,7 +3,7 @@ using System.Threading;
 
 namespace JsonParsing
 {
-  internal class JsonXmlWriter : JsonTokenReader
+  internal partial class JsonXmlWriter : JsonTokenReader
   {
     private int arrayMode;
     private ruL columnPaths;
