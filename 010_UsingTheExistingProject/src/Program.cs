@@ -13,18 +13,18 @@ namespace UsingTheExistingProject
 			//initialize registration
 			var builder = new RegistrationWrapper();
 			// The registration folder is set before the static expiration date is read below.
-			builder.CustomPathForRegistrationFile = @"D:\API\Registration\";
+			builder.CustomPathForRegistrationFile = args.Length > 3 ? args[3] : @"D:\API\Registration\";
 
 			var expirationDate = RegistrationWrapper.ExpirationDate;
 			Console.WriteLine("Expiration time: " + expirationDate);
 
 			// The data and temp paths are assigned before the project is loaded and run.
-			ApplicationSettings.DataPath = @"D:\API\Data\";
-			ApplicationSettings.TempDataPath = @"D:\API\Temp\";
+			ApplicationSettings.DataPath = args.Length > 1 ? args[1] : @"D:\API\Data\";
+			ApplicationSettings.TempDataPath = args.Length > 2 ? args[2] : @"D:\API\Temp\";
 
 			var stopwatch = new Stopwatch();
 			stopwatch.Start();
-			var projectPath = @"D:\API\Projects\ApiExampleExcel.dmeproj";
+			var projectPath = args.Length > 0 ? args[0] : @"D:\API\Projects\ApiExampleExcel.dmeproj";
 
 			//create new Project
 			var info = new ProjectInfo();

@@ -6,10 +6,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Text;
-using dataladder.AddressVerification;
-using dataladder.Data;
-using dataladder.Matching;
-using dataladder.Matching.Project;
+using gardelio.AddressVerification;
+using gardelio.Data;
+using gardelio.Matching;
+using gardelio.Matching.Project;
 
 namespace SampleServiceNamespace
 {
@@ -20,9 +20,9 @@ namespace SampleServiceNamespace
 	/// </summary>
 	public class EngineWrapper : IDisposable
 	{
-		private static string importedDataPath = Directory.GetCurrentDirectory() + "\\data";
-		private static string tempDataPath = Directory.GetCurrentDirectory() + "\\temp data";
-		private static string resultsDataPath = Directory.GetCurrentDirectory() + "\\results";
+		private static string importedDataPath = Path.Combine(Directory.GetCurrentDirectory(), "data");
+		private static string tempDataPath = Path.Combine(Directory.GetCurrentDirectory(), "temp data");
+		private static string resultsDataPath = Path.Combine(Directory.GetCurrentDirectory(), "results");
 		private static string finalResultsFileName = Path.Combine(resultsDataPath, "final results.txt");
 		private static string transformedDataSourceAFileName = Path.Combine(resultsDataPath, "transformed data source A.txt");
 
@@ -114,15 +114,15 @@ namespace SampleServiceNamespace
 			dataSourceNameSingleRow += tableName;
             dataSourceNameLog = tableName + "Log";
 			
-			dataladder.Licensing.RegistrationWrapper wrapper = new dataladder.Licensing.RegistrationWrapper();
+			gardelio.Licensing.RegistrationWrapper wrapper = new gardelio.Licensing.RegistrationWrapper();
 			wrapper.CustomPathForRegistrationFile = registrationPath;
-			DateTime expirationDateSoft = dataladder.Licensing.RegistrationWrapper.ExpirationDate;
+			DateTime expirationDateSoft = gardelio.Licensing.RegistrationWrapper.ExpirationDate;
 
 			string error;
 			loadData(out error);
 		}
 
-		public bool SearchInProgress { get; set; }
+		public bool SearchInProgress { get { return searchInProgress; } set { searchInProgress = value; } }
 
 		/// <summary>
 		/// Builds a parameterized insert over every TableFieldNames entry except the last. values
@@ -174,7 +174,7 @@ namespace SampleServiceNamespace
 					}
 				}
 				strb.AppendLine(")");
-				executeCmd(tableName, strb.ToString(), parameters);
+				result = executeCmd(tableName, strb.ToString(), parameters) > 0;
 			}
 			catch (Exception exc)
 			{
@@ -222,7 +222,7 @@ namespace SampleServiceNamespace
 				bool quoteId = quotesHashSet.Contains(pKfield.ToLower());
 				parameters.Add(createParameter("@id", id, quoteId));
 
-				executeCmd(tableName, strb.ToString(), parameters);
+				result = executeCmd(tableName, strb.ToString(), parameters) > 0;
 			}
 			catch (Exception exc)
 			{
@@ -248,7 +248,7 @@ namespace SampleServiceNamespace
 				List<SqlParameter> parameters = new List<SqlParameter>();
 				parameters.Add(createParameter("@id", id, quoteId));
 
-				executeCmd(tableName, strb.ToString(), parameters);
+				result = executeCmd(tableName, strb.ToString(), parameters) > 0;
 			}
 			catch (Exception exc)
 			{
@@ -289,7 +289,7 @@ namespace SampleServiceNamespace
 		/// The table name is part of the command text, so it is first resolved with object_id on
 		/// the same connection. An unknown name throws ArgumentException before the command runs.
 		/// </summary>
-		private void executeCmd(string tableName, string cmd, List<SqlParameter> parameters)
+		private int executeCmd(string tableName, string cmd, List<SqlParameter> parameters)
 		{
 			using (SqlConnection connection = new SqlConnection(ConnectionString))
 			{
@@ -306,7 +306,7 @@ namespace SampleServiceNamespace
 				using (SqlCommand command = new SqlCommand(cmd, connection))
 				{
 					command.Parameters.AddRange(parameters.ToArray());
-					command.ExecuteNonQuery();
+					return command.ExecuteNonQuery();
 				}
 			}
 		}
@@ -332,9 +332,9 @@ namespace SampleServiceNamespace
 		/// </summary>
 		public static void RemoveRemainedFiles()
 		{
-			dataladder.IO.IOHelper.RemoveAllFiles(importedDataPath);
-			dataladder.IO.IOHelper.RemoveAllFiles(tempDataPath);
-			dataladder.IO.IOHelper.RemoveAllFiles(resultsDataPath);
+			gardelio.IO.IOHelper.RemoveAllFiles(importedDataPath);
+			gardelio.IO.IOHelper.RemoveAllFiles(tempDataPath);
+			gardelio.IO.IOHelper.RemoveAllFiles(resultsDataPath);
 		}
 
 		/// <summary>
@@ -408,6 +408,7 @@ namespace SampleServiceNamespace
 			else
 				lastAllGroupsGroupNumber = 0;
 			int newGroupNumber = -1;
+			int lastTmpGroupNumber = -1;
 			for (int row = 0; row < tmpResults.RecordCount; row++)
 			{
 				int tmpGroupNumber = (int)tmpResults.GetData(row, 1);
@@ -417,10 +418,10 @@ namespace SampleServiceNamespace
 				}
 				if (groupsWithMixedInputRecords.Contains(tmpGroupNumber))
 					continue;
-				if (tmpGroupNumber != lastAllGroupsGroupNumber)
+				if (tmpGroupNumber != lastTmpGroupNumber)
 				{
-					newGroupNumber = lastAllGroupsGroupNumber + 1;
-					lastAllGroupsGroupNumber = tmpGroupNumber;
+					newGroupNumber = ++lastAllGroupsGroupNumber;
+					lastTmpGroupNumber = tmpGroupNumber;
 				}
 				for (int column = 0; column < tmpResults.ColumnCount; column++)
 				{
@@ -534,7 +535,7 @@ namespace SampleServiceNamespace
 			ApplicationSettings.DataPath = appDataPath + "\\";
 			ApplicationSettings.TempDataPath = appTempDataPath + "\\";
 			string strCommonDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "DataMatch Enterprise") + "\\";
-			dataladder.App.Paths.SetCommonDataPath(strCommonDataPath);
+			gardelio.App.Paths.SetCommonDataPath(strCommonDataPath);
 
 			//create a working copy of the first data source for projectInfo 
 			projectInfo = new ProjectInfo();
@@ -740,7 +741,7 @@ where t.status = 0 and o.name = '" + escapeSqlLiteral(TableName) + "'";
 		{
 			DataSourceInfo dataSourceInfoA = projectInfo[0];
 			string tableName = dataSourceInfoA.Name;
-			dataladder.Data.DataTransformation.TransformationDiagram transformationDiagram = dataSourceInfoA.DiagramGenerator.DiagramVariableTableHelper.FirstTransformationDiagram;
+			gardelio.Data.DataTransformation.TransformationDiagram transformationDiagram = dataSourceInfoA.DiagramGenerator.DiagramVariableTableHelper.FirstTransformationDiagram;
 			List<string> fieldNames = new List<string>();
 			MultipleMatchDefinitionsManager multipleMatchDefinitionsManager = projectInfo.MatchDefinitionBuilder.MultipleMatchDefinitionsManager;
 			for (int matchDefinitionIndex = 0; matchDefinitionIndex < multipleMatchDefinitionsManager.Count; matchDefinitionIndex++)
@@ -754,14 +755,14 @@ where t.status = 0 and o.name = '" + escapeSqlLiteral(TableName) + "'";
 					MatchDefinitionMappedToField matchDefinitionMapped = fieldsToIndex[j];
 					string matchingFieldName = matchDefinitionMapped.FieldName;
 
-					dataladder.Data.DataTransformation.DataFlow sinkFlow = transformationDiagram.Outputs[matchingFieldName];
+					gardelio.Data.DataTransformation.DataFlow sinkFlow = transformationDiagram.Outputs[matchingFieldName];
 					if (sinkFlow != null)
 					{
 						if (doTransformation)
 						{
 							for (int index = 0; index < transformationDiagram.Inputs.Count; index++)
 							{
-								dataladder.Data.DataTransformation.DataFlow inputFlow = transformationDiagram.Inputs[index];
+								gardelio.Data.DataTransformation.DataFlow inputFlow = transformationDiagram.Inputs[index];
 								if (sinkFlow.IsAfter(inputFlow) || inputFlow == sinkFlow)
 								{
 									if (!fieldNames.Contains(inputFlow.Name))
