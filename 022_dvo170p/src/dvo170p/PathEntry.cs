@@ -2,12 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Data.Common;
 using System.Runtime.CompilerServices;
-using evdefen.util;
-using evdefen.driver;
-using evdefen.download;
-using evdefen.odata;
-using evdefen.file;
-using evdefen.schema;
 namespace dvo170p {
 	/// <summary>
 	/// Named item in a connector hierarchy, matched by alias, name or full path.

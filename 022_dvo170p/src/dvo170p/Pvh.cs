@@ -1,5 +1,4 @@
         using System;
-		using EvdeFen.XML.System.Data;
 
 namespace dvo170p
 {

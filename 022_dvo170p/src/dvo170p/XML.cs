@@ -1,5 +1,4 @@
 using System;
-using Components;
 
 namespace dvo170p {
 internal class XmlOpen: PN {

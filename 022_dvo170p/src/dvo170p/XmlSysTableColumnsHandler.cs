@@ -28,7 +28,7 @@ namespace dvo170p
 					position++;
 				}
 			}
-			this.h.Bx((PN)new YPQ(), this.M, this);
+			this.h.Bx((PN)new XmlGetColumns(), this.M, this);
 		}
 
 		public void QB(PNk row)

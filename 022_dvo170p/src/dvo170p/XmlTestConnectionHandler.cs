@@ -21,7 +21,7 @@ namespace dvo170p
 				try
 				{
 					this.M.Qm("parsedata", "FALSE");
-					h.QO((PN)new YQb(), this.M);
+					h.QO((PN)new XmlGet(), this.M);
 				}
 				catch (Exception ex)
 				{

@@ -113,7 +113,7 @@ namespace System.Data.CData.XML {
             }
         }
 
-        protected override DbConnection DbConnection {
+        protected override System.Data.Common.DbConnection DbConnection {
             get {
                 return this.providerxmlConnection;
             }
