@@ -188,7 +188,9 @@ namespace DmeScheduler
                     }
                     catch (System.Exception ex)
                     {
-                        MessageBox.Show(ex.Message);
+                        // A scheduler service has no one to click a message box: the error goes to
+                        // the error output.
+                        System.Console.Error.WriteLine(ex.Message);
                     }
                 }
             }
@@ -571,13 +573,13 @@ namespace DmeScheduler
                 {
                     // Walks occurrences from the first onward and stops at the first one in the
                     // future. It returns true as soon as any past occurrence is later than
-                    // LastRun. The loop depends on the occurrence starts eventually passing the
-                    // current time.
+                    // LastRun. The loop also stops past the end of the pattern's range (no
+                    // occurrence), which may come before the current time.
                     int i = 0;
                     while (true)
                     {
                         var occurrence = appointment.GetOccurrence(i);
-                        if (occurrence.Start > System.DateTime.Now)
+                        if (occurrence == null || occurrence.Start > System.DateTime.Now)
                         {
                             break;
                         }

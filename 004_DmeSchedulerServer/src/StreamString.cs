@@ -33,8 +33,12 @@ namespace DmeSchedulerServer
             }
             len += _stream.ReadByte();
             var inBuffer = new byte[len];
-            // A single Read may return fewer bytes than len; unfilled bytes stay zero.
-            _stream.Read(inBuffer, 0, len);
+            // A single Read may return fewer bytes than len, so it reads on until the frame is
+            // whole (or the stream ends).
+            for (int read = 0, n = 1; read < len && n > 0; read += n)
+            {
+                n = _stream.Read(inBuffer, read, len - read);
+            }
             return _encoding.GetString(inBuffer);
         }
 
