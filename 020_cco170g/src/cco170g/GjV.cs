@@ -32,7 +32,7 @@ public void n(lIV request) {
 currentRequest = request;
 String urlTemplate = bqh + "/metadata?type_filter=full_module_list,modules";
 String url = Ao.py(urlTemplate, request.OW("url"));
-String response = v(request, url, null, "POST");
+String response = v(request, url, null, "GET");
 lMc<String> modules = new lMc<String>();
 lr reader = new lr(request);
 reader.B(false);

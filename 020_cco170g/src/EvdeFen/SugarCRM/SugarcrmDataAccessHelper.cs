@@ -23,7 +23,6 @@ namespace EvdeFen.SugarCRM
 			
 			OpHandlerProcessorMap.put("MELMETRO.SUGARCRMADOOPS.LISTCOLUMNS", typeof(SugarcrmListColumns));
 			OpHandlerProcessorMap.put("MELMETRO.SUGARCRMADOOPS.LISTTABLES", typeof(SugarcrmListTables));
-			OpHandlerProcessorMap.put("MELMETRO.SUGARCRMADOOPS.LISTTABLES", typeof(SugarcrmListTables));
 			
 			OpHandlerProcessorMap.put("MELMETRO.SUGARCRMADOOPS.CLOSECONNECTION", typeof(SugarcrmCloseConnection));
 			OpHandlerProcessorMap.put("COREOPS.CREATESCHEMA", typeof(CoreOpCreateSchema));

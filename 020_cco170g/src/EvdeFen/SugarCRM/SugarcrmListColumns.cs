@@ -113,7 +113,7 @@ namespace EvdeFen.SugarCRM
 						string columnName=CoreUtils.JSONUnescape(cinfo.get("name"));
 						string dataType=CoreUtils.JSONUnescape(cinfo.get("datatype")).ToLower();
 						string description=CoreUtils.JSONUnescape(cinfo.get("description"));
-						bool isReadOnly=CoreUtils.ConvertObjectToBool(cinfo.get("isReadonly"),false);
+						bool isReadOnly=CoreUtils.ConvertObjectToBool(cinfo.get("isReadOnly"),false);
 						bool isNullable=CoreUtils.ConvertObjectToBool(cinfo.get("isNullable"),true);
 						int columnSize=CoreUtils.ConvertObjectToInt(cinfo.get("columnsize"),255);
 						
