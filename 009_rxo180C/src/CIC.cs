@@ -40,7 +40,7 @@ namespace rxo180C
       this.LoadParts();
     }
 
-    public CIC(NRI source)
+    public CIC(System.IO.Stream source)
     {
       this.date1904 = false;
       this.syncRoot = new object();

@@ -10,7 +10,7 @@ namespace rxo180C {
 
             object file = settings.ex("file");
             if (file is System.IO.Stream) {
-                source = new CIR((NRI)(System.IO.Stream)file);
+                source = new CIR((System.IO.Stream)file);
             }
             else {
                 source = new CIu(settings.eg("file"));

@@ -2,11 +2,11 @@ namespace rxo180C
 {
   internal sealed class CIR : CII
   {
-    private readonly NRI source;
+    private readonly System.IO.Stream source;
 
     private readonly CIC reader;
 
-    public CIR(NRI input)
+    public CIR(System.IO.Stream input)
     {
       this.source = input;
       this.reader = new CIC(this.source);

@@ -69,7 +69,7 @@ namespace rxo180C
       return result;
     }
 
-    public void q(NRI source)
+    public void q(System.IO.Stream source)
     {
       this.stream.nF(source);
     }

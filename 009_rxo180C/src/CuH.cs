@@ -28,14 +28,14 @@ namespace rxo180C {
 
 			// ADOOP
 			E.o("MELMETRO.EXCELOPS.CREATE", typeof(CWb));
-			E.o("MELMETRO.EXCELADOOPS.CREATE", typeof(CuM));		
+			E.o("MELMETRO.EXCELADOOPS.CREATE", typeof(ForwardingOperation));		
 			E.o("MELMETRO.EXCELADOOPS.EXECUTEOPERATION", typeof(Cul));
 			E.o("MELMETRO.EXCELADOOPS.TESTCONNECTION", typeof(Cut));
-			E.o("MELMETRO.EXCELADOOPS.CLOSECONNECTION", typeof(CuS));
+			E.o("MELMETRO.EXCELADOOPS.CLOSECONNECTION", typeof(ExcelExecuteOperation));
 			E.o("MELMETRO.EXCELADOOPS.LISTTABLES", typeof(CuQ));
 			E.o("MELMETRO.EXCELADOOPS.LISTCOLUMNS", typeof(CuD));
 
-			EvdeFen.Sql.SqlParser.RegisterDialectProcessor(new Cua());
+			EvdeFen.Sql.SqlParser.RegisterDialectProcessor(new ExcelDialect());
 
 			VJ.j(new Cup());
 
@@ -48,12 +48,12 @@ namespace rxo180C {
 		public static IDataAccess P(DataAccessOptions dataAccessOption) {
 			IDataAccess dataAccess;
 			if (dataAccessOption == DataAccessOptions.EnhancedQuery) {
-				IDataAccess resultSet = new Mt(null);
+				IDataAccess resultSet = new App.Markup.MetadataDataAccess(null);
 				IDataAccess statement = new MQ(resultSet);
 				IDataAccess connection = new NOH(statement);
 				dataAccess = new VS(connection);
 			} else {
-				IDataAccess resultSet = new Mt(null);
+				IDataAccess resultSet = new App.Markup.MetadataDataAccess(null);
 				IDataAccess statement = new MQ(resultSet);
 				IDataAccess connection = new VS(statement);
 				dataAccess = connection;

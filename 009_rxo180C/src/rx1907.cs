@@ -617,8 +617,8 @@ internal sealed class StringInterner {
 		static NkO OpenStreams = new NkO();
 		static Object StreamLock = new Object();
 		
-		NRI ToNativeStream(Stream stream) {
-			NRI result = (NRI)stream;
+		Stream ToNativeStream(Stream stream) {
+			Stream result = stream;
 			return result;
 		}
 		

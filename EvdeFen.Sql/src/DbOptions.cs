@@ -150,10 +150,6 @@ namespace EvdeFen.Sql {
     public bool GetHasDynamicProperty() {
       return _builder.GetConfigAsBoolean(DbOptions.FlexibleSchema, false);
     }
-
-    public DbOptionBuilder GetBuilder() {
-      return _builder;
-    }
   }
 
   /// <summary>The query rewrites the engine applies; providers add (name) or remove (-name) some.</summary>

@@ -13,8 +13,7 @@ namespace EvdeFen.Sql {
     DROP,
     CACHE,
     GETDELETED,
-    REPLICATE,
-    XML
+    REPLICATE
   }
 
   /// <summary>The kind of a literal value.</summary>
@@ -82,16 +81,12 @@ namespace EvdeFen.Sql {
     Number = 2,
     Param = 3,
     Symbol = 4,
-    Keyword = 5,
-    EOF = 6
+    EOF = 5
   }
 
+  /// <summary>The query type of a SQLQuery when the caller does not give one.</summary>
   public enum QUERY_TYPE {
-    UNKNOWN = -1,
-    SELECT = 0,
-    INSERT = 1,
-    UPDATE = 2,
-    DELETE = 3
+    UNKNOWN = -1
   }
 
   /// <summary>The clause whose collection a SqlModifier is visiting.</summary>
@@ -109,12 +104,11 @@ namespace EvdeFen.Sql {
     RENAME_TABLE
   }
 
-  /// <summary>Direction of a procedure parameter (cast to int by callers).</summary>
+  /// <summary>Direction code of a procedure parameter as the engine reads it (cast to int by callers).</summary>
   public enum ParameterDirection {
-    Input = 1,
-    Output = 2,
-    InputOutput = 3,
-    ReturnValue = 6
+    Input = 0,
+    Output = 1,
+    InputOutput = 2
   }
 
   /// <summary>Bound of a window frame (ROWS BETWEEN ... AND ...).</summary>

@@ -179,8 +179,15 @@ namespace EvdeFen.Sql {
   /// <summary>A data access layer that hands every call on to the next layer.</summary>
   public class ProxyIDataAccess : IDataAccess {
     protected IDataAccess _next;
+    protected IDataConnection _connection;
 
     public ProxyIDataAccess(IDataAccess next) {
+      _next = next;
+    }
+
+    /// <summary>A layer for a connection, in front of <paramref name="next"/> (which may be null).</summary>
+    public ProxyIDataAccess(IDataConnection connection, IDataAccess next) {
+      _connection = connection;
       _next = next;
     }
 

@@ -69,10 +69,6 @@ namespace EvdeFen.Sql {
       return _value;
     }
 
-    public void SetValue(object value) {
-      _value = value;
-    }
-
     /// <summary>The formats a date value is written in (the first is used).</summary>
     public void SetPreferredDateFormats(string[] formats) {
       _dateFormats = formats;
@@ -97,7 +93,7 @@ namespace EvdeFen.Sql {
     }
   }
 
-  /// <summary>The parameters of a command, found by name with or without the @/: prefix.</summary>
+  /// <summary>The parameters of a command.</summary>
   public class QueryParameterCollection : IEnumerable<QueryParameter> {
     private readonly List<QueryParameter> _items = new List<QueryParameter>();
 
@@ -114,25 +110,6 @@ namespace EvdeFen.Sql {
 
     public int Size() {
       return _items.Count;
-    }
-
-    public QueryParameter Get(int index) {
-      return _items[index];
-    }
-
-    public QueryParameter this[int index] {
-      get { return _items[index]; }
-    }
-
-    /// <summary>The parameter with the name (compared without prefix, ignoring case), or null.</summary>
-    public QueryParameter Find(string name) {
-      string key = SqlValueExpression.StripParameterPrefix(name);
-      foreach (QueryParameter parameter in _items) {
-        if (string.Equals(SqlValueExpression.StripParameterPrefix(parameter.GetName()), key, StringComparison.OrdinalIgnoreCase)) {
-          return parameter;
-        }
-      }
-      return null;
     }
 
     public IEnumerator<QueryParameter> GetEnumerator() {

@@ -10,6 +10,7 @@ namespace EvdeFen.Sql {
 
     private RebuildOptions _options;
     private SqlStatement _statement;
+    private bool _sqlite;
 
     private SqlBuilder(RebuildOptions options) {
       _options = options.Copy();
@@ -22,7 +23,9 @@ namespace EvdeFen.Sql {
     /// <summary>A builder for a named dialect ("Sqlite"); other names use the defaults.</summary>
     public static SqlBuilder CreateBuilder(string dialectName) {
       if (string.Equals(dialectName, "Sqlite", StringComparison.OrdinalIgnoreCase)) {
-        return new SqlBuilder(RebuildOptions.SQLite);
+        SqlBuilder builder = new SqlBuilder(RebuildOptions.SQLite);
+        builder._sqlite = true;
+        return builder;
       }
       return new SqlBuilder(DefaultOptions);
     }
@@ -62,7 +65,11 @@ namespace EvdeFen.Sql {
       return sb.ToString();
     }
 
+    /// <summary>The condition as SQL; "" when there is none.</summary>
     public string BuildCriteria(SqlConditionNode criteria) {
+      if (criteria == null) {
+        return "";
+      }
       StringBuilder sb = new StringBuilder();
       WriteExpr(criteria, sb);
       return sb.ToString();
@@ -97,7 +104,8 @@ namespace EvdeFen.Sql {
       } else if (statement is SqlInsertStatement) {
         WriteXsert("INSERT", (SqlXsertStatement)statement, sb);
       } else if (statement is SqlUpsertStatement) {
-        WriteXsert("UPSERT", (SqlXsertStatement)statement, sb);
+        // SQLite has no UPSERT: the row is inserted or replaces the row with the same key.
+        WriteXsert(_sqlite ? "INSERT OR REPLACE" : "UPSERT", (SqlXsertStatement)statement, sb);
       } else if (statement is SqlUpdateStatement) {
         WriteUpdate((SqlUpdateStatement)statement, sb);
       } else if (statement is SqlDeleteStatement) {
@@ -271,7 +279,9 @@ namespace EvdeFen.Sql {
           }
         }
       }
-      WriteWhere(statement.GetCriteria(), sb);
+      if (!(_sqlite && statement is SqlUpsertStatement)) {
+        WriteWhere(statement.GetCriteria(), sb);
+      }
     }
 
     private void WriteUpdate(SqlUpdateStatement statement, StringBuilder sb) {

@@ -36,10 +36,6 @@ namespace EvdeFen.Sql {
       return _items.Count;
     }
 
-    public bool IsEmpty() {
-      return _items.Count == 0;
-    }
-
     public void Clear() {
       _items.Clear();
     }

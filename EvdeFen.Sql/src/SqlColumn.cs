@@ -50,9 +50,9 @@ namespace EvdeFen.Sql {
       _table = table;
     }
 
-    /// <summary>The name the column's table is referred to by (its alias, else its name).</summary>
+    /// <summary>The name of the column's table (the FROM table a qualifier or alias resolves to).</summary>
     public string GetTableName() {
-      return _table == null ? null : _table.GetValidName();
+      return _table == null ? null : _table.GetName();
     }
 
     /// <summary>The column as written, without alias: table.column, or the formula text.</summary>

@@ -1,9 +1,47 @@
 using System;
+using System.Globalization;
+using System.Text.RegularExpressions;
 
 namespace EvdeFen.Sql {
 
-  /// <summary>Base of WHERE/ON/HAVING conditions: SqlCriteria, SqlCondition and SqlConditionNot.</summary>
+  /// <summary>
+  /// Base of WHERE/ON/HAVING conditions: SqlCriteria, SqlCondition and SqlConditionNot.
+  /// Evaluate() folds constants: a BOOLEAN true/false, or NULL (unknown) when the condition
+  /// depends on a column or a NULL.
+  /// </summary>
   public abstract class SqlConditionNode : SqlExpression {
+
+    /// <summary>true, false, or null when unknown.</summary>
+    internal abstract bool? Truth();
+
+    public override bool IsEvaluatable() {
+      return Truth().HasValue;
+    }
+
+    public override SqlValue Evaluate() {
+      bool? truth = Truth();
+      return truth.HasValue ? new SqlValue(SqlValueType.BOOLEAN, truth.Value) : new SqlValue(SqlValueType.NULL, null);
+    }
+
+    /// <summary>The constant value of an operand, or null when it is not constant.</summary>
+    internal static SqlValue Constant(SqlExpression expr) {
+      if (expr == null || expr is SqlConditionNode || !expr.IsEvaluatable()) {
+        return null;
+      }
+      SqlValue value = expr.Evaluate();
+      return value.GetValueType() == SqlValueType.PARAMETER ? null : value;
+    }
+
+    /// <summary>Compares two non-null constants: numerically when both are numbers, else as text.</summary>
+    internal static int Compare(SqlValue left, SqlValue right) {
+      decimal a, b;
+      if (decimal.TryParse(left.GetValueAsString(null), NumberStyles.Float, CultureInfo.InvariantCulture, out a)
+          && decimal.TryParse(right.GetValueAsString(null), NumberStyles.Float, CultureInfo.InvariantCulture, out b)
+          && left.GetValueType() != SqlValueType.STRING && right.GetValueType() != SqlValueType.STRING) {
+        return a.CompareTo(b);
+      }
+      return string.CompareOrdinal(left.GetValueAsString(""), right.GetValueAsString(""));
+    }
   }
 
   /// <summary>One comparison: left operator right (right is a list for IN and BETWEEN).</summary>
@@ -35,6 +73,65 @@ namespace EvdeFen.Sql {
       return _right;
     }
 
+    internal override bool? Truth() {
+      if (_operator == ComparisonType.EXISTS || _operator == ComparisonType.CUSTOM) {
+        return null;
+      }
+      SqlValue left = Constant(_left);
+      if (left == null) {
+        return null;
+      }
+      if (_operator == ComparisonType.IS || _operator == ComparisonType.IS_NOT) {
+        return (left.GetOriginalValue() == null) == (_operator == ComparisonType.IS);
+      }
+      if (left.GetOriginalValue() == null) {
+        return null;
+      }
+      if (_operator == ComparisonType.IN || _operator == ComparisonType.NOT_IN
+          || _operator == ComparisonType.BETWEEN || _operator == ComparisonType.NOT_BETWEEN) {
+        SqlExpressionList list = _right as SqlExpressionList;
+        if (list == null) {
+          return null;
+        }
+        SqlValue[] values = new SqlValue[list.GetExprList().Length];
+        for (int i = 0; i < values.Length; i++) {
+          values[i] = Constant(list.GetExprList()[i]);
+          if (values[i] == null) {
+            return null;
+          }
+        }
+        bool result;
+        if (_operator == ComparisonType.IN || _operator == ComparisonType.NOT_IN) {
+          result = Array.Exists(values, v => v.GetOriginalValue() != null && Compare(left, v) == 0);
+          return _operator == ComparisonType.IN ? result : !result;
+        }
+        if (values.Length != 2 || values[0].GetOriginalValue() == null || values[1].GetOriginalValue() == null) {
+          return null;
+        }
+        result = Compare(left, values[0]) >= 0 && Compare(left, values[1]) <= 0;
+        return _operator == ComparisonType.BETWEEN ? result : !result;
+      }
+      SqlValue right = Constant(_right);
+      if (right == null || right.GetOriginalValue() == null) {
+        return null;
+      }
+      switch (_operator) {
+        case ComparisonType.EQUAL: return Compare(left, right) == 0;
+        case ComparisonType.NOT_EQUAL: return Compare(left, right) != 0;
+        case ComparisonType.GREATER_THAN: return Compare(left, right) > 0;
+        case ComparisonType.GREATER_THAN_OR_EQUAL: return Compare(left, right) >= 0;
+        case ComparisonType.LESS_THAN: return Compare(left, right) < 0;
+        case ComparisonType.LESS_THAN_OR_EQUAL: return Compare(left, right) <= 0;
+        case ComparisonType.LIKE:
+        case ComparisonType.NOT_LIKE:
+          string pattern = "^" + Regex.Escape(right.GetValueAsString("")).Replace("%", ".*").Replace("_", ".") + "$";
+          bool like = Regex.IsMatch(left.GetValueAsString(""), pattern, RegexOptions.IgnoreCase | RegexOptions.Singleline);
+          return _operator == ComparisonType.LIKE ? like : !like;
+        default:
+          return null;
+      }
+    }
+
     public ComparisonType GetOperator() {
       return _operator;
     }
@@ -42,7 +139,7 @@ namespace EvdeFen.Sql {
     public string GetOperatorAsString() {
       switch (_operator) {
         case ComparisonType.EQUAL: return "=";
-        case ComparisonType.NOT_EQUAL: return "<>";
+        case ComparisonType.NOT_EQUAL: return "!=";
         case ComparisonType.GREATER_THAN: return ">";
         case ComparisonType.GREATER_THAN_OR_EQUAL: return ">=";
         case ComparisonType.LESS_THAN: return "<";
@@ -111,6 +208,21 @@ namespace EvdeFen.Sql {
       return _op;
     }
 
+    internal override bool? Truth() {
+      bool? left = _left == null ? null : _left.Truth();
+      bool? right = _right == null ? null : _right.Truth();
+      if (_op == SqlLogicalOperator.And) {
+        if (left == false || right == false) {
+          return false;
+        }
+        return left == true && right == true ? (bool?)true : null;
+      }
+      if (left == true || right == true) {
+        return true;
+      }
+      return left == false && right == false ? (bool?)false : null;
+    }
+
     public SqlConditionNode GetRight() {
       return _right;
     }
@@ -126,6 +238,11 @@ namespace EvdeFen.Sql {
 
     public SqlConditionNode GetCondition() {
       return _condition;
+    }
+
+    internal override bool? Truth() {
+      bool? inner = _condition == null ? null : _condition.Truth();
+      return inner.HasValue ? !inner.Value : (bool?)null;
     }
   }
 }

@@ -42,10 +42,6 @@ namespace EvdeFen.Sql {
       return _value;
     }
 
-    public bool IsNull() {
-      return _type == SqlValueType.NULL || _value == null;
-    }
-
     /// <summary>The value as text, or <paramref name="defaultValue"/> when it is null.</summary>
     public string GetValueAsString(string defaultValue) {
       if (_value == null) {
@@ -71,8 +67,57 @@ namespace EvdeFen.Sql {
       return GetValueAsString(null);
     }
 
+    /// <summary>The value as an int, or <paramref name="defaultValue"/> when it is null; text that is no integer throws.</summary>
+    public int GetValueAsInt(int defaultValue) {
+      if (_value == null) {
+        return defaultValue;
+      }
+      if (_value is int) {
+        return (int)_value;
+      }
+      return Convert.ToInt32(GetValueAsString(null), CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// A date/time value in ISO form (yyyy-MM-dd, or yyyy-MM-ddTHH:mm:ss when it has a time),
+    /// converted to UTC with a Z suffix when <paramref name="toUniversalTime"/> is set;
+    /// <paramref name="defaultValue"/> when null, and the text as it is when it is no date.
+    /// </summary>
+    public string GetDateTimeValueAsString(string defaultValue, bool toUniversalTime) {
+      if (_value == null) {
+        return defaultValue;
+      }
+      DateTime date;
+      bool hasTime;
+      if (_value is DateTime) {
+        date = (DateTime)_value;
+        hasTime = date.TimeOfDay != TimeSpan.Zero;
+      } else {
+        string text = GetValueAsString(null);
+        if (!DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out date)) {
+          return text;
+        }
+        hasTime = text.IndexOf(':') >= 0;
+      }
+      if (toUniversalTime) {
+        return date.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
+      }
+      return date.ToString(hasTime ? "yyyy-MM-dd'T'HH:mm:ss" : "yyyy-MM-dd", CultureInfo.InvariantCulture);
+    }
+
     public override string ToString() {
       return GetValueAsString("NULL");
+    }
+
+    /// <summary>Equal to another SqlValue with an equal value, or to the plain value it holds (e.g. false).</summary>
+    public override bool Equals(object obj) {
+      SqlValue other = obj as SqlValue;
+      object value = other != null ? other._value : obj;
+      return _value == null ? value == null : _value.Equals(value);
+    }
+
+    public override int GetHashCode() {
+      return _value == null ? 0 : _value.GetHashCode();
     }
   }
 

@@ -111,12 +111,131 @@ namespace EvdeFen.Sql {
       return _statement as SqlReplicateStatement;
     }
 
-    public SqlGetDeletedStatement GetGetDeleted() {
-      return _statement as SqlGetDeletedStatement;
-    }
-
     public override string ToString() {
       return _original;
+    }
+
+    /// <summary>
+    /// Binds the command's parameter values to the statement's parameter markers (by name without
+    /// its @/: prefix, ignoring case; "?" markers by position), so Evaluate() and a builder with
+    /// ResolveParameterValues give the values. Markers without a parameter stay unbound.
+    /// A "?" marker takes the parameter at its own position among the markers.
+    /// </summary>
+    internal void BindParameters(QueryParameterCollection parameters) {
+      if (_statement == null || parameters == null) {
+        return;
+      }
+      List<QueryParameter> list = new List<QueryParameter>(parameters);
+      int position = 0;
+      foreach (SqlValueExpression marker in ParameterMarkers(_statement)) {
+        QueryParameter match = null;
+        if (marker.GetParameterName() == "?") {
+          match = position < list.Count ? list[position] : null;
+        } else {
+          string name = SqlValueExpression.StripParameterPrefix(marker.GetParameterName());
+          match = list.Find(p => string.Equals(SqlValueExpression.StripParameterPrefix(p.GetName()), name, StringComparison.OrdinalIgnoreCase));
+        }
+        if (match != null) {
+          marker.SetParameterValue(match.GetOriginalValue());
+        }
+        position++;
+      }
+    }
+
+    /// <summary>The parameter markers of a statement, in text order.</summary>
+    private static IEnumerable<SqlValueExpression> ParameterMarkers(SqlStatement statement) {
+      List<SqlValueExpression> markers = new List<SqlValueExpression>();
+      CollectMarkers(statement, markers);
+      return markers;
+    }
+
+    private static void CollectMarkers(object node, List<SqlValueExpression> markers) {
+      if (node == null) {
+        return;
+      }
+      if (node is SqlValueExpression) {
+        if (((SqlValueExpression)node).IsParameter()) {
+          markers.Add((SqlValueExpression)node);
+        }
+      } else if (node is SqlSelectStatement) {
+        SqlSelectStatement select = (SqlSelectStatement)node;
+        foreach (SqlColumn column in select.GetColumns()) {
+          CollectMarkers(column, markers);
+        }
+        foreach (SqlTable table in select.GetTables()) {
+          CollectTableMarkers(table, markers);
+        }
+        CollectMarkers(select.GetCriteria(), markers);
+        foreach (SqlExpression expr in select.GetGroupBy()) {
+          CollectMarkers(expr, markers);
+        }
+        CollectMarkers(select.GetHavingClause(), markers);
+        foreach (SqlOrderSpec spec in select.GetOrderBy()) {
+          CollectMarkers(spec.GetExpr(), markers);
+        }
+        CollectMarkers(select.GetUnion(), markers);
+      } else if (node is SqlXsertStatement) {
+        SqlXsertStatement xsert = (SqlXsertStatement)node;
+        if (xsert.GetValueRows().Size() > 1) {
+          foreach (SqlCollection<SqlExpression> row in xsert.GetValueRows()) {
+            foreach (SqlExpression expr in row) {
+              CollectMarkers(expr, markers);
+            }
+          }
+        } else {
+          foreach (SqlColumn column in xsert.GetColumns()) {
+            CollectMarkers(column.GetValueExpr(), markers);
+          }
+        }
+        CollectMarkers(xsert.GetSelect(), markers);
+        CollectMarkers(xsert.GetCriteria(), markers);
+      } else if (node is SqlStatement) {
+        SqlStatement statement = (SqlStatement)node;
+        if (statement.GetColumns() != null) {
+          foreach (SqlColumn column in statement.GetColumns()) {
+            CollectMarkers(column.GetValueExpr(), markers);
+          }
+        }
+        CollectMarkers(statement.GetCriteria(), markers);
+        if (node is SqlCacheStatement) {
+          CollectMarkers(((SqlCacheStatement)node).GetQuery(), markers);
+        }
+      } else if (node is SqlFormulaColumn) {
+        foreach (SqlExpression parameter in ((SqlFormulaColumn)node).GetParameters()) {
+          CollectMarkers(parameter, markers);
+        }
+      } else if (node is SqlColumn) {
+        CollectMarkers(((SqlColumn)node).GetValueExpr(), markers);
+      } else if (node is SqlCriteria) {
+        CollectMarkers(((SqlCriteria)node).GetLeft(), markers);
+        CollectMarkers(((SqlCriteria)node).GetRight(), markers);
+      } else if (node is SqlCondition) {
+        CollectMarkers(((SqlCondition)node).GetLeft(), markers);
+        CollectMarkers(((SqlCondition)node).GetRight(), markers);
+      } else if (node is SqlConditionNot) {
+        CollectMarkers(((SqlConditionNot)node).GetCondition(), markers);
+      } else if (node is SqlExpressionList) {
+        foreach (SqlExpression item in ((SqlExpressionList)node).GetExprList()) {
+          CollectMarkers(item, markers);
+        }
+      } else if (node is SqlSubQueryExpression) {
+        CollectMarkers(((SqlSubQueryExpression)node).GetQuery(), markers);
+      }
+    }
+
+    /// <summary>A FROM item and the joins after it, in text order.</summary>
+    private static void CollectTableMarkers(SqlTable table, List<SqlValueExpression> markers) {
+      CollectMarkers(table.GetQuery(), markers);
+      if (table.GetNestedJoin() != null) {
+        CollectTableMarkers(table.GetNestedJoin(), markers);
+      }
+      for (SqlJoin join = table.GetJoin(); join != null; join = join.GetTable().GetJoin()) {
+        CollectMarkers(join.GetTable().GetQuery(), markers);
+        if (join.GetTable().GetNestedJoin() != null) {
+          CollectTableMarkers(join.GetTable().GetNestedJoin(), markers);
+        }
+        CollectMarkers(join.GetCondition(), markers);
+      }
     }
 
     // ------------------------------------------------------------------ statements
@@ -140,18 +259,13 @@ namespace EvdeFen.Sql {
           throw Error("end of statement");
         }
         _statement = statement;
-        _type = StatementTypeOf(statement);
+        _type = statement.GetStatementType();
       } catch (SqlParseException e) {
         failedParseException = e;
         if (throwErrors) {
           throw;
         }
       }
-    }
-
-    private static StatementType StatementTypeOf(SqlStatement statement) {
-      StatementType type = statement.GetStatementType();
-      return type;
     }
 
     private SqlStatement ParseStatement() {
@@ -352,7 +466,7 @@ namespace EvdeFen.Sql {
         return token.Value;
       }
       SqlToken next = _tokens.LookaheadToken2();
-      if ((next.Kind == TokenKind.Ident && !SqlKeywords.IsReserved(next.Value) && !IsQuoted(next)) || (next.Kind == TokenKind.Ident && IsQuoted(next))) {
+      if (next.Kind == TokenKind.Ident && (IsQuoted(next) || !SqlKeywords.IsReserved(next.Value))) {
         _tokens.NextToken();
         return next.Value;
       }
@@ -1052,6 +1166,11 @@ namespace EvdeFen.Sql {
         }
         if (token.Equals("CAST") && _tokens.Lookahead(1).Equals("(")) {
           return ParseCast();
+        }
+        if ((token.Equals("LEFT") || token.Equals("RIGHT")) && _tokens.Lookahead(1).Equals("(")) {
+          // The string functions LEFT(text, n) and RIGHT(text, n) share the join words' names.
+          _tokens.NextToken();
+          return ParseFunctionCall(token.Value);
         }
         if (SqlKeywords.IsReserved(token.Value)) {
           throw Error("an expression");

@@ -289,7 +289,8 @@ namespace EvdeFen.Sql {
       }
       SqlColumn column = expr as SqlColumn;
       if (column != null) {
-        if (NamesEqual(column.GetColumnName(), name) && (table == null || NamesEqual(column.GetTableName(), table))) {
+        if (NamesEqual(column.GetColumnName(), name) && (table == null || NamesEqual(column.GetTableName(), table)
+            || (column.GetTable() != null && NamesEqual(column.GetTable().GetAlias(), table)))) {
           found.Add(column);
         }
         SqlFormulaColumn formula = column as SqlFormulaColumn;

@@ -12,19 +12,13 @@ using log4net;
 
 namespace AddrCode
 {
-    public class AccuLacsLink
+    public partial class AccuLacsLink
     {
-        private static readonly ILog log = LogManager.GetLogger(typeof (Program));
         //examples: EMPD code for match
         //811 914935801000148100952700000159RRT00J1XX
         //862 850097555050088615051306                - original code, ziplcd.dat - no hit, zpluszip.dat also no hit, 
         //862 850097555050088625051306               - modified code change - last digit from 1 to 2, ziplcd.dat - no hit, zpluszip.dat two hits
 
-        public static byte[] zipidx;
-        public static byte[] zzp4;
-        public static FileStream[] MemFiles;
-        public static BinaryReader[] MemFilesR;
-        public static byte[] threeByteData;
 
         /************************************************************************\
                                GetLCDData(byte[] zp, int index, byte[] EMPD)

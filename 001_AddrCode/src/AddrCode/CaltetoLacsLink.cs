@@ -1,6 +1,5 @@
 namespace AddrCode
 {
-    using Extended;
     using System;
     using System.ServiceProcess;
     using System.Resources;
@@ -9,17 +8,16 @@ namespace AddrCode
     using System.IO;
     using System.Windows.Forms;
     using System.Text;
-    using Ionic.Zlib;
     using System.Runtime.Serialization.Json;
     using ACommon;
     using AddrMem;
     using log4net;
-    using CCaltetoTools;
+    using CAccuTools;
     using AddrCodeExceptionBlock;
     using Parser;
     using DataLayout;
 
-    public partial class CaltetoLacsLink
+    public partial class AccuLacsLink
     {
 
         /// <summary>
@@ -37,28 +35,28 @@ namespace AddrCode
             try
             {
                 System.Text.Encoding.ASCII.GetBytes(CytaLixCommon.Accuspaces, 0, Address.Length, Address, 0);
-                if ((CCaltetoParser.m_rCaltetoAddrRecord.ppnam[0] == 'R' && CCaltetoParser.m_rCaltetoAddrRecord.ppnam[1] == 'R') ||
-                    (CCaltetoParser.m_rCaltetoAddrRecord.ppnam[0] == 'H' && CCaltetoParser.m_rCaltetoAddrRecord.ppnam[1] == 'C') ||
-                    (CCaltetoParser.m_rCaltetoAddrRecord.ppnam[0] == 'P' && CCaltetoParser.m_rCaltetoAddrRecord.ppnam[1] == 'O' && CCaltetoParser.m_rCaltetoAddrRecord.ppnam[2] == ' ' &&
-                    CCaltetoParser.m_rCaltetoAddrRecord.ppnam[3] == 'B' && CCaltetoParser.m_rCaltetoAddrRecord.ppnam[4] == 'O' && CCaltetoParser.m_rCaltetoAddrRecord.ppnam[5] == 'X'))
+                if ((CAccuParser.m_rAccuAddrRecord.ppnam[0] == 'R' && CAccuParser.m_rAccuAddrRecord.ppnam[1] == 'R') ||
+                    (CAccuParser.m_rAccuAddrRecord.ppnam[0] == 'H' && CAccuParser.m_rAccuAddrRecord.ppnam[1] == 'C') ||
+                    (CAccuParser.m_rAccuAddrRecord.ppnam[0] == 'P' && CAccuParser.m_rAccuAddrRecord.ppnam[1] == 'O' && CAccuParser.m_rAccuAddrRecord.ppnam[2] == ' ' &&
+                    CAccuParser.m_rAccuAddrRecord.ppnam[3] == 'B' && CAccuParser.m_rAccuAddrRecord.ppnam[4] == 'O' && CAccuParser.m_rAccuAddrRecord.ppnam[5] == 'X'))
                 {
                     i = 0;
 
                     while (i < 28)
                     {
-                        if (CCaltetoParser.m_rCaltetoAddrRecord.ppnam[i] != '\0')
+                        if (CAccuParser.m_rAccuAddrRecord.ppnam[i] != '\0')
                         {
                             if (i > 0)
                             {
                                 // A run of spaces in the name collapses to a single space.
-                                if (CCaltetoParser.m_rCaltetoAddrRecord.ppnam[i] == ' ' && CCaltetoParser.m_rCaltetoAddrRecord.ppnam[i - 1] == ' ') {; } else
+                                if (CAccuParser.m_rAccuAddrRecord.ppnam[i] == ' ' && CAccuParser.m_rAccuAddrRecord.ppnam[i - 1] == ' ') {; } else
                                 {
-                                    Address[k++] = (byte)(CCaltetoParser.m_rCaltetoAddrRecord.ppnam[i]);
+                                    Address[k++] = (byte)(CAccuParser.m_rAccuAddrRecord.ppnam[i]);
                                 }
                             }
                             else
                             {
-                                Address[k++] = (byte)(CCaltetoParser.m_rCaltetoAddrRecord.ppnam[i]);
+                                Address[k++] = (byte)(CAccuParser.m_rAccuAddrRecord.ppnam[i]);
 
                             }
                             done = true;
@@ -68,8 +66,8 @@ namespace AddrCode
                     bool PO_Box_Found = false;
                     // BOX is added only when a number follows and the copied name has no "BOX"
                     // yet, so "PO BOX" is not doubled.
-                    if ((CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[0] != '\0' && CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[0] != ' ') ||
-                        (CCaltetoParser.m_rCaltetoAddrRecord.ppnum[0] != '\0' && CCaltetoParser.m_rCaltetoAddrRecord.ppnum[0] != ' '))
+                    if ((CAccuParser.m_rAccuAddrRecord.ppnumA[0] != '\0' && CAccuParser.m_rAccuAddrRecord.ppnumA[0] != ' ') ||
+                        (CAccuParser.m_rAccuAddrRecord.ppnum[0] != '\0' && CAccuParser.m_rAccuAddrRecord.ppnum[0] != ' '))
                     {
                         i = 0;
                         for (; i < k; i++)
@@ -96,9 +94,9 @@ namespace AddrCode
                     
                     for (; i < 10; i++)
                     {
-                        if (CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[i] != '\0' && CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[i] != ' ')
+                        if (CAccuParser.m_rAccuAddrRecord.ppnumA[i] != '\0' && CAccuParser.m_rAccuAddrRecord.ppnumA[i] != ' ')
                         {
-                            Address[k++] = (byte)(CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[i]);
+                            Address[k++] = (byte)(CAccuParser.m_rAccuAddrRecord.ppnumA[i]);
                             done = true;
                         }
                     }
@@ -111,9 +109,9 @@ namespace AddrCode
                         i = 0;
                         for (; i < 10; i++)
                         {
-                            if (CCaltetoParser.m_rCaltetoAddrRecord.ppnum[i] != '\0' && CCaltetoParser.m_rCaltetoAddrRecord.ppnum[i] != ' ')
+                            if (CAccuParser.m_rAccuAddrRecord.ppnum[i] != '\0' && CAccuParser.m_rAccuAddrRecord.ppnum[i] != ' ')
                             {
-                                Address[k++] = (byte)(CCaltetoParser.m_rCaltetoAddrRecord.ppnum[i]);
+                                Address[k++] = (byte)(CAccuParser.m_rAccuAddrRecord.ppnum[i]);
                                 done = true;
                             }
                         }
@@ -126,9 +124,9 @@ namespace AddrCode
 
                     for (; i < 10; i++)
                     {
-                        if (CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[i] != '\0' && CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[i] != ' ')
+                        if (CAccuParser.m_rAccuAddrRecord.ppnumA[i] != '\0' && CAccuParser.m_rAccuAddrRecord.ppnumA[i] != ' ')
                         {
-                            Address[k++] = CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[i];
+                            Address[k++] = CAccuParser.m_rAccuAddrRecord.ppnumA[i];
                             done = true;
                         }
                     }
@@ -139,9 +137,9 @@ namespace AddrCode
                         i = 0;
                         for (; i < 10; i++)
                         {
-                            if (CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[i] != '\0' && CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[i] != ' ')
+                            if (CAccuParser.m_rAccuAddrRecord.ppnumA[i] != '\0' && CAccuParser.m_rAccuAddrRecord.ppnumA[i] != ' ')
                             {
-                                Address[k++] = CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[i];
+                                Address[k++] = CAccuParser.m_rAccuAddrRecord.ppnumA[i];
                                 done = true;
                             }
                         }
@@ -151,14 +149,14 @@ namespace AddrCode
 
                     done = false;
 
-                    if (CCaltetoParser.m_rCaltetoAddrRecord.ppre1_parse[0] != '\0' && CCaltetoParser.m_rCaltetoAddrRecord.ppre1_parse[0] != ' ')
+                    if (CAccuParser.m_rAccuAddrRecord.ppre1_parse[0] != '\0' && CAccuParser.m_rAccuAddrRecord.ppre1_parse[0] != ' ')
                     {
-                        Address[k++] = CCaltetoParser.m_rCaltetoAddrRecord.ppre1_parse[0];
+                        Address[k++] = CAccuParser.m_rAccuAddrRecord.ppre1_parse[0];
                         done = true;
                     }
-                    if (CCaltetoParser.m_rCaltetoAddrRecord.ppre1[1] != '\0' && CCaltetoParser.m_rCaltetoAddrRecord.ppre1[1] != ' ')
+                    if (CAccuParser.m_rAccuAddrRecord.ppre1[1] != '\0' && CAccuParser.m_rAccuAddrRecord.ppre1[1] != ' ')
                     {
-                        Address[k++] = CCaltetoParser.m_rCaltetoAddrRecord.ppre1_parse[1];
+                        Address[k++] = CAccuParser.m_rAccuAddrRecord.ppre1_parse[1];
                     }
                     if (done) k++;
                     done = false;
@@ -166,18 +164,18 @@ namespace AddrCode
 
                     while (i < 28)
                     {
-                        if (CCaltetoParser.m_rCaltetoAddrRecord.ppnam[i] != '\0')
+                        if (CAccuParser.m_rAccuAddrRecord.ppnam[i] != '\0')
                         {
                             if (i > 0)
                             {
-                                if (CCaltetoParser.m_rCaltetoAddrRecord.ppnam[i] == ' ' && CCaltetoParser.m_rCaltetoAddrRecord.ppnam[i - 1] == ' ') {; } else
+                                if (CAccuParser.m_rAccuAddrRecord.ppnam[i] == ' ' && CAccuParser.m_rAccuAddrRecord.ppnam[i - 1] == ' ') {; } else
                                 {
-                                    Address[k++] = (byte)(CCaltetoParser.m_rCaltetoAddrRecord.ppnam[i]);
+                                    Address[k++] = (byte)(CAccuParser.m_rAccuAddrRecord.ppnam[i]);
                                 }
                             }
                             else
                             {
-                                Address[k++] = (byte)(CCaltetoParser.m_rCaltetoAddrRecord.ppnam[i]);
+                                Address[k++] = (byte)(CAccuParser.m_rAccuAddrRecord.ppnam[i]);
 
                             }
                             done = true;
@@ -191,23 +189,23 @@ namespace AddrCode
                     i = 0;
                     for (; i < 4; i++)
                     {
-                        if (CCaltetoParser.m_rCaltetoAddrRecord.psuf1_parse[i] != '\0' && CCaltetoParser.m_rCaltetoAddrRecord.psuf1_parse[i] != ' ')
+                        if (CAccuParser.m_rAccuAddrRecord.psuf1_parse[i] != '\0' && CAccuParser.m_rAccuAddrRecord.psuf1_parse[i] != ' ')
                         {
-                            Address[k++] = CCaltetoParser.m_rCaltetoAddrRecord.psuf1_parse[i];
+                            Address[k++] = CAccuParser.m_rAccuAddrRecord.psuf1_parse[i];
                             done = true;
                         }
                     }
                     if (done) k++;
                     done = false;
 
-                    if (CCaltetoParser.m_rCaltetoAddrRecord.ppst1_parse[0] != '\0' && CCaltetoParser.m_rCaltetoAddrRecord.ppst1_parse[0] != ' ')
+                    if (CAccuParser.m_rAccuAddrRecord.ppst1_parse[0] != '\0' && CAccuParser.m_rAccuAddrRecord.ppst1_parse[0] != ' ')
                     {
                         done = true;
-                        Address[k++] = CCaltetoParser.m_rCaltetoAddrRecord.ppst1_parse[0];
+                        Address[k++] = CAccuParser.m_rAccuAddrRecord.ppst1_parse[0];
                     }
-                    if (CCaltetoParser.m_rCaltetoAddrRecord.ppst1[1] != '\0' && CCaltetoParser.m_rCaltetoAddrRecord.ppst1[1] != ' ')
+                    if (CAccuParser.m_rAccuAddrRecord.ppst1[1] != '\0' && CAccuParser.m_rAccuAddrRecord.ppst1[1] != ' ')
                     {
-                        Address[k++] = CCaltetoParser.m_rCaltetoAddrRecord.ppst1_parse[1];
+                        Address[k++] = CAccuParser.m_rAccuAddrRecord.ppst1_parse[1];
                     }
                     if (done) k++;
                     done = false;
@@ -215,8 +213,8 @@ namespace AddrCode
                    
                     // The secondary number is written as "# " plus digits only when psnumA is set.
                     // With no digits, the unit designator is written if present.
-                    if (CCaltetoParser.m_rCaltetoAddrRecord.psnumA[0] != '\0'
-                        && CCaltetoParser.m_rCaltetoAddrRecord.psnumA[0] != ' ')
+                    if (CAccuParser.m_rAccuAddrRecord.psnumA[0] != '\0'
+                        && CAccuParser.m_rAccuAddrRecord.psnumA[0] != ' ')
                     {
                         Address[k++] = (byte)'#';
                         k++;
@@ -224,10 +222,10 @@ namespace AddrCode
 
                         for (; i < 8; i++)
                         {
-                            if (CCaltetoParser.m_rCaltetoAddrRecord.psnum[i] != '\0'
-                            && CCaltetoParser.m_rCaltetoAddrRecord.psnum[i] != ' ')
+                            if (CAccuParser.m_rAccuAddrRecord.psnum[i] != '\0'
+                            && CAccuParser.m_rAccuAddrRecord.psnum[i] != ' ')
                             {
-                                Address[k++] = (byte)(CCaltetoParser.m_rCaltetoAddrRecord.psnum[i]);
+                                Address[k++] = (byte)(CAccuParser.m_rAccuAddrRecord.psnum[i]);
                                 done = true;
                             }
                         }
@@ -236,14 +234,14 @@ namespace AddrCode
                   
                     if (done) k++;
                     else
-                        if (CCaltetoParser.m_rCaltetoAddrRecord.punit[0] != '\0' && CCaltetoParser.m_rCaltetoAddrRecord.punit[0] != ' ')
+                        if (CAccuParser.m_rAccuAddrRecord.punit[0] != '\0' && CAccuParser.m_rAccuAddrRecord.punit[0] != ' ')
                     {
                         i = 0;
                         for (; i < 4; i++)
                         {
-                            if (CCaltetoParser.m_rCaltetoAddrRecord.punit[i] != '\0')
+                            if (CAccuParser.m_rAccuAddrRecord.punit[i] != '\0')
                             {
-                                Address[k++] = (byte)(CCaltetoParser.m_rCaltetoAddrRecord.punit[i]);
+                                Address[k++] = (byte)(CAccuParser.m_rAccuAddrRecord.punit[i]);
                                 done = true;
                             }
                         }
@@ -255,7 +253,7 @@ namespace AddrCode
             }
             catch (Exception e)
             {
-                log.Debug("BuildAddressLine() " + e.Message + " " + CCaltetoTools.CCaltetoTools.getInputs());
+                log.Debug("BuildAddressLine() " + e.Message + " " + CAccuTools.CAccuTools.getInputs());
                 log.Debug("BuildAddressLine() " + e.StackTrace + "\r\n");
                 string b = e.Message.ToString();
             }
@@ -278,7 +276,7 @@ namespace AddrCode
         /// lookup gives 0 or when the conversion table flags return code 14. Returns true on
         /// success, and also after a caught exception, which is only logged.
         /// </summary>
-        public static bool Clks01C0(byte[] inSha, ref byte[] q11, ref DataLayout.DataLayout.CALTETO_ADDR_REC rec)
+        public static bool Clks01C0(byte[] inSha, ref byte[] q11, ref DataLayout.DataLayout.ACCU_ADDR_REC rec)
         {
             byte[] pa = new byte[20];
             byte[] pb = new byte[20]; 
@@ -446,10 +444,10 @@ namespace AddrCode
                          
                             // Return code 14 from either the table record or the shared returnCode
                             // stops the conversion. The shared code wins when both are set.
-                            if ((pj[CaltetoOtLayout.otFlagLoc] == '1' && pj[CaltetoOtLayout.otFlagLoc + 1] == '4') || (returnCode[(0)] == '1' && returnCode[(1)] == '4'))
+                            if ((pj[AccuOtLayout.otFlagLoc] == '1' && pj[AccuOtLayout.otFlagLoc + 1] == '4') || (returnCode[(0)] == '1' && returnCode[(1)] == '4'))
                             {
-                                rec.lacs_returnCode[(0)] = pj[CaltetoOtLayout.otFlagLoc];
-                                rec.lacs_returnCode[(1)] = pj[CaltetoOtLayout.otFlagLoc + 1];
+                                rec.lacs_returnCode[(0)] = pj[AccuOtLayout.otFlagLoc];
+                                rec.lacs_returnCode[(1)] = pj[AccuOtLayout.otFlagLoc + 1];
                                 if (returnCode[(0)] == '1' && returnCode[(1)] == '4')
                                 {
                                     rec.lacs_returnCode[(0)] = returnCode[(0)];
@@ -458,8 +456,8 @@ namespace AddrCode
                                 return false;
                             }                                                        
 
-                            Array.Copy(pj, (int)CaltetoOtLayout.otPrimaryLoc, rec.prim_low, 0, 10);
-                            Array.Copy(pj, (int)CaltetoOtLayout.otPrimaryLoc, rec.prim_high, 0, 10);
+                            Array.Copy(pj, (int)AccuOtLayout.otPrimaryLoc, rec.prim_low, 0, 10);
+                            Array.Copy(pj, (int)AccuOtLayout.otPrimaryLoc, rec.prim_high, 0, 10);
 
                             pmpct = 0;
                             // Strips leading '0' characters from the 10-digit primary number
@@ -467,9 +465,9 @@ namespace AddrCode
                             // earlier contents.
                             for (; pmpct < 10; pmpct++)
                             {
-                                if (pj[CaltetoOtLayout.otPrimaryLoc + pmpct] != '0')
+                                if (pj[AccuOtLayout.otPrimaryLoc + pmpct] != '0')
                                 {
-                                    Array.Copy(pj, CaltetoOtLayout.otPrimaryLoc + pmpct, CCaltetoParser.m_rCaltetoAddrRecord.ppnumA, 0, 10 - pmpct);                                   
+                                    Array.Copy(pj, AccuOtLayout.otPrimaryLoc + pmpct, CAccuParser.m_rAccuAddrRecord.ppnumA, 0, 10 - pmpct);                                   
                                     break;
                                 }
                             }
@@ -479,30 +477,30 @@ namespace AddrCode
                             // is cleared first so a shorter number leaves no leftover digits.
                             for (; pmpct >= 0; pmpct--)
                             {
-                                if (CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[pmpct] != ' ' && CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[pmpct] != '\0')
+                                if (CAccuParser.m_rAccuAddrRecord.ppnumA[pmpct] != ' ' && CAccuParser.m_rAccuAddrRecord.ppnumA[pmpct] != '\0')
                                 {
-                                    CCaltetoParser.m_rCaltetoAddrRecord.ppnumAlen = (short)(pmpct+1);
+                                    CAccuParser.m_rAccuAddrRecord.ppnumAlen = (short)(pmpct+1);
                                     Array.Clear(rec.prim_in,0,10);
-                                    Array.Copy(CCaltetoParser.m_rCaltetoAddrRecord.ppnumA, 0, rec.prim_in, 0, CCaltetoParser.m_rCaltetoAddrRecord.ppnumAlen);
+                                    Array.Copy(CAccuParser.m_rAccuAddrRecord.ppnumA, 0, rec.prim_in, 0, CAccuParser.m_rAccuAddrRecord.ppnumAlen);
                                     break;
                                 }
                             }
 
                             rec.prim_code[0] = (byte)'B';
 
-                            Array.Copy(pj, (int)CaltetoOtLayout.otPreDirLoc, rec.pre_dir, 0, 2);
-                            Array.Copy(pj, (int)CaltetoOtLayout.otStreetLoc, rec.str_name, 0, (int)CaltetoOtLayout.otStreetLen);
-                            Array.Copy(pj, (int)CaltetoOtLayout.otSuffixLoc, rec.suffix, 0, (int)CaltetoOtLayout.otSuffixLen);
-                            Array.Copy(pj, (int)CaltetoOtLayout.otPostDirLoc, rec.post_dir, 0, 2);
-                            Array.Copy(pj, (int)CaltetoOtLayout.otAbrevLoc, rec.unit, 0, 4);
-                            Array.Copy(pj, (int)CaltetoOtLayout.otSecyLoc, rec.sec_low, 0, (int)CaltetoOtLayout.otSecyLen);
-                            Array.Copy(pj, (int)CaltetoOtLayout.otSecyLoc, rec.sec_high, 0, (int)CaltetoOtLayout.otSecyLen);
+                            Array.Copy(pj, (int)AccuOtLayout.otPreDirLoc, rec.pre_dir, 0, 2);
+                            Array.Copy(pj, (int)AccuOtLayout.otStreetLoc, rec.str_name, 0, (int)AccuOtLayout.otStreetLen);
+                            Array.Copy(pj, (int)AccuOtLayout.otSuffixLoc, rec.suffix, 0, (int)AccuOtLayout.otSuffixLen);
+                            Array.Copy(pj, (int)AccuOtLayout.otPostDirLoc, rec.post_dir, 0, 2);
+                            Array.Copy(pj, (int)AccuOtLayout.otAbrevLoc, rec.unit, 0, 4);
+                            Array.Copy(pj, (int)AccuOtLayout.otSecyLoc, rec.sec_low, 0, (int)AccuOtLayout.otSecyLen);
+                            Array.Copy(pj, (int)AccuOtLayout.otSecyLoc, rec.sec_high, 0, (int)AccuOtLayout.otSecyLen);
 
-                            Array.Copy(pj, (int)CaltetoOtLayout.otCrrtLoc, rec.carr_rt, 0, (int)CaltetoOtLayout.otCrrtLen);
+                            Array.Copy(pj, (int)AccuOtLayout.otCrrtLoc, rec.carr_rt, 0, (int)AccuOtLayout.otCrrtLen);
                           
 
-                            Array.Clear(CCaltetoParser.m_rCaltetoAddrRecord.psnumx, 0, CCaltetoParser.m_rCaltetoAddrRecord.psnumx.Length); 
-                            rec.rec_type[0] = pj[CaltetoOtLayout.otMoveLoc];
+                            Array.Clear(CAccuParser.m_rAccuAddrRecord.psnumx, 0, CAccuParser.m_rAccuAddrRecord.psnumx.Length); 
+                            rec.rec_type[0] = pj[AccuOtLayout.otMoveLoc];
 
                             pmpct = 0;
                             // Same leading-zero strip for the 8-digit secondary number. psnumA is
@@ -510,11 +508,11 @@ namespace AddrCode
                             // behind.
                             for (; pmpct < 8; pmpct++)
                             {
-                                if (pj[CaltetoOtLayout.otSecyLoc + pmpct] != '0')
+                                if (pj[AccuOtLayout.otSecyLoc + pmpct] != '0')
                                 {
-                                    Encoding.ASCII.GetBytes(CytaLixCommon.Accuspaces, 0, 8, CCaltetoParser.m_rCaltetoAddrRecord.psnumA, 0);
-                                    Array.Copy(pj, CaltetoOtLayout.otSecyLoc + pmpct, CCaltetoParser.m_rCaltetoAddrRecord.psnumA, 0, 8 - pmpct);
-                                    Array.Copy(pj, CaltetoOtLayout.otSecyLoc + pmpct, rec.sec_in, 0, 8 - pmpct);
+                                    Encoding.ASCII.GetBytes(CytaLixCommon.Accuspaces, 0, 8, CAccuParser.m_rAccuAddrRecord.psnumA, 0);
+                                    Array.Copy(pj, AccuOtLayout.otSecyLoc + pmpct, CAccuParser.m_rAccuAddrRecord.psnumA, 0, 8 - pmpct);
+                                    Array.Copy(pj, AccuOtLayout.otSecyLoc + pmpct, rec.sec_in, 0, 8 - pmpct);
                                     AddrCode.AddrMem.AddrMem.recData.sSecondaryLow = System.Text.Encoding.ASCII.GetString(rec.sec_in, 0, 8 - pmpct);
                                     rec.sec_range_match = 2;
                                     // An empty secondary value also clears the unit designator, so
@@ -522,7 +520,7 @@ namespace AddrCode
                                     if (rec.sec_in[0] == '\0')
                                     {
                                         Array.Clear(rec.unit, 0, 4);
-                                        Array.Clear(CCaltetoParser.m_rCaltetoAddrRecord.punit, 0, 4);
+                                        Array.Clear(CAccuParser.m_rAccuAddrRecord.punit, 0, 4);
                                     }
                                     break;
                                 }
@@ -553,7 +551,7 @@ namespace AddrCode
             }
             catch (Exception e)
             {
-                log.Debug("Clks01C0() " + e.Message + " " + CCaltetoTools.CCaltetoTools.getInputs());
+                log.Debug("Clks01C0() " + e.Message + " " + CAccuTools.CAccuTools.getInputs());
                 log.Debug("Clks01C0() " + e.StackTrace + "\r\n");
                 string z = e.Message;
             }
@@ -750,8 +748,8 @@ namespace AddrCode
                         Array.Copy(SD7_Output, indx * 22, temp, 0, 22);
                         // Primary and secondary fields are blanked before each decode so values
                         // from the previous record do not carry over.
-                        Encoding.ASCII.GetBytes(Accuspaces, 0, (int)CaltetoOtLayout.otPrimaryLen, outData, (int)CaltetoOtLayout.otPrimaryLoc);
-                        Encoding.ASCII.GetBytes(Accuspaces, 0, (int)CaltetoOtLayout.otSecyLen, outData, (int)CaltetoOtLayout.otSecyLoc);
+                        Encoding.ASCII.GetBytes(Accuspaces, 0, (int)AccuOtLayout.otPrimaryLen, outData, (int)AccuOtLayout.otPrimaryLoc);
+                        Encoding.ASCII.GetBytes(Accuspaces, 0, (int)AccuOtLayout.otSecyLen, outData, (int)AccuOtLayout.otSecyLoc);
                         GetUnCompressAddress(temp, ref outData);
 
                         if (!GetAddressInfo(q11, ref outData, true, true))
@@ -769,8 +767,8 @@ namespace AddrCode
                     {
                         // No valid match is left, so return code "14" (49, 52) is written where
                         // Clks01C0 checks for it.
-                        outData[CaltetoOtLayout.otFlagLoc] = 49;
-                        outData[CaltetoOtLayout.otFlagLoc+1] = 52;
+                        outData[AccuOtLayout.otFlagLoc] = 49;
+                        outData[AccuOtLayout.otFlagLoc+1] = 52;
                         return;
                     }
 
@@ -779,8 +777,8 @@ namespace AddrCode
                         if (Address_Validation_Flags[indx] == 49)
                         {
                             Array.Copy(SD7_Output, indx * 22, temp, 0, 22);
-                            Encoding.ASCII.GetBytes(Accuspaces, 0, (int)CaltetoOtLayout.otPrimaryLen, outData, (int)CaltetoOtLayout.otPrimaryLoc);
-                            Encoding.ASCII.GetBytes(Accuspaces, 0, (int)CaltetoOtLayout.otSecyLen, outData, (int)CaltetoOtLayout.otSecyLoc);
+                            Encoding.ASCII.GetBytes(Accuspaces, 0, (int)AccuOtLayout.otPrimaryLen, outData, (int)AccuOtLayout.otPrimaryLoc);
+                            Encoding.ASCII.GetBytes(Accuspaces, 0, (int)AccuOtLayout.otSecyLen, outData, (int)AccuOtLayout.otSecyLoc);
                             GetUnCompressAddress(temp, ref outData);
                             GetAddressInfo(q11, ref outData, true, true);
                         }
@@ -791,15 +789,15 @@ namespace AddrCode
                 {
                     indx = 0;
                     Array.Copy(SD7_Output, indx * 22, temp, 0, 22);
-                    Encoding.ASCII.GetBytes(Accuspaces, 0, (int)CaltetoOtLayout.otPrimaryLen, outData, (int)CaltetoOtLayout.otPrimaryLoc);
-                    Encoding.ASCII.GetBytes(Accuspaces, 0, (int)CaltetoOtLayout.otSecyLen, outData, (int)CaltetoOtLayout.otSecyLoc);
+                    Encoding.ASCII.GetBytes(Accuspaces, 0, (int)AccuOtLayout.otPrimaryLen, outData, (int)AccuOtLayout.otPrimaryLoc);
+                    Encoding.ASCII.GetBytes(Accuspaces, 0, (int)AccuOtLayout.otSecyLen, outData, (int)AccuOtLayout.otSecyLoc);
                     GetUnCompressAddress(temp, ref outData);
                     GetAddressInfo(q11, ref outData, true, false);
                 }
             }
             catch (Exception e)
             {
-                log.Debug("GetRvIdx() " + e.Message + " " + CCaltetoTools.CCaltetoTools.getInputs());
+                log.Debug("GetRvIdx() " + e.Message + " " + CAccuTools.CAccuTools.getInputs());
                 log.Debug("GetRvIdx() " + e.StackTrace + "\r\n");
                 string b = e.Message.ToString();
             }

@@ -4,7 +4,6 @@ using System.Management;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 
-using TelreTix.AddrCode;
 
 //  Created from TelreTix COM DLL interface
 namespace TelreTix

@@ -4,10 +4,10 @@ using System.Security.AccessControl;
 using System.Security.Principal;
 using log4net;
 using log4net.Config;
-using TelreTix.AddrCode.AddrMem;
-using TelreTix.AddrCode.CassProcess;
-using TelreTix.AddrCode.DataLayout;
-using TelreTix.AddrCode.ACommon;
+using AddrCode.AddrMem;
+using AddrCode.CassProcess;
+using AddrCode.DataLayout;
+using AddrCode.ACommon;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -6,7 +6,7 @@ using AddrCode.CassProcess;
 using System.Diagnostics;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using AddrCode.CCaltetoTools;
+using AddrCode.CAccuTools;
 using log4net;
 
 namespace TelreTix
@@ -32,7 +32,7 @@ namespace TelreTix
             // *****
             // Load a consistent amount of R-Files (RDI) based upon license file
             // *****
-            if ( AddrCode.CaltetoLacsLink.Rdi != 1 )
+            if ( AddrCode.AccuLacsLink.Rdi != 1 )
             {
 
                 // *****
@@ -54,16 +54,16 @@ namespace TelreTix
                 // back to 1, and a missing second file sets it to 2 even when this one was found.
                 if ( !File.Exists( rdi_nm ) ) 				// On error opening RDI resource file, disable action
                 {
-                    AddrCode.CaltetoLacsLink.Rdi = 2;
+                    AddrCode.AccuLacsLink.Rdi = 2;
                 }
                 else
                 {
                     // Slots 9 and 10 of the shared MemFiles/MemFilesR arrays hold the two RDI
                     // files. They stay open for the process and are opened with shared read
                     // access.
-                    AddrCode.CaltetoLacsLink.MemFiles[9] = new FileStream( rdi_nm, FileMode.Open, FileAccess.Read, FileShare.Read );
-                    AddrCode.CaltetoLacsLink.MemFilesR[9] = new BinaryReader( AddrCode.CaltetoLacsLink.MemFiles[9] );
-                    AddrCode.CaltetoLacsLink.Rdi = 1;	// RDI okay
+                    AddrCode.AccuLacsLink.MemFiles[9] = new FileStream( rdi_nm, FileMode.Open, FileAccess.Read, FileShare.Read );
+                    AddrCode.AccuLacsLink.MemFilesR[9] = new BinaryReader( AddrCode.AccuLacsLink.MemFiles[9] );
+                    AddrCode.AccuLacsLink.Rdi = 1;	// RDI okay
                 }
 
                 rdi_nm = rdiPath + "rts.hs11";	// Initially search for rts.hs11 RDI file
@@ -72,22 +72,22 @@ namespace TelreTix
 
                 if ( !File.Exists( rdi_nm ) ) 				// On error opening RDI resource file, disable action
                 {
-                    AddrCode.CaltetoLacsLink.Rdi = 2;
+                    AddrCode.AccuLacsLink.Rdi = 2;
                 }
                 else
                 {
 
-                    AddrCode.CaltetoLacsLink.MemFiles[10] = new FileStream( rdi_nm, FileMode.Open, FileAccess.Read, FileShare.Read );
-                    AddrCode.CaltetoLacsLink.MemFilesR[10] = new BinaryReader( AddrCode.CaltetoLacsLink.MemFiles[10] );
-                    AddrCode.CaltetoLacsLink.Rdi = 1;	// RDI okay
+                    AddrCode.AccuLacsLink.MemFiles[10] = new FileStream( rdi_nm, FileMode.Open, FileAccess.Read, FileShare.Read );
+                    AddrCode.AccuLacsLink.MemFilesR[10] = new BinaryReader( AddrCode.AccuLacsLink.MemFiles[10] );
+                    AddrCode.AccuLacsLink.Rdi = 1;	// RDI okay
                 }
             }
 
             // Process RDI
-            AddrCode.DataLayout.DataLayout.CALTETO_INREC inData = new AddrCode.DataLayout.DataLayout.CALTETO_INREC();
+            AddrCode.DataLayout.DataLayout.ACCU_INREC inData = new AddrCode.DataLayout.DataLayout.ACCU_INREC();
             // A fresh record per call, so no ZIP or add-on data carries over from an earlier
             // lookup.
-            AddrCode.DataLayout.DataLayout.CALTETO_ADDR_REC rdiData = new AddrCode.DataLayout.DataLayout.CALTETO_ADDR_REC();
+            AddrCode.DataLayout.DataLayout.ACCU_ADDR_REC rdiData = new AddrCode.DataLayout.DataLayout.ACCU_ADDR_REC();
             rdiData.Init();
 
             // *****
@@ -194,7 +194,7 @@ namespace TelreTix
                 if ( rdiData.addon_low[0] != (byte)0x20 )
                 {
                     // RdiXc0 fills rdiData.Rdi in place through the ref parameter.
-                    AddrCode.CaltetoLacsLink.RdiXc0( ref rdiData );
+                    AddrCode.AccuLacsLink.RdiXc0( ref rdiData );
                 }
             }
 
@@ -217,7 +217,7 @@ namespace TelreTix
 
             // Init allocates the field buffers and Reset clears lengths, so each call starts from
             // an empty record.
-            AddrCode.DataLayout.DataLayout.CALTETO_INREC input = new AddrCode.DataLayout.DataLayout.CALTETO_INREC();
+            AddrCode.DataLayout.DataLayout.ACCU_INREC input = new AddrCode.DataLayout.DataLayout.ACCU_INREC();
             input.Init();
             input.Reset();
 
@@ -455,7 +455,8 @@ namespace TelreTix
                 input.izipcLen = (short)( strLength + 1 );
             }
 
-            // urbanization
+            // urbanization (a null value counts as empty)
+            if ( urbanization == null ) urbanization = "";
             if ( urbanization.Length < 100 )
             {
                 if ( urbanization != null )
@@ -560,7 +561,7 @@ namespace TelreTix
             short extraSpacesHit = 0;
             short principalBeginCopy = 0;
 
-            AddrCode.DataLayout.DataLayout.CALTETO_INREC input = new AddrCode.DataLayout.DataLayout.CALTETO_INREC();
+            AddrCode.DataLayout.DataLayout.ACCU_INREC input = new AddrCode.DataLayout.DataLayout.ACCU_INREC();
             input.Init();
             input.Reset();
 
@@ -928,7 +929,7 @@ namespace TelreTix
                 // addresses follow and becomes 0 after the last one, which ends the loop.
                 short j, keepProcessing = 1;
                 bool ReturningMultipleAddresses = false;
-                AddrCode.DataLayout.DataLayout.CALTETO_INREC InputData = new AddrCode.DataLayout.DataLayout.CALTETO_INREC();
+                AddrCode.DataLayout.DataLayout.ACCU_INREC InputData = new AddrCode.DataLayout.DataLayout.ACCU_INREC();
                 // One 5000-byte result buffer is reused for every address in the batch.
                 byte[] AddressResult = new byte[5000];
                 string result;
@@ -1052,7 +1053,7 @@ namespace TelreTix
             catch ( Exception ex )
             {
                 // Logs the failing inputs as well, since the caller receives only "ERROR".
-                log.Debug( "AZProcessJSONAddr() " + ex.Message + " " + AddrCode.CCaltetoTools.CCaltetoTools.getInputs() );
+                log.Debug( "AZProcessJSONAddr() " + ex.Message + " " + AddrCode.CAccuTools.CAccuTools.getInputs() );
                 log.Debug( "AZProcessJSONAddr() " + ex.StackTrace + "\r\n" );
 
                 return "ERROR";

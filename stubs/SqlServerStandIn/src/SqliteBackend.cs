@@ -13,7 +13,9 @@ namespace SqlServerStandIn
 	/// Stand-in for SQL Server: one SQLite connection per TDS session. SQL Server forms the
 	/// callers use are translated or emulated: object_id() and getdate() are SQLite functions;
 	/// sysobjects, syscolumns and systypes are temporary views over the SQLite schema;
-	/// dbo. prefixes, N'' prefixes, (max) lengths and SET options are dropped; SELECT TOP n becomes LIMIT n.
+	/// dbo. prefixes, N'' prefixes, (max) lengths and SET options are dropped;
+	/// date literals 'yyyy-MM-ddTHH:mm' lose the T, so they compare with the stored
+	/// 'yyyy-MM-dd HH:mm:ss' text as SQL Server compares dates; SELECT TOP n becomes LIMIT n.
 	/// </summary>
 	internal class SqliteBackend : IDisposable
 	{
@@ -21,6 +23,7 @@ namespace SqlServerStandIn
 		private static readonly Regex setOption = new Regex(@"\bset\s+(fmtonly|no_browsetable|nocount|xact_abort|arithabort|quoted_identifier|ansi_\w+|textsize)\b[^;\r\n]*;?", RegexOptions.IgnoreCase);
 		private static readonly Regex nationalLiteral = new Regex(@"(?<![\w'])N'");
 		private static readonly Regex maxLength = new Regex(@"\(\s*max\s*\)", RegexOptions.IgnoreCase);
+		private static readonly Regex isoDateLiteral = new Regex(@"'(\d{4}-\d{2}-\d{2})T(\d{2}:\d{2})");
 		private static readonly Regex selectTop = new Regex(@"^(\s*select\s+(?:distinct\s+)?)top\s*\(?\s*(\d+)\s*\)?", RegexOptions.IgnoreCase);
 
 		private readonly SqliteConnection connection;
@@ -131,6 +134,7 @@ namespace SqlServerStandIn
 			sql = setOption.Replace(sql, "");
 			sql = nationalLiteral.Replace(sql, "'");
 			sql = maxLength.Replace(sql, "");
+			sql = isoDateLiteral.Replace(sql, "'$1 $2");
 			Match top = selectTop.Match(sql);
 			if (top.Success)
 			{

@@ -62,7 +62,7 @@ namespace AddrCode.AccuReadConfig {
 				AddrMem.AddrMem.m_CanadaDataLocation = tempDirectory;
 				// The Canada data is only counted as present when rcode.fsc exists in that
 				// directory.
-				FileInfo testFile = new FileInfo(tempDirectory + "\\rcode.fsc");
+				FileInfo testFile = new FileInfo(Path.Combine(tempDirectory, "rcode.fsc"));
 
 				//Does the file exist?
 				if (testFile.Exists) {
@@ -74,8 +74,8 @@ namespace AddrCode.AccuReadConfig {
 			if (configuration.FindValue("SYSTEM", "OUTPUT")) {
 				AddrMem.AddrMem.m_SystemLocation = configuration.GetValue("SYSTEM", "OUTPUT");
 				FileInfo systemFile = new FileInfo(AddrMem.AddrMem.m_SystemLocation);
-				// This takes the directory of the OUTPUT file and adds a trailing backslash.
-				AddrMem.AddrMem.m_AddrDatPath = systemFile.DirectoryName.ToString() + "\\";
+				// This takes the directory of the OUTPUT file and adds a trailing directory separator.
+				AddrMem.AddrMem.m_AddrDatPath = systemFile.DirectoryName.ToString() + Path.DirectorySeparatorChar;
 			}
 
 			if (configuration.FindValue("MISC", "CASS_STAGE1"))

@@ -1,10 +1,10 @@
 using System;
 
-namespace AddrCode.CaltetoLevnDistance
+namespace AddrCode.AccuLevnDistance
 {
-    public class CaltetoLevnDis
+    public class AccuLevnDis
     {
-        public CaltetoLevnDis()
+        public AccuLevnDis()
         { 
         }
 

@@ -606,14 +606,14 @@ namespace AddrCode.CassProcess
                         localCorrData.DPVR7 = '1';
                         if (AddrCode.AddrMem.AddrMem.m_R777Value == 0)
                         {
-                            localCorrData.addon_low[0] = ' ';
-                            localCorrData.addon_low[1] = ' ';
-                            localCorrData.addon_low[2] = ' ';
-                            localCorrData.addon_low[3] = ' ';
-                            localCorrData.addon_high[0] = ' ';
-                            localCorrData.addon_high[1] = ' ';
-                            localCorrData.addon_high[2] = ' ';
-                            localCorrData.addon_high[3] = ' ';
+                            localCorrData.addon_low[0] = (byte)' ';
+                            localCorrData.addon_low[1] = (byte)' ';
+                            localCorrData.addon_low[2] = (byte)' ';
+                            localCorrData.addon_low[3] = (byte)' ';
+                            localCorrData.addon_high[0] = (byte)' ';
+                            localCorrData.addon_high[1] = (byte)' ';
+                            localCorrData.addon_high[2] = (byte)' ';
+                            localCorrData.addon_high[3] = (byte)' ';
                         }
                     }
                     BuildRecord.BuildRecord.UpdateRecord(localCorrData, AddrCode.AddrMem.AddrMem.inData, localMatchData, ref outRec, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct, AddrCode.AddrMem.AddrMem.inDataInfo);
@@ -646,6 +646,8 @@ namespace AddrCode.CassProcess
                     }
                     // Every record is written, matched or not, so the output keeps one line per
                     // input line.
+                    // With a separator the fixed-width record is turned into its delimited line first.
+                    if (AddrCode.AddrMem.AddrMem.seperatorChar != 0) DbaseWrite.updateOutData(ref outRec);
                     DbaseWrite.WriteBuffer(outRec);
                 }
                 catch (Exception e)
@@ -1266,14 +1268,14 @@ namespace AddrCode.CassProcess
                     localCorrData.DPVR7 = '1';
                     if (AddrCode.AddrMem.AddrMem.m_R777Value == 0)
                     {
-                        localCorrData.addon_low[0] = ' ';
-                        localCorrData.addon_low[1] = ' ';
-                        localCorrData.addon_low[2] = ' ';
-                        localCorrData.addon_low[3] = ' ';
-                        localCorrData.addon_high[0] = ' ';
-                        localCorrData.addon_high[1] = ' ';
-                        localCorrData.addon_high[2] = ' ';
-                        localCorrData.addon_high[3] = ' ';
+                        localCorrData.addon_low[0] = (byte)' ';
+                        localCorrData.addon_low[1] = (byte)' ';
+                        localCorrData.addon_low[2] = (byte)' ';
+                        localCorrData.addon_low[3] = (byte)' ';
+                        localCorrData.addon_high[0] = (byte)' ';
+                        localCorrData.addon_high[1] = (byte)' ';
+                        localCorrData.addon_high[2] = (byte)' ';
+                        localCorrData.addon_high[3] = (byte)' ';
                     }
                 }
                 BuildRecord.BuildRecord.UpdateRecord(localCorrData, AddrCode.AddrMem.AddrMem.inData, localMatchData, ref outRec, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct, AddrCode.AddrMem.AddrMem.inDataInfo);

@@ -9,10 +9,7 @@ namespace AddrCode.DataDecom {
 	public static partial class DataDecom {
 		#region Variables
 
-		public static int recPos;
 
-		public static byte[] preSndxID;
-		public static short preSndxNdx;
 
 		#endregion
 

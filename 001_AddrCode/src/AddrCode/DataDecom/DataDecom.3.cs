@@ -25,8 +25,6 @@ namespace AddrCode.DataDecom
         /// <summary>
         /// pre soundx all ID
         /// </summary>
-        public static byte[] preSndxID = new byte[50];
-        public static short preSndxNdx = 0;
 
         #endregion Property
 
@@ -450,9 +448,9 @@ namespace AddrCode.DataDecom
                 // false unless the street has a suffix or indexCnt is 3 or more. A new code is
                 // stored, and its slot is kept in preSndxNdx.
                 i = 0;
-                while (i <= preSndxID.Length)
+                while (i + 4 <= preSndxID.Length)
                 {
-                    if (CytaLixCommon.CompareBytes(preSndxID, 0, sndxData, 0, 4) == 0)
+                    if (CytaLixCommon.CompareBytes(preSndxID, i, sndxData, 0, 4) == 0)
                     {
                         if (CAccuParser.m_rAccuAddrRecord.streetNameHasSuffix == 1)
                         {

@@ -10,9 +10,6 @@ using AddrCode.Parser;
 
 namespace AddrCode.DataDecom {
     public static partial class DataDecom {
-        static readonly ILog log = LogManager.GetLogger("DataDecom");
-        public static int recPos = 0;
-        public static ushort curRec = 0;
 
         /// <summary>
         /// Decodes the compressed street record at sndxInfo.comOffset past the current table

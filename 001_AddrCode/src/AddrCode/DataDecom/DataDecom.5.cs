@@ -9,11 +9,6 @@ namespace AddrCode.DataDecom
 {
     public static partial class DataDecom
     {
-        private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
-        public static int recPos;
-        public static ushort curRec;
-        public static byte[] preSndxID;
-        public static short preSndxNdx;
 
         public static bool LoadDataRecord(DataLayout.DataLayout.AccuInputData inDataInfo, short ctyStaindex)
         {

@@ -14,10 +14,7 @@ namespace AddrCode.DataDecom
 {
     public static partial class DataDecom
     {
-        private static readonly log4net.ILog log = log4net.LogManager.GetLogger(
-  System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
-        public static Int32 recPos;
         #region "GETDPBC"
 
         /// <summary>

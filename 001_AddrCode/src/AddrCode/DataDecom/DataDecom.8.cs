@@ -16,13 +16,11 @@ namespace AddrCode.DataDecom
 {
     public static partial class DataDecom
     {
-        static readonly ILog log = LogManager.GetLogger(typeof(DataDecom));
 
         /// <summary>
         /// Byte offset of the next 8-byte record within streetInfo.compData. It is static, so every
         /// loader below shares it and resets it before scanning.
         /// </summary>
-        public static int recPos;
 
         #region DataDecom_RR
         /// <summary>

@@ -1,6 +1,6 @@
 using AddrCode.ACommon;
 using AddrCode.AddrMem;
-using AddrCode.CCaltetoTools;
+using AddrCode.CAccuTools;
 using AddrCode.Compare;
 using AddrCode.DataLayout;
 using AddrCode.Matcher;
@@ -13,10 +13,8 @@ namespace AddrCode.DataDecom
 {
     public static partial class DataDecom
     {
-        static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
-        public static int recPos = 0;
-        public static bool LoadLargeDataRecord(DataLayout.DataLayout.CaltetoInputData inDataInfo, short ctyStaindex)
+        public static bool LoadLargeDataRecord(DataLayout.DataLayout.AccuInputData inDataInfo, short ctyStaindex)
         {
             byte[] bitInfo = new byte[1];
             byte[] fileOffset = new byte[4];
@@ -37,8 +35,8 @@ namespace AddrCode.DataDecom
             byte[] bARGDATA = new byte[9];
             bool bFound = false;
             bool bIsLastAddress = true;
-            DataLayout.DataLayout.CALTETO_ADDR_REC member;
-            member = default(DataLayout.DataLayout.CALTETO_ADDR_REC);
+            DataLayout.DataLayout.ACCU_ADDR_REC member;
+            member = default(DataLayout.DataLayout.ACCU_ADDR_REC);
             member.Init();
             member.Clear();
 
@@ -314,7 +312,7 @@ namespace AddrCode.DataDecom
             }
             catch (Exception Ex)
             {
-                log.Debug("LoadLargeDataRecord() " + Ex.Message + " " + CCaltetoTools.CCaltetoTools.getInputs());
+                log.Debug("LoadLargeDataRecord() " + Ex.Message + " " + CAccuTools.CAccuTools.getInputs());
                 log.Debug("LoadLargeDataRecord() " + Ex.StackTrace + "\r\n");
             }
             return true;
@@ -339,12 +337,12 @@ namespace AddrCode.DataDecom
                 // skipped, so "12-34" becomes "1234".
                 for (temp1 = 0; temp1 < 10; temp1++)
                 {
-                    if (Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1] != '-')
+                    if (Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1] != '-')
                     {
-                        if (Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1] != 0)
+                        if (Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1] != 0)
                         {
-                            arrsz[Pp1++] = (byte)Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1];
-                            if (Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1] >= '0' && Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1] <= '9')
+                            arrsz[Pp1++] = (byte)Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1];
+                            if (Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1] >= '0' && Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1] <= '9')
                                 Ppflgn = true;
                             else
                                 Ppflgn2 = true;
@@ -355,11 +353,11 @@ namespace AddrCode.DataDecom
                 // ppnumN holds the int in the byte order BitConverter uses on the platform.
                 if (Ppflgn && !Ppflgn2)
                 {
-                    Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumN = BitConverter.GetBytes(int.Parse(Encoding.ASCII.GetString(arrsz, 0, Pp1)));
-                    CCaltetoTools.CCaltetoTools.ClearCharArray(Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumdesc);
-                    Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumdesc[0] = 'N';
+                    Parser.CAccuParser.m_rAccuAddrRecord.ppnumN = BitConverter.GetBytes(int.Parse(Encoding.ASCII.GetString(arrsz, 0, Pp1)));
+                    CAccuTools.CAccuTools.ClearCharArray(Parser.CAccuParser.m_rAccuAddrRecord.ppnumdesc);
+                    Parser.CAccuParser.m_rAccuAddrRecord.ppnumdesc[0] = 'N';
                     AddrMem.AddrMem.recData.sPrimaryLow = "";
-                    if (Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[0] != ' ' && Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[0] != 0)
+                    if (Parser.CAccuParser.m_rAccuAddrRecord.ppnum[0] != ' ' && Parser.CAccuParser.m_rAccuAddrRecord.ppnum[0] != 0)
                     {
                         AddrMem.AddrMem.recData.sPrimaryLow = Encoding.ASCII.GetString(arrsz, 0, Pp1);
                         // The Trim result is discarded, so sPrimaryLow keeps any spaces it had.
@@ -371,7 +369,7 @@ namespace AddrCode.DataDecom
                     // because the size bytes themselves have already been read.
                     if (DataLayout.DataLayout.streetInfo.nstblkSize > 0)
                     {
-                        Parser.CCaltetoParser.m_rCaltetoAddrRecord.primarylkpType = 0;
+                        Parser.CAccuParser.m_rAccuAddrRecord.primarylkpType = 0;
                         DataLayout.DataLayout.streetInfo.nBlockSize = DataLayout.DataLayout.sndxInfo.nBlockSize;
                         arrsz1 = FindBlockIndex();
                         if (arrsz1 != 0)
@@ -399,12 +397,12 @@ namespace AddrCode.DataDecom
                     // then used as a length over ppnum itself, not over the hyphen-free arrsz. If
                     // Pp1 was 0, the length becomes -1 and GetBytes throws.
                     Pp1--;
-                    Array.Clear(Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumA, 0, 10);
-                    Encoding.ASCII.GetBytes(Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum, 0, Pp1, Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumA, 0);
-                    Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumAlen = Pp1;
-                    if (Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[0] != 0x20 && Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[0] != 0)
+                    Array.Clear(Parser.CAccuParser.m_rAccuAddrRecord.ppnumA, 0, 10);
+                    Encoding.ASCII.GetBytes(Parser.CAccuParser.m_rAccuAddrRecord.ppnum, 0, Pp1, Parser.CAccuParser.m_rAccuAddrRecord.ppnumA, 0);
+                    Parser.CAccuParser.m_rAccuAddrRecord.ppnumAlen = Pp1;
+                    if (Parser.CAccuParser.m_rAccuAddrRecord.ppnumA[0] != 0x20 && Parser.CAccuParser.m_rAccuAddrRecord.ppnumA[0] != 0)
                     {
-                        AddrMem.AddrMem.recData.sPrimaryLow = Encoding.ASCII.GetString(Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumA, 0, (int)Pp1);
+                        AddrMem.AddrMem.recData.sPrimaryLow = Encoding.ASCII.GetString(Parser.CAccuParser.m_rAccuAddrRecord.ppnumA, 0, (int)Pp1);
                         AddrMem.AddrMem.recData.sPrimaryLow.Trim();
                     }
                 }
@@ -413,7 +411,7 @@ namespace AddrCode.DataDecom
             }
             else
             {
-                CCaltetoTools.CCaltetoTools.ClearCharArray(Parser.CCaltetoParser.m_rCaltetoAddrRecord.psnum);
+                CAccuTools.CAccuTools.ClearCharArray(Parser.CAccuParser.m_rAccuAddrRecord.psnum);
                 // Everything from the first hyphen on is moved into psnum and blanked out of
                 // ppnum, so ppnum keeps only the part before it. Pp2 records where the hyphen is,
                 // and that becomes the length of the leading number.
@@ -421,28 +419,28 @@ namespace AddrCode.DataDecom
                 {
                     // Ppflgs ends up reflecting only the last character moved, so "12-3A" is not
                     // treated as numeric but "12-A3" is.
-                    if (Ppflg || Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1] == '-')
+                    if (Ppflg || Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1] == '-')
                     {
-                        if (Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1] != '-')
+                        if (Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1] != '-')
                         {
-                            if (Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1] >= '0' && Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1] <= '9')
+                            if (Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1] >= '0' && Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1] <= '9')
                             {
                                 Ppflgs = true;
-                                Parser.CCaltetoParser.m_rCaltetoAddrRecord.psnum[Pp1++] = Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1];
+                                Parser.CAccuParser.m_rAccuAddrRecord.psnum[Pp1++] = Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1];
                             }
-                            else if (Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1] != 0)
+                            else if (Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1] != 0)
                             {
                                 Ppflgs = false;
-                                Parser.CCaltetoParser.m_rCaltetoAddrRecord.psnum[Pp1++] = Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1];
+                                Parser.CAccuParser.m_rAccuAddrRecord.psnum[Pp1++] = Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1];
                             }
                         }
                         else
                             Pp2 = temp1;
 
-                        Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1] = '\0';
+                        Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1] = '\0';
                         Ppflg = true;
                     }
-                    else if (Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1] >= '0' && Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[temp1] <= '9')
+                    else if (Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1] >= '0' && Parser.CAccuParser.m_rAccuAddrRecord.ppnum[temp1] <= '9')
                         Ppflgn = true;
                     else
                         Ppflgn = false;
@@ -452,17 +450,17 @@ namespace AddrCode.DataDecom
                 // hyphen, Pp2 stays 0 and parsing an empty string throws.
                 if (Ppflgn)
                 {
-                    Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumN = BitConverter.GetBytes(int.Parse(Encoding.ASCII.GetString(Encoding.ASCII.GetBytes(Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum, 0, Pp2), 0, Pp2)));
+                    Parser.CAccuParser.m_rAccuAddrRecord.ppnumN = BitConverter.GetBytes(int.Parse(Encoding.ASCII.GetString(Encoding.ASCII.GetBytes(Parser.CAccuParser.m_rAccuAddrRecord.ppnum, 0, Pp2), 0, Pp2)));
 
-                    CCaltetoTools.CCaltetoTools.ClearCharArray(Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumdesc);
-                    Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumdesc[0] = 'N';
+                    CAccuTools.CAccuTools.ClearCharArray(Parser.CAccuParser.m_rAccuAddrRecord.ppnumdesc);
+                    Parser.CAccuParser.m_rAccuAddrRecord.ppnumdesc[0] = 'N';
                 }
 
                 if (Ppflgs)
                 {
-                    Parser.CCaltetoParser.m_rCaltetoAddrRecord.psnumN = BitConverter.GetBytes(int.Parse(Encoding.ASCII.GetString(Encoding.ASCII.GetBytes(Parser.CCaltetoParser.m_rCaltetoAddrRecord.psnum, 0, Pp1), 0, Pp1)));
-                    CCaltetoTools.CCaltetoTools.ClearCharArray(Parser.CCaltetoParser.m_rCaltetoAddrRecord.psnumdesc);
-                    Parser.CCaltetoParser.m_rCaltetoAddrRecord.psnumdesc[0] = 'N';
+                    Parser.CAccuParser.m_rAccuAddrRecord.psnumN = BitConverter.GetBytes(int.Parse(Encoding.ASCII.GetString(Encoding.ASCII.GetBytes(Parser.CAccuParser.m_rAccuAddrRecord.psnum, 0, Pp1), 0, Pp1)));
+                    CAccuTools.CAccuTools.ClearCharArray(Parser.CAccuParser.m_rAccuAddrRecord.psnumdesc);
+                    Parser.CAccuParser.m_rAccuAddrRecord.psnumdesc[0] = 'N';
                 }
 
                 return true;
@@ -474,7 +472,7 @@ namespace AddrCode.DataDecom
         /// range, then the secondary range, and finally the firm name. Returning false while
         /// PrimaryMatch is -1 stops the caller's walk.
         /// </summary>
-        public static bool AddressMatch(ref DataLayout.DataLayout.CALTETO_ADDR_REC tempStack, DataLayout.DataLayout.CaltetoInputData inDataInfo, byte[] compressData)
+        public static bool AddressMatch(ref DataLayout.DataLayout.ACCU_ADDR_REC tempStack, DataLayout.DataLayout.AccuInputData inDataInfo, byte[] compressData)
         {
             int iCount = 0;
             int compLength = 0;
@@ -484,7 +482,7 @@ namespace AddrCode.DataDecom
             {
                 // When the ZIP Code is unique, every record is accepted and marked as a primary
                 // range match without comparing anything.
-                if (Parser.CCaltetoParser.m_rCaltetoAddrRecord.defUniquezpcode == 1)
+                if (Parser.CAccuParser.m_rAccuAddrRecord.defUniquezpcode == 1)
                 {
                     tempStack.pri_range_match = 1;
                     return true;
@@ -520,7 +518,7 @@ namespace AddrCode.DataDecom
                     // An input number with a single leading zero (such as "05") does not match a
                     // 'P' record. PrimaryMatch is reset to 0 so the walk continues rather than
                     // stopping.
-                    if (tempStack.rec_type[0] == 'P' && Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[0] == '0' && Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[1] != '0')
+                    if (tempStack.rec_type[0] == 'P' && Parser.CAccuParser.m_rAccuAddrRecord.ppnum[0] == '0' && Parser.CAccuParser.m_rAccuAddrRecord.ppnum[1] != '0')
                     {
                         PrimaryDataCompare.PrimaryMatch = 0;
                         return false;
@@ -551,7 +549,7 @@ namespace AddrCode.DataDecom
                     // entry chosen by the 1-based index in byte 5. Index 0 never matches here,
                     // unlike the copy in the loaders.
                     if ((inDataInfo.custSecondaryAddr1 == 0) && (inDataInfo.custSecondaryAddr2 == 0) && CytaLixCommon.BitIsOn(compressData, 4) &&
-                        (Parser.CCaltetoParser.m_rCaltetoAddrRecord.firmname[0] != 0) && (Parser.CCaltetoParser.m_rCaltetoAddrRecord.firmname[0] != 0))
+                        (Parser.CAccuParser.m_rAccuAddrRecord.firmname[0] != 0) && (Parser.CAccuParser.m_rAccuAddrRecord.firmname[0] != 0))
                     {
                         iCount = compressData[5];
                         if (iCount > 0)
@@ -568,7 +566,7 @@ namespace AddrCode.DataDecom
                                     {
                                         // The compare uses the firm entry's stored length, so the
                                         // input name must match that many leading bytes.
-                                        if (CytaLixCommon.CompareBytes(Encoding.ASCII.GetBytes(Parser.CCaltetoParser.m_rCaltetoAddrRecord.firmname, 0, Parser.CCaltetoParser.m_rCaltetoAddrRecord.firmname.Length),
+                                        if (CytaLixCommon.CompareBytes(Encoding.ASCII.GetBytes(Parser.CAccuParser.m_rAccuAddrRecord.firmname, 0, Parser.CAccuParser.m_rAccuAddrRecord.firmname.Length),
                                             0, DataLayout.DataLayout.streetInfo.firmData, (compLength + 1), DataLayout.DataLayout.streetInfo.firmData[compLength]) == 0)
                                         {
                                             tempStack.sec_addr_notmatch_firmMatch = 1;
@@ -594,7 +592,7 @@ namespace AddrCode.DataDecom
         /// ZIP, 'R' record and bit 0 cases. Both success paths return true whatever secondaryData
         /// holds.
         /// </summary>
-        public static bool PrimaryAddressMatch(ref DataLayout.DataLayout.CALTETO_ADDR_REC tempStack, DataLayout.DataLayout.CaltetoInputData inDataInfo, byte[] compressData)
+        public static bool PrimaryAddressMatch(ref DataLayout.DataLayout.ACCU_ADDR_REC tempStack, DataLayout.DataLayout.AccuInputData inDataInfo, byte[] compressData)
         {
             if (DataLayout.DataLayout.AddressInfo.primaryData == 1 || DataLayout.DataLayout.AddressInfo.primaryData == 2)
             {
@@ -618,7 +616,7 @@ namespace AddrCode.DataDecom
                         return true;
                     }
 
-                    if (tempStack.rec_type[0] == 'P' && Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[0] == '0' && Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnum[1] != '0')
+                    if (tempStack.rec_type[0] == 'P' && Parser.CAccuParser.m_rAccuAddrRecord.ppnum[0] == '0' && Parser.CAccuParser.m_rAccuAddrRecord.ppnum[1] != '0')
                     {
                         PrimaryDataCompare.PrimaryMatch = 0;
                         return false;
@@ -638,7 +636,7 @@ namespace AddrCode.DataDecom
         /// AlternateAddressMatch checks only the secondary range and the firm name. tempStack is
         /// passed by value, so any changes the compare makes do not reach the caller.
         /// </summary>
-        public static bool AlternateAddressMatch(DataLayout.DataLayout.CALTETO_ADDR_REC tempStack, DataLayout.DataLayout.CaltetoInputData inDataInfo, byte[] compressData)
+        public static bool AlternateAddressMatch(DataLayout.DataLayout.ACCU_ADDR_REC tempStack, DataLayout.DataLayout.AccuInputData inDataInfo, byte[] compressData)
         {
             int iCount = 0;
             int compLength = 0;
@@ -651,7 +649,7 @@ namespace AddrCode.DataDecom
                     return true;
                 }
                 if ((inDataInfo.custSecondaryAddr1 == 0) && (inDataInfo.custSecondaryAddr2 == 0) && CytaLixCommon.BitIsOn(compressData, 4) &&
-                    (Parser.CCaltetoParser.m_rCaltetoAddrRecord.firmname[0] != 0) && (Parser.CCaltetoParser.m_rCaltetoAddrRecord.firmname[0] != 0))
+                    (Parser.CAccuParser.m_rAccuAddrRecord.firmname[0] != 0) && (Parser.CAccuParser.m_rAccuAddrRecord.firmname[0] != 0))
                 {
                     iCount = compressData[5];
                     if (iCount > 0)
@@ -666,7 +664,7 @@ namespace AddrCode.DataDecom
                             {
                                 if (j == iCount)
                                 {
-                                    if (CytaLixCommon.CompareBytes(Encoding.ASCII.GetBytes(Parser.CCaltetoParser.m_rCaltetoAddrRecord.firmname, 0, Parser.CCaltetoParser.m_rCaltetoAddrRecord.firmname.Length),
+                                    if (CytaLixCommon.CompareBytes(Encoding.ASCII.GetBytes(Parser.CAccuParser.m_rAccuAddrRecord.firmname, 0, Parser.CAccuParser.m_rAccuAddrRecord.firmname.Length),
                                         0, DataLayout.DataLayout.streetInfo.firmData, compLength + 1, DataLayout.DataLayout.streetInfo.firmData[compLength]) == 0)
                                     {
                                         return true;
@@ -691,7 +689,7 @@ namespace AddrCode.DataDecom
         /// handling, no follow-on skipping, no padding skip and no check for an absent add-on. The
         /// add-on is always read from bytes 6-7.
         /// </summary>
-        public static bool LoadAPOData(DataLayout.DataLayout.CaltetoInputData inDataInfo, short ctyStaindex)
+        public static bool LoadAPOData(DataLayout.DataLayout.AccuInputData inDataInfo, short ctyStaindex)
         {
             byte[] bitInfo = new byte[1];
             byte[] fileOffset = new byte[4];
@@ -708,8 +706,8 @@ namespace AddrCode.DataDecom
             byte[] oPZ = new byte[100];
             byte[] xyz = new byte[2];
             bool bFound = false;
-            DataLayout.DataLayout.CALTETO_ADDR_REC member;
-            member = default(DataLayout.DataLayout.CALTETO_ADDR_REC);
+            DataLayout.DataLayout.ACCU_ADDR_REC member;
+            member = default(DataLayout.DataLayout.ACCU_ADDR_REC);
             member.Init();
             member.Clear();
 
@@ -822,7 +820,7 @@ namespace AddrCode.DataDecom
                         // The raw primary text kept by UpdataPrimaryAddr is copied into prim_in
                         // before scoring. ppnumAlen must not exceed the sizes of ppnumA and
                         // prim_in.
-                        Array.Copy(Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumA, 0, member.prim_in, 0, Parser.CCaltetoParser.m_rCaltetoAddrRecord.ppnumAlen);
+                        Array.Copy(Parser.CAccuParser.m_rAccuAddrRecord.ppnumA, 0, member.prim_in, 0, Parser.CAccuParser.m_rAccuAddrRecord.ppnumAlen);
                         Matcher.Matcher.Match(ref AddrMem.AddrMem.recData, ref member, ctyStaindex, inDataInfo);
                     }
                     else if (PrimaryDataCompare.PrimaryMatch == -1)
@@ -854,7 +852,7 @@ namespace AddrCode.DataDecom
             }
             catch (Exception Ex)
             {
-                log.Debug("LoadAPOData() " + Ex.Message + " " + CCaltetoTools.CCaltetoTools.getInputs());
+                log.Debug("LoadAPOData() " + Ex.Message + " " + CAccuTools.CAccuTools.getInputs());
                 log.Debug("LoadAPOData() " + Ex.StackTrace + "\r\n");
             }
             return true;

@@ -19,9 +19,9 @@ namespace AddrCode.DataDecom
         public static int recPos;     //recPosレコード位置 
         public static UInt16 curRec;  //curRec読込バッファのレコード本数
         /// <summary>
-        /// Starts as one zero byte, not null, so it can be read before any key is stored.
+        /// Starts as zero bytes, not null, sized for the 100 bytes CassProcess clears.
         /// </summary>
-        public static Byte[] preSndxID = new Byte[1];
+        public static Byte[] preSndxID = new Byte[100];
         public static Int16 preSndxNdx = 0;
     }
 }

@@ -93,7 +93,7 @@ namespace AddrCode.DataFile
                 // Cuts at the first dot, so "a.b.txt" becomes "a.dbf"; a name starting with a dot
                 // keeps its full name.
                 pos = file.Name.IndexOf('.');
-                AddrCode.AddrMem.AddrMem.m_WorkLocation = file.Directory + @"\";
+                AddrCode.AddrMem.AddrMem.m_WorkLocation = file.Directory + Path.DirectorySeparatorChar.ToString();
                 if (pos > 0)
                     fn = AddrCode.AddrMem.AddrMem.m_WorkLocation + file.Name.Substring(0, pos) + ".dbf";
                 else
@@ -116,12 +116,12 @@ namespace AddrCode.DataFile
                     file = new FileInfo(AddrCode.AddrMem.AddrMem.m_outputFile);
                     // A name with a directory separator after its first character keeps its own
                     // folder; otherwise the output goes next to the input file.
-                    if (AddrCode.AddrMem.AddrMem.m_outputFile.IndexOf('\\') > 0)
-                        AddrCode.AddrMem.AddrMem.m_WorkLocation = file.Directory + @"\";
+                    if (AddrCode.AddrMem.AddrMem.m_outputFile.IndexOf(Path.DirectorySeparatorChar) > 0)
+                        AddrCode.AddrMem.AddrMem.m_WorkLocation = file.Directory + Path.DirectorySeparatorChar.ToString();
                     else
                     {
                         file2 = new FileInfo(filename);
-                        AddrCode.AddrMem.AddrMem.m_WorkLocation = file2.Directory + @"\";
+                        AddrCode.AddrMem.AddrMem.m_WorkLocation = file2.Directory + Path.DirectorySeparatorChar.ToString();
                     }
                     fn = AddrCode.AddrMem.AddrMem.m_WorkLocation + file.Name;
                     if (File.Exists(fn))

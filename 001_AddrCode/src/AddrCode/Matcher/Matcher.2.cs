@@ -7,39 +7,39 @@ namespace AddrCode.Matcher {
     using AddrCode.ElotClass;
     using AddrCode.Matching;
 
-    using CALTETO_ADDR_REC = AddrCode.DataLayout.DataLayout.CALTETO_ADDR_REC;
+    using ACCU_ADDR_REC = AddrCode.DataLayout.DataLayout.ACCU_ADDR_REC;
     using RecordData = AddrCode.DataLayout.DataLayout.RecordData;
-    using CaltetoInputData = AddrCode.DataLayout.DataLayout.CaltetoInputData;
-    using CaltetoMatchingData = AddrCode.DataLayout.DataLayout.CaltetoMatchingData;
-    using CaltetoDPVData = AddrCode.DataLayout.DataLayout.CaltetoDPVData;
+    using AccuInputData = AddrCode.DataLayout.DataLayout.AccuInputData;
+    using AccuMatchingData = AddrCode.DataLayout.DataLayout.AccuMatchingData;
+    using AccuDPVData = AddrCode.DataLayout.DataLayout.AccuDPVData;
     using AddrCode.ACommon;
     using AddrCode.ErrorValues;
 
     internal partial class Matcher
     {
-        public static CALTETO_ADDR_REC GetMatchRecord(RecordData inputData, CaltetoInputData inDataInfo, CaltetoMatchingData matchDataInfo)
+        public static ACCU_ADDR_REC GetMatchRecord(RecordData inputData, AccuInputData inDataInfo, AccuMatchingData matchDataInfo)
         {
             bool recordFound = false;
             bool alternacdresolved = false;
             Int32 i = 0, j = 0;
             Int16 w = 0;
             Int16 mdRecordIndex = 0;
-            CALTETO_ADDR_REC streetRecord;
-            streetRecord = new CALTETO_ADDR_REC();
+            ACCU_ADDR_REC streetRecord;
+            streetRecord = new ACCU_ADDR_REC();
             streetRecord.Init();
             streetRecord.Clear();
-            CALTETO_ADDR_REC tempRecord;
-            tempRecord = new CALTETO_ADDR_REC();
+            ACCU_ADDR_REC tempRecord;
+            tempRecord = new ACCU_ADDR_REC();
             tempRecord.Init();
             tempRecord.Clear();
 
-            CALTETO_ADDR_REC indicatorRecord;
-            indicatorRecord = new CALTETO_ADDR_REC();
+            ACCU_ADDR_REC indicatorRecord;
+            indicatorRecord = new ACCU_ADDR_REC();
             indicatorRecord.Init();
             indicatorRecord.Clear();
             TElotInquiryData qElotData = new TElotInquiryData();
-            CaltetoDPVData dpvDataKey;
-            dpvDataKey = new CaltetoDPVData();
+            AccuDPVData dpvDataKey;
+            dpvDataKey = new AccuDPVData();
 
 
             // Convert.ToInt16 throws OverflowException if the seven stack counts add up to more
@@ -50,11 +50,11 @@ namespace AddrCode.Matcher {
             // Error 41 is set when no candidate of any kind exists. Processing still continues and
             // ends in the unmatched branch.
             if (sumOfRecords == 0)
-                ErrorValues.SetErrorCodes(41, ref CCaltetoParser.m_rCaltetoAddrRecord.Error_Warning_Codes);
+                ErrorValues.SetErrorCodes(41, ref CAccuParser.m_rAccuAddrRecord.Error_Warning_Codes);
 
             // Respn keeps the candidate count from before any filtering. Later checks such as
             // "Respn > 1" therefore see the original count, not the reduced sumOfRecords.
-            CCaltetoParser.m_rCaltetoAddrRecord.Respn = sumOfRecords;
+            CAccuParser.m_rAccuAddrRecord.Respn = sumOfRecords;
             byte md = 0x00;
             byte ignoreSecondary = 0x00;          //if address line is coming from unique Z4 record.
             byte[] lastZipCodeFinance = new byte[6];
@@ -130,7 +130,7 @@ namespace AddrCode.Matcher {
                 {
                     m_RecordStack_2.Street[i].CopyTo(ref streetRecord);
                     if (streetRecord.aliasRecordFound == 1)
-                        CCaltetoParser.m_rCaltetoAddrRecord.DPVConfirmRequired = true;
+                        CAccuParser.m_rAccuAddrRecord.DPVConfirmRequired = true;
                     
                     // A street record whose pre- or post-directional weight is 9 is dropped when
                     // AddrMem.Remove_Rec holds an entry with the same 6-byte finance number and
@@ -170,7 +170,7 @@ namespace AddrCode.Matcher {
                          (streetRecord.nPostDirWeight != indicatorRecord.nPostDirWeight)) ||
                          (streetRecord.nSuffixWeight != indicatorRecord.nSuffixWeight)     ||
                          (streetRecord.nUnitWeigh != indicatorRecord.nUnitWeigh))
-                        CCaltetoParser.m_rCaltetoAddrRecord.mixRecord = true;
+                        CAccuParser.m_rAccuAddrRecord.mixRecord = true;
 
                     // Positions are stored 1-based (i + 1) so that a 0 in resPrimRange can mean
                     // "already handled". This also means the collection only supports indexes up
@@ -248,21 +248,21 @@ namespace AddrCode.Matcher {
                 }
             }
 
-            CCaltetoParser.m_rCaltetoAddrRecord.InputAddressLineTakenFromUniqueZPlus4 = false;
+            CAccuParser.m_rAccuAddrRecord.InputAddressLineTakenFromUniqueZPlus4 = false;
             // When the input address line came from a unique ZIP+4 (sLLMId 3), ignoreSecondary
             // forces DPV confirmation for every firm, highrise, default and general-delivery
             // candidate below.
-            if ((CaltetoCityStateParse.CaltetoCityStateParse.inUnZpCount > 0) && (inputData.sLLMId == 3))
+            if ((AccuCityStateParse.AccuCityStateParse.inUnZpCount > 0) && (inputData.sLLMId == 3))
             {
                 ignoreSecondary = 0x01;
-                CCaltetoParser.m_rCaltetoAddrRecord.InputAddressLineTakenFromUniqueZPlus4 = true;
+                CAccuParser.m_rAccuAddrRecord.InputAddressLineTakenFromUniqueZPlus4 = true;
             }
 
             // Highrise-default pruning only runs outside Puerto Rico and when the street scan
             // above did not mark the set as mixed. Otherwise every candidate is kept for the
             // weighing below.
-            if ((m_RecordStack_2.HightDfltCount > 1) && (CCaltetoParser.PuertoRico != true) &&
-                    (CCaltetoParser.m_rCaltetoAddrRecord.mixRecord == false))
+            if ((m_RecordStack_2.HightDfltCount > 1) && (CAccuParser.PuertoRico != true) &&
+                    (CAccuParser.m_rAccuAddrRecord.mixRecord == false))
             {
                 i = 0;
                 j = 0;
@@ -307,8 +307,8 @@ namespace AddrCode.Matcher {
             // This is the same two-pass perfect-only filter, applied to street records with the
             // 'S' stack tag.
             if ((m_RecordStack_2.StreetCount > 1) &&
-                (CCaltetoParser.PuertoRico != true) &&
-                (CCaltetoParser.m_rCaltetoAddrRecord.mixRecord == false))
+                (CAccuParser.PuertoRico != true) &&
+                (CAccuParser.m_rAccuAddrRecord.mixRecord == false))
             {
                 i = 0;
                 j = 0;
@@ -341,14 +341,14 @@ namespace AddrCode.Matcher {
                 }
             }
 
-            if ((CCaltetoParser.PuertoRico == true) && (m_RecordStack_2.FirmCount > 0))
+            if ((CAccuParser.PuertoRico == true) && (m_RecordStack_2.FirmCount > 0))
             {
                 ReCalcLVDistance('F');
             }
             // The lowest numeric add-on among perfect-weight firms is found first, so that the
             // marking loop that follows can raise that firm's weight. Add-ons starting with 'N' or
             // a space are skipped.
-            if (CCaltetoParser.m_rCaltetoAddrRecord.firmAddressCnt > 1)
+            if (CAccuParser.m_rAccuAddrRecord.firmAddressCnt > 1)
             {
                 i = 0;
                 while (i < m_RecordStack_2.FirmCount)
@@ -382,7 +382,7 @@ namespace AddrCode.Matcher {
                     mdRecordIndex = Getmdinfo(streetRecord, inputData);
                     streetRecord.mdIndex = mdRecordIndex;
 
-                    if (CCaltetoParser.m_rCaltetoAddrRecord.firmAddressCnt > 1)
+                    if (CAccuParser.m_rAccuAddrRecord.firmAddressCnt > 1)
                     {
                         if (streetRecord.addon_low[0] != 0x4E && streetRecord.addon_low[0] != 0x20
                             && lowestFirmAddon != 0)
@@ -401,17 +401,17 @@ namespace AddrCode.Matcher {
                     {
                         if (CompareStreetName(streetRecord.str_name, streetRecord) == true)
                         {                            
-                            alternacdresolved = CaltetoAlternateAddress.AlternateAddress(ref streetRecord, inDataInfo);
+                            alternacdresolved = AccuAlternateAddress.AlternateAddress(ref streetRecord, inDataInfo);
                             if (alternacdresolved == true)
                             {
-                                if ((CCaltetoParser.m_rCaltetoAddrRecord.punit[0] != ' ') && (CCaltetoParser.m_rCaltetoAddrRecord.punit[0] != 0))
+                                if ((CAccuParser.m_rAccuAddrRecord.punit[0] != ' ') && (CAccuParser.m_rAccuAddrRecord.punit[0] != 0))
                                 {
                                     if (streetRecord.nUnitWeigh == Weight1_Perfect)
                                     {
                                         streetRecord.suite_returnCode[0] = 0x20;
                                         streetRecord.suite_returnCode[1] = 0x20;
                                         streetRecord.suite_status[0] = 0x20;
-                                        CCaltetoParser.m_rCaltetoAddrRecord.AlternateRecordFound = 1;
+                                        CAccuParser.m_rAccuAddrRecord.AlternateRecordFound = 1;
                                         return streetRecord;
                                     }
                                 }
@@ -420,7 +420,7 @@ namespace AddrCode.Matcher {
                                     streetRecord.suite_returnCode[0] = 0x20;
                                     streetRecord.suite_returnCode[1] = 0x20;
                                     streetRecord.suite_status[0] = 0x20;
-                                    CCaltetoParser.m_rCaltetoAddrRecord.AlternateRecordFound = 1;
+                                    CAccuParser.m_rAccuAddrRecord.AlternateRecordFound = 1;
                                     return streetRecord;
                                 }
                             }
@@ -431,7 +431,7 @@ namespace AddrCode.Matcher {
                                 // lowest-add-on boost is applied again because the restore undid
                                 // it.
                                 tempRecord.CopyTo(ref streetRecord);
-                                if (CCaltetoParser.m_rCaltetoAddrRecord.firmAddressCnt > 1)
+                                if (CAccuParser.m_rAccuAddrRecord.firmAddressCnt > 1)
                                 {
                                     if (streetRecord.addon_low[0] != 0x4E && streetRecord.addon_low[0] != 0x20 && lowestFirmAddon != 0)
                                     {
@@ -452,9 +452,9 @@ namespace AddrCode.Matcher {
                     // DPV is checked only for unique ZIP+4 input, Puerto Rico, alias records, or
                     // when an alias was found earlier. Every other firm is entered with DPV 'N'
                     // without a lookup.
-                    if ((ignoreSecondary == 1) || (CCaltetoParser.PuertoRico == true) || (streetRecord.aliasRecordFound == 1) || (CCaltetoParser.m_rCaltetoAddrRecord.DPVConfirmRequired == true))
+                    if ((ignoreSecondary == 1) || (CAccuParser.PuertoRico == true) || (streetRecord.aliasRecordFound == 1) || (CAccuParser.m_rAccuAddrRecord.DPVConfirmRequired == true))
                     {
-                        if (CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
+                        if (AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
                         {
                             // Set arguments: record, stack index, type letter ('F' = firm), DPV
                             // result 'Y'/'N', flag, and the md index. The stack index and type
@@ -478,7 +478,7 @@ namespace AddrCode.Matcher {
                 }
             }
 
-            if ((CCaltetoParser.PuertoRico == true) && (m_RecordStack_2.HighriseCount > 0))
+            if ((CAccuParser.PuertoRico == true) && (m_RecordStack_2.HighriseCount > 0))
             {
                 ReCalcLVDistance('H');
             }
@@ -498,13 +498,13 @@ namespace AddrCode.Matcher {
                         (streetRecord.sec_range_match != 3.0))
                     {
                         if ((CompareStreetName(streetRecord.str_name, streetRecord) == true) &&
-                            (CCaltetoParser.m_rCaltetoAddrRecord.AlternateRecordOff == 0) &&
-                            (CCaltetoParser.m_rCaltetoAddrRecord.suite_data_found == 0))
+                            (CAccuParser.m_rAccuAddrRecord.AlternateRecordOff == 0) &&
+                            (CAccuParser.m_rAccuAddrRecord.suite_data_found == 0))
                         {
-                            alternacdresolved = CaltetoAlternateAddress.AlternateAddress(ref streetRecord, inDataInfo);
+                            alternacdresolved = AccuAlternateAddress.AlternateAddress(ref streetRecord, inDataInfo);
                             if (alternacdresolved == true)
                             {
-                                if ((CCaltetoParser.m_rCaltetoAddrRecord.punit[0] != ' ') && (CCaltetoParser.m_rCaltetoAddrRecord.punit[0] != 0))
+                                if ((CAccuParser.m_rAccuAddrRecord.punit[0] != ' ') && (CAccuParser.m_rAccuAddrRecord.punit[0] != 0))
                                 {
                                     // This scans for any highrise with a perfect or better unit
                                     // weight. If j reaches the count, none exists, and the
@@ -525,7 +525,7 @@ namespace AddrCode.Matcher {
                                         streetRecord.suite_returnCode[0] = 0x20;
                                         streetRecord.suite_returnCode[1] = 0x20;
                                         streetRecord.suite_status[0] = 0x20;
-                                        CCaltetoParser.m_rCaltetoAddrRecord.AlternateRecordFound = 1;
+                                        CAccuParser.m_rAccuAddrRecord.AlternateRecordFound = 1;
                                         return streetRecord;
                                     }
                                     // The resolved alternate was not accepted, so the stored
@@ -538,7 +538,7 @@ namespace AddrCode.Matcher {
                                     streetRecord.suite_returnCode[0] = 0x20;
                                     streetRecord.suite_returnCode[1] = 0x20;
                                     streetRecord.suite_status[0] = 0x20;
-                                    CCaltetoParser.m_rCaltetoAddrRecord.AlternateRecordFound = 1;
+                                    CAccuParser.m_rAccuAddrRecord.AlternateRecordFound = 1;
                                     return streetRecord;
                                 }
                             }
@@ -547,16 +547,16 @@ namespace AddrCode.Matcher {
                                 m_RecordStack_2.Highrise[i].CopyTo(ref streetRecord);
                             }
                         }
-                        else if (CCaltetoParser.m_rCaltetoAddrRecord.suite_data_found == 0)
+                        else if (CAccuParser.m_rAccuAddrRecord.suite_data_found == 0)
                         {
                             i++;
                             continue;
                         }
                     }
 
-                    if ((ignoreSecondary == 1) || (CCaltetoParser.PuertoRico == true) || (streetRecord.aliasRecordFound == 1) || (CCaltetoParser.m_rCaltetoAddrRecord.DPVConfirmRequired == true))
+                    if ((ignoreSecondary == 1) || (CAccuParser.PuertoRico == true) || (streetRecord.aliasRecordFound == 1) || (CAccuParser.m_rAccuAddrRecord.DPVConfirmRequired == true))
                     {
-                        if (CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
+                        if (AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
                         {
                             tpWeights[w++].Set(streetRecord, Convert.ToInt16(i), 0x48, 0x59, 0, mdRecordIndex);
                         }
@@ -571,7 +571,7 @@ namespace AddrCode.Matcher {
                 }
             }
 
-          if ((CCaltetoParser.PuertoRico == true) && (m_RecordStack_2.HightDfltCount > 0))
+          if ((CAccuParser.PuertoRico == true) && (m_RecordStack_2.HightDfltCount > 0))
             {
                 ReCalcLVDistance('D');
             }
@@ -599,15 +599,15 @@ namespace AddrCode.Matcher {
                             (altrstrchg == false) && (streetRecord.nComponentMatch == 0)
                             || ((m_RecordStack_2.HightDfltCount == 1) && (streetRecord.nComponentMatch == 0)
                             && (streetRecord.nAddrWeight >= 80) && (streetRecord.nAddrWeight <= Weight1_Perfect)
-                                && (altrstrchg == false) && (CCaltetoParser.m_rCaltetoAddrRecord.AlternateRecordOff == 0) && 
-                                (CCaltetoParser.m_rCaltetoAddrRecord.suite_data_found == 0) && CCaltetoParser.PuertoRico))
+                                && (altrstrchg == false) && (CAccuParser.m_rAccuAddrRecord.AlternateRecordOff == 0) && 
+                                (CAccuParser.m_rAccuAddrRecord.suite_data_found == 0) && CAccuParser.PuertoRico))
                         {
-                            alternacdresolved = CaltetoAlternateAddress.AlternateAddress(ref streetRecord, inDataInfo);
+                            alternacdresolved = AccuAlternateAddress.AlternateAddress(ref streetRecord, inDataInfo);
                             if (alternacdresolved == true)
                             {
-                                if ((CCaltetoParser.m_rCaltetoAddrRecord.punit[0] != ' ') && (CCaltetoParser.m_rCaltetoAddrRecord.punit[0] != 0))
+                                if ((CAccuParser.m_rAccuAddrRecord.punit[0] != ' ') && (CAccuParser.m_rAccuAddrRecord.punit[0] != 0))
                                 {
-                                    if ((streetRecord.nUnitWeigh == Weight1_Perfect) || (CCaltetoParser.m_rCaltetoAddrRecord.punit[0] == '#'))
+                                    if ((streetRecord.nUnitWeigh == Weight1_Perfect) || (CAccuParser.m_rAccuAddrRecord.punit[0] == '#'))
                                     {
                                         streetRecord.suite_returnCode[0] = 0x20;
                                         streetRecord.suite_returnCode[1] = 0x20;
@@ -617,7 +617,7 @@ namespace AddrCode.Matcher {
                                         // indicatorRecord and the loop continues.
                                         if (m_RecordStack_2.HightDfltCount == 1)
                                         {
-                                            CCaltetoParser.m_rCaltetoAddrRecord.AlternateRecordFound = 1;
+                                            CAccuParser.m_rAccuAddrRecord.AlternateRecordFound = 1;
                                             return streetRecord;
                                         }
                                         // An empty addon_high shows that indicatorRecord has not
@@ -644,7 +644,7 @@ namespace AddrCode.Matcher {
                                     }
                                     else
                                     {
-                                        if (CCaltetoParser.PuertoRico)
+                                        if (CAccuParser.PuertoRico)
                                             tempRecord.CopyTo(ref streetRecord);
                                         else    
                                             m_RecordStack_2.HightDflt[i].CopyTo(ref streetRecord);
@@ -658,7 +658,7 @@ namespace AddrCode.Matcher {
                                     streetRecord.suite_status[0] = 0x20;
                                     if (m_RecordStack_2.HightDfltCount == 1)
                                     {
-                                        CCaltetoParser.m_rCaltetoAddrRecord.AlternateRecordFound = 1;
+                                        CAccuParser.m_rAccuAddrRecord.AlternateRecordFound = 1;
                                         return streetRecord;
                                     }
                                     if ((indicatorRecord.addon_high[0] == 0) || (indicatorRecord.addon_high[0] == 0x20))
@@ -714,9 +714,9 @@ namespace AddrCode.Matcher {
                         continue;
                     }
 
-                    if ((ignoreSecondary == 1) || (CCaltetoParser.PuertoRico == true) || (streetRecord.aliasRecordFound == 1)|| (CCaltetoParser.m_rCaltetoAddrRecord.DPVConfirmRequired == true))
+                    if ((ignoreSecondary == 1) || (CAccuParser.PuertoRico == true) || (streetRecord.aliasRecordFound == 1)|| (CAccuParser.m_rAccuAddrRecord.DPVConfirmRequired == true))
                     {
-                        if (CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
+                        if (AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
                         {
                             tpWeights[w++].Set(streetRecord, Convert.ToInt16(i), 0x44, 0x59, 0, mdRecordIndex);
                         }
@@ -733,7 +733,7 @@ namespace AddrCode.Matcher {
                 // alternate cleared altrname.
                 if (altrname == true)
                 {
-                    CCaltetoParser.m_rCaltetoAddrRecord.AlternateRecordFound = 1;
+                    CAccuParser.m_rAccuAddrRecord.AlternateRecordFound = 1;
                     return indicatorRecord;
                 }
             }
@@ -749,7 +749,7 @@ namespace AddrCode.Matcher {
                     {
                         m_RecordStack_2.Street[i].CopyTo(ref streetRecord);
                         CytaLixCommon.DebugInfo(streetRecord);
-                        if (CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
+                        if (AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
                         {
                             // mdRecordIndex is not recomputed on this path. It still holds the
                             // value from the last category processed above.
@@ -763,7 +763,7 @@ namespace AddrCode.Matcher {
                 else
                 {
 
-                    if (CCaltetoParser.PuertoRico == true)
+                    if (CAccuParser.PuertoRico == true)
                     {
                         ReCalcLVDistance('S');
                     }
@@ -782,7 +782,7 @@ namespace AddrCode.Matcher {
 
                         // When the address is an alias, street-type records skip alternate
                         // resolution and are weighed as they are.
-                        if (CCaltetoParser.m_rCaltetoAddrRecord.aliasAddr == true)
+                        if (CAccuParser.m_rAccuAddrRecord.aliasAddr == true)
                         {
                             if (streetRecord.rec_type[0] == 0x53)
                             {
@@ -795,18 +795,18 @@ namespace AddrCode.Matcher {
                         {
                             if (CompareStreetName(streetRecord.str_name, streetRecord))
                             {
-                                alternacdresolved = CaltetoAlternateAddress.AlternateAddress(ref streetRecord, inDataInfo);
+                                alternacdresolved = AccuAlternateAddress.AlternateAddress(ref streetRecord, inDataInfo);
 
                                 if (alternacdresolved == true)
                                 {
-                                    if ((CCaltetoParser.m_rCaltetoAddrRecord.punit[0] != ' ') && (CCaltetoParser.m_rCaltetoAddrRecord.punit[0] != 0))
+                                    if ((CAccuParser.m_rAccuAddrRecord.punit[0] != ' ') && (CAccuParser.m_rAccuAddrRecord.punit[0] != 0))
                                     {
                                         if (streetRecord.nUnitWeigh == Weight1_Perfect)
                                         {
                                             streetRecord.suite_returnCode[0] = 0x20;
                                             streetRecord.suite_returnCode[1] = 0x20;
                                             streetRecord.suite_status[0] = 0x20;
-                                            CCaltetoParser.m_rCaltetoAddrRecord.AlternateRecordFound = 1;
+                                            CAccuParser.m_rAccuAddrRecord.AlternateRecordFound = 1;
                                             return streetRecord;
                                         }
                                         m_RecordStack_2.Street[i].CopyTo(ref streetRecord);
@@ -816,7 +816,7 @@ namespace AddrCode.Matcher {
                                         streetRecord.suite_returnCode[0] = 0x20;
                                         streetRecord.suite_returnCode[1] = 0x20;
                                         streetRecord.suite_status[0] = 0x20;
-                                        CCaltetoParser.m_rCaltetoAddrRecord.AlternateRecordFound = 1;
+                                        CAccuParser.m_rAccuAddrRecord.AlternateRecordFound = 1;
                                         return streetRecord;
                                     }
                                 }
@@ -849,9 +849,9 @@ namespace AddrCode.Matcher {
                         if (i == 0)
                             System.Array.Copy(streetRecord.zip_code, 0, lastZipCodeFinance, 0, 5);
                         else 
-                        if ((CaltetoCityStateParse.CaltetoCityStateParse.inZipCode[0] != 0) && (CaltetoCityStateParse.CaltetoCityStateParse.inZipCode[0] != 0x20) &&
+                        if ((AccuCityStateParse.AccuCityStateParse.inZipCode[0] != 0) && (AccuCityStateParse.AccuCityStateParse.inZipCode[0] != 0x20) &&
                                 CytaLixCommon.CompareBytes(lastZipCodeFinance, 0, streetRecord.zip_code, 0, 5) != 0)
-                            CCaltetoParser.m_rCaltetoAddrRecord.multiFinance = 1;
+                            CAccuParser.m_rAccuAddrRecord.multiFinance = 1;
 
                         CytaLixCommon.DebugInfo(streetRecord);
 
@@ -864,9 +864,9 @@ namespace AddrCode.Matcher {
 
                         // Operator precedence: RouteCount > 0 alone is enough to force a DPV
                         // check, whatever the other conditions are.
-                        if (((ignoreSecondary == 1) || (CCaltetoParser.PuertoRico == true) ||(streetRecord.aliasRecordFound == 1) || (CCaltetoParser.m_rCaltetoAddrRecord.DPVConfirmRequired == true)) && (streetNameVarCnt>1) || m_RecordStack_2.RouteCount>0)
+                        if (((ignoreSecondary == 1) || (CAccuParser.PuertoRico == true) ||(streetRecord.aliasRecordFound == 1) || (CAccuParser.m_rAccuAddrRecord.DPVConfirmRequired == true)) && (streetNameVarCnt>1) || m_RecordStack_2.RouteCount>0)
                         {
-                            if (CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
+                            if (AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
                             {
                                 // A DPV-confirmed street that matched only after dropping its
                                 // predirectional or suffix is still entered as 'N'.
@@ -878,8 +878,8 @@ namespace AddrCode.Matcher {
                                 {
                                     tpWeights[w++].Set(streetRecord, Convert.ToInt16(i), 0x53, 0x59, 0, mdRecordIndex);
                                 }
-                                if (CaltetoCityStateParse.CaltetoCityStateParse.inPRUrbanValid == 1 ||
-                                    CaltetoCityStateParse.CaltetoCityStateParse.inUrbanValid == 1)
+                                if (AccuCityStateParse.AccuCityStateParse.inPRUrbanValid == 1 ||
+                                    AccuCityStateParse.AccuCityStateParse.inUrbanValid == 1)
                                 {
                                     if (streetRecord.nUrbWeight == -6)
                                     {
@@ -921,8 +921,8 @@ namespace AddrCode.Matcher {
                             else
                             {
                                 tpWeights[w++].Set(streetRecord, Convert.ToInt16(i), 0x53, 0x4e, 0, mdRecordIndex);
-                                if (CaltetoCityStateParse.CaltetoCityStateParse.inPRUrbanValid == 1 ||
-                                    CaltetoCityStateParse.CaltetoCityStateParse.inUrbanValid == 1)
+                                if (AccuCityStateParse.AccuCityStateParse.inPRUrbanValid == 1 ||
+                                    AccuCityStateParse.AccuCityStateParse.inUrbanValid == 1)
                                 {
                                     if (streetRecord.nUrbWeight == -6)
                                     {
@@ -1047,14 +1047,14 @@ namespace AddrCode.Matcher {
                     if ((streetRecord.base_alt_code[0] == 0x41) && (streetRecord.addon_low[0] != 0x20))
                         if (CompareStreetName(streetRecord.str_name, streetRecord) == true)
                         {
-                            alternacdresolved = CaltetoAlternateAddress.AlternateAddress(ref streetRecord, inDataInfo);
+                            alternacdresolved = AccuAlternateAddress.AlternateAddress(ref streetRecord, inDataInfo);
 
                             if (alternacdresolved == true)
                             {
                                 streetRecord.suite_returnCode[0] = 0x20;
                                 streetRecord.suite_returnCode[1] = 0x20;
                                 streetRecord.suite_status[0] = 0x20;
-                                CCaltetoParser.m_rCaltetoAddrRecord.AlternateRecordFound = 1;
+                                CAccuParser.m_rAccuAddrRecord.AlternateRecordFound = 1;
                                 return streetRecord;
                             }
                             else
@@ -1065,7 +1065,7 @@ namespace AddrCode.Matcher {
                             i++;
                             continue;
                         }
-                    if (CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
+                    if (AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
                     {
                         tpWeights[w++].Set(streetRecord, Convert.ToInt16(i), 0x52, 0x59, 0, mdRecordIndex);
                     }
@@ -1132,7 +1132,7 @@ namespace AddrCode.Matcher {
                         // Without an input ZIP, resPrimRange4 collects distinct 5-byte PO-box ZIPs
                         // (up to 50 slots). The first one is always added. Later ones are added
                         // only when new and when the box has a non-zero primary low.
-                        if ((CaltetoCityStateParse.CaltetoCityStateParse.inZipCode[0] == 0x20) || (CaltetoCityStateParse.CaltetoCityStateParse.inZipCode[0] == 0x00))
+                        if ((AccuCityStateParse.AccuCityStateParse.inZipCode[0] == 0x20) || (AccuCityStateParse.AccuCityStateParse.inZipCode[0] == 0x00))
                         {
                             if (resPrimNonZ4Cnt == 0)
                             {
@@ -1223,7 +1223,7 @@ namespace AddrCode.Matcher {
                         // always holds inside this block.
                         if (((3 == AddrMem.recData.sLLMId) || (m_RecordStack_2.POBoxCount > 0)))
                         {
-                            if (CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
+                            if (AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
                             {
                                 // Even when DPV confirms an all-'0' box, it is entered as 'N'.
                                 if (((streetRecord.prim_low[0] == 0x30) && (streetRecord.prim_low[1] == 0x30) &&
@@ -1275,7 +1275,7 @@ namespace AddrCode.Matcher {
                     // General-delivery records are only DPV-checked for unique ZIP+4 input.
                     if (ignoreSecondary == 1)
                     {
-                        if (CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
+                        if (AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
                         {
                             tpWeights[w++].Set(streetRecord, Convert.ToInt16(i), 0x47, 0x59, 0, mdRecordIndex);
                         }
@@ -1289,9 +1289,9 @@ namespace AddrCode.Matcher {
             // MatchingRule chooses the winner and returns, through i and md, its stack index and
             // type letter. Everything below reloads the record from the matching stack by these
             // two values.
-            if (Matching.CaltetoMatchingRule.CaltetoMatchingRule.MatchingRule(tpWeights, sumOfRecords, ref i, ref md, inDataInfo, matchDataInfo) == true)
+            if (Matching.AccuMatchingRule.AccuMatchingRule.MatchingRule(tpWeights, sumOfRecords, ref i, ref md, inDataInfo, matchDataInfo) == true)
             {
-                if (CCaltetoParser.m_rCaltetoAddrRecord.multipleResponse)
+                if (CAccuParser.m_rAccuAddrRecord.multipleResponse)
                 {
                     bool buildResp;
                     i = 0;
@@ -1341,12 +1341,12 @@ namespace AddrCode.Matcher {
                                 streetRecord.mdIndex = tpWeights[i].mdIndex;
                             }
                             
-                            if (CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1) == true)
+                            if (AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1) == true)
                             {
                                 // For unique ZIP+4 input, the first confirmed record that is not
                                 // itself a unique-ZIP record is taken directly, and the pair
                                 // resolution that follows is skipped.
-                                if (CCaltetoParser.m_rCaltetoAddrRecord.InputAddressLineTakenFromUniqueZPlus4 && (streetRecord.unique_Zipcode[0] != 0x55))
+                                if (CAccuParser.m_rAccuAddrRecord.InputAddressLineTakenFromUniqueZPlus4 && (streetRecord.unique_Zipcode[0] != 0x55))
                                 {
                                     md = Convert.ToByte(tpWeights[i].type);
                                     i = Convert.ToByte(tpWeights[i].index);
@@ -1400,7 +1400,7 @@ namespace AddrCode.Matcher {
                                     // previous add-on. A result of 1 drops the second pair. A
                                     // result of 2 moves the second pair into the first slot. w is
                                     // forced to 1.
-                                    if (CCaltetoParser.m_rCaltetoAddrRecord.lowerPlus4 == 1 && (sumOfRecords == 2) && (i == 1) && !CCaltetoParser.PuertoRico)
+                                    if (CAccuParser.m_rAccuAddrRecord.lowerPlus4 == 1 && (sumOfRecords == 2) && (i == 1) && !CAccuParser.PuertoRico)
                                     {
                                         if (CytaLixCommon.CompareBytesFORLCD(streetRecord.addon_low, 0, check2PaddingChar, 0, 4) == 1)
                                         {
@@ -1447,7 +1447,7 @@ namespace AddrCode.Matcher {
                                 {
                                     i = resPrimRange[j * 2];
                                     md = resPrimRange[j * 2 + 1];
-                                    CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 31;
+                                    CAccuParser.m_rAccuAddrRecord.Retcc = 31;
                                     break;
                                 }
                                 j++;
@@ -1462,7 +1462,7 @@ namespace AddrCode.Matcher {
                                 {
                                     i = resPrimRange[j * 2];
                                     md = resPrimRange[j * 2 + 1];
-                                    CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 32;
+                                    CAccuParser.m_rAccuAddrRecord.Retcc = 32;
                                     break;
                                 }
                                 j++;
@@ -1477,7 +1477,7 @@ namespace AddrCode.Matcher {
                                 {
                                     i = resPrimRange[j * 2];
                                     md = resPrimRange[j * 2 + 1];
-                                    CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 31;
+                                    CAccuParser.m_rAccuAddrRecord.Retcc = 31;
                                     break;
                                 }
                                 j++;
@@ -1487,12 +1487,12 @@ namespace AddrCode.Matcher {
                         {
                             i = resPrimRange[0];
                             md = resPrimRange[1];
-                            CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 31;
+                            CAccuParser.m_rAccuAddrRecord.Retcc = 31;
                         }
                         else
                         {
                             md = 0x00;
-                            CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 22;
+                            CAccuParser.m_rAccuAddrRecord.Retcc = 22;
                         }
                     }
                 }
@@ -1501,10 +1501,10 @@ namespace AddrCode.Matcher {
                 // first is DPV-confirmed, it wins and is reloaded after the second has been
                 // checked. If only the second is confirmed, it stays loaded. If neither is, the
                 // result is Retcc 22, recordFound false, and the record is reformatted.
-                if (CCaltetoParser.m_rCaltetoAddrRecord.multiAddrNeedsToVerify == true)
+                if (CAccuParser.m_rAccuAddrRecord.multiAddrNeedsToVerify == true)
                 {
-                    i = CCaltetoParser.m_rCaltetoAddrRecord.addr1trash[0];
-                    md = (byte)CCaltetoParser.m_rCaltetoAddrRecord.addr1trash[1];
+                    i = CAccuParser.m_rAccuAddrRecord.addr1trash[0];
+                    md = (byte)CAccuParser.m_rAccuAddrRecord.addr1trash[1];
                     if (md == 0x46)
                     {
                         m_RecordStack_2.Firm[i].CopyTo(ref streetRecord);
@@ -1541,13 +1541,13 @@ namespace AddrCode.Matcher {
                     }
                     else if (md == 0x47)
                         m_RecordStack_2.GenDel[i].CopyTo(ref streetRecord);
-                    if (CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1) == true)
+                    if (AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1) == true)
                         recordFound = true;
                     else
                         recordFound = false;
 
-                    i = CCaltetoParser.m_rCaltetoAddrRecord.addr1trash[2];
-                    md = (byte)CCaltetoParser.m_rCaltetoAddrRecord.addr1trash[3];
+                    i = CAccuParser.m_rAccuAddrRecord.addr1trash[2];
+                    md = (byte)CAccuParser.m_rAccuAddrRecord.addr1trash[3];
 
                     if (md == 0x46)
                     {
@@ -1583,14 +1583,14 @@ namespace AddrCode.Matcher {
                     }
                     else if (md == 0x47)
                         m_RecordStack_2.GenDel[i].CopyTo(ref streetRecord);
-                    if (CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1) == true && recordFound == false)
+                    if (AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1) == true && recordFound == false)
                     {
                         recordFound = true;
                     }
                     else if (recordFound == true)
                     {
-                        i = CCaltetoParser.m_rCaltetoAddrRecord.addr1trash[0];
-                        md = (byte)CCaltetoParser.m_rCaltetoAddrRecord.addr1trash[1];
+                        i = CAccuParser.m_rAccuAddrRecord.addr1trash[0];
+                        md = (byte)CAccuParser.m_rAccuAddrRecord.addr1trash[1];
                         if (md == 0x46)
                         {
                             m_RecordStack_2.Firm[i].CopyTo(ref streetRecord);
@@ -1613,7 +1613,7 @@ namespace AddrCode.Matcher {
                             if (((streetRecord.sec_low[0] == ' ') || (streetRecord.sec_low[0] == 0)) &&
                             ((streetRecord.unit[0] == ' ') || (streetRecord.unit[0] == 0)))
                             {
-                                CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 32;
+                                CAccuParser.m_rAccuAddrRecord.Retcc = 32;
                             }
                         }
                         else if (md == 0x53)
@@ -1624,7 +1624,7 @@ namespace AddrCode.Matcher {
                         {
                             m_RecordStack_2.Route[i].CopyTo(ref streetRecord);
                             if (streetRecord.prim_low[0] == ' ' || streetRecord.prim_low[0] == 0)
-                                CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 32;
+                                CAccuParser.m_rAccuAddrRecord.Retcc = 32;
                         }
                         else if (md == 0x50)
                         {
@@ -1640,10 +1640,10 @@ namespace AddrCode.Matcher {
                         while (i < 10)
                         {
                             if (((char)streetRecord.prim_in[i] != ' '))
-                                CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[i] = streetRecord.prim_in[i];
+                                CAccuParser.m_rAccuAddrRecord.ppnumA[i] = streetRecord.prim_in[i];
                             else
                             {
-                                CCaltetoParser.m_rCaltetoAddrRecord.ppnumAlen = Convert.ToByte(i);
+                                CAccuParser.m_rAccuAddrRecord.ppnumAlen = Convert.ToByte(i);
                                 break;
                             }
                             i++;
@@ -1652,10 +1652,10 @@ namespace AddrCode.Matcher {
                         while (i < 8)
                         {
                             if (((char)streetRecord.sec_in[i] != ' '))
-                                CCaltetoParser.m_rCaltetoAddrRecord.psnumA[i] = streetRecord.sec_in[i];
+                                CAccuParser.m_rAccuAddrRecord.psnumA[i] = streetRecord.sec_in[i];
                             else
                             {
-                                CCaltetoParser.m_rCaltetoAddrRecord.psnumAlen = Convert.ToByte(i);
+                                CAccuParser.m_rAccuAddrRecord.psnumAlen = Convert.ToByte(i);
                                 break;
                             }
                             i++;
@@ -1663,21 +1663,21 @@ namespace AddrCode.Matcher {
                     }
                     else
                     {
-                        CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 22;
+                        CAccuParser.m_rAccuAddrRecord.Retcc = 22;
                         recordFound = false;
                         CassProcess.CassProcess.ReFormatRecord();
                     }
                     // The two-candidate state is cleared so it cannot carry over into the next
                     // address.
-                    CCaltetoParser.m_rCaltetoAddrRecord.multiAddrNeedsToVerify = false;
-                    Array.Clear(CCaltetoParser.m_rCaltetoAddrRecord.addr1trash, 0, 10);
+                    CAccuParser.m_rAccuAddrRecord.multiAddrNeedsToVerify = false;
+                    Array.Clear(CAccuParser.m_rAccuAddrRecord.addr1trash, 0, 10);
                 }
                 else
                 {
                     // alternatedisplay means the winner came straight from MatchingRule and not
                     // from the multiple-response list. It chooses the ambiguity checks in the
                     // unmatched branch further down.
-                    if (!CCaltetoParser.m_rCaltetoAddrRecord.multipleResponse)
+                    if (!CAccuParser.m_rAccuAddrRecord.multipleResponse)
                         alternatedisplay = true;
                     if (md == 0x46)
                     {
@@ -1708,9 +1708,9 @@ namespace AddrCode.Matcher {
                                 (streetRecord.prim_low[4] == 0x30) && (streetRecord.prim_low[5] == 0x30) &&
                                 (streetRecord.prim_low[6] == 0x30) && (streetRecord.prim_low[7] == 0x30) &&
                                 (streetRecord.prim_low[8] == 0x30) && (streetRecord.prim_low[9] == 0x30)))
-                                CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 0;
+                                CAccuParser.m_rAccuAddrRecord.Retcc = 0;
                             else
-                                CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 32;
+                                CAccuParser.m_rAccuAddrRecord.Retcc = 32;
                         }
                     }
                     else if (md == 0x53)
@@ -1721,7 +1721,7 @@ namespace AddrCode.Matcher {
                     {
                         m_RecordStack_2.Route[i].CopyTo(ref streetRecord);
                         if (streetRecord.prim_low[0] == ' ' || streetRecord.prim_low[0] == 0)
-                            CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 32;
+                            CAccuParser.m_rAccuAddrRecord.Retcc = 32;
                     }
                     else if (md == 0x50)
                     {
@@ -1735,10 +1735,10 @@ namespace AddrCode.Matcher {
 
                     if (recordFound == true)
                         streetRecord.mdIndex = tpWeights[i].mdIndex;
-                    if (md != 0x00 && CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1) == true)
+                    if (md != 0x00 && AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1) == true)
                     {
                         recordFound = true;
-                        if (CCaltetoParser.PuertoRico && md == 0x53)
+                        if (CAccuParser.PuertoRico && md == 0x53)
                         {
                             if (streetRecord.aliasRecordFound == 0)
                             {
@@ -1757,11 +1757,11 @@ namespace AddrCode.Matcher {
                     }
                     else
                     {
-                        if (CCaltetoParser.m_rCaltetoAddrRecord.reformat == true)
+                        if (CAccuParser.m_rAccuAddrRecord.reformat == true)
                         {
                             // With list settings 3 and 1 the reformat is skipped. The assignment
                             // to i there only fills the branch.
-                            if (CCaltetoParser.m_rCaltetoAddrRecord.mList1 == 0x03 && CCaltetoParser.m_rCaltetoAddrRecord.mList2 == 0x01)
+                            if (CAccuParser.m_rAccuAddrRecord.mList1 == 0x03 && CAccuParser.m_rAccuAddrRecord.mList2 == 0x01)
                                 i = 0;
                             else
                                 CassProcess.CassProcess.ReFormatRecord();
@@ -1770,10 +1770,10 @@ namespace AddrCode.Matcher {
                             while (i < 10)
                             {
                                 if ((char)streetRecord.prim_in[i] != ' ')
-                                    CCaltetoParser.m_rCaltetoAddrRecord.ppnumA[i] = streetRecord.prim_in[i];
+                                    CAccuParser.m_rAccuAddrRecord.ppnumA[i] = streetRecord.prim_in[i];
                                 else
                                 {
-                                    CCaltetoParser.m_rCaltetoAddrRecord.ppnumAlen = Convert.ToByte(i);
+                                    CAccuParser.m_rAccuAddrRecord.ppnumAlen = Convert.ToByte(i);
                                     break;
                                 }
                                 i++;
@@ -1782,10 +1782,10 @@ namespace AddrCode.Matcher {
                             while (i < 8)
                             {
                                 if ((char)streetRecord.sec_in[i] != ' ')
-                                    CCaltetoParser.m_rCaltetoAddrRecord.psnumA[i] = streetRecord.sec_in[i];
+                                    CAccuParser.m_rAccuAddrRecord.psnumA[i] = streetRecord.sec_in[i];
                                 else
                                 {
-                                    CCaltetoParser.m_rCaltetoAddrRecord.psnumAlen = Convert.ToByte(i);
+                                    CAccuParser.m_rAccuAddrRecord.psnumAlen = Convert.ToByte(i);
                                     break;
                                 }
                                 i++;
@@ -1800,12 +1800,12 @@ namespace AddrCode.Matcher {
                 // When MatchingRule finds no winner, the two-candidate state is cleared and a
                 // pending reformat is done once, then its flag is reset.
                 recordFound = false;
-                CCaltetoParser.m_rCaltetoAddrRecord.multiAddrNeedsToVerify = false;
-                Array.Clear(CCaltetoParser.m_rCaltetoAddrRecord.addr1trash, 0, 10);
-                if (CCaltetoParser.m_rCaltetoAddrRecord.reformat == true)
+                CAccuParser.m_rAccuAddrRecord.multiAddrNeedsToVerify = false;
+                Array.Clear(CAccuParser.m_rAccuAddrRecord.addr1trash, 0, 10);
+                if (CAccuParser.m_rAccuAddrRecord.reformat == true)
                 {
                     CassProcess.CassProcess.ReFormatRecord();
-                    CCaltetoParser.m_rCaltetoAddrRecord.reformat = false;
+                    CAccuParser.m_rAccuAddrRecord.reformat = false;
                 }
             }
             if (recordFound == true)
@@ -1846,8 +1846,8 @@ namespace AddrCode.Matcher {
 
                 // Retcc 32, set by a default or route check above, takes precedence over the plain
                 // match code 31.
-                if (CCaltetoParser.m_rCaltetoAddrRecord.Retcc != 32)
-                    CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 31;
+                if (CAccuParser.m_rAccuAddrRecord.Retcc != 32)
+                    CAccuParser.m_rAccuAddrRecord.Retcc = 31;
 
                 // A street result while highrise records exist (and no defaults) is marked as a
                 // street default (Retcc 32), unless some highrise matched the secondary range
@@ -1864,11 +1864,11 @@ namespace AddrCode.Matcher {
                             if (tempRecord.sec_range_match != 1.0)
                             {
                                 if (streetRecord.rec_type[0] == 0x53)
-                                    CCaltetoParser.m_rCaltetoAddrRecord.streetDefault = 1;
+                                    CAccuParser.m_rAccuAddrRecord.streetDefault = 1;
                             }
                             else
                             {
-                                CCaltetoParser.m_rCaltetoAddrRecord.streetDefault = 0;
+                                CAccuParser.m_rAccuAddrRecord.streetDefault = 0;
                                 break;
                             }
                         }
@@ -1879,16 +1879,16 @@ namespace AddrCode.Matcher {
                         {
                             m_RecordStack_2.Firm[i].CopyTo(ref tempRecord);
                             if (tempRecord.pri_range_match == 1 && ((tempRecord.sec_low[0] != ' ') && (tempRecord.sec_low[0] != 0)))
-                                CCaltetoParser.m_rCaltetoAddrRecord.streetDefault = 1;
+                                CAccuParser.m_rAccuAddrRecord.streetDefault = 1;
                             else
                             {
-                                CCaltetoParser.m_rCaltetoAddrRecord.streetDefault = 0;
+                                CAccuParser.m_rAccuAddrRecord.streetDefault = 0;
                                 break;
                             }
                         }
                     }
-                    if(CCaltetoParser.m_rCaltetoAddrRecord.streetDefault == 1)
-                        CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 32;
+                    if(CAccuParser.m_rAccuAddrRecord.streetDefault == 1)
+                        CAccuParser.m_rAccuAddrRecord.Retcc = 32;
                 }
 
                 elot.QueryElot(qElotData);
@@ -1915,7 +1915,7 @@ namespace AddrCode.Matcher {
                                        (streetRecord.prim_low[7] == '0') &&
                                        (streetRecord.prim_low[8] == '0') &&
                                        (streetRecord.prim_low[9] == '0')))
-                    CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 32;
+                    CAccuParser.m_rAccuAddrRecord.Retcc = 32;
             }
             
             // Unmatched path. The add-on is always blanked. The early returns that follow each
@@ -1933,16 +1933,16 @@ namespace AddrCode.Matcher {
                 if (streetRecord.USPSAbrStreetName == 1)
                 {
                     Encoding.ASCII.GetBytes(CytaLixCommon.Accuspaces, 0, streetRecord.str_name.Length, streetRecord.str_name, 0);
-                    System.Array.Copy(CCaltetoParser.m_rCaltetoAddrRecord.ppnam_parse, 0, streetRecord.str_name, 0, CCaltetoParser.m_rCaltetoAddrRecord.ppnam_parse_len);
-                    System.Array.Copy(CCaltetoParser.m_rCaltetoAddrRecord.psuf1_parse, 0, streetRecord.suffix, 0, 4);
+                    System.Array.Copy(CAccuParser.m_rAccuAddrRecord.ppnam_parse, 0, streetRecord.str_name, 0, CAccuParser.m_rAccuAddrRecord.ppnam_parse_len);
+                    System.Array.Copy(CAccuParser.m_rAccuAddrRecord.psuf1_parse, 0, streetRecord.suffix, 0, 4);
                     Array.Clear(streetRecord.carr_rt, 0, 4);
                 }
                 // Retcc 22 (multiple) from above is kept. Any other code on the alternatedisplay
                 // path, and a code still at 0, becomes 21.
-                if (alternatedisplay && CCaltetoParser.m_rCaltetoAddrRecord.Retcc != 22)
-                    CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 21;
-                else if (CCaltetoParser.m_rCaltetoAddrRecord.Retcc == 0)
-                    CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 21;
+                if (alternatedisplay && CAccuParser.m_rAccuAddrRecord.Retcc != 22)
+                    CAccuParser.m_rAccuAddrRecord.Retcc = 21;
+                else if (CAccuParser.m_rAccuAddrRecord.Retcc == 0)
+                    CAccuParser.m_rAccuAddrRecord.Retcc = 21;
                 // DPVM3 is set for a primary that matched only after its alpha character was
                 // dropped (range match 2 or 3) with no secondary range match.
                 if (((streetRecord.pri_range_match == 2) || (streetRecord.pri_range_match == 3)) && (streetRecord.primAlphaCharDrop == 1)
@@ -1973,7 +1973,7 @@ namespace AddrCode.Matcher {
                             streetRecord.suite_returnCode[0] = 0x20;
                             streetRecord.suite_returnCode[1] = 0x20;
                             streetRecord.suite_status[0] = 0x20;
-                            CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 0;
+                            CAccuParser.m_rAccuAddrRecord.Retcc = 0;
                         }
                     }
                 }
@@ -1994,7 +1994,7 @@ namespace AddrCode.Matcher {
                     streetRecord.addon_low[3] = 0x20;
                     return streetRecord;
                 }
-                if (CCaltetoParser.m_rCaltetoAddrRecord.streetNameFoundInAliasTable == 1)
+                if (CAccuParser.m_rAccuAddrRecord.streetNameFoundInAliasTable == 1)
                 {
                     Array.Clear(streetRecord.carr_rt, 0, 4);
                     streetRecord.ClearDPV();
@@ -2026,8 +2026,8 @@ namespace AddrCode.Matcher {
                 // Puerto Rico results need an address weight of at least 75 when they are the only
                 // candidate. They need a perfect weight when the primary number was changed.
                 if ((sumOfRecords == 1 &&
-                    CCaltetoParser.PuertoRico == true &&
-                    streetRecord.nAddrWeight < 75) || (CCaltetoParser.PuertoRico == true && streetRecord.nAddrWeight < Weight1_Perfect && streetRecord.primaryNumberChanged == 1))
+                    CAccuParser.PuertoRico == true &&
+                    streetRecord.nAddrWeight < 75) || (CAccuParser.PuertoRico == true && streetRecord.nAddrWeight < Weight1_Perfect && streetRecord.primaryNumberChanged == 1))
                 {
                     Array.Clear(streetRecord.carr_rt, 0, 4);
                     streetRecord.ClearDPV();
@@ -2043,8 +2043,8 @@ namespace AddrCode.Matcher {
                     // Without an input ZIP and with several ZIPs for the address, the result is
                     // blanked when another slot has the same address weight but fewer component
                     // matches, or when the weights are weak.
-                    if (CaltetoCityStateParse.CaltetoCityStateParse.addressZipCodeCount > 1 &&
-                        (CaltetoCityStateParse.CaltetoCityStateParse.inZipCode[0] == 0x20 || CaltetoCityStateParse.CaltetoCityStateParse.inZipCode[0] == 0x00))
+                    if (AccuCityStateParse.AccuCityStateParse.addressZipCodeCount > 1 &&
+                        (AccuCityStateParse.AccuCityStateParse.inZipCode[0] == 0x20 || AccuCityStateParse.AccuCityStateParse.inZipCode[0] == 0x00))
                     {
                         for (i = 0; i < sumOfRecords; i++)
                         {
@@ -2052,7 +2052,7 @@ namespace AddrCode.Matcher {
                                 break;
                         }
                         if (i < sumOfRecords || ((streetRecord.nAddrWeight < 90 || streetRecord.nLastLineWeight < 85) && streetRecord.nComponentMatch != 0) ||
-                            CCaltetoParser.m_rCaltetoAddrRecord.multiComponent == 1)
+                            CAccuParser.m_rAccuAddrRecord.multiComponent == 1)
                         {
                             Array.Clear(streetRecord.carr_rt, 0, 4);
                             streetRecord.ClearDPV();
@@ -2066,9 +2066,9 @@ namespace AddrCode.Matcher {
                         {
                             // A secondary number given without a unit designator is accepted only
                             // when the parsed street name equals the record's 28-byte name.
-                            if (CCaltetoParser.m_rCaltetoAddrRecord.secondaryNumberWithoutUnitID == 1)
+                            if (CAccuParser.m_rAccuAddrRecord.secondaryNumberWithoutUnitID == 1)
                             {
-                                if (CytaLixCommon.CompareBytes(CCaltetoParser.m_rCaltetoAddrRecord.ppnam_parse, 0, streetRecord.str_name, 0, 28) != 0)
+                                if (CytaLixCommon.CompareBytes(CAccuParser.m_rAccuAddrRecord.ppnam_parse, 0, streetRecord.str_name, 0, 28) != 0)
                                 {
                                     Array.Clear(streetRecord.carr_rt, 0, 4);
                                     streetRecord.ClearDPV();
@@ -2086,8 +2086,8 @@ namespace AddrCode.Matcher {
                     }
                     // When several candidates existed and the winner's directional or suffix
                     // weight is not perfect, the result is treated as ambiguous.
-                    if (CCaltetoParser.m_rCaltetoAddrRecord.multiComponent == 1 ||
-                       (CCaltetoParser.m_rCaltetoAddrRecord.Respn > 1 && (streetRecord.nPreDirWeight != Weight1_Perfect ||
+                    if (CAccuParser.m_rAccuAddrRecord.multiComponent == 1 ||
+                       (CAccuParser.m_rAccuAddrRecord.Respn > 1 && (streetRecord.nPreDirWeight != Weight1_Perfect ||
                     streetRecord.nSuffixWeight != Weight1_Perfect ||
                     streetRecord.nPostDirWeight != Weight1_Perfect)))
                     {
@@ -2102,9 +2102,9 @@ namespace AddrCode.Matcher {
                     }
                     else
                     {
-                        if (CCaltetoParser.m_rCaltetoAddrRecord.secondaryNumberWithoutUnitID == 1)
+                        if (CAccuParser.m_rAccuAddrRecord.secondaryNumberWithoutUnitID == 1)
                         {
-                            if (CytaLixCommon.CompareBytes(CCaltetoParser.m_rCaltetoAddrRecord.ppnam_parse, 0, streetRecord.str_name, 0, 28) != 0)
+                            if (CytaLixCommon.CompareBytes(CAccuParser.m_rAccuAddrRecord.ppnam_parse, 0, streetRecord.str_name, 0, 28) != 0)
                             {
                                 Array.Clear(streetRecord.carr_rt, 0, 4);
                                 streetRecord.ClearDPV();
@@ -2119,14 +2119,14 @@ namespace AddrCode.Matcher {
                         }
 
                         // When any candidate fails the DPV recheck, Retcc 22 is lowered to 21.
-                        if (CCaltetoParser.m_rCaltetoAddrRecord.Respn > 1 && CCaltetoParser.m_rCaltetoAddrRecord.Retcc == 22)
+                        if (CAccuParser.m_rAccuAddrRecord.Respn > 1 && CAccuParser.m_rAccuAddrRecord.Retcc == 22)
                         {
                             for (i = 0; i < sumOfRecords; i++)
                             {
                                 VerifyDPV(ref tpWeights[i]);
                                 if (tpWeights[i].DPV == 0x4E)
                                 {
-                                    CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 21;
+                                    CAccuParser.m_rAccuAddrRecord.Retcc = 21;
                                     break;
                                 }
                             }
@@ -2137,10 +2137,10 @@ namespace AddrCode.Matcher {
                 }
                 // Multiple responses on an alternate, any urbanization input, several ZIPs, or
                 // multiple components all leave the result ambiguous.
-                if ((CCaltetoParser.m_rCaltetoAddrRecord.multipleResponse == true && streetRecord.base_alt_code[0] == 0x41)
-                    || ((CaltetoCityStateParse.CaltetoCityStateParse.inUrbanValid == 1 || CCaltetoParser.m_rCaltetoAddrRecord.urbInStreetName ||
-                        CaltetoCityStateParse.CaltetoCityStateParse.inPRUrbanValid == 1 || CaltetoCityStateParse.CaltetoCityStateParse.addressZipCodeCount > 1)
-                    || CCaltetoParser.m_rCaltetoAddrRecord.multiComponent == 1))
+                if ((CAccuParser.m_rAccuAddrRecord.multipleResponse == true && streetRecord.base_alt_code[0] == 0x41)
+                    || ((AccuCityStateParse.AccuCityStateParse.inUrbanValid == 1 || CAccuParser.m_rAccuAddrRecord.urbInStreetName ||
+                        AccuCityStateParse.AccuCityStateParse.inPRUrbanValid == 1 || AccuCityStateParse.AccuCityStateParse.addressZipCodeCount > 1)
+                    || CAccuParser.m_rAccuAddrRecord.multiComponent == 1))
                 {
                     Array.Clear(streetRecord.carr_rt, 0, 4);
                     streetRecord.ClearDPV();
@@ -2153,8 +2153,8 @@ namespace AddrCode.Matcher {
                 }
                 // Without an input ZIP, two adjacent street candidates in different ZIPs make the
                 // result ambiguous.
-                if (CCaltetoParser.m_rCaltetoAddrRecord.multipleResponse == true &&
-                    (CaltetoCityStateParse.CaltetoCityStateParse.inZipCode[0] == 0x20 || CaltetoCityStateParse.CaltetoCityStateParse.inZipCode[0] == 0x00))
+                if (CAccuParser.m_rAccuAddrRecord.multipleResponse == true &&
+                    (AccuCityStateParse.AccuCityStateParse.inZipCode[0] == 0x20 || AccuCityStateParse.AccuCityStateParse.inZipCode[0] == 0x00))
                 {
                     for (i = 0; i < sumOfRecords; i++)
                     {
@@ -2212,7 +2212,7 @@ namespace AddrCode.Matcher {
                     // With reverseDirection, the perfect candidate wins. The last one with
                     // reverseDirection 0 is preferred over the first one with 1, and 5 is never
                     // taken.
-                    if (CCaltetoParser.m_rCaltetoAddrRecord.reverseDirection == 1)
+                    if (CAccuParser.m_rAccuAddrRecord.reverseDirection == 1)
                     {
                         for (i = 0; i < sumOfRecords; i++)
                         {
@@ -2241,7 +2241,7 @@ namespace AddrCode.Matcher {
                             if ((streetRecord.addon_low[0] == 0x20) &&
                                 ((streetRecord.addon_ntl[0] != ' ') && (streetRecord.addon_ntl[0] != 0x00)))
                                 System.Array.Copy(streetRecord.addon_ntl, 0, streetRecord.addon_low, 0, 4);
-                            CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
+                            AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
                             if (streetRecord.DPVRet == 0x4e)
                             {
                                 streetRecord.addon_low[0] = 0x20;
@@ -2253,8 +2253,8 @@ namespace AddrCode.Matcher {
                             {
                                 FindElot(ref streetRecord);
                                 // A DPV-confirmed tie break raises Retcc 21 to 31.
-                                if (CCaltetoParser.m_rCaltetoAddrRecord.Retcc == 21 && streetRecord.DPVRet == 0x59)
-                                    CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 31;
+                                if (CAccuParser.m_rAccuAddrRecord.Retcc == 21 && streetRecord.DPVRet == 0x59)
+                                    CAccuParser.m_rAccuAddrRecord.Retcc = 31;
                             }
                             return streetRecord;
                         }
@@ -2300,7 +2300,7 @@ namespace AddrCode.Matcher {
                                         if ((streetRecord.addon_low[0] == 0x20) &&
                                             ((streetRecord.addon_ntl[0] != ' ') && (streetRecord.addon_ntl[0] != 0x00)))
                                             Array.Copy(streetRecord.addon_ntl, 0, streetRecord.addon_low, 0, 4);
-                                        CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
+                                        AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
                                         if (streetRecord.DPVRet == 0x4e)
                                         {
                                             streetRecord.addon_low[0] = 0x20;
@@ -2325,7 +2325,7 @@ namespace AddrCode.Matcher {
                                 if ((streetRecord.addon_low[0] == 0x20) &&
                                     ((streetRecord.addon_ntl[0] != ' ') && (streetRecord.addon_ntl[0] != 0x00)))
                                     System.Array.Copy(streetRecord.addon_ntl, 0, streetRecord.addon_low, 0, 4);
-                                CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
+                                AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
                                 if (streetRecord.DPVRet == 0x4e)
                                 {
                                     streetRecord.addon_low[0] = 0x20;
@@ -2345,12 +2345,12 @@ namespace AddrCode.Matcher {
                             // last-line weight, becomes dmdIndex.
                             if (((tpWeights[i].nPreDirWeight == Weight1_Perfect) ||
                                  (tpWeights[i].nPreDirWeight == -30 &&
-                                 (CCaltetoParser.m_rCaltetoAddrRecord.ppst1[0] != ' ' && CCaltetoParser.m_rCaltetoAddrRecord.ppst1[0] != 0))) &&
+                                 (CAccuParser.m_rAccuAddrRecord.ppst1[0] != ' ' && CAccuParser.m_rAccuAddrRecord.ppst1[0] != 0))) &&
                                 (tpWeights[i].nSuffixWeight == Weight1_Perfect)
                                 &&
                                 ((tpWeights[i].nPostDirWeight == Weight1_Perfect) ||
                                 (tpWeights[i].nPostDirWeight == -30
-                                && (CCaltetoParser.m_rCaltetoAddrRecord.ppre1[0] != ' ' && CCaltetoParser.m_rCaltetoAddrRecord.ppre1[0] != 0)))
+                                && (CAccuParser.m_rAccuAddrRecord.ppre1[0] != ' ' && CAccuParser.m_rAccuAddrRecord.ppre1[0] != 0)))
                                 &&
                                 ((tpWeights[i].nLastLineWeight >= 60) &&
                                 (tpWeights[i].dropPriDir == 0)) &&
@@ -2371,7 +2371,7 @@ namespace AddrCode.Matcher {
                     }
                     // When everything is equally perfect, everything is tied, or several
                     // urbanizations were found, no single record can be chosen.
-                    if (ziXwrkCnt == sumOfRecords || priWinRevCnt == sumOfRecords || CCaltetoParser.m_rCaltetoAddrRecord.multiUrbFound == true)
+                    if (ziXwrkCnt == sumOfRecords || priWinRevCnt == sumOfRecords || CAccuParser.m_rAccuAddrRecord.multiUrbFound == true)
                     {
                         Array.Clear(streetRecord.carr_rt, 0, 4);
                         streetRecord.ClearDPV();
@@ -2401,7 +2401,7 @@ namespace AddrCode.Matcher {
                                     if ((streetRecord.addon_low[0] == 0x20) &&
                                         ((streetRecord.addon_ntl[0] != ' ') && (streetRecord.addon_ntl[0] != 0x00)))
                                         Array.Copy(streetRecord.addon_ntl, 0, streetRecord.addon_low, 0, 4);
-                                    CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
+                                    AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
                                     if (streetRecord.DPVRet == 0x4e)
                                     {
                                         streetRecord.addon_low[0] = 0x20;
@@ -2412,8 +2412,8 @@ namespace AddrCode.Matcher {
                                     else
                                     {
                                         FindElot(ref streetRecord);
-                                        if (CCaltetoParser.m_rCaltetoAddrRecord.Retcc == 21)
-                                            CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 31;
+                                        if (CAccuParser.m_rAccuAddrRecord.Retcc == 21)
+                                            CAccuParser.m_rAccuAddrRecord.Retcc = 31;
                                     }
                                     return streetRecord;
                                 }
@@ -2432,7 +2432,7 @@ namespace AddrCode.Matcher {
                                 if ((streetRecord.addon_low[0] == 0x20) &&
                                     ((streetRecord.addon_ntl[0] != ' ') && (streetRecord.addon_ntl[0] != 0x00)))
                                     Array.Copy(streetRecord.addon_ntl, 0, streetRecord.addon_low, 0, 4);
-                                CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
+                                AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
                                 if (streetRecord.DPVRet == 0x4e)
                                 {
                                     streetRecord.addon_low[0] = 0x20;
@@ -2468,14 +2468,14 @@ namespace AddrCode.Matcher {
                                     m_RecordStack_2.GenDel[tpWeights[i].index].CopyTo(ref streetRecord);
                                 // The dmdIndex street is returned only when no predirectional was
                                 // dropped and no multiple urbanizations were found.
-                                if (streetRecord.dropPreDir != 1 && CCaltetoParser.m_rCaltetoAddrRecord.multiUrbFound == false)
+                                if (streetRecord.dropPreDir != 1 && CAccuParser.m_rAccuAddrRecord.multiUrbFound == false)
                                 {
                                     UpdateDPVData(ref streetRecord, tpWeights, i);
 
                                     if ((streetRecord.addon_low[0] == 0x20) &&
                                         ((streetRecord.addon_ntl[0] != ' ') && (streetRecord.addon_ntl[0] != 0x00)))
                                         Array.Copy(streetRecord.addon_ntl, 0, streetRecord.addon_low, 0, 4);
-                                    CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
+                                    AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
                                     if (streetRecord.DPVRet == 0x4e)
                                     {
                                         streetRecord.addon_low[0] = 0x20;
@@ -2524,9 +2524,9 @@ namespace AddrCode.Matcher {
                                         if (tpWeights[i].type == 0x53)
                                         {
                                             m_RecordStack_2.Street[tpWeights[i].index].CopyTo(ref streetRecord);
-                                            if (CaltetoCityStateParse.CaltetoCityStateParse.inZipCode[0] != 0x20 && CaltetoCityStateParse.CaltetoCityStateParse.inZipCode[0] != 0x00)
+                                            if (AccuCityStateParse.AccuCityStateParse.inZipCode[0] != 0x20 && AccuCityStateParse.AccuCityStateParse.inZipCode[0] != 0x00)
                                             {
-                                                if (CytaLixCommon.CompareBytes(streetRecord.zip_code, 0, CaltetoCityStateParse.CaltetoCityStateParse.inZipCode, 0, 5) != 0)
+                                                if (CytaLixCommon.CompareBytes(streetRecord.zip_code, 0, AccuCityStateParse.AccuCityStateParse.inZipCode, 0, 5) != 0)
                                                 {
                                                     tpWeights[i].nLastLineWeight = 110;
                                                     lastLineChanged = true;
@@ -2551,7 +2551,7 @@ namespace AddrCode.Matcher {
                                 if ((streetRecord.addon_low[0] == 0x20) &&
                                     ((streetRecord.addon_ntl[0] != ' ') && (streetRecord.addon_ntl[0] != 0x00)))
                                     Array.Copy(streetRecord.addon_ntl, 0, streetRecord.addon_low, 0, 4);
-                                CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
+                                AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
                                 if (streetRecord.DPVRet == 0x4e)
                                 {
                                     streetRecord.addon_low[0] = 0x20;
@@ -2590,7 +2590,7 @@ namespace AddrCode.Matcher {
                                     if ((streetRecord.addon_low[0] == 0x20) &&
                                     ((streetRecord.addon_ntl[0] != ' ') && (streetRecord.addon_ntl[0] != 0x00)))
                                         Array.Copy(streetRecord.addon_ntl, 0, streetRecord.addon_low, 0, 4);
-                                    CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
+                                    AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
                                     if (streetRecord.DPVRet == 0x4e)
                                     {
                                         streetRecord.addon_low[0] = 0x20;
@@ -2614,7 +2614,7 @@ namespace AddrCode.Matcher {
                                     if ((streetRecord.addon_low[0] == 0x20) &&
                                         ((streetRecord.addon_ntl[0] != ' ') && (streetRecord.addon_ntl[0] != 0x00)))
                                         Array.Copy(streetRecord.addon_ntl, 0, streetRecord.addon_low, 0, 4);
-                                    CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
+                                    AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
                                     if (streetRecord.DPVRet == 0x4e)
                                     {
                                         streetRecord.addon_low[0] = 0x20;
@@ -2639,7 +2639,7 @@ namespace AddrCode.Matcher {
                                     if ((streetRecord.addon_low[0] == 0x20) &&
                                         ((streetRecord.addon_ntl[0] != ' ') && (streetRecord.addon_ntl[0] != 0x00)))
                                         Array.Copy(streetRecord.addon_ntl, 0, streetRecord.addon_low, 0, 4);
-                                    CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
+                                    AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
                                     if (streetRecord.DPVRet == 0x4e)
                                     {
                                         streetRecord.addon_low[0] = 0x20;
@@ -2670,7 +2670,7 @@ namespace AddrCode.Matcher {
                                 (tpWeights[i].nPostDirWeight == tpWeights[i + 1].nPostDirWeight) &&
                                 (tpWeights[i].nLastLineWeight == tpWeights[i + 1].nLastLineWeight)))
                             {
-                                if (CCaltetoParser.m_rCaltetoAddrRecord.multiUrbFound == true)
+                                if (CAccuParser.m_rAccuAddrRecord.multiUrbFound == true)
                                     System.Array.Clear(streetRecord.carr_rt, 0, 4);
                                 md = tpWeights[i].type;
                                 if (md == 0x46)
@@ -2690,7 +2690,7 @@ namespace AddrCode.Matcher {
                                 if ((streetRecord.addon_low[0] == 0x20) &&
                                     ((streetRecord.addon_ntl[0] != ' ') && (streetRecord.addon_ntl[0] != 0x00)))
                                     System.Array.Copy(streetRecord.addon_ntl, 0, streetRecord.addon_low, 0, 4);
-                                CaltetoDPV.CaltetoDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
+                                AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1);
                                 if (streetRecord.DPVRet == 0x4e)
                                 {
                                     streetRecord.addon_low[0] = 0x20;
@@ -2702,8 +2702,8 @@ namespace AddrCode.Matcher {
                                 {
                                     FindElot(ref streetRecord);
                                 }
-                                if (CCaltetoParser.m_rCaltetoAddrRecord.Retcc == 21 && streetRecord.DPVRet == 0x59)
-                                    CCaltetoParser.m_rCaltetoAddrRecord.Retcc = 31;
+                                if (CAccuParser.m_rAccuAddrRecord.Retcc == 21 && streetRecord.DPVRet == 0x59)
+                                    CAccuParser.m_rAccuAddrRecord.Retcc = 31;
                                 break;
                             }
                             else
@@ -2726,7 +2726,7 @@ namespace AddrCode.Matcher {
                                     streetRecord.addon_low[3] = 0x20;
                                     break;
                                 }
-                                if (CCaltetoParser.PuertoRico)
+                                if (CAccuParser.PuertoRico)
                                 {
                                     // In Puerto Rico, two candidates with weak urbanization
                                     // weights (1-59) while an urbanization was entered, or a

@@ -5,7 +5,6 @@ using AddrCode.ACommon;
 using AddrCode.AddrMem;
 using AddrCode.CAccuTools;
 using AddrCode.DataLayout;
-using AddrCode.Exception;
 using AddrCode.Parser;
 using log4net;
 

@@ -674,14 +674,14 @@ namespace AddrCode.Matcher
 							if( !CytaLixCommon.CheckDesc( CAccuParser.m_rAccuAddrRecord.punit,1))
 							{
 							record_2.DPVN1 = '1';
-							record_2.DPVRet = (sbyte)'D';
+							record_2.DPVRet = (byte)'D';
 							}
 						}
 						else
 
 						{
 							record_2.DPVCC = '1';
-							record_2.DPVRet = (sbyte)'S';
+							record_2.DPVRet = (byte)'S';
 						}
    
 						if( AddrMem.AddrMem.recData.sSecondaryLow != "")

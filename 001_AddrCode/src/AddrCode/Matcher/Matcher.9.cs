@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using AddrCode.DataLayout;
-using AddrCode.CCaltetoTools;
+using AddrCode.CAccuTools;
 using AddrCode.ACommon;
 using AddrCode.Parser;
 
@@ -15,7 +15,7 @@ namespace AddrCode.Matcher
         ///<summary>
         ///WeighLastLine - weights the last line (LastField "contains" InLastLine) 
         /// </summary>
-        private static int WeighLastLine ( ref DataLayout.DataLayout.RecordData inputData, ref AddrCode.DataLayout.DataLayout.CALTETO_ADDR_REC stack_record, int nAddrWeight, int nComponentMatch, int index, AddrCode.DataLayout.DataLayout.CaltetoInputData inDataInfo)
+        private static int WeighLastLine ( ref DataLayout.DataLayout.RecordData inputData, ref AddrCode.DataLayout.DataLayout.ACCU_ADDR_REC stack_record, int nAddrWeight, int nComponentMatch, int index, AddrCode.DataLayout.DataLayout.AccuInputData inDataInfo)
         {
 
 
@@ -43,7 +43,7 @@ namespace AddrCode.Matcher
         ///<summary>
         ///WeighZipCityAgree - matches the inpt zipcode and data of city registered with zipcode 
         /// </summary>
-        private static int WeighZipCityAgree(ref DataLayout.DataLayout.RecordData inputData, ref AddrCode.DataLayout.DataLayout.CALTETO_ADDR_REC stack_record, int nAddrWeight, int nComponentMatch, int index, AddrCode.DataLayout.DataLayout.CaltetoInputData inDataInfo)                                      
+        private static int WeighZipCityAgree(ref DataLayout.DataLayout.RecordData inputData, ref AddrCode.DataLayout.DataLayout.ACCU_ADDR_REC stack_record, int nAddrWeight, int nComponentMatch, int index, AddrCode.DataLayout.DataLayout.AccuInputData inDataInfo)                                      
         {
              int nErr = 0;
             bool nFoundFlag = false;
@@ -59,9 +59,9 @@ namespace AddrCode.Matcher
             tempZipcode = BitConverter.GetBytes(Int32.Parse(System.Text.Encoding.ASCII.GetString(stack_record.zip_code,0,5)));
             // When the parsed address carries the zipmove flag, a record whose ZIP equals the
             // first struct entry's output ZIP wins outright, before any city or state test.
-            if(CCaltetoParser.m_rCaltetoAddrRecord.zipmove == true)
+            if(CAccuParser.m_rAccuAddrRecord.zipmove == true)
                     {
-                        if (CaltetoZipCommon.CompareBytes( tempZipcode,0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[0].output_zipcode,0,4) == 0)
+                        if (CytaLixCommon.CompareBytes( tempZipcode,0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[0].output_zipcode,0,4) == 0)
                         {
                             return(Weight1_Perfect);
                         }
@@ -99,7 +99,7 @@ namespace AddrCode.Matcher
                     // matched entry's preferred city key; the ZIP test then separates 100 from the
                     // weaker 90 and 85 outcomes.
                     if ((AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_LevDis >= Weight1_Perfect) &&
-                        CaltetoZipCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0 &&
+                        CytaLixCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0 &&
                         String.Compare(inputData.sZipCode, m_RecordDataWork.sZipCode, true) == 0 )
                         
                         
@@ -109,12 +109,12 @@ namespace AddrCode.Matcher
         #endregion
         #region Condition2
                     else if ((AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_LevDis >= 60) &&
-                    CaltetoZipCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0 
+                    CytaLixCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0 
                         && String.Compare(inputData.sZipCode, m_RecordDataWork.sZipCode, true) == 0 )
                     {
                         // A non-mailing city with an edit distance of exactly 90 still counts as
                         // perfect; any other distance from 60 up to the perfect weight gives 95.
-                        if ((CaltetoCityStateParse.CaltetoCityStateParse.nonMailingCity == 1) && (AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_LevDis == 90))
+                        if ((AccuCityStateParse.AccuCityStateParse.nonMailingCity == 1) && (AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_LevDis == 90))
                         {
                             nErr = Weight1_Perfect;
                         }
@@ -127,14 +127,14 @@ namespace AddrCode.Matcher
         #endregion
         #region Condition3
                     else if ((AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_citytype==67 || AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_citytype==80) &&
-                       CaltetoZipCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0
+                       CytaLixCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0
                           && String.Compare(inputData.sZipCode, m_RecordDataWork.sZipCode, true) == 0 )
                     {
-                        if (AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_LevDis == Weight1_Perfect &&CaltetoCityStateParse.CaltetoCityStateParse.nonMailingCity == 0 && CaltetoCityStateParse.CaltetoCityStateParse.PefectCityMatch == 1)
+                        if (AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_LevDis == Weight1_Perfect &&AccuCityStateParse.AccuCityStateParse.nonMailingCity == 0 && AccuCityStateParse.AccuCityStateParse.PefectCityMatch == 1)
                             nErr = Weight1_Perfect;
                         else
                         {
-                            if (AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_LevDis <= Weight1_Perfect && CaltetoCityStateParse.CaltetoCityStateParse.nonMailingCity == 0 &&
+                            if (AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_LevDis <= Weight1_Perfect && AccuCityStateParse.AccuCityStateParse.nonMailingCity == 0 &&
                             nAddrWeight == Weight1_Perfect)
                             {
                                 nErr = Weight1_Perfect;
@@ -155,7 +155,7 @@ namespace AddrCode.Matcher
                     }
         #endregion
         #region Condition4
-                    else if (CaltetoZipCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0 && String.Compare(inputData.sZipCode, m_RecordDataWork.sZipCode, true) == 0)
+                    else if (CytaLixCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0 && String.Compare(inputData.sZipCode, m_RecordDataWork.sZipCode, true) == 0)
                     {
                         nErr = 90;
                       
@@ -164,7 +164,7 @@ namespace AddrCode.Matcher
         #region Condition5
                     else if (stack_record.rec_type[0] == 0x50 && CheckZipClassificationCode(tempZipcode) &&
                             AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_LevDis != 0 &&
-                            CaltetoZipCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0)
+                            CytaLixCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0)
                         {
                             nErr = 90;
                             
@@ -173,7 +173,7 @@ namespace AddrCode.Matcher
         #region Condition6
                     else if (AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_LevDis != 0 &&
                         AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_LevDis > 80   &&
-                        CaltetoZipCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0)
+                        CytaLixCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0)
                     {
                         nErr = 85;
                     
@@ -199,7 +199,7 @@ namespace AddrCode.Matcher
         #endregion
         #region Condition10
                     else if (AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_citytype==80 && AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].Input_City_Data == 1 &&
-                       CaltetoZipCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0)
+                       CytaLixCommon.CompareBytes(stack_record.last_line, 0, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].output_prfdctyst, 0, 6) == 0)
                     {
                         if (AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[item].InputCity_InputZipcode_PLL_SAME == 1)
                         {
@@ -242,7 +242,7 @@ namespace AddrCode.Matcher
                     #region OthCondition3
                                 // A non-mailing city gets 0 even though its ZIP prefix is listed
                                 // for the city.
-                                if (CaltetoCityStateParse.CaltetoCityStateParse.nonMailingCity == 1)
+                                if (AccuCityStateParse.AccuCityStateParse.nonMailingCity == 1)
                                 {
                                     nErr = 0;
                                 }
@@ -273,7 +273,7 @@ namespace AddrCode.Matcher
         ///<summary>
         ///WeighZipCitySameFinance - matches the inpt zipcode and data of city registered with zipcode ,disregarding finance no(PO Boxes, Rural Route String etc:.)
         /// </summary>
-        private static int WeighZipCitySameFinance ( ref DataLayout.DataLayout.RecordData inputData, ref AddrCode.DataLayout.DataLayout.CALTETO_ADDR_REC stack_record, int nAddrWeight, int index, AddrCode.DataLayout.DataLayout.CaltetoInputData inDataInfo)
+        private static int WeighZipCitySameFinance ( ref DataLayout.DataLayout.RecordData inputData, ref AddrCode.DataLayout.DataLayout.ACCU_ADDR_REC stack_record, int nAddrWeight, int index, AddrCode.DataLayout.DataLayout.AccuInputData inDataInfo)
         {
             int nErr=0;
             short pos=0;
@@ -366,7 +366,7 @@ namespace AddrCode.Matcher
                 item=0;
                 for(item=0;item<AddrCode.DataLayout.DataLayout.sndxInfo.inPLLKeyCnt;item++)
                 {                
-                   if(CaltetoZipCommon.CompareBytes(stack_record.last_line,0,AddrCode.DataLayout.DataLayout.sndxInfo.inPLLKey,item*6,6)==0)
+                   if(CytaLixCommon.CompareBytes(stack_record.last_line,0,AddrCode.DataLayout.DataLayout.sndxInfo.inPLLKey,item*6,6)==0)
                    {
                       flag=true;
                         break;
@@ -377,7 +377,7 @@ namespace AddrCode.Matcher
                 
                 // zipmove overrides everything above, including the penalty, so it must stay the
                 // last step.
-                if(CCaltetoParser.m_rCaltetoAddrRecord.zipmove==true)
+                if(CAccuParser.m_rAccuAddrRecord.zipmove==true)
                 {
                     nErr=Weight1_Perfect;
                 }
@@ -388,7 +388,7 @@ namespace AddrCode.Matcher
         ///<summary>
         ///WeighZipCityDiffFinance - matches the inpt zipcode and data of city registered with zipcode ,disregarding finance no,but zip code is the same(PO Boxes, Rural Route String etc:.)
         /// </summary>
-       private static int WeighZipCityDiffFinance(ref DataLayout.DataLayout.RecordData inputData, ref AddrCode.DataLayout.DataLayout.CALTETO_ADDR_REC stack_record, int nAddrWeight, int nComponentMatch, int index, AddrCode.DataLayout.DataLayout.CaltetoInputData inDataInfo)
+       private static int WeighZipCityDiffFinance(ref DataLayout.DataLayout.RecordData inputData, ref AddrCode.DataLayout.DataLayout.ACCU_ADDR_REC stack_record, int nAddrWeight, int nComponentMatch, int index, AddrCode.DataLayout.DataLayout.AccuInputData inDataInfo)
        {           
            int nErr=0; 
            int item=0;	short pos=0;
@@ -418,10 +418,10 @@ namespace AddrCode.Matcher
 			// With no city match, the record's three-byte ZIP is looked for in the city ZIP table.
 			// An entry is four bytes, three of ZIP and one of flags, and flag bit 3 makes it count
 			// as a city match.
-			while (item < AddrCode.CaltetoCityStateParse.CaltetoCityStateParse.cityZipCodeCount)	{
-				if ( CaltetoZipCommon.CompareBytes(convZipcode,0,AddrCode.CaltetoCityStateParse.CaltetoCityStateParse.cityZipCode,4 * item ,3) ==0)	{
-                    tempFinance[0] = AddrCode.CaltetoCityStateParse.CaltetoCityStateParse.cityZipCode[4 * item + 3];
-                    if (CaltetoZipCommon.BitIsOn(tempFinance, 3))
+			while (item < AddrCode.AccuCityStateParse.AccuCityStateParse.cityZipCodeCount)	{
+				if ( CytaLixCommon.CompareBytes(convZipcode,0,AddrCode.AccuCityStateParse.AccuCityStateParse.cityZipCode,4 * item ,3) ==0)	{
+                    tempFinance[0] = AddrCode.AccuCityStateParse.AccuCityStateParse.cityZipCode[4 * item + 3];
+                    if (CytaLixCommon.BitIsOn(tempFinance, 3))
                     {
 						nCityMatchFlag = true;
                         // pos 88 marks a match found through the ZIP table rather than a struct
@@ -454,7 +454,7 @@ namespace AddrCode.Matcher
                 nErr=Weight1_Perfect;
             else if (CheckZipCode(convZipcode))
                 nErr=AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[(int)pos].output_LevDis ;
-            else if (CaltetoCityStateParse.CaltetoCityStateParse.inAbbrCity[0]!=0)
+            else if (AccuCityStateParse.AccuCityStateParse.inAbbrCity[0]!=0)
                 nErr=AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[(int)pos].output_LevDis ;
 
         }
@@ -462,7 +462,7 @@ namespace AddrCode.Matcher
         {
             nErr=Weight1_Perfect;
         }
-        else if (CaltetoCityStateParse.CaltetoCityStateParse.inCity[0]==0)
+        else if (AccuCityStateParse.AccuCityStateParse.inCity[0]==0)
             {
 
                 bool flg1= (inputData.sCity=="" && String.Compare( inputData.sZipCode,m_RecordDataWork.sZipCode,true) ==0);
@@ -489,7 +489,7 @@ namespace AddrCode.Matcher
                     if (nCityMatchFlag!=false &&  String.Compare    (inputData.sZipCode,m_RecordDataWork.sZipCode,true) ==0)
                     { 
                         if (nAddrWeight>=Weight1_Perfect &&
-                               CaltetoZipCommon.CompareBytes(AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[index].output_cityst,0,
+                               CytaLixCommon.CompareBytes(AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[index].output_cityst,0,
                                              AddrCode.AddrMem.AddrMem.inData.ictyi, 0,AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[index].output_citylen) ==0 )
                             nErr=Weight1_Perfect;
                         else if (nAddrWeight>=Weight1_Perfect && inputData.sCity!="")
@@ -538,13 +538,13 @@ namespace AddrCode.Matcher
                                 else
                                     nErr=60;
                             }
-                            else if (nAddrWeight==Weight1_Perfect && nComponentMatch==0 && AddrCode.Parser.CCaltetoParser.m_rCaltetoAddrRecord.financeCnt==1 )
+                            else if (nAddrWeight==Weight1_Perfect && nComponentMatch==0 && AddrCode.Parser.CAccuParser.m_rAccuAddrRecord.financeCnt==1 )
                             {
                                 // 21 is kept apart from the plain 20 and is given only when bits 0
                                 // to 2 of the first compress byte are all clear and the parsed
                                 // address holds a single finance number.
                                 temp[0]=AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[index].output_compressbytes[0];
-                                if (!CaltetoZipCommon.BitIsOn( temp,0) && !CaltetoZipCommon.BitIsOn(temp,1) && !CaltetoZipCommon.BitIsOn(temp,2))
+                                if (!CytaLixCommon.BitIsOn( temp,0) && !CytaLixCommon.BitIsOn(temp,1) && !CytaLixCommon.BitIsOn(temp,2))
                                     nErr=21;
                             }
                         }
@@ -568,8 +568,8 @@ namespace AddrCode.Matcher
                 // to 0.
                 for(item=0;item<AddrCode.DataLayout.DataLayout.sndxInfo.inPLLKeyCnt;item++)
                    {                
-                         if(CaltetoZipCommon.CompareBytes(stack_record.last_line,0,AddrCode.DataLayout.DataLayout.sndxInfo.inPLLKey,item*6,6)==0    &&
-                             CaltetoZipCommon.CompareBytes(stack_record.finance,0,AddrCode.DataLayout.DataLayout.sndxInfo.finNum,0,6)==0)
+                         if(CytaLixCommon.CompareBytes(stack_record.last_line,0,AddrCode.DataLayout.DataLayout.sndxInfo.inPLLKey,item*6,6)==0    &&
+                             CytaLixCommon.CompareBytes(stack_record.finance,0,AddrCode.DataLayout.DataLayout.sndxInfo.finNum,0,6)==0)
                          {
                             if (nErr == Weight1_Perfect || nErr == 0) 
                             {
@@ -602,11 +602,11 @@ namespace AddrCode.Matcher
         public static bool CheckZipCode(byte[] zpcode)
         {
             int i;
-            for(i=0;i<CaltetoCityStateParse.CaltetoCityStateParse.cityZipCodeCount;i++)
+            for(i=0;i<AccuCityStateParse.AccuCityStateParse.cityZipCodeCount;i++)
             {           
-                if (zpcode[0]==AddrCode.CaltetoCityStateParse.CaltetoCityStateParse.cityZipCode[(4*i)+0] &&
-                    zpcode[1]==AddrCode.CaltetoCityStateParse.CaltetoCityStateParse.cityZipCode[(4*i)+1] &&
-                    zpcode[2]==AddrCode.CaltetoCityStateParse.CaltetoCityStateParse.cityZipCode[(4*i)+2])
+                if (zpcode[0]==AddrCode.AccuCityStateParse.AccuCityStateParse.cityZipCode[(4*i)+0] &&
+                    zpcode[1]==AddrCode.AccuCityStateParse.AccuCityStateParse.cityZipCode[(4*i)+1] &&
+                    zpcode[2]==AddrCode.AccuCityStateParse.AccuCityStateParse.cityZipCode[(4*i)+2])
                 {
                     return(true);
                 }
@@ -622,14 +622,14 @@ namespace AddrCode.Matcher
         {
         int i;
         byte[] zipCodeFlag=new byte[1];
-            for(i=0;i<CaltetoCityStateParse.CaltetoCityStateParse.cityZipCodeCount;i++)
+            for(i=0;i<AccuCityStateParse.AccuCityStateParse.cityZipCodeCount;i++)
             {
-                if (zpcode[0]==AddrCode.CaltetoCityStateParse.CaltetoCityStateParse.cityZipCode[(4*i)+0] &&
-                   zpcode[1]==AddrCode.CaltetoCityStateParse.CaltetoCityStateParse.cityZipCode[(4*i)+1] &&
-                   zpcode[2]==AddrCode.CaltetoCityStateParse.CaltetoCityStateParse.cityZipCode[(4*i)+2])
+                if (zpcode[0]==AddrCode.AccuCityStateParse.AccuCityStateParse.cityZipCode[(4*i)+0] &&
+                   zpcode[1]==AddrCode.AccuCityStateParse.AccuCityStateParse.cityZipCode[(4*i)+1] &&
+                   zpcode[2]==AddrCode.AccuCityStateParse.AccuCityStateParse.cityZipCode[(4*i)+2])
                 {
-                    zipCodeFlag[0]=AddrCode.CaltetoCityStateParse.CaltetoCityStateParse.cityZipCode[(4*i)+3];
-                    if (CaltetoZipCommon.BitIsOn(zipCodeFlag,1)) return(true);
+                    zipCodeFlag[0]=AddrCode.AccuCityStateParse.AccuCityStateParse.cityZipCode[(4*i)+3];
+                    if (CytaLixCommon.BitIsOn(zipCodeFlag,1)) return(true);
                     return(false);
                 }
             }
@@ -640,16 +640,16 @@ namespace AddrCode.Matcher
         /// name bytes and a six-byte last-line key. The key sits after the name. For example, a
         /// name length of 5 puts the key at i+7 and the next entry at i+13.
         /// </summary>
-        private static bool FindCityNameByZipCode(AddrCode.DataLayout.DataLayout.CALTETO_ADDR_REC record, ref short ctyindex)
+        private static bool FindCityNameByZipCode(AddrCode.DataLayout.DataLayout.ACCU_ADDR_REC record, ref short ctyindex)
         {
             short i;
-            for (i=0 ; i < AddrCode.Parser.CCaltetoParser.m_rCaltetoAddrRecord.cityNameLen ; )
+            for (i=0 ; i < AddrCode.Parser.CAccuParser.m_rAccuAddrRecord.cityNameLen ; )
             {
-                if (CaltetoZipCommon.CompareBytes(record.last_line, 0, AddrCode.Parser.CCaltetoParser.m_rCaltetoAddrRecord.cityName, i + 2 + AddrCode.Parser.CCaltetoParser.m_rCaltetoAddrRecord.cityName[ i+1], 6) == 0)
+                if (CytaLixCommon.CompareBytes(record.last_line, 0, AddrCode.Parser.CAccuParser.m_rAccuAddrRecord.cityName, i + 2 + AddrCode.Parser.CAccuParser.m_rAccuAddrRecord.cityName[ i+1], 6) == 0)
                 {
                     return(true);
                 }
-                i += (short)(2 + AddrCode.Parser.CCaltetoParser.m_rCaltetoAddrRecord.cityName[ i+1] + 6 );	/* count of (ptype+plen), len of cityname, len of lastlinekey */
+                i += (short)(2 + AddrCode.Parser.CAccuParser.m_rAccuAddrRecord.cityName[ i+1] + 6 );	/* count of (ptype+plen), len of cityname, len of lastlinekey */
             }
             return(false);
         }
@@ -659,7 +659,7 @@ namespace AddrCode.Matcher
         /// entry whose preferred last line equals the record's decides the outcome; its index goes
         /// to ctyindex, and some paths return false at once without checking later entries.
         /// </summary>
-        private static bool FindCityName ( AddrCode.DataLayout.DataLayout.CALTETO_ADDR_REC stack_record, byte[] lkpCity, int len, ref short ctyindex, AddrCode.DataLayout.DataLayout.RecordData inputData )               
+        private static bool FindCityName ( AddrCode.DataLayout.DataLayout.ACCU_ADDR_REC stack_record, byte[] lkpCity, int len, ref short ctyindex, AddrCode.DataLayout.DataLayout.RecordData inputData )               
         {
 	    short i;
      	byte[] compbits=new byte[1];byte[] ctymatbits=new byte[1];
@@ -670,7 +670,7 @@ namespace AddrCode.Matcher
 	    for (i=0;i<45;i++)
 	    {
                            
-            if( CaltetoZipCommon.CompareBytes(stack_record.last_line,0,AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].output_prfdctyst,0,6) ==0)
+            if( CytaLixCommon.CompareBytes(stack_record.last_line,0,AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].output_prfdctyst,0,6) ==0)
             {		
 			    compbits[0]=AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].output_compressbytes[0];
                 ctymatbits[0]=AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].output_compressbytes[1];
@@ -680,11 +680,11 @@ namespace AddrCode.Matcher
                 if ((AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].Input_City_Data == (byte)1 && AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].output_LevDis >= 60 ) ||
                      (inputData.sLLMId==2 && (AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].Input_City_Data == (byte)1 ||
                       AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].Input_City_Data==(byte)2) &&
-                      (CaltetoZipCommon.BitIsOn(compbits, 3) && !CaltetoZipCommon.BitIsOn(ctymatbits,2)))
+                      (CytaLixCommon.BitIsOn(compbits, 3) && !CytaLixCommon.BitIsOn(ctymatbits,2)))
                      || (inputData.sLLMId == 1 && (AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].Input_City_Data == (byte)1  || AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].Input_City_Data==(byte)2) &&
-                      (CaltetoZipCommon.BitIsOn(compbits, 3) && !CaltetoZipCommon.BitIsOn(ctymatbits,2)))
+                      (CytaLixCommon.BitIsOn(compbits, 3) && !CytaLixCommon.BitIsOn(ctymatbits,2)))
                      || (inputData.sLLMId==3 && (AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].Input_City_Data == (byte)1  || AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].Input_City_Data==(byte)2) && 
-                    (CaltetoZipCommon.BitIsOn(compbits, 3) && !CaltetoZipCommon.BitIsOn(ctymatbits,2))))
+                    (CytaLixCommon.BitIsOn(compbits, 3) && !CytaLixCommon.BitIsOn(ctymatbits,2))))
                 {
                     ctyindex = i;
                     return(true);
@@ -696,7 +696,7 @@ namespace AddrCode.Matcher
                     
                         // For ID 1 with input city data, the result rests on the first three ZIP
                         // bytes alone, and a mismatch ends the search as false.
-                        if (CaltetoZipCommon.CompareBytes( cvtZipCode,0,AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].output_zipcode,0,3)==0)	
+                        if (CytaLixCommon.CompareBytes( cvtZipCode,0,AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].output_zipcode,0,3)==0)	
                         {
                             ctyindex = i;
                             return(true);
@@ -716,7 +716,7 @@ namespace AddrCode.Matcher
                                     // ZIP; on success ctyindex is still i, not the entry that
                                     // matched.
                                     for (locate=0;locate<=i;locate++)
-                                        if (CaltetoZipCommon.CompareBytes( cvtZipCode,0,AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[locate].output_zipcode,0,3)==0)
+                                        if (CytaLixCommon.CompareBytes( cvtZipCode,0,AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[locate].output_zipcode,0,3)==0)
                                         {
                                             ctyindex=i;
                                             return(true);         
@@ -728,12 +728,12 @@ namespace AddrCode.Matcher
                             else
                             {
                                 for (locate=0;locate<=i;locate++)
-                                   if (CaltetoZipCommon.CompareBytes( cvtZipCode,0,AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[locate].output_zipcode,0,3)==0)
+                                   if (CytaLixCommon.CompareBytes( cvtZipCode,0,AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[locate].output_zipcode,0,3)==0)
                                    {
                                         // With an empty or blank input ZIP, a well-matched earlier
                                         // entry (distance 80 or more) becomes the result index
                                         // instead of i.
-                                        if ((CaltetoCityStateParse.CaltetoCityStateParse.inZipCode[0]==' ' || CaltetoCityStateParse.CaltetoCityStateParse.inZipCode[0]==0) && AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].Input_City_Data==0 && AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[locate].output_LevDis>=80)
+                                        if ((AccuCityStateParse.AccuCityStateParse.inZipCode[0]==' ' || AccuCityStateParse.AccuCityStateParse.inZipCode[0]==0) && AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[i].Input_City_Data==0 && AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct[locate].output_LevDis>=80)
                                         {
                                             ctyindex=locate;
                                         }
@@ -792,7 +792,7 @@ namespace AddrCode.Matcher
                 if (streetArray[i] == ' ')
                     return false; /* Should be a single word */
            
-                CCaltetoTools.CCaltetoTools.CharArraySubCopy(StrtLstSrchwd.caInput,streetArray,i, (strtlen - i + 1));
+                CAccuTools.CAccuTools.CharArraySubCopy(StrtLstSrchwd.caInput,streetArray,i, (strtlen - i + 1));
                 StrtLstSrchwd.cLen =  (short)(strtlen - i + 1);
                 if (TelreTixTools.CTelreTixTools.IsSuffixWord(ref StrtLstSrchwd))
                 {
@@ -800,10 +800,10 @@ namespace AddrCode.Matcher
                     // blank-padded psuf1.
                     if (StrtLstSrchwd.caAbbrev[2] == 0) StrtLstSrchwd.caAbbrev[2] = ' ';
                     if (StrtLstSrchwd.caAbbrev[3] == 0) StrtLstSrchwd.caAbbrev[3] = ' ';
-                    if (StrtLstSrchwd.caAbbrev[0] == AddrCode.Parser.CCaltetoParser.m_rCaltetoAddrRecord.psuf1[0] &&
-                        StrtLstSrchwd.caAbbrev[1] == AddrCode.Parser.CCaltetoParser.m_rCaltetoAddrRecord.psuf1[1] &&
-                        StrtLstSrchwd.caAbbrev[2] == AddrCode.Parser.CCaltetoParser.m_rCaltetoAddrRecord.psuf1[2] &&
-                        StrtLstSrchwd.caAbbrev[3] == AddrCode.Parser.CCaltetoParser.m_rCaltetoAddrRecord.psuf1[3])
+                    if (StrtLstSrchwd.caAbbrev[0] == AddrCode.Parser.CAccuParser.m_rAccuAddrRecord.psuf1[0] &&
+                        StrtLstSrchwd.caAbbrev[1] == AddrCode.Parser.CAccuParser.m_rAccuAddrRecord.psuf1[1] &&
+                        StrtLstSrchwd.caAbbrev[2] == AddrCode.Parser.CAccuParser.m_rAccuAddrRecord.psuf1[2] &&
+                        StrtLstSrchwd.caAbbrev[3] == AddrCode.Parser.CAccuParser.m_rAccuAddrRecord.psuf1[3])
                         return true; /* Match found */
                 }
             }           

@@ -10,13 +10,13 @@ namespace AddrCode.Matcher
     /// </summary>
     class RecordStack_2
     {
-        public DataLayout.DataLayout.CALTETO_ADDR_REC[] Firm = new DataLayout.DataLayout.CALTETO_ADDR_REC[255];
-        public DataLayout.DataLayout.CALTETO_ADDR_REC[] Highrise = new DataLayout.DataLayout.CALTETO_ADDR_REC[255];
-        public DataLayout.DataLayout.CALTETO_ADDR_REC[] HightDflt = new DataLayout.DataLayout.CALTETO_ADDR_REC[255];
-        public DataLayout.DataLayout.CALTETO_ADDR_REC[] Street = new DataLayout.DataLayout.CALTETO_ADDR_REC[255];
-        public DataLayout.DataLayout.CALTETO_ADDR_REC[] POBox = new DataLayout.DataLayout.CALTETO_ADDR_REC[255];
-        public DataLayout.DataLayout.CALTETO_ADDR_REC[] Route = new DataLayout.DataLayout.CALTETO_ADDR_REC[255];
-        public DataLayout.DataLayout.CALTETO_ADDR_REC[] GenDel = new DataLayout.DataLayout.CALTETO_ADDR_REC[255];
+        public DataLayout.DataLayout.ACCU_ADDR_REC[] Firm = new DataLayout.DataLayout.ACCU_ADDR_REC[255];
+        public DataLayout.DataLayout.ACCU_ADDR_REC[] Highrise = new DataLayout.DataLayout.ACCU_ADDR_REC[255];
+        public DataLayout.DataLayout.ACCU_ADDR_REC[] HightDflt = new DataLayout.DataLayout.ACCU_ADDR_REC[255];
+        public DataLayout.DataLayout.ACCU_ADDR_REC[] Street = new DataLayout.DataLayout.ACCU_ADDR_REC[255];
+        public DataLayout.DataLayout.ACCU_ADDR_REC[] POBox = new DataLayout.DataLayout.ACCU_ADDR_REC[255];
+        public DataLayout.DataLayout.ACCU_ADDR_REC[] Route = new DataLayout.DataLayout.ACCU_ADDR_REC[255];
+        public DataLayout.DataLayout.ACCU_ADDR_REC[] GenDel = new DataLayout.DataLayout.ACCU_ADDR_REC[255];
 
         public short FirmCount;
         public short HighriseCount;

@@ -299,7 +299,7 @@ namespace AddrCode.Matcher
         /// Loads a candidate's weights and flags from a match record, and also updates shared
         /// parser state with this record's ZIP code.
         /// </summary>
-        public void Set(DataLayout.DataLayout.CALTETO_ADDR_REC MatchRecord, short nindex, byte ntype, byte nDPV, short mPriority, short mindex)
+        public void Set(DataLayout.DataLayout.ACCU_ADDR_REC MatchRecord, short nindex, byte ntype, byte nDPV, short mPriority, short mindex)
         {
             nLastLineWeight = MatchRecord.nLastLineWeight;
             nFirmWeight = MatchRecord.nFirmWeight;
@@ -377,7 +377,7 @@ namespace AddrCode.Matcher
             // When suite-link searching is off, an 'A' return code is blanked so the check below
             // does not mark a suite-link match. MatchRecord is passed by value, but the arrays are
             // shared, so this change is seen by the caller's record too.
-            if (!Parser.CCaltetoParser.m_rCaltetoAddrRecord.searchingSuiteLink && MatchRecord.suite_returnCode[0] == 'A')
+            if (!Parser.CAccuParser.m_rAccuAddrRecord.searchingSuiteLink && MatchRecord.suite_returnCode[0] == 'A')
             {
                 MatchRecord.suite_returnCode[0] = 0x20;
                 MatchRecord.suite_status[0] = 0x20;
@@ -389,13 +389,13 @@ namespace AddrCode.Matcher
                 InvalidZp4 = true;
             UrbanIsValid = MatchRecord.UrbanIsValid;
             if (MatchRecord.aliasRecordFound == 1)
-                AlliasAddrDroppingComponents = Parser.CCaltetoParser.m_rCaltetoAddrRecord.AlliasAddrDroppingComponents;
+                AlliasAddrDroppingComponents = Parser.CAccuParser.m_rAccuAddrRecord.AlliasAddrDroppingComponents;
 
             recType = MatchRecord.rec_type[0];
             dropPriDir = MatchRecord.dropPreDir;
             reverseDirection = MatchRecord.reverseDirection;
 
-            if (Parser.CCaltetoParser.m_rCaltetoAddrRecord.multiFinance == 1)
+            if (Parser.CAccuParser.m_rAccuAddrRecord.multiFinance == 1)
                 diffFinance = 1;
             else
                 diffFinance = 0;
@@ -424,9 +424,9 @@ namespace AddrCode.Matcher
 
             // inzp4 is only updated when an input ZIP+4 exists; otherwise it keeps its prior
             // value.
-            if (CaltetoCityStateParse.CaltetoCityStateParse.inZip4[0] != 0)
+            if (AccuCityStateParse.AccuCityStateParse.inZip4[0] != 0)
             {
-                if (ACommon.CaltetoZipCommon.CompareBytes(MatchRecord.addon_low, 0, CaltetoCityStateParse.CaltetoCityStateParse.inZip4, 0, 4) == 0)
+                if (ACommon.CytaLixCommon.CompareBytes(MatchRecord.addon_low, 0, AccuCityStateParse.AccuCityStateParse.inZip4, 0, 4) == 0)
                     inzp4 = 1;
                 else
                     inzp4 = 0;
@@ -446,24 +446,24 @@ namespace AddrCode.Matcher
 
             // Keeps a shared list of distinct five-byte ZIP codes seen across candidates, stored
             // back to back, so entry j starts at j*5.
-            if(CaltetoCityStateParse.CaltetoCityStateParse.addressZipCodeCount == 0)
+            if(AccuCityStateParse.AccuCityStateParse.addressZipCodeCount == 0)
             {
-                Array.Copy(MatchRecord.zip_code, 0, CaltetoCityStateParse.CaltetoCityStateParse.addressZipCode, 0, 5);
-                CaltetoCityStateParse.CaltetoCityStateParse.addressZipCodeCount++;
+                Array.Copy(MatchRecord.zip_code, 0, AccuCityStateParse.AccuCityStateParse.addressZipCode, 0, 5);
+                AccuCityStateParse.AccuCityStateParse.addressZipCodeCount++;
             }else
             {
-                for (j = 0; j < CaltetoCityStateParse.CaltetoCityStateParse.addressZipCodeCount; j++)
+                for (j = 0; j < AccuCityStateParse.AccuCityStateParse.addressZipCodeCount; j++)
                 {
-                    if (ACommon.CaltetoZipCommon.CompareBytes(MatchRecord.zip_code, 0, CaltetoCityStateParse.CaltetoCityStateParse.addressZipCode, j*5, 5) == 0)
+                    if (ACommon.CytaLixCommon.CompareBytes(MatchRecord.zip_code, 0, AccuCityStateParse.AccuCityStateParse.addressZipCode, j*5, 5) == 0)
                         break;
                 }
 
                 // The loop ran to the end without a match, so j equals the count and the new code
                 // goes in the next free slot.
-                if (j >= CaltetoCityStateParse.CaltetoCityStateParse.addressZipCodeCount)
+                if (j >= AccuCityStateParse.AccuCityStateParse.addressZipCodeCount)
                 {
-                    Array.Copy(MatchRecord.zip_code, 0, CaltetoCityStateParse.CaltetoCityStateParse.addressZipCode, j*5, 5);
-                    CaltetoCityStateParse.CaltetoCityStateParse.addressZipCodeCount++;
+                    Array.Copy(MatchRecord.zip_code, 0, AccuCityStateParse.AccuCityStateParse.addressZipCode, j*5, 5);
+                    AccuCityStateParse.AccuCityStateParse.addressZipCodeCount++;
                 }
             }
         }

@@ -3,7 +3,7 @@ using System.Text;
 using AddrCode.DataLayout;
 using AddrCode.ACommon;
 using AddrCode.AddrMem;
-using AddrCode.CCaltetoTools;
+using AddrCode.CAccuTools;
 using System.IO;
 
 namespace AddrCode.Reverse9lkp
@@ -49,7 +49,7 @@ namespace AddrCode.Reverse9lkp
             }
             catch (Exception e)
             {
-                log.Debug("LoadTable() " + e.Message + " " + CCaltetoTools.CCaltetoTools.getInputs());
+                log.Debug("LoadTable() " + e.Message + " " + CAccuTools.CAccuTools.getInputs());
                 log.Debug("LoadTable() " + e.StackTrace + "\r\n");
             }
         }
@@ -73,7 +73,7 @@ namespace AddrCode.Reverse9lkp
         /// and digits 5-6 and 7-8 are matched inside it. The parses throw on non-digit input, and
         /// nothing in this method catches that.
         /// </summary>
-        public static int Reverse9Search(ref DataLayout.DataLayout.CaltetoRev9 rv)
+        public static int Reverse9Search(ref DataLayout.DataLayout.AccuRev9 rv)
         {
             int zip5 = 0;
             short zip4 = 0;
@@ -126,7 +126,7 @@ namespace AddrCode.Reverse9lkp
         /// the code, and records not found are copied to missrev9.dat. The first hit returns
         /// straight away, so the files stay open then.
         /// </summary>
-        public static int Reverse9Search_DEBUG(byte[] nineDigit, ref DataLayout.DataLayout.CaltetoRev9 rv)
+        public static int Reverse9Search_DEBUG(byte[] nineDigit, ref DataLayout.DataLayout.AccuRev9 rv)
         {
             try
             {
@@ -197,7 +197,7 @@ namespace AddrCode.Reverse9lkp
             }
             catch (Exception e)
             {
-                log.Debug("Reverse9Search_DEBUG() " + e.Message + " " + CCaltetoTools.CCaltetoTools.getInputs());
+                log.Debug("Reverse9Search_DEBUG() " + e.Message + " " + CAccuTools.CAccuTools.getInputs());
                 log.Debug("Reverse9Search_DEBUG() " + e.StackTrace + "\r\n");
                 string error = e.Message.ToString();
                 return 0;
@@ -211,7 +211,7 @@ namespace AddrCode.Reverse9lkp
         /// GetBlockofData calls below must follow the file layout exactly. Any exception is logged
         /// and reported as not found.
         /// </summary>
-        public static bool SearchData(int offset, byte[] nineDigit, ref DataLayout.DataLayout.CaltetoRev9 rv)
+        public static bool SearchData(int offset, byte[] nineDigit, ref DataLayout.DataLayout.AccuRev9 rv)
         {
             try
             {
@@ -621,7 +621,7 @@ namespace AddrCode.Reverse9lkp
 
             catch (Exception e)
             {
-                log.Debug("SearchData() " + e.Message + " " + CCaltetoTools.CCaltetoTools.getInputs());
+                log.Debug("SearchData() " + e.Message + " " + CAccuTools.CAccuTools.getInputs());
                 log.Debug("SearchData() " + e.StackTrace + "\r\n");
                 string error = e.Message.ToString();
             }
@@ -634,7 +634,7 @@ namespace AddrCode.Reverse9lkp
         /// also requires the matching record's identifier to equal dx1[9..10], or to be one less in
         /// its low byte.
         /// </summary>
-        public static bool SearchData_DEBUG(int offset, byte[] nineDigit, ref DataLayout.DataLayout.CaltetoRev9 rv, byte[] dx1)
+        public static bool SearchData_DEBUG(int offset, byte[] nineDigit, ref DataLayout.DataLayout.AccuRev9 rv, byte[] dx1)
         {
             try
             {
@@ -959,7 +959,7 @@ namespace AddrCode.Reverse9lkp
 
             catch (Exception e)
             {
-                log.Debug("SearchData_DEBUG() " + e.Message + " " + CCaltetoTools.CCaltetoTools.getInputs());
+                log.Debug("SearchData_DEBUG() " + e.Message + " " + CAccuTools.CAccuTools.getInputs());
                 log.Debug("SearchData_DEBUG() " + e.StackTrace + "\r\n");
                 string error = e.Message.ToString();
             }
@@ -973,7 +973,7 @@ namespace AddrCode.Reverse9lkp
         /// digits 5-6 equal to field 9 with digits 7-8 from 0 up to field 11. The size must be a
         /// multiple of 17, or the parse reads past the data.
         /// </summary>
-        public static bool MultiSectorReverse9Lkp(byte[] multiSectorData, int multiSectorSize, byte[] nineDigit, ref DataLayout.DataLayout.CaltetoRev9 rv)
+        public static bool MultiSectorReverse9Lkp(byte[] multiSectorData, int multiSectorSize, byte[] nineDigit, ref DataLayout.DataLayout.AccuRev9 rv)
         {
             byte[] zip5 = new byte[4];
             byte[] data = new byte[4];
@@ -1143,7 +1143,7 @@ namespace AddrCode.Reverse9lkp
         /// <summary>
         /// Always returns true and reads nothing.
         /// </summary>
-        public static bool RetrieveData(DataLayout.DataLayout.CaltetoRev9 rv)
+        public static bool RetrieveData(DataLayout.DataLayout.AccuRev9 rv)
         {
             return true;
         }

@@ -1,7 +1,7 @@
 using System;
-namespace RenmeRel.DataFile {
-    using RenmeRel.DataLayout;
-    using RenmeRel.AddrMem;
+namespace AddrCode.DataFile {
+    using AddrCode.DataLayout;
+    using AddrCode.AddrMem;
     public static partial class DbaseWrite {
             /// <summary>
             /// Converts one fixed-width record into one delimited text line of 153 quoted columns,

@@ -1,4 +1,4 @@
-namespace RenmeRel.Matcher
+namespace AddrCode.Matcher
 {
    /// <summary>
    /// Negative values mark failures; Err_Unknown_Failure sits apart from the specific codes.

@@ -4,7 +4,7 @@ using System.Data.OleDb;
 using log4net;
 using System.Windows.Forms;
 
-namespace RenmeRel.Matcher
+namespace AddrCode.Matcher
 {
     partial class Matcher
     {

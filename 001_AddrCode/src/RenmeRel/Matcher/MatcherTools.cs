@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace RenmeRel.Matcher
+namespace AddrCode.Matcher
 {
     /// <summary>
     /// Holds two static word tables and the helpers that look words up in them and split an address

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using RenmeRel.AccuLevnDistance;
+using AddrCode.AccuLevnDistance;
 
 
-namespace RenmeRel.Matcher
+namespace AddrCode.Matcher
 {
 	// Class to compare Input Urb String to Urb on MSOL/LSOL Records
 	class UrbLookup

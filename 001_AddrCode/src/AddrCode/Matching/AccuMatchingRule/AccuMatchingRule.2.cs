@@ -641,7 +641,7 @@ namespace AddrCode.Matching.AccuMatchingRule
                         // The loser's reverseDirection is set to 5, which differs from both 0 and
                         // 1, so a later comparison involving Weight2 no longer matches either
                         // reverse-direction rule.
-                        Weight2.reverseDirection = (char)5;
+                        Weight2.reverseDirection = (byte)5;
                         return 1;
                     }
                     else if ((Weight1.reverseDirection == 1) && (Weight2.reverseDirection == 0) && (Weight1.nPreDirWeight == Weight2.nPreDirWeight) && (Weight1.nPostDirWeight == Weight2.nPostDirWeight) && (Weight1.nSuffixWeight == Weight2.nSuffixWeight))

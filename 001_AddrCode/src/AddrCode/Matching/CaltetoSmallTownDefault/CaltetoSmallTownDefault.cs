@@ -12,7 +12,7 @@ namespace AddrCode.Matching.CaltetoSmallTownDefault
         /// Returns true and sets smallTownMatch to 1 only when the ZIP's bit is set in either
         /// table; otherwise outData is left unchanged.
         /// </summary>
-        public static bool smallTownDefault(DataLayout.DataLayout.CALTETO_INREC inData, ref DataLayout.DataLayout.CaltetoMatchingData outData)
+        public static bool smallTownDefault(DataLayout.DataLayout.ACCU_INREC inData, ref DataLayout.DataLayout.AccuMatchingData outData)
         {
             if (inData.izipcLen > 0)
             {

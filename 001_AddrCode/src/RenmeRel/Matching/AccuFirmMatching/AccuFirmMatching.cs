@@ -1,6 +1,6 @@
-using RenmeRel.DataLayout;
+using AddrCode.DataLayout;
 
-namespace RenmeRel.Matching.AccuFirmMatching
+namespace AddrCode.Matching.AccuFirmMatching
 {
     public static class AccuFirmMatching
     {

@@ -1,19 +1,19 @@
 using System;
 using System.Text;
-using RenmeRel.Matcher;
+using AddrCode.Matcher;
 using System.Data;
-using RenmeRel.Parser;
-using RenmeRel.FormOut;
-using RenmeRel.AccuCityStateParse;
-using RenmeRel.TelreTixTools;
-using RenmeRel.Cass;
-using RenmeRel.CassParsing;
-using RenmeRel.AddrMem;
-using RenmeRel.DBPool;
-using RenmeRel.Tracing;
+using AddrCode.Parser;
+using AddrCode.FormOut;
+using AddrCode.AccuCityStateParse;
+using AddrCode.TelreTixTools;
+using AddrCode.Cass;
+using AddrCode.CassParsing;
+using AddrCode.AddrMem;
+using AddrCode.DBPool;
+using AddrCode.Tracing;
 
 
-namespace RenmeRel.Matching.AccuMatchingRule
+namespace AddrCode.Matching.AccuMatchingRule
 {
     public static partial class AccuMatchingRule
     {

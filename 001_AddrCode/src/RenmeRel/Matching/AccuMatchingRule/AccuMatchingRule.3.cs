@@ -1,8 +1,8 @@
 using System;
 
-using RenmeRel.Parser;
+using AddrCode.Parser;
 
-namespace RenmeRel.Matching.AccuMatchingRule
+namespace AddrCode.Matching.AccuMatchingRule
 {
     public static partial class AccuMatchingRule
     {

@@ -1,17 +1,17 @@
 using System;
-using RenmeRel.Matcher;
-using RenmeRel.Parser;
-using RenmeRel.ACommon;
-using RenmeRel.AddrMem;
+using AddrCode.Matcher;
+using AddrCode.Parser;
+using AddrCode.ACommon;
+using AddrCode.AddrMem;
 
-namespace RenmeRel.Matching.AccuMatchingRule
+namespace AddrCode.Matching.AccuMatchingRule
 {
     /// <summary>
     /// Comparers here return 1 when the first candidate wins and -1 when the second wins. 0 means
     /// an unresolved tie, -2 means several Puerto Rico answers and -3 means both are DPV-confirmed
     /// and neither wins.
     /// </summary>
-    public static class AccuMatchingRule
+    public static partial class AccuMatchingRule
     {
         public const int Weight1_Perfect = 100;
 

@@ -1,13 +1,13 @@
 using records;
 using log4net;
 using System;
-using RenmeRel.Matcher;
-using RenmeRel.DataLayout;
-using RenmeRel.Parser;
-using RenmeRel.Matching;
+using AddrCode.Matcher;
+using AddrCode.DataLayout;
+using AddrCode.Parser;
+using AddrCode.Matching;
 using Newtonsoft.Json;
 
-namespace RenmeRel.Matching.AccuMatchingRule
+namespace AddrCode.Matching.AccuMatchingRule
 {
 	public static partial class AccuMatchingRule
     {

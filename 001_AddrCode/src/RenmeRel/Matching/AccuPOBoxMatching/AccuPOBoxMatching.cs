@@ -1,7 +1,7 @@
-namespace RenmeRel.Matching.AccuPOBoxMatching
+namespace AddrCode.Matching.AccuPOBoxMatching
 {
     #region Dependencies
-    using RenmeRel.DataLayout.DataLayout;
+    using static AddrCode.DataLayout.DataLayout;
     #endregion
 
     /// <summary>

@@ -7,6 +7,7 @@ namespace System.Data.CData.Excel {
   using System.Security.Permissions;
   using rxo180C;
   using global::EvdeFen.Sql;
+  using ParameterDirection = System.Data.ParameterDirection;
 
   // <summary>
   // Represents a SQL statement or stored procedure to execute against an Excel data source.
@@ -17,7 +18,7 @@ namespace System.Data.CData.Excel {
     private Rz _adoStatement;
     private ExcelCommand.NonQueryEventHandler _nonQueryEvent;
     private ExcelCommand.ReaderQueryEventHandler _readerQueryEvent;
-    private NCD<string, global::CData.Sql.SqlParser> _sqlParsers;
+    private NCD<string, global::EvdeFen.Sql.SqlParser> _sqlParsers;
 
 #region CData Extensions
 
@@ -78,7 +79,7 @@ namespace System.Data.CData.Excel {
     private bool _pendingAsyncRequest = false;
 
     public ExcelCommand(string commandText, ExcelConnection connection, ExcelTransaction transaction) {
-      _sqlParsers = new NCD<string, global::CData.Sql.SqlParser>();
+      _sqlParsers = new NCD<string, global::EvdeFen.Sql.SqlParser>();
 
       Connection = connection;
       CommandText = commandText;
@@ -98,7 +99,7 @@ namespace System.Data.CData.Excel {
           if (!_sqlParsers.ContainsKey(keyText)) {
             // Parsing happens in the setter, so assigning text the parser rejects fails here
             // rather than at execution.
-            global::CData.Sql.SqlParser parser = global::CData.Sql.SqlParser.Parse(value);
+            global::EvdeFen.Sql.SqlParser parser = global::EvdeFen.Sql.SqlParser.Parse(value);
             _sqlParsers.o(keyText, parser);
           }
         }
@@ -106,8 +107,8 @@ namespace System.Data.CData.Excel {
       }
     }
 
-    protected override DbConnection DbConnection {
-      get { return (this.providerexcelConnection as DbConnection); }
+    protected override System.Data.Common.DbConnection DbConnection {
+      get { return (this.providerexcelConnection as System.Data.Common.DbConnection); }
       set {
         providerexcelConnection = (ExcelConnection)value;
         UpdateConnection();
@@ -416,8 +417,8 @@ namespace System.Data.CData.Excel {
       }
     }
 
-    internal override global::CData.Sql.QueryParameterCollection DeriveParameters() {
-      global::CData.Sql.QueryParameterCollection queryParameters = new QueryParameterCollection();
+    internal override global::EvdeFen.Sql.QueryParameterCollection DeriveParameters() {
+      global::EvdeFen.Sql.QueryParameterCollection queryParameters = new QueryParameterCollection();
       foreach (ExcelParameter parameter in Parameters) {
         // The engine codes are 0 Input, 1 Output, 2 InputOutput; ReturnValue and any other
         // direction fall to 1, the Output code.
@@ -459,7 +460,7 @@ namespace System.Data.CData.Excel {
           parameterType = (int)(parameter.DbType == DbType.Object ? Rl.w(value.GetType()) : parameter.DbType);
         }
 
-        global::CData.Sql.QueryParameter queryParameter = new global::CData.Sql.QueryParameter(parameter.Ai(), parameterType, direction, value);      
+        global::EvdeFen.Sql.QueryParameter queryParameter = new global::EvdeFen.Sql.QueryParameter(parameter.Ai(), parameterType, direction, value);      
         queryParameter.SetPreferredDateFormats(CuH.q.GetConfigAsStringArray(DbOptions.PreferredDateFormats, new string[] { }));
         queryParameters.Add(queryParameter);
       }
@@ -509,7 +510,7 @@ namespace System.Data.CData.Excel {
     }
 
     private void OnSPOutputResultFetched(object sender, EventArgs e) {
-      global::CData.Sql.ISPResultSet result = (global::CData.Sql.ISPResultSet)sender;
+      global::EvdeFen.Sql.ISPResultSet result = (global::EvdeFen.Sql.ISPResultSet)sender;
       if (parameters != null) {
         foreach (ExcelParameter parameter in parameters) {
           if (parameter.Direction == ParameterDirection.Output || parameter.Direction == ParameterDirection.InputOutput || parameter.Direction == System.Data.ParameterDirection.ReturnValue)

@@ -4,6 +4,7 @@ namespace System.Data.CData.Excel {
   using System.Data.Common;
   using rxo180C;
   using global::EvdeFen.Sql;
+  using StatementType = System.Data.StatementType;
 
   public class ExcelCommandBuilder : DbCommandBuilder {
     public ExcelCommandBuilder() {

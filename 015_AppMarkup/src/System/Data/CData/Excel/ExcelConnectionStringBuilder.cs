@@ -30,6 +30,7 @@ namespace System.Data.CData.Excel
     private string _CacheConnection;
     private string _CacheLocation;
     private bool _CacheMetadata;
+    private bool _CacheQueryResult;
     private string _CacheProvider;
     private string _CacheTolerance;
     private string _ConnectionLifeTime;
@@ -285,6 +286,25 @@ namespace System.Data.CData.Excel
         	set {
             _CacheMetadata = value;
             SetValue("Cache Metadata", value);
+        }
+      }
+
+    /// <summary>
+    /// Whether to cache the results of SELECT queries into the cache database (from 009's copy of this builder).
+    /// </summary>
+    [Category("Caching")]
+        [DisplayName("Cache Query Result")]
+        [RefreshProperties(RefreshProperties.All)]
+        [Description("Automatically caches the results of SELECT queries into a cache database specified by either CacheLocation or both of CacheConnection and CacheProvider .")]
+        [DefaultValue(false)]
+        public bool CacheQueryResult {
+            get {
+                bool cachequeryresult_ = _CacheQueryResult;
+                return cachequeryresult_;
+            }
+        	set {
+            _CacheQueryResult = value;
+            SetValue("Cache Query Result", value);
         }
       }
 
@@ -990,6 +1010,7 @@ namespace System.Data.CData.Excel
       _CacheConnection = "";
       _CacheLocation = "%APPDATA%\\CData\\Excel Data Provider";
       _CacheMetadata = false;
+      _CacheQueryResult = false;
       _CacheProvider = "";
       _CacheTolerance = "600";
       _ConnectionLifeTime = "0";
@@ -1044,6 +1065,7 @@ namespace System.Data.CData.Excel
           kwds.Add("Cache Connection");
           kwds.Add("Cache Location");
           kwds.Add("Cache Metadata");
+          kwds.Add("Cache Query Result");
           kwds.Add("Cache Provider");
           kwds.Add("Cache Tolerance");
           kwds.Add("Connection Life Time");
@@ -1122,6 +1144,11 @@ namespace System.Data.CData.Excel
       if (0 == _comparer.Compare(key, "Cache Metadata") && base.Remove(key))
       {
         _CacheMetadata = false;
+        return true;
+      }
+      if (0 == _comparer.Compare(key, "Cache Query Result") && base.Remove(key))
+      {
+        _CacheQueryResult = false;
         return true;
       }
       if (0 == _comparer.Compare(key, "Cache Provider") && base.Remove(key))
@@ -1324,6 +1351,10 @@ namespace System.Data.CData.Excel
       {
         return true;
       }
+      if (0 == _comparer.Compare(keyword, "CacheQueryResult") || 0 == _comparer.Compare(keyword, "Cache Query Result"))
+      {
+        return true;
+      }
       if (0 == _comparer.Compare(keyword, "CacheProvider") || 0 == _comparer.Compare(keyword, "Cache Provider"))
       {
         return true;
@@ -1516,6 +1547,11 @@ namespace System.Data.CData.Excel
       if (0 == _comparer.Compare(key, "cachemetadata"))
       {
         value = CacheMetadata;
+        return true;
+      }
+      if (0 == _comparer.Compare(key, "cachequeryresult"))
+      {
+        value = CacheQueryResult;
         return true;
       }
       if (0 == _comparer.Compare(key, "cacheprovider"))
@@ -1879,6 +1915,11 @@ namespace System.Data.CData.Excel
       if (0 == _comparer.Compare(key, "cachemetadata"))
       {
         CacheMetadata = Convert.ToBoolean(value);
+        return true;
+      }
+      if (0 == _comparer.Compare(key, "cachequeryresult"))
+      {
+        CacheQueryResult = Convert.ToBoolean(value);
         return true;
       }
       if (0 == _comparer.Compare(key, "cacheprovider"))
