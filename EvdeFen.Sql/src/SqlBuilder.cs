@@ -111,7 +111,12 @@ namespace EvdeFen.Sql {
       } else if (statement is SqlDeleteStatement) {
         sb.Append("DELETE FROM ");
         WriteTable(statement.GetTable(), sb);
-        WriteWhere(statement.GetCriteria(), sb);
+        if (((SqlDeleteStatement)statement).GetSelect() != null) {
+          sb.Append(" WHERE EXISTS ");
+          WriteStatement(((SqlDeleteStatement)statement).GetSelect(), sb);
+        } else {
+          WriteWhere(statement.GetCriteria(), sb);
+        }
       } else if (statement is SqlCreateTableStatement) {
         WriteCreate((SqlCreateTableStatement)statement, sb);
       } else if (statement is SqlAlterTableStatement) {
@@ -287,8 +292,17 @@ namespace EvdeFen.Sql {
     private void WriteUpdate(SqlUpdateStatement statement, StringBuilder sb) {
       sb.Append("UPDATE ");
       WriteTable(statement.GetTable(), sb);
-      sb.Append(" SET ");
       SqlCollection<SqlColumn> columns = statement.GetColumns();
+      if (statement.GetSelect() != null) {
+        sb.Append(" (");
+        for (int i = 0; columns != null && i < columns.Size(); i++) {
+          sb.Append(i > 0 ? ", " : "").Append(Q(columns.Get(i).GetColumnName()));
+        }
+        sb.Append(") ");
+        WriteStatement(statement.GetSelect(), sb);
+        return;
+      }
+      sb.Append(" SET ");
       for (int i = 0; columns != null && i < columns.Size(); i++) {
         if (i > 0) {
           sb.Append(", ");

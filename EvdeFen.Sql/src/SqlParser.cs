@@ -199,6 +199,10 @@ namespace EvdeFen.Sql {
         CollectMarkers(statement.GetCriteria(), markers);
         if (node is SqlCacheStatement) {
           CollectMarkers(((SqlCacheStatement)node).GetQuery(), markers);
+        } else if (node is SqlUpdateStatement) {
+          CollectMarkers(((SqlUpdateStatement)node).GetSelect(), markers);
+        } else if (node is SqlDeleteStatement) {
+          CollectMarkers(((SqlDeleteStatement)node).GetSelect(), markers);
         }
       } else if (node is SqlFormulaColumn) {
         foreach (SqlExpression parameter in ((SqlFormulaColumn)node).GetParameters()) {
@@ -680,16 +684,29 @@ namespace EvdeFen.Sql {
       return statement;
     }
 
-    /// <summary>UPDATE t [alias] SET col = expr, ... [WHERE ..]</summary>
+    /// <summary>UPDATE t [alias] SET col = expr, ... [WHERE ..] | UPDATE t (cols) select</summary>
     private SqlStatement ParseUpdate() {
       Expect("UPDATE");
       SqlUpdateStatement statement = new SqlUpdateStatement(_dialect);
       _current = statement;
       SqlTable table = TableFromParts(ReadDottedName(), null);
-      table.SetAlias(ReadAlias());
       statement.SetTable(table);
-      Expect("SET");
       SqlCollection<SqlColumn> columns = new SqlCollection<SqlColumn>();
+      if (_tokens.LookaheadToken2().Equals("(")) {
+        // Batch form: UPDATE t (cols) SELECT ... gives the new values of the rows by key.
+        Expect("(");
+        do {
+          List<string> parts = ReadDottedName();
+          columns.Add(new SqlGeneralColumn(null, parts[parts.Count - 1], null));
+        } while (Accept(","));
+        Expect(")");
+        statement.SetColumns(columns);
+        statement.SetSelect(ParseSelect());
+        _current = statement;
+        return statement;
+      }
+      table.SetAlias(ReadAlias());
+      Expect("SET");
       do {
         List<string> parts = ReadDottedName();
         Expect("=");
@@ -703,7 +720,7 @@ namespace EvdeFen.Sql {
       return statement;
     }
 
-    /// <summary>DELETE [FROM] t [alias] [WHERE ..]</summary>
+    /// <summary>DELETE [FROM] t [alias] [WHERE ..] | DELETE FROM t WHERE EXISTS select</summary>
     private SqlStatement ParseDelete() {
       Expect("DELETE");
       Accept("FROM");
@@ -713,6 +730,13 @@ namespace EvdeFen.Sql {
       table.SetAlias(ReadAlias());
       statement.SetTable(table);
       if (Accept("WHERE")) {
+        if (_tokens.LookaheadToken2().Equals("EXISTS") && _tokens.Lookahead(1).Equals("SELECT")) {
+          // Batch form: DELETE FROM t WHERE EXISTS SELECT ... gives the keys of the rows.
+          _tokens.NextToken();
+          statement.SetSelect(ParseSelect());
+          _current = statement;
+          return statement;
+        }
         statement.SetCriteria(ParseCondition());
       }
       ResolveColumnTables(statement);

@@ -489,7 +489,7 @@ namespace EvdeFen.Sql {
     }
   }
 
-  /// <summary>UPDATE t SET col = value, ... [FROM ...] [WHERE ...]</summary>
+  /// <summary>UPDATE t SET col = value, ... [WHERE ...], or the batch form UPDATE t (cols) SELECT ...</summary>
   public class SqlUpdateStatement : SqlStatement {
     protected SqlQueryStatement _select;
 
@@ -511,29 +511,17 @@ namespace EvdeFen.Sql {
       }
     }
 
-    /// <summary>A SELECT of the rows the statement changes (its table and criteria), built on demand.</summary>
+    /// <summary>The SELECT of a batch UPDATE t (cols) SELECT ..., or null for UPDATE t SET ...</summary>
     public SqlQueryStatement GetSelect() {
-      return _select ?? RowsQuery(this);
+      return _select;
     }
 
     public void SetSelect(SqlQueryStatement select) {
       _select = select;
     }
-
-    internal static SqlQueryStatement RowsQuery(SqlStatement statement) {
-      SqlSelectStatement select = new SqlSelectStatement(statement.GetDialect());
-      SqlCollection<SqlColumn> columns = new SqlCollection<SqlColumn>();
-      columns.Add(new SqlWildcardColumn());
-      select.SetColumns(columns);
-      if (statement.GetTable() != null) {
-        select.AddTable(statement.GetTable());
-      }
-      select.SetCriteria(statement.GetCriteria());
-      return select;
-    }
   }
 
-  /// <summary>DELETE FROM t [WHERE ...]</summary>
+  /// <summary>DELETE FROM t [WHERE ...], or the batch form DELETE FROM t WHERE EXISTS SELECT ...</summary>
   public class SqlDeleteStatement : SqlStatement {
     protected SqlQueryStatement _select;
 
@@ -555,9 +543,9 @@ namespace EvdeFen.Sql {
       }
     }
 
-    /// <summary>A SELECT of the rows the statement deletes, built on demand.</summary>
+    /// <summary>The SELECT of a batch DELETE FROM t WHERE EXISTS SELECT ..., or null.</summary>
     public SqlQueryStatement GetSelect() {
-      return _select ?? SqlUpdateStatement.RowsQuery(this);
+      return _select;
     }
 
     public void SetSelect(SqlQueryStatement select) {

@@ -116,7 +116,7 @@ namespace dcp170D {
                 // Of all the inner properties, only DATASOURCE is copied. It is stored under the
                 // upper-case key so that GetConnectionProperty, which upper-cases its argument,
                 // finds it.
-                NNI<string> names = this.innerConnection.ListConnectionPropertyNames();
+                NNI<string> names = ((AX)this.innerConnection).ListConnectionPropertyNames();
                 using (NHH<string> enumerator = names.A()) {
                     for (; enumerator.MoveNext(); ) {
                         string name = enumerator.Current;
@@ -290,7 +290,7 @@ namespace dcp170D {
             // inner list is returned as is and the local cache is not merged in.
             NNI<string> names = ((this.innerConnection == null) 
                         ? ((NNI<string>)(this.properties.P()))
-                        : (this.innerConnection.ListConnectionPropertyNames()));
+                        : (((AX)this.innerConnection).ListConnectionPropertyNames()));
             return names;
         }
         
@@ -477,6 +477,11 @@ namespace dcp170D {
             SpInfo[] procedures = null;
             return procedures;
         }
+        
+        // Three-argument forms of the interface: the name mask is left to the caller.
+        public TableInfo[] GetTables(string catalog, string schema, string table) { return GetTables(catalog, schema); }
+        public TableInfo[] GetViews(string catalog, string schema, string table) { return GetViews(catalog, schema); }
+        public SpInfo[] GetProcedures(string catalog, string schema, string procedure) { return GetProcedures(catalog, schema); }
         
         /// <summary>
         /// Retrieves the metadata of the parameters defined for the designated procedure within the specified catalog and schema.

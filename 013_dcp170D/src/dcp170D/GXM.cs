@@ -89,10 +89,7 @@ namespace dcp170D
 			SqlStatement statement = query.GetQuery().GetStatement();
 			System.Collections.Generic.IList<SqlColumn> sqlColumns = statement.GetColumns();
 			
-			// This assignment replaces only the local copy of the parameter, so the caller never
-			// sees these expressions; only columns is filled for the caller.
-			expressions = new NNI<SqlExpression>();
-			
+			// Both lists are the caller's, filled in step.
 			foreach (SqlColumn column in sqlColumns)
 			{
 				// Each entry is a two-element pair of column name then alias; consumers read

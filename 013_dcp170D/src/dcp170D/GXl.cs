@@ -469,6 +469,11 @@ namespace dcp170D
 			return vReturn;
 		}
 
+		// Three-argument forms of the interface: the name mask is left to the caller.
+		public EvdeFen.Sql.TableInfo[] GetTables( string sCatalogMask, string sSchemaMask, string sTableMask ) { return GetTables(sCatalogMask,sSchemaMask); }
+		public EvdeFen.Sql.TableInfo[] GetViews( string sCatalogMask, string sSchemaMask, string sTableMask ) { return GetViews(sCatalogMask,sSchemaMask); }
+		public EvdeFen.Sql.SpInfo[] GetProcedures( string sCatalogMask, string sSchemaMask, string sSpMask ) { return GetProcedures(sCatalogMask,sSchemaMask); }
+
 		public EvdeFen.Sql.SpParameterInfo[] GetProcedureParameters( string sCatalogMask, string sSchemaMask, string sSpMask )
 		{ 
 			EvdeFen.Sql.SpParameterInfo[] vReturn = null;

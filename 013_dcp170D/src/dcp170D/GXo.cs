@@ -66,8 +66,7 @@ namespace dcp170D
 		// Manage current row.
 		private int currentRow = -(1);
 		/// <summary>
-		/// Looked up by output ordinal in GetMetadata, not by column position, so a select list
-		/// longer than three entries goes past the end of this array.
+		/// Looked up by column position in GetMetadata, one per column of allColumns.
 		/// </summary>
 		private static string[] descriptions = new string[]{"Uid", "Name of query", "Query sentence"};
 		
@@ -271,7 +270,7 @@ namespace dcp170D
 				string qualifiedName = Xz.Nz("[{0}][{1}]", new string[]{table, columnName});
 				int dataType = source.GetDataType();
 				string dataTypeName = source.GetDataTypeName();
-				string description = descriptions[ordinal];
+				string description = descriptions[index];
 
 				result[ordinal] = new EvdeFen.Sql.ColumnInfo(ordinal, qualifiedName, catalog, schema, table, table, columnName, columnName, dataType, columnSize, precision, scale, dataTypeName, isDbGenerated, isOwnedByDB, isHidden, isNullable, isReadonly, isKey, isAutoIncrement, description, reference, null);
 			}
@@ -291,9 +290,8 @@ namespace dcp170D
 			}
 			else
 			{
-				// Metadata is indexed by selectedColumns[index], not by the output ordinal; with a
-				// reordered select list the type comes from another output column.
-				value = GetValue(index, GetMetadata()[selectedColumns[index]].GetDataType());
+				// Metadata is indexed by the output ordinal, like the values.
+				value = GetValue(index, GetMetadata()[index].GetDataType());
 			}
 			
 			return value;
