@@ -1,19 +1,19 @@
 using System;
 using EvdeFen.ApacheHBase;
-using rho170;
+
 
 namespace rho170n {
   /// <summary>
   /// Saving Data to Apache HBase
   /// </summary>
-  internal class GIG : GIa, Ik {
+  internal class GIG : HBaseRestCore, Ik {
     public string j() {
       IlX bZ = new IlX();
       
       bZ.xc("<rsb:info                                desc='Retrieves data from the HBase REST service.' >");
-      bZ.xc(GIa.V);
-      bZ.xc(GIa.J);
-      bZ.xc(GIa.bqe);
+      bZ.xc(HBaseRestCore.NamespaceInfo);
+      bZ.xc(HBaseRestCore.ConnectionInputs);
+      bZ.xc(HBaseRestCore.ServerInputs);
       bZ.xc("<input name='tablename'                  desc='The name of the table to update data for.' required=true />");
       bZ.xc("<input name='rowkey'                     desc='The key of the row to update.' required=true />");
       bZ.xc("<input name='column'                     desc='The column and/or qualifier (column:qualifier) to update.' />");
@@ -32,9 +32,9 @@ namespace rho170n {
     }
     
     public void t(IqM c) {
-      bqf = c;
+      Context = c;
 
-      string url = GIa.n(c.Hl()) + c.Hl("tablename") + "/" + c.Hl("rowkey");
+      string url = HBaseRestCore.GetServiceUrl(c.Hl()) + c.Hl("tablename") + "/" + c.Hl("rowkey");
       if (!RG.xW(c.Hl("column"))) {
         url = url + "/" + c.Hl("column");
       }
@@ -43,7 +43,7 @@ namespace rho170n {
         url = url + "/" + c.Hl("timestamp");
       }
     
-      IF cbe = new IF(c.Hl(), GIa.F(c));
+      IF cbe = new IF(c.Hl(), HBaseRestCore.GetConnectionId(c));
       cbe.h(this);
       cbe.v(url);
       cbe.b("application/json");
@@ -69,12 +69,12 @@ namespace rho170n {
     private string BuildRequestBody() {
       GR aT = new GR();
 
-      if(bqf.HS("JSONRequestPath") != bqf.HS("JSONRequestValue")) {
+      if(Context.HS("JSONRequestPath") != Context.HS("JSONRequestValue")) {
         throw new kv("ApacheHBaseOpsSendData", "You must specify an JSONRequestPath for each JSONRequestValue, and vice versa.");
       }
 
-      for(int i = 0;i < bqf.HS("JSONRequestPath");i++) {
-        aT.m(RG.NN(bqf.ly("JSONRequestPath", i), ""), RG.NN(bqf.ly("JSONRequestValue", i), ""), IH<Iu>.K);
+      for(int i = 0;i < Context.HS("JSONRequestPath");i++) {
+        aT.m(RG.NN(Context.ly("JSONRequestPath", i), ""), RG.NN(Context.ly("JSONRequestValue", i), ""), IH<Iu>.K);
       }
 
       string result = aT.ToString();

@@ -1,13 +1,13 @@
 using System;
 using System.Data;
 using EvdeFen.ApacheHBase;
-using rho170;
+
 
 namespace rho170n {
   /// <summary>
   /// Getting Table Data from the Apache HBase REST API
   /// </summary>
-  internal class GII : GIa, Ik {
+  internal class GII : HBaseRestCore, Ik {
     /// <summary>
     /// The schema definition.
     /// </summary>
@@ -48,11 +48,11 @@ namespace rho170n {
       IlX bZ = new IlX();
       
       bZ.xc("<rsb:info                                desc='Retrieves data from the HBase REST service.' >");
-      bZ.xc(GIa.V);
-      bZ.xc(GIa.J);
-      bZ.xc(GIa.bqe);
+      bZ.xc(HBaseRestCore.NamespaceInfo);
+      bZ.xc(HBaseRestCore.ConnectionInputs);
+      bZ.xc(HBaseRestCore.ServerInputs);
 
-      bZ.xc(GIa.u);
+      bZ.xc(HBaseRestCore.PageSizeInput);
       
       bZ.xc("<input name='tablename'                  desc='The name of the table to retrieve data for.' />");
       bZ.xc("<input name='row_key'                    desc='The key of the row to select.' />");
@@ -83,7 +83,7 @@ namespace rho170n {
     }
     
     public void t(IqM c) {
-      bqf = c;
+      Context = c;
       bool parse = RG.Z(c.Hl("ParseResponse"), true);
       bool useBulk = RG.Z(c.Hl("UseBulk"), false);
       bqg = RG.Z(c.Hl("schemaonly"), false);
@@ -117,11 +117,11 @@ namespace rho170n {
       w = new IIH<string, string>();
 
       int fieldTypeIdx = 0;
-      while (fieldTypeIdx < bqf.HS("SchemaColumnName")) {
-        string schemaType = bqf.ly("SchemaColumnName", fieldTypeIdx).ToLower();
-        if (!schemaType.Equals(GIa.i)) {
-          M.O(schemaType, bqf.ly("SchemaType", fieldTypeIdx));
-          w.b(schemaType, bqf.ly("SchemaEncoding", fieldTypeIdx));
+      while (fieldTypeIdx < Context.HS("SchemaColumnName")) {
+        string schemaType = Context.ly("SchemaColumnName", fieldTypeIdx).ToLower();
+        if (!schemaType.Equals(HBaseRestCore.RowKeyName)) {
+          M.O(schemaType, Context.ly("SchemaType", fieldTypeIdx));
+          w.b(schemaType, Context.ly("SchemaEncoding", fieldTypeIdx));
         }
         fieldTypeIdx++;
       }
@@ -130,9 +130,9 @@ namespace rho170n {
       C = RG.NN(c.Hl("url"), "");
       if (RG.xW(C)) {
         if (RG.xW(c.Hl("row_key"))) {
-          C = base.v(c);
+          C = base.CreateScanner(c);
         } else {
-          C = GIa.n(c.Hl()) + c.Hl("tablename") + "/" + c.Hl("row_key");
+          C = HBaseRestCore.GetServiceUrl(c.Hl()) + c.Hl("tablename") + "/" + c.Hl("row_key");
           if(!RG.xW(c.Hl("column"))) {
             C = C + "/" + c.Hl("column");
           }
@@ -152,34 +152,34 @@ namespace rho170n {
         url += "?n=" + pageSize;
       }
 
-      L = new IF(c.Hl(), GIa.F(c));
-      L.h(this);
-      L.F(true);
-      L.v(url);
-      L.u("application/x-protobuf");
+      Http = new IF(c.Hl(), HBaseRestCore.GetConnectionId(c));
+      Http.h(this);
+      Http.F(true);
+      Http.v(url);
+      Http.u("application/x-protobuf");
       byte[] responseBytes = null;
 
       try {
-        L.T();
+        Http.T();
 
         if (!RG.xW(c.Hl(""))) {
-          responseBytes = RG.TR(L.J().Trim().Replace("~end~",""));
+          responseBytes = RG.TR(Http.J().Trim().Replace("~end~",""));
           if (bqg && responseBytes == null)  {
             responseBytes = new byte[]{};
           }
         } else {
-          responseBytes = L.k();
+          responseBytes = Http.k();
         }
 
-        WW(c, responseBytes);
+        LogData(c, responseBytes);
       } catch (kv cSE) {
         throw new kv("ApacheHBaseOpsReceiveData", cSE.I());
       } finally {
-        L.P();
+        Http.P();
       }
 
-      if (r != null) {
-        throw r;
+      if (Error != null) {
+        throw Error;
       }
 
       if (!parse) {
@@ -193,11 +193,11 @@ namespace rho170n {
           throw new kv("ApacheHBaseOpsReceiveData", eX.Message);
         }
 
-        if (L.v() == 204 || bqg)
+        if (Http.v() == 204 || bqg)
         {
           try
           {
-              L.n();
+              Http.n();
           }
           catch (System.Exception)
           {
@@ -208,7 +208,7 @@ namespace rho170n {
 
     public void u(GIz be) {
       IIq<Isu> cB = new IIq<Isu>();
-      Isu cA = bqf.Hp();
+      Isu cA = Context.Hp();
       cA.HU(true);
 
       int rowset = be.Y().Count;
@@ -218,11 +218,11 @@ namespace rho170n {
 
       for (int i = 0; i < rowset; i++) {
         if (R && !bqg) { 
-          cA = RR.k(bqf, cA, true);
+          cA = RR.k(Context, cA, true);
         }
 
         if (!bqg) {
-          cA.pG(GIa.i, be.Y()[i].h().v());
+          cA.pG(HBaseRestCore.RowKeyName, be.Y()[i].h().v());
         }
 
         for (int j = 0; j < be.Y()[i].u().Count; j++) {
@@ -261,8 +261,8 @@ namespace rho170n {
         }
 
         if (!R) {
-          RG.a(cA, bqf.Hp(), false);
-          bqf.Hc();
+          RG.a(cA, Context.Hp(), false);
+          Context.Hc();
         } else {
           if(!bqg) {
             cB.Add(cA);
@@ -282,14 +282,14 @@ namespace rho170n {
         return;
       }
 
-      Wp(bqf, M);
+      WriteSchemaColumns(Context, M);
 
       if (cB.Y() > 0) {
         for (int i = 0; i < cB.Y(); i++) {
-          Isu cA = bqf.Hp();
+          Isu cA = Context.Hp();
           cA.HU(true);
           RG.a(cB.WB(i), cA, false);
-          bqf.Hc();
+          Context.Hc();
         }
       }
 

@@ -3,17 +3,17 @@ using System;
 using EvdeFen.ApacheHBase;
 
 namespace rho170n {
-  internal class GIk : GIa, Ik {
+  internal class GIk : HBaseRestCore, Ik {
     public string j() {
       IlX bZ = new IlX();
 
       bZ.xc("<rsb:info                      desc='Lists all the tables for the specified Dataset.' >");
-      bZ.xc(GIa.V);
-      bZ.xc(GIa.bqe);
+      bZ.xc(HBaseRestCore.NamespaceInfo);
+      bZ.xc(HBaseRestCore.ServerInputs);
 
-      bZ.xc(GIa.u);
+      bZ.xc(HBaseRestCore.PageSizeInput);
 
-      bZ.xc(GIa.A);
+      bZ.xc(HBaseRestCore.PageTokenInput);
 
       bZ.xc("<input name='lograwbytes'      desc='Specifies whether to log the raw bytes for debugging purposes.' />");
 
@@ -27,12 +27,12 @@ namespace rho170n {
     }
 
     public void t(IqM c) {
-      bqf = c;
+      Context = c;
       string responseData = ""; 
-      IF response = new IF(bqf.Hl(), GIa.F(c));
+      IF response = new IF(Context.Hl(), HBaseRestCore.GetConnectionId(c));
       response.h(this);
       response.F(true);
-      response.v(GIa.n(bqf.Hl()));
+      response.v(HBaseRestCore.GetServiceUrl(Context.Hl()));
       response.u("application/x-protobuf");
       byte[] responseBytes = null;
 
@@ -45,7 +45,7 @@ namespace rho170n {
           responseBytes = response.k();
         }
 
-        WW(c, responseBytes);
+        LogData(c, responseBytes);
       } catch (System.Exception MY) {
         throw new kv("ApacheHBaseTablesList", RG.TL(MY));
       } finally {
@@ -61,7 +61,7 @@ namespace rho170n {
         throw new kv("ApacheHBaseTablesList", MY.Message);
       }
 
-      Isu rtn = bqf.Hp();
+      Isu rtn = Context.Hp();
       rtn.HU(true);
       for (int i = 0; i < TableResponse.Y().Count; i++) {
         rtn.pD("name", TableResponse.Y()[i]);

@@ -1,9 +1,23 @@
 namespace rho170n
 {
     using System;
+    using EvdeFen.ApacheHBase;
+    using EvdeFen.ApacheHBase.Schema.Resolution.Resolvers;
 
-    internal class TestConnectionOperation
+    internal class TestConnectionOperation : GaJ, Ik
     {
+        public string j()
+        {
+            return "<rsb:info desc='Tests the connection by listing the tables.'><output name='Success' /></rsb:info>";
+        }
+
+        public void t(IqM context)
+        {
+            d(context);
+            O.pl(new GIk(), X);
+            O.lz("Success", "true");
+            O.Hc();
+        }
     }
 
     internal class OperationRegistry
@@ -38,9 +52,9 @@ namespace rho170n
             OperationTypes.b("MELMETRO.APACHEHBASEADOOPS.SYSTABLES", typeof(SysTablesOperation));
             OperationTypes.b("MELMETRO.APACHEHBASEADOOPS.SYSTABLECOLUMNS", typeof(SysTableColumnsOperation));
             OperationTypes.b("MELMETRO.APACHEHBASEADOOPS.SELECT", typeof(SelectOperation));
-            OperationTypes.b("MELMETRO.APACHEHBASEADOOPS.DELETE", typeof(GaX));
+            OperationTypes.b("MELMETRO.APACHEHBASEADOOPS.DELETE", typeof(EvdeFen.ApacheHBase.System.ApacheHBaseDelete));
             OperationTypes.b("MELMETRO.APACHEHBASEADOOPS.MODIFY", typeof(ModifyOperation));
-            OperationTypes.b("MELMETRO.APACHEHBASEADOOPS.DELETETABLE", typeof(GaM));
+            OperationTypes.b("MELMETRO.APACHEHBASEADOOPS.DELETETABLE", typeof(EvdeFen.ApacheHBase.System.ApacheHBase_Schema_Tables_Delete));
             OperationTypes.b("MELMETRO.APACHEHBASEADOOPS.MODIFYTABLE", typeof(ModifyTableOperation));
             OperationTypes.b("MELMETRO.APACHEHBASEADOOPS.TESTCONNECTION", typeof(TestConnectionOperation));
 
@@ -48,7 +62,7 @@ namespace rho170n
 
             OptionBuilder.Config( EvdeFen.Sql.DbOptions.FlexibleSchema, true );
             OptionBuilder.Config( EvdeFen.Sql.DbOptions.ResultsIncludeSchema, "FullSchema" );
-            OptionBuilder.Config( EvdeFen.Sql.DbOptions.QueryEvaluation, new GaT() );
+            OptionBuilder.Config( EvdeFen.Sql.DbOptions.QueryEvaluation, new ApacheHBaseQueryEvaluation() );
             OptionBuilder.Config( EvdeFen.Sql.DbOptions.NormalizationOptions, EvdeFen.Sql.NormalizationOption.DEFAULT_NORMALIZATIONS );
             OptionBuilder.Config( EvdeFen.Sql.DbOptions.ExpandAsteriskColumn, true );
             OptionBuilder.Config( EvdeFen.Sql.DbOptions.IsBulkModeSupport, true );
@@ -93,8 +107,8 @@ namespace rho170n
             }
 
             int depth = RG.P(X.Hf("RowScanDepth"), 100);
-            GaP filter = new GaP(depth);
-            X.pG("ScannerFilter", filter.xQ());
+            ApacheHBaseSearchPage filter = new ApacheHBaseSearchPage(depth);
+            X.pG("ScannerFilter", filter.ToJSONString());
             X.pG("SchemaOnly", "TRUE");
             O.rK(new GII(), X, this);
         }
@@ -253,7 +267,7 @@ namespace rho170n
                 {
                     EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns = V.GetUpdate().GetColumns();
 
-                    string[] tempRowKey = base.J.g(V.GetUpdate(), bqb);
+                    string[] tempRowKey = base.J.AttributesUsed(V.GetUpdate(), bqb);
                     if (tempRowKey == null || tempRowKey.Length == 0)
                     {
                         throw new kv("ApacheHBaseADOModify",
@@ -330,7 +344,7 @@ namespace rho170n
                 }
                 else
                 {
-                    string[] rowkeys = base.J.g(V.GetDelete(), bqb);
+                    string[] rowkeys = base.J.AttributesUsed(V.GetDelete(), bqb);
                     if (rowkeys == null || rowkeys.Length == 0)
                     {
                         throw new kv("ApacheHBaseADOModify",
@@ -592,13 +606,13 @@ namespace rho170n
             {
                 EvdeFen.Sql.SqlStatement stmt = V.GetStatement();
 
-                IIH<string, sn> m;
-                sn ev;
+                IIH<string, Entity> m;
+                Entity ev;
                 try
                 {
-                    m = this.q.g(V.GetSelect());
+                    m = this.q.GetTables(V.GetSelect());
                     ev = m.R(V.GetSelect().GetTableName().ToLower());
-                    this.X.pG("TableName", ev.u(0));
+                    this.X.pG("TableName", ev.GetName());
                 }
                 catch (System.Exception e)
                 {
@@ -608,9 +622,9 @@ namespace rho170n
                 EvdeFen.Sql.SqlCollection<string> cc = stmt.GetColumnNames();
                 for (int cci = 0; cci < cc.Size(); cci++)
                 {
-                    if (ev.h(cc.Get(cci)))
+                    if (ev.ContainsFieldName(cc.Get(cci)))
                     {
-                        EvdeFen.Sql.ColumnInfo cci2 = ev.O(cc.Get(cci));
+                        EvdeFen.Sql.ColumnInfo cci2 = ev.GetColumn(cc.Get(cci));
                         this.X.pG("SchemaColumnName#", cci2.GetColumnName());
                         this.X.pG("SchemaType#", lc.L(cci2.GetDataType()));
                         this.X.pG("SchemaEncoding#", RG.NN(cci2.GetExtraInfo("other:Encoding"), "None"));
@@ -624,23 +638,23 @@ namespace rho170n
                 }
 
                 Ilk conv = new Ilk();
-                GaF baseFilter = J.I(V.GetSelect(), bqb, ev, conv);
+                ApacheHBaseSearchAttributes baseFilter = J.BuildRequest(V.GetSelect(), bqb, ev, conv);
 
                 int limit = V.GetSelect().GetLimit();
-                GaP fl2 = null;
+                ApacheHBaseSearchPage fl2 = null;
                 if (limit > 0)
                 {
-                    fl2 = new GaP(limit);
+                    fl2 = new ApacheHBaseSearchPage(limit);
                 }
 
-                Gas fl = new Gas();
-                fl.O(0);
-                fl.P(fl2);
-                fl.P(baseFilter);
+                ApacheHBaseSearch fl = new ApacheHBaseSearch();
+                fl.SetOperator(0);
+                fl.AddAttribute(fl2);
+                fl.AddAttribute(baseFilter);
 
-                this.X.pG("ScannerFilter", fl.xQ());
+                this.X.pG("ScannerFilter", fl.ToJSONString());
 
-                J.s(V.GetSelect(), ev, this.X, conv);
+                J.BuildColumns(V.GetSelect(), ev, this.X, conv);
 
                 this.X.pG("PushSchema", "TRUE");
             }

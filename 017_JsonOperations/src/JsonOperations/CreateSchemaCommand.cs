@@ -4,9 +4,9 @@ using System.Security;
 namespace JsonOperations { 
 	/// <summary>
 	/// Command that writes an .rsd schema file for one table. It also acts as the row sink for the
-	/// column listing, gathering each reported column through AddColumn.
+	/// column listing, gathering each reported column through Finish (the IRowSink callback).
 	/// </summary>
-	internal class CreateSchemaCommand : ProviderBase, ICommand, IRowSink
+	internal class CreateSchemaCommand : CommandBase, ICommand, IRowSink
 	{
 		#region Operation Implementations
 		
@@ -41,9 +41,9 @@ namespace JsonOperations {
 				}
 				
 				// Makes sure a separator sits between the folder and the file name. For example
-				// "C:\schemas" plus "Orders.rsd" gives "C:\schemas\Orders.rsd".
-				if (!_fileLocation.EndsWith("\\"))
-					_fileLocation += "\\";
+				// "C:\schemas" plus "Orders.rsd" gives "C:\schemas\Orders.rsd" (the system's separator: "/" under Mono on Linux).
+				if (!_fileLocation.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+					_fileLocation += System.IO.Path.DirectorySeparatorChar;
 				
 				if (!OperationUtils.Op(_fileName))
 					_fileLocation += _fileName;
@@ -56,7 +56,7 @@ namespace JsonOperations {
 			// The column listing reads the table name from the "table" parameter, so it must be
 			// set before the nested call.
 			this.P.Wj("table", _tableName);
-			// Runs the column listing with this object as the sink. AddColumn fills columns and
+			// Runs the column listing with this object as the sink. Finish fills columns and
 			// widths before the loop below reads them.
 			objInfo.eA(new SystemTableColumnsCommand(), this.P, this);
 			// An empty column list means the URI or JSONPath produced nothing to describe. This
@@ -224,7 +224,7 @@ namespace JsonOperations {
 		/// Sink callback, called once for each column found. It also widens the padding widths so
 		/// they match the longest value seen so far.
 		/// </summary>
-		public void AddColumn(DataRow2 props)
+		public void Finish(DataRow2 props)
 		{
 			ColumnDefinition _column = new ColumnDefinition();
 			_column.ColumnName = props.PG("ColumnName");

@@ -1,5 +1,5 @@
 namespace JsonOperations { 
-	internal class DisconnectCommand : ProviderBase, ICommand
+	internal class DisconnectCommand : CommandBase, ICommand
 	{
 		#region Operation Implementations		
 		#pragma warning disable 219
@@ -11,7 +11,7 @@ namespace JsonOperations {
 			o(objInfo);
 			
 			// Closes the connection state kept for these parameters.
-			ProviderBase.F(this.P);
+			CommandBase.F(this.P);
 			
 		}
 		

@@ -1478,7 +1478,7 @@ namespace JsonOperations
 
 	internal class CloseConnectionsCommand : ICommand
 	{
-		public string GetDescription()
+		public string Describe()
 		{
 			// The description string declares a single required input named connectionid.
 			return "<rsb:info desc='Close the alive http connections.'><input name='connectionid' desc='The connection id.' required='true' /></rsb:info>";

@@ -8,7 +8,7 @@ namespace JsonOperations
 	/// Handles SELECT and data-changing statements. Rows are streamed through an iterator that can
 	/// be reused between calls.
 	/// </summary>
-	internal class GetCommand : ProviderBase, ICommand, IRowSink
+	internal class GetCommand : CommandBase, ICommand, IRowSink
 	{
 		#region Private Fields
 		private TableColumns tableColumns;
@@ -22,7 +22,7 @@ namespace JsonOperations
 		{
 			string retval = "<rsb:info desc='Get, put, or post a JSON file using the specified URI.'> <ns name=http://www.melmetro.com/ns?JsonOps/v2/>"
 					+ HttpRequestHandler.ConnectionInputs 
-					+ HttpRequestHandler.box
+					+ HttpRequestHandler.OAuthInputs
 					+ "<input name=uri     desc='The URI of the JSON resource to retrieve and parse.'/><input name=text    desc='JSON text.'/><input name=user                       desc='The username used for authentication.' /><input name=password                   desc='The password used for authentication.' /><input name=authscheme                 desc='The authorization method to use. Only relevant if user and password are provided.' values='BASIC,DIGEST,NONE,NTLM,NEGOTIATE' default='BASIC' /><input name=kerberostoken              desc='The kerberos token used for authentication.' /><input name=paramname#                 desc='The name for each parameter to pass with the request.'/><input name=paramvalue#                desc='The value for each parameter to pass with the request.'/><input name=cookie:*                   desc='Any cookies that should be added to the request.' /><input name=method                     desc='The HTTP method to use.' values='GET, POST, PUT, DELETE, MERGE' default='GET'/><input name=data                       desc='Data to include in the put or the post. To post a file use a file:// URI.' default='' /><input name=contenttype                desc='The content type of the post. Relevant only if data is specified.' default='' /><input name=repeatelement#             desc='The path to the element that you want to use as a row that is repeated in the document (for example, /json/channel/item).' default='/' /><input name=subrepeatelement#          desc='The XPath of the sub-repeat element.'/><input name=indexxpathnodes            desc='Multiple occurrences of the same element will be indexed if this is set to true.  If set to false, multiple occurrences will be combined into an array.' default='TRUE' values='TRUE, FALSE'/><input name=aggregateformat            desc='The format to use with aggregate values.' values='json, xml' default='json'/><input name=fielddelimiter             desc='The field delimiter to use when creating a delimited list. default=','/><input name=resultcodexpath            desc='The XPath of the result code element in the response.  The value located at the specified XPath will be compared to the specifeid resultsuccesscode.  If there is not a match, an exception will be thrown.'/><input name=resultsuccesscode          desc='The success code of the value located at resultcodexpath that is used to verify and identify the request as being successful.'/><input name=errormsgxpath              desc='The XPath of the error message returned in the response. If specified and the resultcodexpath value does not match resultsuccesscode, the message located at this XPath will be contained within the exception thrown.'/><output name='*'                       desc='Objects found.' /></rsb:info>";
 			return retval;
 		}
@@ -44,7 +44,7 @@ namespace JsonOperations
 			// Paging defaults to off when enablepaging is missing or cannot be parsed.
 			a = OperationUtils.bb(this.P.PG("enablepaging"), false);
 
-			bov = ProviderBase.O.S(_iteratorid);
+			bov = CommandBase.O.S(_iteratorid);
 			// With paging off, an existing iterator for this key carries on from where the last
 			// call stopped.
 			if (bov != null && !a)
@@ -156,7 +156,7 @@ namespace JsonOperations
 					//Close the iterator for data modification statements
 					if (this.N.GetStatementType() == StatementType.INSERT || this.N.GetStatementType() == StatementType.UPDATE 
 							|| this.N.GetStatementType() == StatementType.UPSERT || this.N.GetStatementType() == StatementType.DELETE)
-						ProviderBase.O.F(_iteratorid);
+						CommandBase.O.F(_iteratorid);
 				}
 
 			}

@@ -4,7 +4,7 @@ namespace JsonOperations
 {
 	internal class JsonLoopOperation : ICommand
 	{
-		public string GetSchema()
+		public string Describe()
 		{
 			string a = "<rsb:info desc='Loop from an JSON document.'><input name='uri' desc='An Json file URI. ' /><input name='handle' desc='The handle of the specified JSON reader.' /><input name='jsonpath' desc='The jsonpath of the specified segment.' required='true'/><output name='jsonpath' desc='The jsonpath that match the specified input.' /><output name='name' desc='The Name of the current element.' /><output name='type' desc='The data type of the current element' /></rsb:info>";
 			return a;

@@ -4,7 +4,7 @@ namespace JsonOperations
 {
 	internal class JsonMapOperation : ICommand
 	{
-		public string GetSchema()
+		public string Describe()
 		{
 			string a = "<rsb:info desc='Get values from an Json document.'><input name='uri' desc='An Json file URI. ' /><input name='handle' desc='The handle of the specified JSON reader.' /><input name='map:*' desc='This set of inputs contains one or more mappings of an attribute name and an JsonPath that specifies the value or values to retrieve from the JSON document. For example, the attribute name map:item that has a value of /rss/channel/item will push an attribute named item with the value or values of the items returned from the JsonPath.' required='true'/><input name='repeatelement' desc='The JsonrePath to an element that is repeated in the document (for example, /rss/channel/item).'/><input name='repeatmode' desc='The push mode.' values='ITEM,ARRAY' def='ITEM'/><output name='*' desc='The elements and the attributes found within each item element.' /></rsb:info>";
 			return a;

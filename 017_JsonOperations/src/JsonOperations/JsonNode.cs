@@ -74,6 +74,9 @@ namespace JsonOperations
                       this.name=value;
           }
         
+        // The short names JsonReaderWrapper reads a child by (GetItemName, GetItemValue).
+        public String B() { return name; }
+        public String k() { return value; }
         private String name=null;
     private String kind=null;
     private String path=null;

@@ -21,7 +21,7 @@ namespace JsonOperations
                /// <output name="warning#" desc="The warnings of the specified Json reader or writer." />
                /// </rsb:info>               /// @sbcs.meta@
                /// 
-         public String GetDefinition(){
+         public String Describe(){
               String definition="<rsb:info desc='Begin reading or writing an Json document. '> <input name='uri' desc='An Json file URI. ' /><input name='text' desc='JSON text. ' /><input name='mode' desc='Indicates whether the file can be read or written.' values='READ,WRITE' default='READ' required='true' /><output name='handle' desc='The handle of the specified Json reader or writer.' /><output name='warning#' desc='The warnings of the specified Json reader or writer.' /></rsb:info>";return definition;
           }
           

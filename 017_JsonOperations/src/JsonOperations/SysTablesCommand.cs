@@ -1,7 +1,7 @@
 using System.Text;
 
 namespace JsonOperations { 
-	internal class SysTablesCommand : ProviderBase, ICommand
+	internal class SysTablesCommand : CommandBase, ICommand
 	{
 		#region Operation Implementations
 		

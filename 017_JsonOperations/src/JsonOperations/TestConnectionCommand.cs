@@ -1,7 +1,7 @@
 namespace JsonOperations
 {
 	
-	internal class TestConnectionCommand : ProviderBase, ICommand
+	internal class TestConnectionCommand : CommandBase, ICommand
 	{
 		#region Operation Implementations
 		
@@ -9,7 +9,7 @@ namespace JsonOperations
 		{
 			string retval = "<rsb:info desc='Tests a connection to a JSON file using the specified URI.'> <ns name=http://www.melmetro.com/ns?JsonOps/v2/>"
 					+ HttpRequestHandler.ConnectionInputs 
-					+ HttpRequestHandler.box
+					+ HttpRequestHandler.OAuthInputs
 					+ "<input name=uri     desc='The URI of the JSON resource to retrieve and parse.'/><input name=text    desc='JSON text.'/><input name=user                       desc='The username used for authentication.' /><input name=password                   desc='The password used for authentication.' /><input name=authscheme                 desc='The authorization method to use. Only relevant if user and password are provided.' values='BASIC,DIGEST,NONE,NTLM,NEGOTIATE' default='BASIC' /><input name=kerberostoken              desc='The kerberos token used for authentication.' /><input name=paramname#                 desc='The name for each parameter to pass with the request.'/><input name=paramvalue#                desc='The value for each parameter to pass with the request.'/><input name=cookie:*                   desc='Any cookies that should be added to the request.' /><input name=method                     desc='The HTTP method to use.' values='GET, POST, PUT, DELETE, MERGE' default='GET'/><output name='*'                       desc='Objects found.' /></rsb:info>";
 			return retval;
 		}

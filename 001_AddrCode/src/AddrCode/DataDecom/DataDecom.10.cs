@@ -435,7 +435,7 @@ namespace AddrCode.DataDecom {
 			DataLayout.DataLayout.sndxInfo.Clear();
 			DataLayout.DataLayout.sndxTblInfo.Clear();
 			DataLayout.DataLayout.streetInfo.Clear();
-			// This throws if Init() has not run first, because preSndxID is only allocated there.
+			// preSndxID starts at 100 bytes (DataDecom.cs); Init() enlarges it.
 			Array.Clear(preSndxID, 0, preSndxID.Length);
 			preSndxNdx = 0;
 		}

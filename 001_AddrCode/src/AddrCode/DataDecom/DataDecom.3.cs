@@ -448,7 +448,7 @@ namespace AddrCode.DataDecom
                 // false unless the street has a suffix or indexCnt is 3 or more. A new code is
                 // stored, and its slot is kept in preSndxNdx.
                 i = 0;
-                while (i + 4 <= preSndxID.Length)
+                while (i + 8 <= preSndxID.Length)
                 {
                     if (CytaLixCommon.CompareBytes(preSndxID, i, sndxData, 0, 4) == 0)
                     {

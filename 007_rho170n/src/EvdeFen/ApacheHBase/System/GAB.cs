@@ -5,6 +5,7 @@ using System.Security.Cryptography.X509Certificates;
 
 using EvdeFen.Core;
 using EvdeFen.Sql;
+using rho170n;
 
 namespace EvdeFen.ApacheHBase.System {
 	internal class ApacheHBaseRestDefaults {
@@ -124,6 +125,7 @@ namespace EvdeFen.ApacheHBase.System {
 			url += "/schema";
 			ApacheHBaseRestRequest connection = new ApacheHBaseRestRequest(this.moduleInfo);
 			connection.SetRequestUri(url);
+			connection.SetRequestMethod("DELETE");
 
 			try
 			{
@@ -172,6 +174,7 @@ namespace EvdeFen.ApacheHBase.System {
 			url += "/schema";
 			ApacheHBaseRestRequest connection = new ApacheHBaseRestRequest(this.moduleInfo);
 			connection.SetRequestUri(url);
+			connection.SetRequestMethod("DELETE");
 
 			try
 			{

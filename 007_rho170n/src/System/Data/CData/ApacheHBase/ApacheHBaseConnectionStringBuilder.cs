@@ -10,7 +10,7 @@ namespace System.Data.CData.ApacheHBase
 	/// Provides a simple way to create and manage the contents of connection strings used by the <see cref="System.Data.CData.ApacheHBase.ApacheHBaseConnection"/> class.
 	/// </summary>
 	[System.ComponentModel.DefaultProperty("Server")]
-	[System.ComponentModel.TypeConverterAttribute(typeof(ApacheHBaseConnectionStringBuilderPropertySorter))]
+	[System.ComponentModel.TypeConverterAttribute(typeof(System.ComponentModel.ExpandableObjectConverter))]
 	public class ApacheHBaseConnectionStringBuilder : DbConnectionStringBuilder
 	{
 

@@ -264,7 +264,7 @@ namespace System.Data.CData.JSON {
       }
     }
 
-    protected override ProviderBase GetConnection() {
+    protected override global::JsonOperations.ProviderBase GetConnection() {
       // The first command with a connection wins, in the order select, insert, update, delete.
       // Null means no command has one.
       if(this.selectCommand != null && this.selectCommand.Connection != null) {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Transactions;
 using System.ComponentModel;
 using System.Drawing.Design;
-using CData;
 using EvdeFen.Sql;
 namespace System.Data.CData.Twitter {
   #region Connection

@@ -6,6 +6,8 @@ using System.Data;
 
 using EvdeFen.Sql;
 using EvdeFen.ApacheHBase.System;
+using System.Data.CData.ApacheHBase;
+using StatementType = EvdeFen.Sql.StatementType;
 
 
 
@@ -88,9 +90,9 @@ namespace EvdeFen.ApacheHBase.Schema.Resolution.Resolvers
 			}
 		}
 
-		public ApacheHBaseSearch BuildRequest(SqlStatement stmt, QueryParameterCollection parms, Entity entity, Hashtable attributes)
+		public ApacheHBaseSearchAttributes BuildRequest(SqlStatement stmt, QueryParameterCollection parms, Entity entity, Hashtable attributes)
 		{
-			ApacheHBaseSearch request = BuildAttributes(stmt.GetCriteria(), false, parms, entity, attributes, null, false);
+			ApacheHBaseSearchAttributes request = BuildAttributes(stmt.GetCriteria(), false, parms, entity, attributes, null, false);
 
 			return request;
 		}

@@ -1,0 +1,10 @@
+namespace AddrCode.Matching.AccuABRAddresses
+{
+    /// <summary>Slots of AddrMem.iAZCassFs.</summary>
+    public enum EAZDataFile
+    {
+        AZSTREET = 1,
+        AZABR = 2,
+        AZSTREETINDEX = 6
+    }
+}
