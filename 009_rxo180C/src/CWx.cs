@@ -53,12 +53,12 @@ namespace rxo180C
             }
             int pageSize = WY.u(context.eg("PageSize"), 2048);
             string nextPage = context.eg("rows@next");
-            if (!WY.Ac(nextPage))
+            if (WY.Ac(nextPage))
             {
                 try
                 {
-                    // Continuation request: the reader is advanced once before reading, presumably
-                    // to step past the row that ended the last page.
+                    // First page: the reader opens the sheet and skips the header rows; a
+                    // continuation request goes on with the reader cached under the query id.
                     reader.sk();
                 }
                 catch (Exception ex)

@@ -508,16 +508,16 @@ namespace rxo180C
 
         public void Ry(bool overwrite)
         {
-            new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.save");
+            throw new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.save");
         }
         public void RH(string sheetName)
         {
-            new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.create");
+            throw new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.create");
         }
 
         public void Rv(string sheetName)
         {
-            new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.delete");
+            throw new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.delete");
         }
 
         /// <summary>
@@ -715,42 +715,42 @@ namespace rxo180C
 
         public void sf(string value)
         {
-            new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.setCellValue");
+            throw new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.setCellValue");
         }
 
         public void sM(string type)
         {
-            new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.setCellType");
+            throw new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.setCellType");
         }
 
         public void sg(string formula)
         {
-            new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.setCellFormula");
+            throw new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.setCellFormula");
         }
 
         public void sA()
         {
-            new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.recalculate");
+            throw new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.recalculate");
         }
 
         public void MR(int start, int count)
         {
-            new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.insertRows");
+            throw new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.insertRows");
         }
 
         public void Ms(int start, int count)
         {
-            new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.insertColumns");
+            throw new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.insertColumns");
         }
 
         public void Mx(int start, int count)
         {
-            new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.deleteRows");
+            throw new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.deleteRows");
         }
 
         public void Mp(int start, int count)
         {
-            new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.deleteColumns");
+            throw new Ol("ExcelException", "The \"{0}\" method is not supported.", "ExcelDocReader.deleteColumns");
         }
 
         public bool b()

@@ -378,13 +378,13 @@ internal sealed class StringInterner {
 			if (!WY.Ac(tempDb)) {
 				parameters.fz("TempDb", tempDb);
 			}
-			string emptyValueReadMode = this.connection.GetConnectionProperty("EmptyValueReadMode");
+			string emptyValueReadMode = this.connection.GetConnectionProperty("EmptyValueMode");
 			if (!WY.Ac(emptyValueReadMode)) {
-				parameters.fz("EmptyValueReadMode", emptyValueReadMode);
+				parameters.fz("EmptyValueMode", emptyValueReadMode);
 			}
-			string nullValueReadMode = this.connection.GetConnectionProperty("NullValueReadMode");
+			string nullValueReadMode = this.connection.GetConnectionProperty("NullValueMode");
 			if (!WY.Ac(nullValueReadMode)) {
-				parameters.fz("NullValueReadMode", nullValueReadMode);
+				parameters.fz("NullValueMode", nullValueReadMode);
 			}
 			string defineTables = this.connection.GetConnectionProperty("DefineTables");
 			NCD<string,string> definedTables  = new NCD<string,string>();
@@ -476,7 +476,7 @@ internal sealed class StringInterner {
 				parameters.fz("TypeDetectionScheme", typeDetectionValue);
 			}
 			String rowScanDepthValue = this.connection.GetConnectionProperty("RowScanDepth");
-			if (WY.Ac(rowScanDepthValue)) {
+			if (!WY.Ac(rowScanDepthValue)) {
 				parameters.fz("RowScanDepth", rowScanDepthValue);
 			}
 			

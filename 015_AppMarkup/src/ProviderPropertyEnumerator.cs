@@ -531,37 +531,39 @@ class ProviderPropertyEnumerator: IEnumerator {
 		cursor = -11;
 	}
 	/// <summary>
-	/// Each Get method reads selected at a fixed offset from cursor. The offset runs from 1 to 10
-	/// across the methods, in the order they appear here. They are valid only after MoveNext has
+	/// Each Get method reads selected at a fixed offset from cursor, which points at the entry's
+	/// first field (its name): the field of the entry layout described on AdoProperties (name 0,
+	/// label 1, default 2, description 4, required flag 5, category 6, data type 7, visible 8,
+	/// then the hidden and sensitive flags). They are valid only after MoveNext has
 	/// returned true. Before that, cursor is -11, and the index would be negative and throw. When
 	/// selected is null, the read throws as well.
 	/// </summary>
 	public string GetName() {
-		return selected[cursor + 1];
+		return selected[cursor + 0];
 	}
 	public string GetDisplayName() {
-		return selected[cursor + 2];
+		return selected[cursor + 1];
 	}
 	public string GetIsRequired() {
-		return selected[cursor + 3];
-	}
-	public string GetDefaultValue() {
-		return selected[cursor + 4];
-	}
-	public string GetDescription() {
 		return selected[cursor + 5];
 	}
+	public string GetDefaultValue() {
+		return selected[cursor + 2];
+	}
+	public string GetDescription() {
+		return selected[cursor + 4];
+	}
 	public string GetIsHidden() {
-		return selected[cursor + 6];
+		return selected[cursor + 9];
 	}
 	public string GetCategory() {
-		return selected[cursor + 7];
+		return selected[cursor + 6];
 	}
 	public string GetDataType() {
-		return selected[cursor + 8];
+		return selected[cursor + 7];
 	}
 	public string GetIsVisible() {
-		return selected[cursor + 9];
+		return selected[cursor + 8];
 	}
 	public string GetIsSensitive() {
 		return selected[cursor + 10];

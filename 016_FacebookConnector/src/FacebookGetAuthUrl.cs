@@ -12,7 +12,7 @@ namespace FacebookConnector {
     /// Returns XML for the procedure.  Used to generate the aggregate information for the procedure.
     /// </summary>
     ///
-    public string Describe() {
+    public string GetDescription() {
       DescriptionBuilder sb = new DescriptionBuilder();
 
       sb.DQ("<rsb:info    desc='Gets an AuthURL from " + "Facebook" + ". You will request the auth token from this URL.'>");

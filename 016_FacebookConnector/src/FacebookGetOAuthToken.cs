@@ -13,7 +13,7 @@ namespace FacebookConnector {
     ///  Returns XML or the procedure.  Used to generate the aggregate information for this stored procedure.
     ///</summary>
     ///
-    public string Describe() {
+    public string GetDescription() {
       DescriptionBuilder sb = new DescriptionBuilder();
       // The inputs and outputs declared here are the parameters that Execute reads and writes.
       // Renaming one on only one side breaks the procedure.

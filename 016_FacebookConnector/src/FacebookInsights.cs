@@ -11,7 +11,7 @@ namespace FacebookConnector {
     ///  Returns XML or the procedure.  Used to generate the aggregate information for this stored procedure.
     ///</summary>
     ///
-    public string Describe() {
+    public string GetDescription() {
       DescriptionBuilder sb = new DescriptionBuilder();
       sb.DQ("<rsb:info                     desc='Performs a " + "Facebook" + "Ops operation.'>");
       sb.DQ("<input name='*'               desc='Inputs may vary for various operations.' />");

@@ -12,7 +12,7 @@ namespace FacebookConnector {
     ///  Returns XML or the procedure.  Used to generate the aggregate information for this stored procedure.
     ///</summary>
     ///
-    public string Describe() {
+    public string GetDescription() {
       DescriptionBuilder sb = new DescriptionBuilder();
       sb.DQ("<rsb:info                     desc='Performas a " + "Facebook" + "Ops operation.'>");
       sb.DQ("<input name='*'               desc='There may be many inputs specified for many different column names.' />");

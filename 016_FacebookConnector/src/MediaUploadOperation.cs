@@ -11,7 +11,7 @@ namespace FacebookConnector {
 
     internal UploadRequest Request2 = null;
 
-    public void UploadMedia(ParamSource d) {
+    public void Execute(ParamSource d) {
       base.Request = d;
       string f = d.eo("Source");
 

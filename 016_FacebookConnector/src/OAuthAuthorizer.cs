@@ -2,7 +2,7 @@ namespace FacebookConnector {
 	///<exclude/>
 	class OAuthAuthorizer: FacebookOperationBase, IOperation, IOperationHandler {
 		///<exclude/>
-		public string BuildDescriptor() {
+		public string GetDescription() {
 			DescriptionBuilder builder = new DescriptionBuilder();
 			builder.DQ("<rsb:info desc='Get access token or get new access token by refresh token.'>");
 
@@ -32,7 +32,7 @@ namespace FacebookConnector {
 		}
 	 
 		///<exclude/>
-		public void Authorize(ParamSource input) {
+		public void Execute(ParamSource input) {
 		Request = input;
 		yyU config = yyU.Nc(input);
 		// OAuth 2.0 is used; the token endpoint below is versioned, defaulting to graph version

@@ -48,7 +48,7 @@ namespace FacebookConnector {
          OperationTypes.P("MELMETRO.FACEBOOKADOOPS.GETACCESSTOKEN", typeof(FacebookGetOAuthToken));
          OperationTypes.P("MELMETRO.FACEBOOKADOOPS.GETUSERAUTHORIZATIONURL", typeof(FacebookGetAuthUrl));
          OperationTypes.P("MELMETRO.FACEBOOKADOOPS.UPDATEOPERATION", typeof(UpdateOperation));
-         OperationTypes.P("MELMETRO.FACEBOOKADOOPS.DELETEOPERATION", typeof(FacebookDeleteOperation));
+         OperationTypes.P("MELMETRO.FACEBOOKADOOPS.DELETEOPERATION", typeof(DeleteEntityOperation));
          OperationTypes.P("MELMETRO.FACEBOOKADOOPS.TESTCONNECTION", typeof(TestConnectionOperation));
          OperationTypes.P("MELMETRO.FACEBOOKADOOPS.UPLOADPHOTO", typeof(UploadPhotoOperation));
          OperationTypes.P("MELMETRO.FACEBOOKADOOPS.UPLOADVIDEO", typeof(UploadVideoOperation));

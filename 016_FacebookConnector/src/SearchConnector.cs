@@ -2,7 +2,7 @@ namespace FacebookConnector {
 	///<exclude/>
 	class SearchConnector: InsightsOperationBase, IOperation {
 		///<exclude/>
-		public string BuildDescriptor() {
+		public string GetDescription() {
 			DescriptionBuilder builder = new DescriptionBuilder();
 			builder.DQ("<rsb:info                    desc='Performs a generic search on a given type.'>");
 			builder.DQ(FacebookOperationBase.AuthSchema);

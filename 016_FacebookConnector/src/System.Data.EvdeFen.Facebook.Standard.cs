@@ -1312,7 +1312,7 @@ private
       }
       
 public
- void AddRecord(EntityRecord record)
+ void AddRow(EntityRecord record)
       {
          // Each record must also implement IRowAdapter. Its converted item is added to Results.
          ResultItem item = ((IRowAdapter) record)

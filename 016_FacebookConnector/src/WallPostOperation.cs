@@ -2,7 +2,7 @@ using System;
 
 namespace FacebookConnector {
   internal class WallPostOperation : GraphPostOperationBase, IOperation {
-    public void InsertFields(ParamSource d) {
+    public void Execute(ParamSource d) {
       Request = d;
       string f, j, n;
       TokenBuffer o;

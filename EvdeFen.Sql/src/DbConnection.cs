@@ -125,6 +125,14 @@ namespace EvdeFen.Sql {
       conn.Close();
     }
 
+    /// <summary>Disposing an open connection closes it (so the engine saves buffered changes).</summary>
+    protected override void Dispose(bool disposing) {
+      if (disposing && conn != null && conn.IsOpen()) {
+        Close();
+      }
+      base.Dispose(disposing);
+    }
+
     protected string Config(ConfigMessage message) {
       return conn.Config(message);
     }

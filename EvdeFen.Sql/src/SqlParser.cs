@@ -111,6 +111,18 @@ namespace EvdeFen.Sql {
       return _statement as SqlReplicateStatement;
     }
 
+    /// <summary>True for a stored procedure call (EXEC/EXECUTE text, which is kept unparsed).</summary>
+    public bool IsStoredProcedure() {
+      string text = (_original ?? "").TrimStart();
+      return _statement == null && (text.StartsWith("EXEC ", StringComparison.OrdinalIgnoreCase)
+        || text.StartsWith("EXECUTE ", StringComparison.OrdinalIgnoreCase));
+    }
+
+    /// <summary>The alias of the statement's table (its name when it has none); "" without a statement or table.</summary>
+    public string GetAlias() {
+      return _statement == null || _statement.GetTable() == null ? "" : _statement.GetTable().GetValidName();
+    }
+
     public override string ToString() {
       return _original;
     }

@@ -272,6 +272,10 @@ namespace EvdeFen.Sql.Tests {
       Assert.IsNull(pragma.GetStatement());
       Assert.IsNotNull(pragma.failedParseException);
       Assert.AreEqual("PRAGMA journal_mode = OFF;", pragma.GetOriginal());
+      Assert.IsFalse(pragma.IsStoredProcedure());
+      SqlParser exec = SqlParser.Parse("EXECUTE CreateSchema TableName = 'Orders'");
+      Assert.IsNull(exec.GetStatement());
+      Assert.IsTrue(exec.IsStoredProcedure());
     }
 
     /// <summary>A dialect with the compare operator MATCHES, peeked as the providers' dialects do.</summary>

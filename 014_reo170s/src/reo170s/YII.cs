@@ -1,7 +1,6 @@
 using System;
 using System.Data.CData.Email;
 using EvdeFen.Sql;
-using CData.QueryHandler;
 using System.Globalization;
 
 namespace reo170s
@@ -212,7 +211,7 @@ namespace reo170s
 							row.qr("filename", row.cb("part:filename"));
 							row.cm("part:filename");
 						}
-						if(nL.Xp("body") == false) {
+						if(nL.Xp(row.cb("body")) == false) {
 							row.cm("pop:body");
 						}
 					}

@@ -1,8 +1,6 @@
 using EvdeFen.Sql;
 using System;
 using System.Data.CData.Email;
-using CData.QueryHandler;
-using System.Data.CData.DBCommon;
 
 namespace reo170s
 {

@@ -99,6 +99,7 @@ namespace reo170s
                           }
 
                            w = "imapRenameMailbox";
+                           B = new YYr();
                            c.qr("newname", c.cb("Mailbox"));
                            c.qr("mailbox", c.cb("Id"));
                       }
@@ -164,7 +165,7 @@ namespace reo170s
                        result.cm("part:filename");
                   }
 
-                   test = nL.Xp("body");
+                   test = nL.Xp(result.cb("body"));
                    if (!test)
                   {
                        result.cm("pop:body");

@@ -118,11 +118,6 @@ namespace System.Data.CData.Excel {
       // The connection string is applied before any license check, so a bad string throws before
       // licensing runs.
       ConnectionString = connectionString;
-      // Under Mono no license validation runs here, and later CheckLicense calls do nothing (as in the
-      // other providers of this family).
-      if (Type.GetType("Mono.Runtime") != null) {
-        rtk_pass = true; }
-      else
       // An explicit key takes priority over the license manager: it is validated once here, and
       // setting rtk_pass means CheckLicense skips its own check later.
       if (rtk != null) {

@@ -1,4 +1,5 @@
 using EvdeFen.Sql;
+using DbConnection = System.Data.Common.DbConnection;
 using System;
 using System.Collections.Generic;
 using System.Data;

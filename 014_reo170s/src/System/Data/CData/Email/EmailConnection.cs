@@ -110,7 +110,7 @@ namespace System.Data.CData.Email {
               Monitor.Enter(typeof(System.ComponentModel.LicenseManager), ref lockTaken);
               LicenseContext licenseContext = System.ComponentModel.LicenseManager.CurrentContext;
               try {
-                System.ComponentModel.LicenseManager.CurrentContext = new AssemblyLicenseContext();
+                System.ComponentModel.LicenseManager.CurrentContext = new ProviderLicenseContext();
                 System.ComponentModel.LicenseManager.LockContext(licenseManagerLock);
                 System.ComponentModel.LicenseManager.Validate(typeof(EmailConnection), this);
               }  catch (Exception ex) {

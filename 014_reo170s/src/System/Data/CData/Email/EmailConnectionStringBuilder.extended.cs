@@ -21,7 +21,7 @@ namespace System.Data.CData.Email
             // gives a single pair with the key "protocol" and the value "POP".
             get
             {
-                var builder = new CData.Email.Common.EscapedStringBuilder();
+                var builder = new global::CData.Email.Common.EscapedStringBuilder();
                 foreach (string k in Keys)
                 {
                     // Keys are written in lower case with their spaces kept. TryGetValue strips
@@ -65,8 +65,8 @@ namespace System.Data.CData.Email
                 }
                 else
                 {
-                    var parser = new CData.Email.Common.EscapedStringParser(value);
-                    var emptyBuilder = new CData.Email.Common.EscapedStringBuilder();
+                    var parser = new global::CData.Email.Common.EscapedStringParser(value);
+                    var emptyBuilder = new global::CData.Email.Common.EscapedStringBuilder();
                     var keyvalue = parser.Advance();
                     // Advance returns null at the end of the input. Pairs are copied in their
                     // original order, so when a key is repeated, the later value wins at the

@@ -1,0 +1,227 @@
+using System;
+using System.Data;
+using System.Data.CData.Excel;
+using System.Data.Common;
+using System.IO;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Rxo180C.Tests {
+  [TestClass]
+  public class ExcelProviderTests {
+    private string path;
+
+    /// <summary>A workbook with a sheet "Sheet1": header Name, Qty, Price and four rows.</summary>
+    [TestInitialize]
+    public void MakeWorkbook() {
+      path = Path.Combine(Path.GetTempPath(), "excel_" + Guid.NewGuid().ToString("N") + ".xlsx");
+      Workbooks.Write(path,
+        new KeyValuePair<string, object[][]>("Sheet1", new object[][] {
+          new object[] { "Name", "Qty", "Price" },
+          new object[] { "apple", 5, 1.5 },
+          new object[] { "pear", 2, 2.25 },
+          new object[] { "plum", 9, 0.5 },
+          new object[] { "fig", 1, 3.0 },
+        }),
+        new KeyValuePair<string, object[][]>("Other", new object[][] { new object[] { "X" } }));
+    }
+
+    [TestCleanup]
+    public void Remove() {
+      if (File.Exists(path)) File.Delete(path);
+    }
+
+    /// <summary>
+    /// The provider's licence check stays in force and no key is made here, so every test begins
+    /// behind it: on a connection whose check is marked as already run. LicenceCheckStaysInForce
+    /// shows the check itself.
+    /// </summary>
+    private static ExcelConnection BehindLicenceCheck(ExcelConnection connection) {
+      typeof(ExcelConnection).GetField("rtk_pass", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+        .SetValue(connection, true);
+      return connection;
+    }
+
+    [TestMethod]
+    public void LicenceCheckStaysInForce() {
+      using (ExcelConnection connection = new ExcelConnection("Excel File=" + path)) {
+        connection.Open();
+        Assert.ThrowsException<System.ComponentModel.LicenseException>(() => Count(connection, "SELECT * FROM [Sheet1]"), "a command without a licence is refused");
+      }
+    }
+
+    private ExcelConnection Open() {
+      ExcelConnection connection = BehindLicenceCheck(new ExcelConnection("Excel File=" + path));
+      connection.Open();
+      return connection;
+    }
+
+    private static int Count(ExcelConnection connection, string sql) {
+      using (ExcelCommand command = new ExcelCommand(sql, connection))
+      using (ExcelDataReader reader = command.ExecuteReader()) {
+        int rows = 0;
+        while (reader.Read()) rows++;
+        return rows;
+      }
+    }
+
+    [TestMethod]
+    public void SelectThroughBaseApis() {
+      using (DbConnection connection = BehindLicenceCheck(new ExcelConnection("Excel File=" + path))) {
+        connection.Open();
+        Assert.AreEqual(ConnectionState.Open, connection.State);
+        using (DbCommand command = connection.CreateCommand()) {
+          command.CommandText = "SELECT * FROM [Sheet1]";
+          using (DbDataReader reader = command.ExecuteReader()) {
+            int rows = 0;
+            while (reader.Read()) rows++;
+            Assert.AreEqual(4, rows);
+          }
+        }
+        connection.Close();
+        Assert.AreEqual(ConnectionState.Closed, connection.State);
+      }
+    }
+  
+    [TestMethod]
+    public void SelectWithWhereOrderByAndLimit() {
+      using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection("Excel File=" + path + ";Type Detection Scheme=RowScan"))) {
+        ExcelCommand command = new ExcelCommand("SELECT Name, Price FROM [Sheet1] WHERE Qty > @min ORDER BY Price DESC LIMIT 2", connection);
+        command.Parameters.Add(new ExcelParameter("min", 1));
+        List<string> names = new List<string>();
+        using (ExcelDataReader reader = command.ExecuteReader()) {
+          Assert.AreEqual(2, reader.FieldCount);
+          Assert.AreEqual(typeof(double), reader.GetFieldType(1));
+          while (reader.Read()) names.Add(reader.GetString(0) + "=" + reader.GetDouble(1).ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+        CollectionAssert.AreEqual(new[] { "pear=2.25", "apple=1.5" }, names);
+        Assert.AreEqual(3, Convert.ToInt32(new ExcelCommand("SELECT COUNT(*) FROM [Sheet1] WHERE Name LIKE 'p%' OR RowId = 5", connection).ExecuteScalar()));
+      }
+    }
+
+    [TestMethod]
+    public void InsertUpdateAndDeleteRows() {
+      using (ExcelConnection connection = Open()) {
+        ExcelCommand insert = new ExcelCommand("INSERT INTO [Sheet1] (Name, Qty, Price) VALUES (@name, 7, 4.5)", connection);
+        insert.Parameters.Add(new ExcelParameter("name", "kiwi"));
+        Assert.AreEqual(1, insert.ExecuteNonQuery(), "insert");
+        Assert.AreEqual(2, new ExcelCommand("UPDATE [Sheet1] SET Qty = 0 WHERE Name LIKE 'p%'", connection).ExecuteNonQuery());
+        Assert.AreEqual(1, new ExcelCommand("DELETE FROM [Sheet1] WHERE Name = 'apple'", connection).ExecuteNonQuery());
+        // Changes are buffered (BufferChanges is on by default) and written when the connection closes.
+        connection.Close();
+      }
+      using (ExcelConnection connection = Open()) {
+        Assert.AreEqual(4, Count(connection, "SELECT * FROM [Sheet1]"));
+        Assert.AreEqual(1, Count(connection, "SELECT * FROM [Sheet1] WHERE Name = 'kiwi' AND Qty = '7'"), "kiwi");
+        Assert.AreEqual(2, Count(connection, "SELECT * FROM [Sheet1] WHERE Qty = '0'"));
+        Assert.AreEqual(0, Count(connection, "SELECT * FROM [Sheet1] WHERE Name = 'apple'"));
+      }
+    }
+  
+    [TestMethod]
+    public void ListSheetsAndColumns() {
+      using (ExcelConnection connection = Open()) {
+        DataTable tables = connection.GetSchema("Tables");
+        CollectionAssert.AreEqual(new[] { "Sheet1", "Other" }, tables.AsEnumerable().Select(r => r.Field<string>("TABLE_NAME")).ToArray());
+        DataTable columns = connection.GetSchema("Columns", new string[] { null, null, "Sheet1" });
+        CollectionAssert.AreEqual(new[] { "RowId", "Name", "Qty", "Price" }, columns.AsEnumerable().Select(r => r.Field<string>("COLUMN_NAME")).ToArray());
+        Assert.ThrowsException<ArgumentException>(() => connection.GetSchema("NoSuchCollection"));
+      }
+    }
+
+    [TestMethod]
+    public void TestConnectionChecksTheWorkbook() {
+      using (ExcelConnection connection = Open()) {
+        connection.TestConnection();
+      }
+      using (ExcelConnection missing = BehindLicenceCheck(new ExcelConnection("Excel File=" + path + ".missing.xlsx"))) {
+        missing.Open();
+        try {
+          missing.TestConnection();
+          Assert.Fail("a missing workbook fails the test");
+        } catch (Exception ex) when (!(ex is AssertFailedException)) {
+          StringAssert.Contains(ex.Message, "Test connection failed");
+        }
+      }
+    }
+
+    [TestMethod]
+    public void CreateWorkbookWithSheet() {
+      string created = Path.Combine(Path.GetTempPath(), "excel_new_" + Guid.NewGuid().ToString("N") + ".xlsx");
+      try {
+        using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection("Excel File=" + created))) {
+          connection.Open();
+          new ExcelCommand("CREATE TABLE Orders (Num int, Item varchar(50))", connection).ExecuteNonQuery();
+          Assert.IsTrue(File.Exists(created));
+          new ExcelCommand("INSERT INTO Orders (Num, Item) VALUES (1, 'pen')", connection).ExecuteNonQuery();
+          connection.Close();
+        }
+        using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection("Excel File=" + created))) {
+          connection.Open();
+          Assert.AreEqual("Orders", connection.GetSchema("Tables").Rows[0]["TABLE_NAME"]);
+          Assert.AreEqual("pen", new ExcelCommand("SELECT Item FROM Orders WHERE Num = 1", connection).ExecuteScalar());
+        }
+      } finally {
+        if (File.Exists(created)) File.Delete(created);
+      }
+    }
+
+    [TestMethod]
+    public void BadSheetNameFails() {
+      using (ExcelConnection connection = Open()) {
+        Exception error = Assert.ThrowsException<com.cdata.util.ProviderException>(() => Count(connection, "SELECT * FROM [NoSuchSheet]"));
+        StringAssert.Contains(error.Message.ToLowerInvariant(), "sheet is invalid: nosuchsheet");
+      }
+    }
+  
+    [TestMethod]
+    public void FillAndUpdateThroughDataAdapter() {
+      using (ExcelConnection connection = Open()) {
+        ExcelDataAdapter adapter = new ExcelDataAdapter("SELECT * FROM [Sheet1]", connection);
+        ExcelCommandBuilder builder = new ExcelCommandBuilder(adapter);
+        DataTable table = new DataTable();
+        adapter.Fill(table);
+        Assert.AreEqual(4, table.Rows.Count);
+        table.Select("Name = 'pear'")[0]["Qty"] = "10";
+        table.Rows.Add(null, "lime", "3", "0.75");
+        Assert.AreEqual(2, adapter.Update(table));
+        connection.Close();
+      }
+      using (ExcelConnection connection = Open()) {
+        Assert.AreEqual("10", new ExcelCommand("SELECT Qty FROM [Sheet1] WHERE Name = 'pear'", connection).ExecuteScalar());
+        Assert.AreEqual(1, Count(connection, "SELECT * FROM [Sheet1] WHERE Name = 'lime'"));
+      }
+    }
+  
+    [TestMethod]
+    public void QuerySysTables() {
+      using (ExcelConnection connection = Open()) {
+        List<string> tables = new List<string>();
+        using (ExcelDataReader reader = new ExcelCommand("SELECT TableName FROM sys_tables", connection).ExecuteReader())
+          while (reader.Read()) tables.Add(reader.GetString(0));
+        CollectionAssert.AreEqual(new[] { "Sheet1", "Other" }, tables);
+        List<string> columns = new List<string>();
+        using (ExcelDataReader reader = new ExcelCommand("SELECT ColumnName FROM sys_tablecolumns WHERE TableName = 'Sheet1'", connection).ExecuteReader())
+          while (reader.Read()) columns.Add(reader.GetString(0));
+        CollectionAssert.AreEqual(new[] { "RowId", "Name", "Qty", "Price" }, columns);
+      }
+    }
+  
+    [TestMethod]
+    public void SelectFromARange() {
+      using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection("Excel File=" + path + ";Define Tables=\"Fruit=Sheet1!A1:B3\""))) {
+        connection.Open();
+        CollectionAssert.Contains(connection.GetSchema("Tables").AsEnumerable().Select(r => r.Field<string>("TABLE_NAME")).ToArray(), "Fruit");
+        foreach (string table in new[] { "Fruit", "[Sheet1#A1:B3]" }) {
+          List<string> rows = new List<string>();
+          using (ExcelDataReader reader = new ExcelCommand("SELECT * FROM " + table + " ORDER BY Name", connection).ExecuteReader()) {
+            Assert.AreEqual(3, reader.FieldCount, table);
+            while (reader.Read()) rows.Add(reader.GetString(1) + "=" + reader.GetString(2));
+          }
+          CollectionAssert.AreEqual(new[] { "apple=5", "pear=2" }, rows, table);
+        }
+      }
+    }
+  }
+}
