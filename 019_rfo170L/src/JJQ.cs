@@ -1,4 +1,3 @@
-using crypto170L;
 namespace rfo170L {
 /// <summary>
 /// Runs an analytics report with details and streams its detail rows, filling the parse state below

@@ -1,4 +1,3 @@
-using crypto170L;
 namespace rfo170L {
 /// <summary>
 /// Newer report variant: the request can be POSTed with a JSON body (customReportPostData) to apply

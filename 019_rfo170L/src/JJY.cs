@@ -1,15 +1,9 @@
 using System;
 using System.Runtime.CompilerServices;
-using tx71560c3b1869c436;
-using tx98c7c2e4b2e11da2;
-using cd3c7518998fa79c9;
-using tx1986f5cc3956bfab4;
 using System.Security.Cryptography;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
-using EvdeFen.Salesforce;
-using Soap;
 
 namespace rfo170L
 {
@@ -17,7 +11,7 @@ namespace rfo170L
 	/// Builds an OAuth authorization URL locally. It has no server call and does not derive from
 	/// Jcd.
 	/// </summary>
-	internal class JJY : tx1986f5cc3956bfab4.cm
+	internal class JJY : cm
 	{
 	public string R()
 	{
@@ -45,11 +39,11 @@ namespace rfo170L
 	{
 		string LoginURL = j.WY("LoginURL");
 				
-		EvdeFen.Salesforce.Jml op = EvdeFen.Salesforce.Jml.Og(j);
+		rfo170L.Jml op = rfo170L.Jml.Og(j);
 			op.U("2.0");
 		// The test host is used only when LoginURL contains "test.salesforce.com", compared
 		// case-insensitively. Empty or other values get the production host.
-		if (EvdeFen.Salesforce.po.eX(LoginURL) || (!LoginURL.ToLower().Contains("test.salesforce.com")))
+		if (rfo170L.po.eX(LoginURL) || (!LoginURL.ToLower().Contains("test.salesforce.com")))
 			op.g("https://login.salesforce.com/services/oauth2/authorize");
 		else
 			op.g("https://test.salesforce.com/services/oauth2/authorize");
@@ -58,13 +52,13 @@ namespace rfo170L
 		string scope = j.WY("scope");
 		// Scope and state are added only when non-empty, so blank inputs leave no empty query
 		// parameters.
-		if (!EvdeFen.Salesforce.po.eX(scope))
+		if (!rfo170L.po.eX(scope))
 			op.dd().N("scope", scope);
 		string state = j.WY("state");
-		if (!EvdeFen.Salesforce.po.eX(state))
+		if (!rfo170L.po.eX(state))
 			op.dd().N("state", state);
 		
-		j.TR("url", EvdeFen.Salesforce.Jme.i(op, j, true));
+		j.TR("url", rfo170L.Jme.i(op, j, true));
 		j.WD();
 	}
 }

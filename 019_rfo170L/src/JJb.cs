@@ -1,15 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
-using tx71560c3b1869c436;
-using tx98c7c2e4b2e11da2;
-using cd3c7518998fa79c9;
-using tx1986f5cc3956bfab4;
 using System.Security.Cryptography;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
-using EvdeFen.Salesforce;
-using Soap;
 
 namespace rfo170L
 {
@@ -17,7 +11,7 @@ namespace rfo170L
 	/// User-profile operation. It calls getUserInfo and emits the result fields plus the server URL
 	/// used.
 	/// </summary>
-	internal class JJb : Jcd, tx1986f5cc3956bfab4.cm, tx1986f5cc3956bfab4.cG
+	internal class JJb : Jcd, cm, cG
 	{
 		/// <summary>
 		/// Set by OR when a SOAP fault is parsed. V checks it after parsing and throws.
@@ -77,7 +71,7 @@ namespace rfo170L
 		xml += "<output name='UserTimeZone' desc='Users time zone.' />";
 		xml += "<output name='UserType' desc='Type of user license assigned to the Profile associated with the user.' />";
 		xml += "<output name='UserUISkin' desc='Available in API version 7.0 and later. Returns the value Theme2 if the user is using the newer user interface theme of the online application, labeled Salesforce. Returns Theme1 if the user is using the older user interface theme, labeled Salesforce Classic. In the online application, this look and feel setting is configurable from Setup by clicking Customize | User Interface.' />";
-		xml += EvdeFen.Salesforce.Jcd.o + "</rsb:info>";
+		xml += rfo170L.Jcd.o + "</rsb:info>";
 		return xml;
 	}
 	/// <summary>
@@ -85,8 +79,8 @@ namespace rfo170L
 	/// </summary>
 	public void V(cQo j)
 	{
-		if (EvdeFen.Salesforce.po.x())
-			EvdeFen.Salesforce.po.ac(j, null);
+		if (rfo170L.po.x())
+			rfo170L.po.ac(j, null);
 			
 		a = j;
 		this.i(j);
@@ -109,7 +103,7 @@ namespace rfo170L
 		// Captured before parsing, because OR adds it to every emitted row.
 		serverUrl = S.c();
 		
-		EvdeFen.Salesforce.Jx p0= new EvdeFen.Salesforce.Jx(j);
+		rfo170L.Jx p0= new rfo170L.Jx(j);
 		
 		// Maps fault code and fault string to the names OR reads, so faults reach OR as ordinary
 		// values.
@@ -122,7 +116,7 @@ namespace rfo170L
 		
 		// Thrown after parsing completes, since OR only records the error.
 		if (errorCode != null)
-				throw new EvdeFen.Salesforce.mw("GetUserInformation", errorMessage);
+				throw new rfo170L.mw("GetUserInformation", errorMessage);
 	}
 	/// <summary>
 	/// Intentionally empty. Rows are emitted in OR.
@@ -147,7 +141,7 @@ namespace rfo170L
 		{
 			errorCode = child.FO("errorcode");
 			errorMessage = child.FO("exceptionMessage");
-			if (EvdeFen.Salesforce.po.eX(errorMessage))
+			if (rfo170L.po.eX(errorMessage))
 					errorMessage = "Could not get UserInformation from Salesforce. Error Code: " + errorCode;
 		}
 	}

@@ -1,15 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
-using tx71560c3b1869c436;
-using tx98c7c2e4b2e11da2;
-using cd3c7518998fa79c9;
-using tx1986f5cc3956bfab4;
 using System.Security.Cryptography;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
-using EvdeFen.Salesforce;
-using Soap;
 
 namespace rfo170L
 {
@@ -17,7 +11,7 @@ namespace rfo170L
 	/// Record-update listing. It calls the SOAP getUpdated method and emits one Id row per updated
 	/// record.
 	/// </summary>
-	internal class JJi : Jcd, tx1986f5cc3956bfab4.cm, tx1986f5cc3956bfab4.cG
+	internal class JJi : Jcd, cm, cG
 	{
         /// <summary>
         /// Filled by OR while the response is parsed, then emitted after parsing finishes.
@@ -64,7 +58,7 @@ namespace rfo170L
 		
 		xml += "<output name='Id'                desc='ID of the updated records which satisfy the start and end dates specified in the getUpdated() call.' />";
 				
-		xml += EvdeFen.Salesforce.Jcd.o + "</rsb:info>";			
+		xml += rfo170L.Jcd.o + "</rsb:info>";			
 		return xml;
 	}
 	/// <summary>
@@ -72,24 +66,24 @@ namespace rfo170L
 	/// </summary>
 	public void V(cQo j)
 	{
-		if (EvdeFen.Salesforce.po.x())
-			EvdeFen.Salesforce.po.ac(j, null);
+		if (rfo170L.po.x())
+			rfo170L.po.ac(j, null);
 		
 		// The three required inputs are checked before any network work, so a missing one fails
 		// fast with QueryException.
-		if (EvdeFen.Salesforce.po.eX(j.WY("objecttype")))
-			throw EvdeFen.Salesforce.JmH.d("QueryException", "The 'objecttype' input attribute must be specified.");
+		if (rfo170L.po.eX(j.WY("objecttype")))
+			throw rfo170L.JmH.d("QueryException", "The 'objecttype' input attribute must be specified.");
 
-		if (EvdeFen.Salesforce.po.eX(j.WY("startdate")))
-			throw EvdeFen.Salesforce.JmH.d("QueryException", "The 'startdate' input attribute must be specified.");
+		if (rfo170L.po.eX(j.WY("startdate")))
+			throw rfo170L.JmH.d("QueryException", "The 'startdate' input attribute must be specified.");
 
-		if (EvdeFen.Salesforce.po.eX(j.WY("enddate")))
-			throw EvdeFen.Salesforce.JmH.d("QueryException", "The 'enddate' input attribute must be specified.");
+		if (rfo170L.po.eX(j.WY("enddate")))
+			throw rfo170L.JmH.d("QueryException", "The 'enddate' input attribute must be specified.");
 
 	    a = j;
-	    this.S = new EvdeFen.Salesforce.Jmw(j);            
+	    this.S = new rfo170L.Jmw(j);            
 	    
-	    if(!EvdeFen.Salesforce.po.eX(j.WY("sessionid")) && (!EvdeFen.Salesforce.po.eX(j.WY("serverurl"))))
+	    if(!rfo170L.po.eX(j.WY("sessionid")) && (!rfo170L.po.eX(j.WY("serverurl"))))
 			this.y(j);
 	    else
 	    {
@@ -123,7 +117,7 @@ namespace rfo170L
         S.N("/soapenv:Envelope/soapenv:Body/getUpdatedResponse/result/ids");
         S.h();
         
-        EvdeFen.Salesforce.Jx p0 = new EvdeFen.Salesforce.Jx(j);	
+        rfo170L.Jx p0 = new rfo170L.Jx(j);	
 		// This instance is the callback, so each ids element reaches OR.
 		p0.U(this);
                     

@@ -91,7 +91,7 @@ namespace rfo170L
 			parser.U(this);
 			parser.r(response, mapping, "/soapenv:Envelope/soapenv:Body/describeGlobalResponse/result/sobjects",false);
 
-			this.q = this.S.i();
+			((ct)this).q = this.S.i();
 			this.r = this.S.e();
 			
 			// Faults are collected while parsing and thrown only afterwards. This lets q and r be

@@ -1,14 +1,8 @@
 using System;
 using System.Runtime.CompilerServices;
-using tx71560c3b1869c436;
-using tx98c7c2e4b2e11da2;
-using cd3c7518998fa79c9;
-using tx1986f5cc3956bfab4;
 using System.Security.Cryptography;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
-using EvdeFen.Salesforce;
-using Soap;
 
 namespace rfo170L
 {
@@ -59,7 +53,7 @@ namespace rfo170L
 		xml += "<output name='querylocator' desc='Server-side query identifier for calls to &apos;salesforceQueryMore&apos;. Use this value for the first call to &apos;salesforceQueryMore&apos;.' />";
 		xml += "<output name='totalrecords' desc='The total number of records matching the query.' />";
 		xml += "<output name='*' desc='Further output varies dependent upon the query.' />";
-		xml += EvdeFen.Salesforce.Jcd.o + "</rsb:info>";		
+		xml += rfo170L.Jcd.o + "</rsb:info>";		
 		return xml;
 	}
 	 /// <summary>
@@ -68,8 +62,8 @@ namespace rfo170L
 	 /// </summary>
 	 public void V(cQo j)
         {
-            if (EvdeFen.Salesforce.po.x())
-                EvdeFen.Salesforce.po.ac(j, null);
+            if (rfo170L.po.x())
+                rfo170L.po.ac(j, null);
 
             a= j;
             // Must run before x and h are read for the URL and session below.
@@ -83,7 +77,7 @@ namespace rfo170L
            // These values are handed to BatchListRequest through this interaction. Its V reads
            // them back by the same names, so the keys must match.
            cSp aInteraction = j.WS();            
-           EvdeFen.Salesforce.po.ee(j.Wp(), aInteraction, false);
+           rfo170L.po.ee(j.Wp(), aInteraction, false);
            aInteraction.TH("url", url);
            aInteraction.TH("session_id", this.h);
            // Each batchInfo element under batchInfoList becomes one result.
@@ -163,7 +157,7 @@ namespace rfo170L
         public void OR(cQo a)
         {
             cSp aResult = a.Wj();
-            if (EvdeFen.Salesforce.po.eX(aResult.FO("exceptioncode")))
+            if (rfo170L.po.eX(aResult.FO("exceptioncode")))
                 a.WD();
             else
                 throw new mw(aResult.FO("exceptioncode") == null ? "" : aResult.FO("exceptioncode"), a.Wj().FO("exceptionmessage"));

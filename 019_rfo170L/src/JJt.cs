@@ -1,14 +1,8 @@
 using System;
 using System.Runtime.CompilerServices;
-using tx71560c3b1869c436;
-using tx98c7c2e4b2e11da2;
-using cd3c7518998fa79c9;
-using tx1986f5cc3956bfab4;
 using System.Security.Cryptography;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
-using EvdeFen.Salesforce;
-using Soap;
 
 namespace rfo170L
 {
@@ -57,7 +51,7 @@ namespace rfo170L
 		xml += "<output name='querylocator' desc='Server-side query identifier for calls to &apos;salesforceQueryMore&apos;. Use this value for the first call to &apos;salesforceQueryMore&apos;.' />";
 		xml += "<output name='totalrecords' desc='The total number of records matching the query.' />";
 		xml += "<output name='*' desc='Further output varies dependent upon the query.' />";
-		xml += EvdeFen.Salesforce.Jcd.o + "</rsb:info>";		
+		xml += rfo170L.Jcd.o + "</rsb:info>";		
 		return xml;
 	}
 	/// <summary>
@@ -68,8 +62,8 @@ namespace rfo170L
 	{
 		// Created before login so the request object exists for the finally block below.
 		cQ re = new cQ(j.Wp());
-		if (EvdeFen.Salesforce.po.x()) 
-			EvdeFen.Salesforce.po.ac(j, null);
+		if (rfo170L.po.x()) 
+			rfo170L.po.ac(j, null);
 		
 		a = j;
         string id = a.WY("id");

@@ -1,14 +1,8 @@
 using System;
 using System.Runtime.CompilerServices;
-using tx71560c3b1869c436;
-using tx98c7c2e4b2e11da2;
-using cd3c7518998fa79c9;
-using tx1986f5cc3956bfab4;
 using System.Security.Cryptography;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
-using EvdeFen.Salesforce;
-using Soap;
 
 namespace rfo170L
 {
@@ -16,7 +10,7 @@ namespace rfo170L
 	/// Metadata operation. It sends a caller-supplied SOAP method and body to the metadata endpoint
 	/// and reports server errors.
 	/// </summary>
-	internal class JJu : Jcd, tx1986f5cc3956bfab4.cm, tx1986f5cc3956bfab4.cG
+	internal class JJu : Jcd, cm, cG
 	{
     private object errorCode = null;
     private string errorMessage = null;

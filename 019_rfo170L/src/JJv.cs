@@ -1,4 +1,3 @@
-using crypto170L;
 namespace rfo170L {
 /// <summary>
 /// Report entry point and cookie callback sink; every other callback is a no-op.

@@ -1,5 +1,4 @@
 using System;
-using crypto170L;
 using rfo170L;
 
 namespace rfo170L {

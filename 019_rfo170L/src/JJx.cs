@@ -1,4 +1,3 @@
-using crypto170L;
 namespace rfo170L {
 /// <summary>
 /// Operation that downloads the result of one batch in an asynchronous bulk job and emits one

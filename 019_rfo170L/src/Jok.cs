@@ -82,7 +82,7 @@ namespace rfo170L
         {
             if (!po.eX(pName) && !po.eX(pValue))
             {
-                pXml.FV("<ns:").FV(pName).FV(">").FV(pValue).FV("").FV(pName).FV(">");
+                pXml.FV("<ns:").FV(pName).FV(">").FV(pValue).FV("</ns:").FV(pName).FV(">");
             }
         }
 

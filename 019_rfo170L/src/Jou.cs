@@ -58,7 +58,7 @@ namespace rfo170L
                 if (!po.eX(locFolderPath))
                 {
                     //get the files if the path is a folder
-                    locFilenameFilepathPairs = g(locFolderPath);
+                    locFilenameFilepathPairs = Jou.g(locFolderPath);
                 }
                 else
                 {

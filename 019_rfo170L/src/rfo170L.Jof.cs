@@ -53,7 +53,7 @@ namespace rfo170L
 				str4 = "A view for a predefined SOQL query.";
 			}
 			crZ buffer = new crZ();
-			buffer.FV("");
+			buffer.FV("<rsb:script xmlns:rsb='http://www.melmetro.com/ns/rsbscript/2/'>\n");
 			buffer.FV("  <rsb:info title='" + str + "' desc='" + str4 + "'>\n");
 			buffer.FV("    <!-- You can modify the name, type, and column size here.  The name must match the values in the rsb:script block below -->\n");
 			for (int i = 0; i < this.columnNames.A(); i++)

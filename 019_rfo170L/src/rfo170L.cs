@@ -96,7 +96,7 @@ envelope.FV("<SOAP-ENV:Envelope xmlns:SOAP-ENV=\"http://schemas.xmlsoap.org/soap
 crQ prefixes=namespaces.t();
 while(prefixes.FF()){
 String prefix=(String)prefixes.FW();
-envelope.FV("");
+envelope.FV(" xmlns");
 if(!po.eX(prefix)){
 envelope.FV(":");
 envelope.FV(prefix);
@@ -118,7 +118,7 @@ envelope.FV(J());
 else{
 envelope.FV("<");
 envelope.FV(operation);
-envelope.FV("");
+envelope.FV(" xmlns=\"");
 envelope.FV(soapNamespace);
 envelope.FV("\">");
 crQ items=leadingElements.s();
