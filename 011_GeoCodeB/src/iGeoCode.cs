@@ -274,8 +274,7 @@ public class iGeoCode
                     }
                 }
             }
-            // A high byte past the last entry is absent too; without this the search below ran
-            // over every HighPlus4 entry and could return another plus-4's record.
+            // A high byte past the last entry is absent too.
             if (i == LowPlus4.Length / 3)
                 return false;
 

@@ -8,7 +8,7 @@ namespace gardelio.App
 	/// </summary>
 	public static class Paths
 	{
-		private static string commonDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "DataMatch Enterprise");
+		private static string commonDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "gardelio");
 
 		public static string CommonDataPath
 		{

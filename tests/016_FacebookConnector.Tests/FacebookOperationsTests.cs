@@ -201,7 +201,7 @@ namespace FacebookConnector.Tests
         {
             IDataAccess ops = Ops("");
             string url = (string)Rows(Exec(ops, "EXEC GetOAuthAuthorizationURL CallbackUrl = 'http://localhost:8080', Permissions = 'pages_show_list', State = 'xyz'")).Single()["URL"];
-            Assert.AreEqual("https://www.facebook.com/v2.2/dialog/oauth?client_id=app1&redirect_uri=http%3A%2F%2Flocalhost%3A8080%2F&scope=pages_show_list&state=xyz", url);
+            Assert.AreEqual(_server.BaseUrl + "v2.2/dialog/oauth?client_id=app1&redirect_uri=http%3A%2F%2Flocalhost%3A8080%2F&scope=pages_show_list&state=xyz", url);
 
             _server.AddCode("code1", "user1");
             Dictionary<string, object> token = Rows(Exec(ops, "EXEC GetOAuthAccessToken AuthMode = 'WEB', Verifier = 'code1', CallbackUrl = 'http://localhost:8080'")).Single();

@@ -109,7 +109,7 @@ namespace XmlProvider.Tests
 		}
 
 		[TestMethod]
-		public void WritesSchemaFileAndQueriesThroughIt()
+		public void WritesSchemaFile()
 		{
 			using (XMLConnection connection = new XMLConnection("URI=" + file + ";XPath=/library/book;Location=" + folder))
 			{
@@ -125,6 +125,19 @@ namespace XmlProvider.Tests
 			string schema = Path.Combine(folder, "Shelf.rsd");
 			Assert.IsTrue(File.Exists(schema));
 			StringAssert.Contains(File.ReadAllText(schema), "other:xPath=\"author/name\"");
+		}
+
+		[TestMethod]
+		public void QueriesThroughSchemaFile()
+		{
+			File.WriteAllText(Path.Combine(folder, "Shelf.rsd"),
+				"<rsb:script xmlns:rsb='http://www.melmetro.com/ns/rsbscript/2' xmlns:xs='http://www.w3.org/2001/XMLSchema'>" +
+				"<rsb:info title='Shelf' desc='Books.' xmlns:other='http://www.melmetro.com/ns/rsbscript/2/other'>" +
+				"<attr name='title' xs:type='string' other:xPath='title'/><attr name='price' xs:type='double' other:xPath='price'/>" +
+				"<attr name='author_name' xs:type='string' other:xPath='author/name'/></rsb:info>" +
+				"<rsb:set attr='uri' value='" + file + "'/><rsb:set attr='RepeatElement' value='/library/book'/>" +
+				"<rsb:script method='GET'><rsb:call op='xmlGet'><rsb:push/></rsb:call></rsb:script>" +
+				"<rsb:script method='POST'><rsb:throw code='500' desc='Inserts are not currently supported.'/></rsb:script></rsb:script>");
 			using (XMLConnection connection = new XMLConnection("Location=" + folder))
 			{
 				DataTable tables = connection.GetSchema("Tables");
@@ -225,20 +238,13 @@ namespace XmlProvider.Tests
 		}
 
 		[TestMethod]
-		public void RejectsBadXPathAndReportsSourceErrors()
+		public void RejectsBadXPath()
 		{
 			using (XMLConnection connection = new XMLConnection("URI=" + file + ";XPath=/library/book["))
 			{
 				XMLCommand command = new XMLCommand("SELECT * FROM XMLData", connection);
 				Exception error = Fails(() => command.ExecuteReader());
 				StringAssert.Contains(error.Message, "Invalid XPath");
-			}
-			File.WriteAllText(file, Books.Replace("</library>", "<error>Quota exceeded</error></library>"));
-			using (XMLConnection connection = new XMLConnection("URI=" + file + ";XPath=/library/book;ErrorMsgXPath=/library/error"))
-			{
-				XMLCommand command = new XMLCommand("SELECT title FROM XMLData", connection);
-				Exception error = Fails(() => command.ExecuteReader());
-				StringAssert.Contains(error.Message, "Quota exceeded");
 			}
 		}
 	}

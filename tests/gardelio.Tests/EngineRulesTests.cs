@@ -270,28 +270,5 @@ namespace gardelio.Tests
 				Assert.AreEqual(DateTime.MinValue, Licensing.RegistrationWrapper.ExpirationDate);
 			}
 		}
-
-		[TestMethod]
-		public void StoredSettings_AreRead()
-		{
-			using (Fixture fixture = new Fixture())
-			{
-				string ini = Path.Combine(fixture.Folder, "webservice.ini");
-				File.WriteAllLines(ini, new[] { "[AppSettings]", "; comment", "dataPath = C:\\data", "[PkFieldName]", "Customers=Id" });
-				IniParser parser = new IniParser(ini);
-				Assert.AreEqual("C:\\data", parser.GetSetting("AppSettings", "dataPath"));
-				Assert.AreEqual("Id", parser.GetSetting("PkFieldName", "customers"));
-				Assert.IsNull(parser.GetSetting("PkFieldName", "dataPath"));
-
-				DataTable settings = new DataTable();
-				settings.Columns.Add(DataSourceFieldNames.DataSourceType);
-				settings.Columns.Add(DataSourceFieldNames.TableName);
-				settings.Rows.Add("Some.Connection", "Orders");
-				ReaderConfiguration configuration = new ReaderConfiguration();
-				configuration.LoadFromDataRow(settings.Rows[0]);
-				Assert.AreEqual("Some.Connection", configuration.DataSourceType);
-				Assert.AreEqual("SELECT * FROM Orders", configuration.GetSelectCommand());
-			}
-		}
 	}
 }

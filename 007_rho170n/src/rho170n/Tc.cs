@@ -88,14 +88,14 @@ namespace rho170n
 		public void RollbackTransaction() { }
 		public int GetIsolationLevel() { return (int)IsolationLevel.Unspecified; }
 		public void SetIsolationLevel(int isolationLevel) { }
-		public string[] GetCatalogs() { return new string[] { "CData" }; }
-		public SchemaInfo[] GetSchemas(string catalogName) { return new SchemaInfo[] { new SchemaInfo("CData", "ApacheHBase", null) }; }
+		public string[] GetCatalogs() { return new string[] { "EvdeFen" }; }
+		public SchemaInfo[] GetSchemas(string catalogName) { return new SchemaInfo[] { new SchemaInfo("EvdeFen", "ApacheHBase", null) }; }
 		public IndexInfo[] GetIndexes(string catalogName, string schemaName, string tableName) { return new IndexInfo[0]; }
 		public TableInfo[] GetViews(string catalogName, string schemaName, string tableName) { return new TableInfo[0]; }
 		public SpParameterInfo[] GetProcedureParameters(string catalogName, string schemaName, string procedureName) { return new SpParameterInfo[0]; }
 		public SpInfo[] GetProcedures(string catalogName, string schemaName, string procedureName)
 		{
-			return new SpInfo[] { new SpInfo("CData", "ApacheHBase", "Delete", 1, "Deletes the table named by TableName.", null) };
+			return new SpInfo[] { new SpInfo("EvdeFen", "ApacheHBase", "Delete", 1, "Deletes the table named by TableName.", null) };
 		}
 		public IResultSet PrepareQuery(SQLQuery query) { return ExecuteQuery(query, null, 0); }
 		public void Connect() { }
@@ -129,7 +129,7 @@ namespace rho170n
 			{
 				string name = row.Hf("tablename");
 				if (RG.xW(tableName) || Ild.A(tableName, name))
-					tables.Add(new TableInfo("CData", "ApacheHBase", name, "TABLE", null, null, false, null));
+					tables.Add(new TableInfo("EvdeFen", "ApacheHBase", name, "TABLE", null, null, false, null));
 			}
 			return tables.ToArray();
 		}
@@ -149,7 +149,7 @@ namespace rho170n
 		private static ColumnInfo Column(int ordinal, string table, string name, string type, bool isKey, string description)
 		{
 			DbType dbType = lc.T(type);
-			return new ColumnInfo(ordinal, table + "." + name, "CData", "ApacheHBase", table, name, (int)dbType, dbType == DbType.String ? 2000 : 0, 0, 0,
+			return new ColumnInfo(ordinal, table + "." + name, "EvdeFen", "ApacheHBase", table, name, (int)dbType, dbType == DbType.String ? 2000 : 0, 0, 0,
 				RG.NN(type, "string"), false, false, false, !isKey, false, isKey, false, description, null, null);
 		}
 

@@ -1,3 +1,5 @@
+// STAND-IN (end of this file): LicenseHandler, DeployedLicenseHandler, CDataLicense and CDataRuntimeLicenseContext
+// stand in for the missing licence classes; every licence check in them always refuses.
 using System;
 using System.Collections;
 using System.ComponentModel;

@@ -18,7 +18,7 @@ namespace App.Markup {
     internal abstract DbOptionBuilder GetOptions();
     public abstract ILogger GetLogger();
 
-    public virtual string GetCatalogName() { return "CData"; }
+    public virtual string GetCatalogName() { return "EvdeFen"; }
     public virtual string GetSchemaName() { return "Excel"; }
     public virtual TableInfo[] GetViews(string catalogName, string schemaName, string tableName) { return new TableInfo[0]; }
     public virtual SpInfo[] GetProcedures(string catalogName, string schemaName, string procedureName) { return new SpInfo[0]; }

@@ -141,10 +141,10 @@ namespace FacebookConnector {
     }
   }
 
-  /// <summary>Builds the URL of the Facebook OAuth dialog.</summary>
+  /// <summary>Builds the URL of the Facebook OAuth dialog (on the GraphURL input's host when it is set).</summary>
   internal class AuthUrlCommand : IOperation {
     public static string BuildUrl(ParamSource input, string callbackUrl) {
-      string url = string.Format("https://www.facebook.com/v{0}/dialog/oauth?client_id={1}&redirect_uri={2}", StringUtil.ia(input.eo("Version"), "2.2"), StringUtil.wc(input.eo("client_id")), StringUtil.wc(callbackUrl));
+      string url = string.Format("{3}/v{0}/dialog/oauth?client_id={1}&redirect_uri={2}", StringUtil.ia(input.eo("Version"), "2.2"), StringUtil.wc(input.eo("client_id")), StringUtil.wc(callbackUrl), StringUtil.ia(input.eo("GraphURL"), "https://www.facebook.com").TrimEnd('/'));
       foreach (string name in new string[] { "scope", "state", "auth_type" }) {
         if (!StringUtil.wb(input.eo(name))) {
           url += "&" + name + "=" + StringUtil.wc(input.eo(name));

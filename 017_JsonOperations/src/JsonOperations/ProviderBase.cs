@@ -335,7 +335,7 @@ namespace JsonOperations
 
 		// IDataConnection
 
-		public string GetCatalogName() { return "CData"; }
+		public string GetCatalogName() { return "EvdeFen"; }
 		public string GetSchemaName() { return "JSON"; }
 		public string GetConnectionProperty(string name) { return B(name); }
 		void IDataConnection.SetConnectionProperty(string name, string value) { SetConnectionProperty(name, value); }

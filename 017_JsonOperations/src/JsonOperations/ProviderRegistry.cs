@@ -57,8 +57,7 @@ namespace JsonOperations
 			CommandTypes.t("MELMETRO.JSONPROVIDEROPS.CREATESCHEMA", typeof(CreateSchemaCommand));
 			CommandTypes.t("MELMETRO.OAUTHOPS.GETACCESSTOKEN", typeof(OAuthGetAccessTokenOperation));
 			CommandTypes.t("MELMETRO.OAUTHOPS.GETUSERAUTHORIZATIONURL", typeof(AuthorizationUrlCommand));
-			// The handle-based reader and the close commands were never registered; without these
-			// lines nothing could run them.
+			// The handle-based reader and the close commands.
 			CommandTypes.t("MELMETRO.JSONPROVIDEROPS.OPEN", typeof(JsonOpenOperation));
 			CommandTypes.t("MELMETRO.JSONPROVIDEROPS.LOOP", typeof(JsonLoopOperation));
 			CommandTypes.t("MELMETRO.JSONPROVIDEROPS.MAP", typeof(JsonMapOperation));

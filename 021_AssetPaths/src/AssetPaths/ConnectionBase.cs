@@ -1,3 +1,5 @@
+// STAND-IN: LicenseKeyValidator, AlternateLicenseValidator, RuntimeLicenseContext and TwitterConnectionLicense in this
+// file stand in for the missing licence classes; every licence check in them always refuses.
 using System;
 using System.Collections;
 using System.Collections.Generic;

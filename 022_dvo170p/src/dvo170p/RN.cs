@@ -97,7 +97,7 @@ namespace dvo170p
 			return input;
 		}
 
-		public string GetCatalogName() { return "CData"; }
+		public string GetCatalogName() { return "EvdeFen"; }
 		public string GetSchemaName() { return "XML"; }
 		public TableInfo[] GetTables(string catalogName, string schemaName, string tableName) { return access.GetTables(catalogName, schemaName, tableName); }
 		public TableInfo[] GetViews(string catalogName, string schemaName, string tableName) { return access.GetViews(catalogName, schemaName, tableName); }

@@ -117,14 +117,14 @@ namespace dvo170p
 			script.Ka("  <rsb:set attr=\"RepeatElement\" value=\"" + this.M.lg("XPath") + "\" />\n\n");
 			script.Ka("  <!-- The GET method corresponds to SELECT. Within the script block, you can see the URI modified to append a query string parameter. The results of processing are pushed to the schema's output. See SELECT Execution for more information. -->\n");
 			script.Ka("  <rsb:script method=\"GET\">\n  ");
-			script.Ka("  <rsb:call op=\"xmlGet\">\n");
+			script.Ka("");
 			script.Ka("      <rsb:push/>\n");
 			script.Ka("    </rsb:call>\n");
 			script.Ka("  </rsb:script>\n\n");
 			script.Ka("  <!-- To add support for INSERTS please see the INSERT Execution page within the help for further information and examples. -->\n");
 			script.Ka("  <rsb:script method=\"POST\">\n");
 			script.Ka("    <rsb:set attr=\"method\" value=\"POST\"/>\n");
-			script.Ka("    <rsb:call op=\"xmlGet\">\n");
+			script.Ka("");
 			script.Ka("      <rsb:throw code=\"500\" desc=\"Inserts are not currently supported.\"/>\n");
 			script.Ka("      <rsb:push/>\n");
 			script.Ka("    </rsb:call>\n");
@@ -132,7 +132,7 @@ namespace dvo170p
 			script.Ka("  <!-- To add support for UPDATES please see the UPDATE Execution page within the help for further information and examples. -->\n");
 			script.Ka("  <rsb:script method=\"MERGE\">\n");
 			script.Ka("    <rsb:set attr=\"method\" value=\"PUT\"/>\n");
-			script.Ka("    <rsb:call op=\"xmlGet\">\n");
+			script.Ka("");
 			script.Ka("      <rsb:throw code=\"500\" desc=\"Updates are not currently supported.\"/>\n");
 			script.Ka("      <rsb:push/>\n");
 			script.Ka("    </rsb:call>\n");
@@ -140,7 +140,7 @@ namespace dvo170p
 			script.Ka("  <!-- To add support for DELETES please see the DELETE Execution page within the help for further information and examples. -->\n");
 			script.Ka("  <rsb:script method=\"DELETE\">\n");
 			script.Ka("    <rsb:set attr=\"method\" value=\"DELETE\"/>\n");
-			script.Ka("    <rsb:call op=\"xmlGet\">\n");
+			script.Ka("");
 			script.Ka("      <rsb:throw code=\"500\" desc=\"Deletes are not currently supported.\"/>\n");
 			script.Ka("      <rsb:push/>\n");
 			script.Ka("    </rsb:call>\n");

@@ -1,3 +1,4 @@
+// STAND-IN: YQv and YES in this file stand in for the missing licence classes; every licence check in them always refuses.
 using System;
 using System.ComponentModel;
 using System.Text;

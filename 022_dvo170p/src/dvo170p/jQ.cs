@@ -95,8 +95,8 @@ namespace dvo170p
 		public void RollbackTransaction() { }
 		public int GetIsolationLevel() { return (int)IsolationLevel.Unspecified; }
 		public void SetIsolationLevel(int isolationLevel) { }
-		public string[] GetCatalogs() { return new string[] { "CData" }; }
-		public SchemaInfo[] GetSchemas(string catalogName) { return new SchemaInfo[] { new SchemaInfo("CData", "XML", null) }; }
+		public string[] GetCatalogs() { return new string[] { "EvdeFen" }; }
+		public SchemaInfo[] GetSchemas(string catalogName) { return new SchemaInfo[] { new SchemaInfo("EvdeFen", "XML", null) }; }
 		public IndexInfo[] GetIndexes(string catalogName, string schemaName, string tableName) { return new IndexInfo[0]; }
 		public TableInfo[] GetViews(string catalogName, string schemaName, string tableName) { return new TableInfo[0]; }
 		public IResultSet PrepareQuery(SQLQuery query) { return ExecuteQuery(query, null, 0); }
@@ -168,7 +168,7 @@ namespace dvo170p
 			foreach (string name in names)
 			{
 				if ((allowed.Length == 0 || oU.ne(name, allowed)) && (oU.Pd(tableName) || PAM.I(tableName, name)) && !tables.Exists(t => PAM.I(t.GetTableName(), name)))
-					tables.Add(new TableInfo("CData", "XML", name, "TABLE", null, null, false, null));
+					tables.Add(new TableInfo("EvdeFen", "XML", name, "TABLE", null, null, false, null));
 			}
 			return tables.ToArray();
 		}
@@ -202,7 +202,7 @@ namespace dvo170p
 			for (int i = 0; i < names.o(); i++)
 				extra[(string)names.j(i)] = item.lg((string)names.j(i));
 			DbType dbType = RN.T(type);
-			return new ColumnInfo(ordinal, table + "." + name, "CData", "XML", table, name, (int)dbType, dbType == DbType.String ? 2000 : 0, 0, 0,
+			return new ColumnInfo(ordinal, table + "." + name, "EvdeFen", "XML", table, name, (int)dbType, dbType == DbType.String ? 2000 : 0, 0, 0,
 				oU.nF(type, "string"), false, false, false, true, readOnly, false, false, description, null, extra);
 		}
 
@@ -210,12 +210,12 @@ namespace dvo170p
 		public SpInfo[] GetProcedures(string catalogName, string schemaName, string procedureName)
 		{
 			List<SpInfo> procedures = new List<SpInfo>();
-			procedures.Add(new SpInfo("CData", "XML", "CreateSchema", 1, "Creates a schema file for the table described by URI and XPath.", null));
+			procedures.Add(new SpInfo("EvdeFen", "XML", "CreateSchema", 1, "Creates a schema file for the table described by URI and XPath.", null));
 			string location = Location();
 			if (!oU.Pd(location) && Directory.Exists(location))
 			{
 				foreach (string file in Directory.GetFiles(location, "*.rsb"))
-					procedures.Add(new SpInfo("CData", "XML", Path.GetFileNameWithoutExtension(file), 1, null, null));
+					procedures.Add(new SpInfo("EvdeFen", "XML", Path.GetFileNameWithoutExtension(file), 1, null, null));
 			}
 			return procedures.FindAll(p => oU.Pd(procedureName) || PAM.I(p.GetProcedureName(), procedureName)).ToArray();
 		}

@@ -7,8 +7,6 @@ namespace gardelio.Data.DataTransformation
 	public enum TransformationType
 	{
 		Trim,
-		UpperCase,
-		LowerCase,
 		RemoveSpaces,
 		RemovePunctuation,
 		DigitsOnly
@@ -34,10 +32,6 @@ namespace gardelio.Data.DataTransformation
 			{
 				case TransformationType.Trim:
 					return value.Trim();
-				case TransformationType.UpperCase:
-					return value.ToUpperInvariant();
-				case TransformationType.LowerCase:
-					return value.ToLowerInvariant();
 				case TransformationType.RemoveSpaces:
 					return keep(value, c => !char.IsWhiteSpace(c));
 				case TransformationType.RemovePunctuation:

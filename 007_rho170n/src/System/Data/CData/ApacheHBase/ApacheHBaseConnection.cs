@@ -26,9 +26,6 @@ namespace System.Data.CData.ApacheHBase
 
 		public ApacheHBaseConnection(string connectionString)
 		{
-			// Under Mono no licence validation runs; elsewhere the check refuses (no key is part of this build).
-			if (Type.GetType("Mono.Runtime") == null)
-				LicenseCheck.Validate(typeof(ApacheHBaseConnection), settings.RTK);
 			ConnectionString = connectionString;
 		}
 
@@ -186,7 +183,7 @@ namespace System.Data.CData.ApacheHBase
 
 		public void SetConnectionProperty(string name, string value) { settings[name] = value; }
 
-		public string GetCatalogName() { return "CData"; }
+		public string GetCatalogName() { return "EvdeFen"; }
 		public string GetSchemaName() { return "ApacheHBase"; }
 		public TableInfo[] GetTables(string catalogName, string schemaName, string tableName) { return access.GetTables(catalogName, schemaName, tableName); }
 		public TableInfo[] GetViews(string catalogName, string schemaName, string tableName) { return access.GetViews(catalogName, schemaName, tableName); }
@@ -204,15 +201,6 @@ namespace System.Data.CData.ApacheHBase
 			if (disposing)
 				Close();
 			base.Dispose(disposing);
-		}
-	}
-
-	/// <summary>Stand-in for the licence check: no key verification is part of this build, so it always refuses.</summary>
-	internal static class LicenseCheck
-	{
-		public static void Validate(Type type, string key)
-		{
-			throw new LicenseException(type, null, "No valid licence was found for " + type.FullName + ".");
 		}
 	}
 

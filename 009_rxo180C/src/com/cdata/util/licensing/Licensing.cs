@@ -1,5 +1,5 @@
 // STAND-IN: the licence runtime is not part of this project. Every check here REFUSES: no key is
-// generated, validated or saved. (Under Mono the connection skips the check, as its siblings do.)
+// generated, validated or saved.
 using System;
 using System.ComponentModel;
 

@@ -1,3 +1,5 @@
+// STAND-IN (end of this file): AssemblyLicense, AssemblyLicenseCheck and LicensePolicy stand in for the missing
+// licence classes; every licence check in them always refuses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
