@@ -67,7 +67,7 @@ namespace brabetix
               this.D.WU("errorcode", response.i);
               this.D.WU("errormessage", response.x);
               }
-
+            this.D.CX();
       }
 
         protected internal virtual HLL CreateClient(HFD handler )

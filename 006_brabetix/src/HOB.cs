@@ -33,7 +33,7 @@ namespace brabetix
 		}
 		public override CJ mn()
 		{
-			CJ result = new HRI();
+			CJ result = new System.Data.CData.DynamicsCRM.Metadata.GetEntityInfo();
 			return result;
 		}
        
@@ -152,7 +152,7 @@ namespace brabetix
 		}
 		public override CJ Va()
 		{
-			CJ result = new HRL();
+			CJ result = new System.Data.CData.DynamicsCRM.Sales.SetPicklistValue();
 			return result;
 		}
 		public override CJ VE()

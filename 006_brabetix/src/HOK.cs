@@ -36,7 +36,7 @@ namespace brabetix
 		}
 		public override CJ mn()
 		{
-			CJ result = new HRU();
+			CJ result = new System.Data.CData.DynamicsCRM.Metadata.ListTables();
 			return result;
 		}
 		public override CJ mB()
@@ -154,7 +154,7 @@ namespace brabetix
 		}
 		public override CJ Va()
 		{
-			CJ result = new HRF();
+			CJ result = new System.Data.CData.DynamicsCRM.Sales.SetOptionSetValue();
 			return result;
 		}
 		public override CJ VE()

@@ -33,7 +33,7 @@ namespace brabetix
 		}
 		public override CJ mn()
 		{
-			CJ result = new HRv();
+			CJ result = new System.Data.CData.DynamicsCRM.Metadata.ListEntities();
 			return result;
 		}
 		public override CJ mB()
@@ -143,7 +143,7 @@ namespace brabetix
 		}
 		public override CJ Va()
 		{
-			CJ result = new HRR();
+			CJ result = new System.Data.CData.DynamicsCRM.Sales.SetGlobalValueSetValue();
 			return result;
 		}
 		public override CJ VE()

@@ -10,7 +10,7 @@ namespace brabetix
 		/// Rewrites SUM(1) into COUNT(*) on the same table and keeps the alias. Any other column,
 		/// function or argument shape is returned unchanged.
 		/// </summary>
-		protected internal virtual SqlColumn Visit(SqlColumn b)
+		protected internal override SqlColumn Visit(SqlColumn b)
 		{
 			if (!(b is SqlFormulaColumn))
 				return b;

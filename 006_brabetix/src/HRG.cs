@@ -299,7 +299,7 @@ namespace brabetix {
             while (I.mD()) {
                 string strkey = (string)I.mU();
                 HHQ primaryKeyQ = (HHQ)m.A(strkey);
-                if (!RO.wX(primaryKeyQ.j)) {
+                if (RO.wX(primaryKeyQ.j)) {
                     env.WU(HJO.Oe, primaryKeyQ.P);
                     env.WU(HJO.I, primaryKeyQ.q);
                     env.WU(HJO.On, primaryKeyQ.X);

@@ -58,7 +58,7 @@ namespace brabetix
 
 			string url = inpt.CC(HJO.V);
 			
-			if (!RO.wX(url)) 
+			if (RO.wX(url)) 
 			{
 				throw HRQ.A("CoreException", "The URL attribute is null or empty.");
 			}
@@ -66,7 +66,7 @@ namespace brabetix
 			
 			string orgurl = inpt.CC(HJO.A);
 			
-			if (!RO.wX(orgurl)) 
+			if (RO.wX(orgurl)) 
 			{
 				throw HRQ.A("CoreException", "The URL attribute is null or empty.");
 			}

@@ -267,5 +267,21 @@ namespace EvdeFen.Sql {
     public SqlExpression[] GetExprList() {
       return _exprs;
     }
+
+    public override bool IsEvaluatable() {
+      return Array.TrueForAll(_exprs, e => e != null && e.IsEvaluatable());
+    }
+
+    /// <summary>The items' values as one text, comma-separated (e.g. 'Acme','Globex' gives Acme,Globex).</summary>
+    public override SqlValue Evaluate() {
+      if (!IsEvaluatable()) {
+        return base.Evaluate();
+      }
+      string[] values = new string[_exprs.Length];
+      for (int i = 0; i < values.Length; i++) {
+        values[i] = _exprs[i].Evaluate().GetValueAsString("");
+      }
+      return new SqlValue(SqlValueType.STRING, string.Join(",", values));
+    }
   }
 }

@@ -4,19 +4,20 @@ using System.Data.CData.JSON;
 using System.Resources;
 using System.Data.CData.DynamicsCRM.Core;
 using System.Data.CData.DynamicsCRM.Services;
+using brabetix;
 
 
 namespace System.Data.CData.DynamicsCRM.Metadata {
 /// <summary>
 /// Lists every entity through RetrieveAllEntities and returns one row per entity.
 /// </summary>
-internal class ListEntities : CommandBase, ICommandHandler, IResultHandler {
+internal class ListEntities : HHO, CJ, HHC {
 
-  public string Info() {
+  public string T() {
     StringBuilder resultSb = new StringBuilder();
 
     resultSb.Append("<rsb:info                    desc='Returns the names of all entities in DynamicsCRM.'>");
-    resultSb.Append(DynamicsCRMStubs.RSBINFO_STUBINPUTS);
+    resultSb.Append(HJC.R);
     resultSb.Append("<input name=sslcert             desc='The SSL certificate to be accepted from the server. Any other certificate will be rejected. This can take the form of a full PEM certificate, the path to a file containing the certificate, the public key, the MD5 thumbprint, or the SHA-1 thumbprint. If not specified any valid certificate will be accepted.' def='TRUSTED'/>");
     resultSb.Append("<input name='kerberoskdc'       desc='The KDC setting of Kerberos, available when authscheme is Negotiate. '/><input name='kerberosrealm'     desc='The Realm setting of Kerberos, available when authscheme is Negotiate. '/>");
     resultSb.Append("<input name='timeout'           desc='The timeout, in seconds, for the operation to complete. Zero (0) means no timeout.' default='60' />");
@@ -25,7 +26,7 @@ internal class ListEntities : CommandBase, ICommandHandler, IResultHandler {
     resultSb.Append("<input name='logfile'           desc='The file where exchanged/transferred data is logged.'/>");
     resultSb.Append("<input name='verbosity'         desc='The detail level to use when logging the exchanged/transferred data to the file specified by the logfile input.'/>");
     resultSb.Append("");
-    resultSb.Append(DynamicsCRMStubs.RSBINFO_ENTITYOUTPUTS);
+    resultSb.Append("<output name='entityset'/><output name='schemaname'/><output name='logicalname'/><output name='primaryattribute'/><output name='displayname'/>");
     resultSb.Append("</rsb:info>");
  
     string result = resultSb.ToString();
@@ -36,36 +37,36 @@ internal class ListEntities : CommandBase, ICommandHandler, IResultHandler {
   /// The URL comes from the "crmurl" setting of this command and is used without a null check.
   /// Connector errors pass through unchanged; anything else is wrapped as a CoreException.
   /// </summary>
-  public virtual void Do(iIO itrans) {
-    Init(itrans);
-    string url = itrans.GetSettingsValue("crmurl");
-    RSBDynamicsCRMSOAPCommandAPI api = RSBDynamicsCRMSOAPCommandAPI.GetApi(factory, ResponseHandler.ForEntities(this));
+  public virtual void a(CvN itrans) {
+    i(itrans);
+    string url = itrans.CC("crmurl");
+    HLL api = HLL.g(s, new HFc(this));
     try {
-      api.ExecuteFromString(url + "/XRMServices/2011/Organization.svc", req);
+      api.oV(url + "/XRMServices/2011/Organization.svc", req);
     }
-    catch (ConnectorException e) {
+    catch (JI e) {
       throw e;
     }
     catch (Exception e) {
-      throw RSBCommon.Err("CoreException", RSBCommon.Message(e));
+      throw HRQ.A("CoreException", CKN.K(e));
     }
   }
 
   /// <summary>
   /// displayname is added only when it is non-empty, so rows can differ in their column set.
   /// </summary>
-  public void Result(object o) {
+  public void VV(object o) {
     EntityQueryResult r = (EntityQueryResult)o;
-    argData.Add("entityset", r.GetQuery());
-    argData.Add("schemaname", r.schemaName);
-    argData.Add("logicalname", r.logicalName);
-    argData.Add("primaryattribute", r.primaryAttrName);
+    D.WU("entityset", r.GetQuery());
+    D.WU("schemaname", r.schemaName);
+    D.WU("logicalname", r.logicalName);
+    D.WU("primaryattribute", r.primaryAttrName);
 
-    if (!RSBCommon.IsNullOrEmpty(r.displayname)) {
-      argData.Add("displayname", r.displayname);
+    if (!RO.wX(r.displayname)) {
+      D.WU("displayname", r.displayname);
     }
     
-    argData.FlushRow();
+    D.CX();
   }
 
   internal bool enabled = false;
@@ -107,17 +108,17 @@ internal class ListEntities : CommandBase, ICommandHandler, IResultHandler {
 /// Same query as ListEntities but through GetWebApi. Connector errors are rewrapped as
 /// ListTablesException, and other exceptions are not caught.
 /// </summary>
-internal class ListTables : ListEntities, ICommandHandler {
-  public override void Do(iIO itrans) {
-    Init(itrans);
-    string url = itrans.GetSettingsValue("crmurl");
-    ResponseHandler handler = ResponseHandler.ForEntities(this);
-    RSBDynamicsCRMSOAPCommandAPI api = RSBDynamicsCRMSOAPCommandAPI.GetWebApi(factory, handler);
+internal class ListTables : ListEntities, CJ {
+  public override void a(CvN itrans) {
+    i(itrans);
+    string url = itrans.CC("crmurl");
+    HFD handler = new HFc(this);
+    HLL api = HLL.i(s, handler);
     try {
-      api.ExecuteFromString(url + "/XRMServices/2011/Organization.svc", ListEntities.req);
+      api.oV(url + "/XRMServices/2011/Organization.svc", ListEntities.req);
     }
-    catch (ConnectorException e) {
-      throw RSBCommon.Err("ListTablesException", RSBCommon.Message(e));
+    catch (JI e) {
+      throw HRQ.A("ListTablesException", CKN.K(e));
     }
   }
 
@@ -129,16 +130,16 @@ internal class ListTables : ListEntities, ICommandHandler {
 /// Behaves exactly like ListTables, including the ListTablesException code, and returns the full
 /// entity list.
 /// </summary>
-internal class GetEntityInfo : ListEntities, ICommandHandler {
-  public override void Do(iIO itrans) {
-    Init(itrans);
-    string url = itrans.GetSettingsValue("crmurl");
-    RSBDynamicsCRMSOAPCommandAPI api = RSBDynamicsCRMSOAPCommandAPI.GetWebApi(factory, ResponseHandler.ForEntities(this));
+internal class GetEntityInfo : ListEntities, CJ {
+  public override void a(CvN itrans) {
+    i(itrans);
+    string url = itrans.CC("crmurl");
+    HLL api = HLL.i(s, new HFc(this));
     try {
-      api.ExecuteFromString(url + "/XRMServices/2011/Organization.svc", ListEntities.req);
+      api.oV(url + "/XRMServices/2011/Organization.svc", ListEntities.req);
     }
-    catch (ConnectorException e) {
-      throw RSBCommon.Err("ListTablesException", RSBCommon.Message(e));
+    catch (JI e) {
+      throw HRQ.A("ListTablesException", CKN.K(e));
     }
   }
 

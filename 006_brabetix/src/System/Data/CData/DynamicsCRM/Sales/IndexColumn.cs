@@ -3,6 +3,7 @@ using System.Security;
 using System.Data.CData.JSON;
 using System.Data.CData.DynamicsCRM.Core;
 using System.Data.CData.DynamicsCRM.Services;
+using brabetix;
 
 
 namespace System.Data.CData.DynamicsCRM.Sales {
@@ -11,26 +12,26 @@ namespace System.Data.CData.DynamicsCRM.Sales {
     /// option set name is used as the attribute logical name of that entity; otherwise it is
     /// treated as a global option set name.
     /// </summary>
-    internal class SetGlobalValueSetValue : CommandBase, ICommandHandler, IResultHandler {
-        public string Info() {
+    internal class SetGlobalValueSetValue : HHO, CJ, HHC {
+        public string T() {
             string result = null;
             return result;
         }
 
-        public void Do(iIO itrans) {
+        public void a(CvN itrans) {
             // Init must run first, because CreateApi and GetRequestBody rely on the factory it
             // sets.
-            Init(itrans);
+            i(itrans);
             try {
-                RSBDynamicsCRMSOAPCommandAPI api = this.CreateApi();
+                HLL api = this.CreateApi();
                 string request = GetRequestBody(itrans);
-                string url = factory.GetConfigValue(HttpAPIDefinition.CRM_URL) + "/XRMServices/2011/Organization.svc";
+                string url = s.Cn(HJO.A) + "/XRMServices/2011/Organization.svc";
                 // The response reaches Result through the handler from CreateHandler. The service
                 // URL is built from the configured CRM_URL, not from the command settings.
-                api.ExecuteFromString(url, request);
+                api.oV(url, request);
             }
             catch (Exception e) {
-                throw RSBCommon.Err("CoreException", RSBCommon.Message(e));
+                throw HRQ.A("CoreException", CKN.K(e));
             }
         }
 
@@ -38,29 +39,29 @@ namespace System.Data.CData.DynamicsCRM.Sales {
         /// Writes one row per call: success=true, or success=false together with the error code and
         /// message.
         /// </summary>
-        public void Result(object o) {
-            ExecuteResult r = (ExecuteResult)o;
-            if (r.success) {
-                this.argData.Add("success", "true");
+        public void VV(object o) {
+            HFe r = (HFe)o;
+            if (r.T) {
+                this.D.WU("success", "true");
             } else {
-                this.argData.Add("success", "false");
-                this.argData.Add("errorcode", r.errorCode);
-                this.argData.Add("errormessage", r.errorMessage);
+                this.D.WU("success", "false");
+                this.D.WU("errorcode", r.i);
+                this.D.WU("errormessage", r.x);
             }
-            this.argData.FlushRow();
+            this.D.CX();
         }
 
         /// <summary>
         /// Virtual so subclasses can pick the API flavour. The base class uses GetApi and the
         /// subclasses use GetWebApi.
         /// </summary>
-        protected internal virtual RSBDynamicsCRMSOAPCommandAPI CreateApi() {
-            RSBDynamicsCRMSOAPCommandAPI api = RSBDynamicsCRMSOAPCommandAPI.GetApi(factory, CreateHandler());
+        protected internal virtual HLL CreateApi() {
+            HLL api = HLL.g(s, CreateHandler());
             return api;
         }
 
-        protected internal virtual ResponseHandler CreateHandler() {
-            ResponseHandler handler = ResponseHandler.ForResult(this);
+        protected internal virtual HFD CreateHandler() {
+            HFD handler = HFD.g(this);
             return handler;
         }
 
@@ -68,21 +69,21 @@ namespace System.Data.CData.DynamicsCRM.Sales {
         /// Every value is XML-escaped before it is placed into the template. The value is inserted
         /// as given into a c:int element, so it must be a whole number for the server to accept it.
         /// </summary>
-        private string GetRequestBody(iIO itrans) {
-            string languageCode = itrans.GetSettingsValue("languageCode");
-            string entityName = itrans.GetSettingsValue(HttpAPIDefinition.ENTITYNAME);
-            string optionSetName = itrans.GetSettingsValue(HttpAPIDefinition.OPTIONSETNAME);
-            string value = itrans.GetSettingsValue(HttpAPIDefinition.VALUE);
-            string valueLabel = itrans.GetSettingsValue(HttpAPIDefinition.VALUELABEL);
+        private string GetRequestBody(CvN itrans) {
+            string languageCode = itrans.CC("languageCode");
+            string entityName = itrans.CC(HJO.I);
+            string optionSetName = itrans.CC(HJO.OJ);
+            string value = itrans.CC(HJO.Wn);
+            string valueLabel = itrans.CC(HJO.WY);
             string request;
             // Placeholder order differs between the two templates. Here {0} is entity, {1}
             // attribute, {2} label, {3} value and {4} language. In optionSetTemplate it is {0}
             // name, {1} label, {2} value, {3} language.
-            if (!RSBCommon.IsNullOrEmpty(entityName)) {
+            if (!RO.wX(entityName)) {
                 string attributeTemplate = "  <soap:Body>\n    <Execute xmlns=\"http://schemas.microsoft.com/xrm/2011/Contracts/Services\" xmlns:i=\"http://www.w3.org/2001/XMLSchema-instance\">\n      <request i:type=\"a:InsertOptionValueRequest\" xmlns:a=\"http://schemas.microsoft.com/xrm/2011/Contracts\">\n        <a:Parameters xmlns:b=\"http://schemas.datacontract.org/2004/07/System.Collections.Generic\">\n          <a:KeyValuePairOfstringanyType>\n            <b:key>Label</b:key>\n            <b:value i:type=\"a:Label\">\n              <a:LocalizedLabels>\n                <a:LocalizedLabel>\n                  <MetadataId i:nil=\"true\" xmlns=\"http://schemas.microsoft.com/xrm/2011/Metadata\" />\n                  <HasChanged i:nil=\"true\" xmlns=\"http://schemas.microsoft.com/xrm/2011/Metadata\" />\n                  <a:IsManaged i:nil=\"true\" />\n                  <a:Label>{2}</a:Label>\n                  <a:LanguageCode>{4}</a:LanguageCode>\n                </a:LocalizedLabel>\n              </a:LocalizedLabels>\n              <a:UserLocalizedLabel i:nil=\"true\" />\n            </b:value>\n          </a:KeyValuePairOfstringanyType>\n          <a:KeyValuePairOfstringanyType>\n            <b:key>EntityLogicalName</b:key>\n            <b:value i:type=\"c:string\" xmlns:c=\"http://www.w3.org/2001/XMLSchema\">{0}</b:value>\n          </a:KeyValuePairOfstringanyType>\n          <a:KeyValuePairOfstringanyType>\n            <b:key>AttributeLogicalName</b:key>\n            <b:value i:type=\"c:string\" xmlns:c=\"http://www.w3.org/2001/XMLSchema\">{1}</b:value>\n          </a:KeyValuePairOfstringanyType>\n          <a:KeyValuePairOfstringanyType>\n            <b:key>Value</b:key>\n            <b:value i:type=\"c:int\" xmlns:c=\"http://www.w3.org/2001/XMLSchema\">{3}</b:value>\n          </a:KeyValuePairOfstringanyType>\n        </a:Parameters>\n        <a:RequestId i:nil=\"true\" />\n        <a:RequestName>InsertOptionValue</a:RequestName>\n      </request>\n    </Execute>\n  </soap:Body>\n</soap:Envelope>";
-                request = RSBCommon.Format(attributeTemplate, new string[] { SecurityElement.Escape(entityName), SecurityElement.Escape(optionSetName), SecurityElement.Escape(valueLabel), SecurityElement.Escape(value), SecurityElement.Escape(languageCode) });
+                request = RO.so(attributeTemplate, new string[] { SecurityElement.Escape(entityName), SecurityElement.Escape(optionSetName), SecurityElement.Escape(valueLabel), SecurityElement.Escape(value), SecurityElement.Escape(languageCode) });
             } else {
-                request = RSBCommon.Format(optionSetTemplate, new string[] { SecurityElement.Escape(optionSetName), SecurityElement.Escape(valueLabel), SecurityElement.Escape(value), SecurityElement.Escape(languageCode) });
+                request = RO.so(optionSetTemplate, new string[] { SecurityElement.Escape(optionSetName), SecurityElement.Escape(valueLabel), SecurityElement.Escape(value), SecurityElement.Escape(languageCode) });
             }
             return request;
         }
@@ -101,8 +102,8 @@ namespace System.Data.CData.DynamicsCRM.Sales {
     /// Same request as the base class, sent through the web API client.
     /// </summary>
     internal class SetOptionSetValue : SetGlobalValueSetValue {
-        protected internal override RSBDynamicsCRMSOAPCommandAPI CreateApi() {
-            RSBDynamicsCRMSOAPCommandAPI api = RSBDynamicsCRMSOAPCommandAPI.GetWebApi(factory, CreateHandler());
+        protected internal override HLL CreateApi() {
+            HLL api = HLL.i(s, CreateHandler());
             return api;
         }
 
@@ -114,8 +115,8 @@ namespace System.Data.CData.DynamicsCRM.Sales {
     /// Same request as the base class, sent through the web API client.
     /// </summary>
     internal class SetPicklistValue : SetGlobalValueSetValue {
-        protected internal override RSBDynamicsCRMSOAPCommandAPI CreateApi() {
-            RSBDynamicsCRMSOAPCommandAPI api = RSBDynamicsCRMSOAPCommandAPI.GetWebApi(factory, CreateHandler());
+        protected internal override HLL CreateApi() {
+            HLL api = HLL.i(s, CreateHandler());
             return api;
         }
 

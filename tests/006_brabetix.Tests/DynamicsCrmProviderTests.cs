@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.CData.DynamicsCRM;
+using DynamicsCrmStandIn;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace DynamicsCrmProvider.Tests
+{
+    [TestClass]
+    public class DynamicsCrmProviderTests
+    {
+        private OrganizationService service;
+        private string acme;
+
+        [TestInitialize]
+        public void Start()
+        {
+            service = new OrganizationService(0, "crmuser", "secret");
+            service.Define("account", "Account", "accountid:Uniqueidentifier", "name:String", "accountnumber:String", "numberofemployees:Integer",
+                "statecode:State:0=Active:1=Inactive", "statuscode:Status:1=Active:2=Inactive");
+            service.Define("contact", "Contact", "contactid:Uniqueidentifier", "fullname:String", "accountnumber:String", "city:String");
+            acme = service.Add("account", new Dictionary<string, object> { { "name", "Acme" }, { "accountnumber", "A1" }, { "numberofemployees", "120" }, { "statecode", "0" }, { "statuscode", "1" } });
+            service.Add("account", new Dictionary<string, object> { { "name", "Globex" }, { "accountnumber", "A2" }, { "numberofemployees", "45" }, { "statecode", "0" }, { "statuscode", "1" } });
+            service.Add("account", new Dictionary<string, object> { { "name", "Initech" }, { "accountnumber", "A3" }, { "numberofemployees", "300" }, { "statecode", "0" }, { "statuscode", "1" } });
+            service.Add("contact", new Dictionary<string, object> { { "fullname", "Ann Lee" }, { "accountnumber", "A1" }, { "city", "Rome" } });
+            service.Add("contact", new Dictionary<string, object> { { "fullname", "Bob Ray" }, { "accountnumber", "A3" }, { "city", "Oslo" } });
+            service.Add("contact", new Dictionary<string, object> { { "fullname", "Cy Dunn" }, { "accountnumber", "A1" }, { "city", "Lima" } });
+            service.Start();
+        }
+
+        [TestCleanup]
+        public void Stop()
+        {
+            service.Dispose();
+        }
+
+        private DynamicsCRMConnection Connect(string password = "secret")
+        {
+            return new DynamicsCRMConnection("Url=" + service.Url + "/TestOrg;User=crmuser;Password=" + password + ";CRMVersion=CRM2011+;AuthScheme=BASIC");
+        }
+
+        private static List<string> Rows(DynamicsCRMConnection c, string sql, params DynamicsCRMParameter[] parameters)
+        {
+            List<string> rows = new List<string>();
+            DynamicsCRMCommand cmd = c.CreateCommand();
+            cmd.CommandText = sql;
+            foreach (DynamicsCRMParameter p in parameters) cmd.Parameters.Add(p);
+            using (DynamicsCRMDataReader r = cmd.ExecuteReader())
+                while (r.Read())
+                {
+                    string[] values = new string[r.FieldCount];
+                    for (int i = 0; i < r.FieldCount; i++) values[i] = Convert.ToString(r.GetValue(i));
+                    rows.Add(string.Join("|", values));
+                }
+            return rows;
+        }
+
+        [TestMethod]
+        public void ConnectsAndTestsTheConnection()
+        {
+            using (DynamicsCRMConnection c = Connect())
+            {
+                c.TestConnection();
+                c.Open();
+                Assert.AreEqual(ConnectionState.Open, c.State);
+            }
+            using (DynamicsCRMConnection c = Connect("wrong"))
+            {
+                Exception ex = null;
+                try { c.TestConnection(); } catch (Exception e) { ex = e; }
+                Assert.IsNotNull(ex, "a wrong password must fail the test");
+                StringAssert.Contains(ex.Message, "401");
+            }
+        }
+    
+        [TestMethod]
+        public void SelectsWithWhereJoinAndOrderBy()
+        {
+            using (DynamicsCRMConnection c = Connect())
+            {
+                CollectionAssert.AreEqual(new[] { "Initech|300", "Acme|120", "Globex|45" },
+                    Rows(c, "SELECT name, numberofemployees FROM account WHERE numberofemployees > @min ORDER BY numberofemployees DESC", new DynamicsCRMParameter("min", 40)));
+                CollectionAssert.AreEqual(new[] { "Acme|120" },
+                    Rows(c, "SELECT name, numberofemployees FROM account WHERE numberofemployees > 40 AND (name LIKE 'A%' OR numberofemployees < 0)"));
+                CollectionAssert.AreEqual(new[] { "Ann Lee|Acme", "Cy Dunn|Acme" },
+                    Rows(c, "SELECT c.fullname, a.name FROM contact c INNER JOIN account a ON c.accountnumber = a.accountnumber WHERE c.city <> 'Oslo' ORDER BY c.fullname"));
+            }
+            // Pages of two records: every page is read.
+            using (DynamicsCRMConnection c = new DynamicsCRMConnection(Connect().ConnectionString + ";Pagesize=2"))
+                CollectionAssert.AreEqual(new[] { "Globex", "Acme", "Initech" }, Rows(c, "SELECT name FROM account ORDER BY numberofemployees"));
+        }
+    
+        [TestMethod]
+        public void ListsEntitiesAndTheirColumns()
+        {
+            using (DynamicsCRMConnection c = Connect())
+            {
+                List<string> tables = new List<string>();
+                foreach (DataRow row in c.GetSchema("Tables").Rows) tables.Add((string)row["TABLE_NAME"]);
+                CollectionAssert.AreEqual(new[] { "account", "contact" }, tables);
+                List<string> columns = new List<string>();
+                foreach (DataRow row in c.GetSchema("Columns", new[] { null, null, "account" }).Rows)
+                    columns.Add(row["COLUMN_NAME"] + ":" + row["DATA_TYPE"] + (true.Equals(row["IS_KEY"]) ? ":key" : ""));
+                CollectionAssert.IsSubsetOf(new[] { "accountid:string:key", "name:string", "numberofemployees:int" }, columns);
+            }
+        }
+    
+        private static int Execute(DynamicsCRMConnection c, string sql, params DynamicsCRMParameter[] parameters)
+        {
+            DynamicsCRMCommand cmd = c.CreateCommand();
+            cmd.CommandText = sql;
+            foreach (DynamicsCRMParameter p in parameters) cmd.Parameters.Add(p);
+            return cmd.ExecuteNonQuery();
+        }
+
+        [TestMethod]
+        public void InsertsUpdatesAndDeletesRecords()
+        {
+            using (DynamicsCRMConnection c = Connect())
+            {
+                DynamicsCRMCommand insert = c.CreateCommand();
+                insert.CommandText = "INSERT INTO account (name, accountnumber, numberofemployees) VALUES ('Umbrella', @number, 12)";
+                insert.Parameters.Add(new DynamicsCRMParameter("number", "A9"));
+                string id = Convert.ToString(insert.ExecuteScalar());
+                Assert.IsTrue(Guid.TryParse(id, out Guid _), "the new record's id: " + id);
+                CollectionAssert.AreEqual(new[] { id + "|Umbrella|12" }, Rows(c, "SELECT accountid, name, numberofemployees FROM account WHERE accountnumber = 'A9'"));
+
+                Assert.AreEqual(1, Execute(c, "UPDATE account SET numberofemployees = 15, name = 'Umbrella Corp' WHERE accountid = @id", new DynamicsCRMParameter("id", id)));
+                CollectionAssert.AreEqual(new[] { "Umbrella Corp|15" }, Rows(c, "SELECT name, numberofemployees FROM account WHERE accountnumber = 'A9'"));
+
+                Assert.AreEqual(1, Execute(c, "DELETE FROM account WHERE accountid = '" + id + "'"));
+                Assert.AreEqual(0, Rows(c, "SELECT name FROM account WHERE accountnumber = 'A9'").Count);
+                Assert.AreEqual(3, service.Records["account"].Count);
+            }
+        }
+
+        [TestMethod]
+        public void SetStateChangesTheStateOfARecord()
+        {
+            using (DynamicsCRMConnection c = Connect())
+            {
+                DynamicsCRMCommand cmd = c.CreateCommand();
+                cmd.CommandText = "SetState";
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add(new DynamicsCRMParameter("Table", "account"));
+                cmd.Parameters.Add(new DynamicsCRMParameter("Id", acme));
+                cmd.Parameters.Add(new DynamicsCRMParameter("StateCode", "1"));
+                cmd.Parameters.Add(new DynamicsCRMParameter("StatusCode", "2"));
+                using (DynamicsCRMDataReader r = cmd.ExecuteReader())
+                {
+                    Assert.IsTrue(r.Read());
+                    Assert.AreEqual("true", r["success"]);
+                }
+                CollectionAssert.AreEqual(new[] { "Acme|Inactive|Inactive" }, Rows(c, "SELECT name, statecode, statuscode FROM account WHERE accountid = '" + acme + "'"));
+            }
+        }
+
+        [TestMethod]
+        public void ServerFaultsReachTheCaller()
+        {
+            using (DynamicsCRMConnection c = Connect())
+            {
+                Exception ex = null;
+                try { Rows(c, "SELECT name FROM nosuchentity"); } catch (Exception e) { ex = e; }
+                Assert.IsInstanceOfType(ex, typeof(System.Data.Common.DbException));
+                StringAssert.Contains(ex.Message, "Could not find entity 'nosuchentity'");
+                ex = null;
+                try { Execute(c, "DELETE FROM account WHERE accountid = '" + Guid.NewGuid() + "'"); } catch (Exception e) { ex = e; }
+                Assert.IsNotNull(ex, "deleting a missing record must fail");
+                StringAssert.Contains(ex.Message, "Does Not Exist");
+            }
+        }
+    }
+}
