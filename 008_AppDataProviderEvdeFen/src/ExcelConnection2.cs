@@ -386,8 +386,8 @@ namespace App.DataProvider.EvdeFen {
                 result = evaluation.CanExecute(new SQLQuery(new SqlParser(statement), QUERY_TYPE.UNKNOWN));
             } catch (Exception) {
             }
-            if (result != null && result.GetUnsupportedElements() != null) {
-                ElementList<object> unsupported = result.GetUnsupportedElements();
+            if (result is IUnsupportedElements && ((IUnsupportedElements)result).GetUnsupportedElements() != null) {
+                ElementList<object> unsupported = ((IUnsupportedElements)result).GetUnsupportedElements();
                 if (unsupported.Contains(column)) {
                     return false;
                 }

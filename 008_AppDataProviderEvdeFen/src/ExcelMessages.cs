@@ -64,7 +64,8 @@ internal class ExcelMessages : ResourceBase {
             string tstr = translations.d(s);
             // A missing key leaves the English string in place, so an untranslated message never
             // comes back null.
-            if (tstr != null) {
+            // Keys without a translation ("") keep the English text.
+            if (!string.IsNullOrEmpty(tstr)) {
                 translated = tstr;
             }
         }

@@ -58,7 +58,7 @@ namespace App.DataProvider.EvdeFen
 					// as pending.
 					if (!(text == null || text.Length <= 0))
 					{
-						Listener.Un(text);
+						Listener.AddSetting(text);
 					}
 					else
 					{

@@ -5,6 +5,8 @@ using System.Text;
 using System.Data;
 using System.Data.Common;
 using EvdeFen.Sql;
+using StatementType = EvdeFen.Sql.StatementType;
+using DbConnection = System.Data.Common.DbConnection;
 
 namespace App.DataProvider.EvdeFen {
     /// <summary>
@@ -421,7 +423,7 @@ namespace App.DataProvider.EvdeFen {
                 // as the match condition for tables without keys.
                 if (each.GetIsKey()) {
                     if (onClause.Length > 0) {
-                        onClause.Append(", ");
+                        onClause.Append(" AND ");
                     }
 
                     onClause.Append(destination).Append(
@@ -432,7 +434,7 @@ namespace App.DataProvider.EvdeFen {
                         ".").Append(column);
                 } else {
                     if (updateClause.Length > 0) {
-                        updateClause.Append(", ");
+                        updateClause.Append(" AND ");
                     }
 
                     updateClause.Append(destination).Append(".").Append(name);
@@ -755,9 +757,7 @@ namespace App.DataProvider.EvdeFen {
             prefixToDialectMap.put("MySql.Data.MySqlClient".ToUpper(), MySqlInstance);
             prefixToDialectMap.put("System.Data.CData.MySQL".ToUpper(), MySqlCDataInstance);
             prefixToDialectMap.put("Oracle.DataAccess.Client".ToUpper(), OracleInstance);
-            // The key is registered twice, and the second put replaces the first if the map keeps
-            // one value per key.
-            prefixToDialectMap.put("System.Data.OracleClient".ToUpper(), OracleClientInstance);
+            // The key is registered once, with the OracleClient dialect.
             prefixToDialectMap.put("System.Data.OracleClient".ToUpper(), OracleClientAltInstance);
             prefixToDialectMap.put("Microsoft.ACE.OLEDB.12.0".ToUpper(), AccessInstance);
             prefixToDialectMap.put("Microsoft.Jet.OLEDB.4.0".ToUpper(), jetInstance);
@@ -1214,9 +1214,10 @@ namespace App.DataProvider.EvdeFen {
             // The options are built once from the virtual settings and then cached, so later
             // changes to those settings are not reflected.
             if (rebuildOptions == null) {
+                // The options take the marker's prefix, so the "{0}" of the parameter format is left out.
                 rebuildOptions = new RebuildOptions(
                     GetQuoteFormat(),
-                    this.GetParameterPrefix(),
+                    string.Format(this.GetParameterPrefix(), ""),
                     this.SupportsLimit(),
                     this.SupportsTop(),
                     this.SupportsOffset(),
@@ -1304,9 +1305,8 @@ namespace App.DataProvider.EvdeFen {
                 case ProviderKind.MicrosoftSqlODBCAndANSI:
                     result = new SqlServerProvider();
                     break;
-                // The SQLite kind is mapped to the Redshift dialect.
                 case ProviderKind.SQLite:
-                    result = new RedshiftProvider();
+                    result = new SQLiteProvider();
                     break;
                 default:
                     result = new GenericCDataProvider("");

@@ -3,7 +3,7 @@ using System.Xml;
 
 namespace App.DataProvider.EvdeFen
 {
-	internal sealed class SharedStringTable
+	internal sealed partial class SharedStringTable
 	{
 		private SourceRecords xmlstrs = null;
 

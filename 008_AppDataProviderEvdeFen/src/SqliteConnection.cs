@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Data;
 using System.Data.Common;
 using EvdeFen.Sql;
+using StatementType = EvdeFen.Sql.StatementType;
 
 namespace App.DataProvider.EvdeFen
 {

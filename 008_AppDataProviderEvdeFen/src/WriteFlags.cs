@@ -6,6 +6,8 @@ namespace App.DataProvider.EvdeFen
     sealed class WriteFlags
     {
         public bool ParseNumbers = true;
+        // The same flag under the name the header command sets.
+        public bool Q { get { return ParseNumbers; } set { ParseNumbers = value; } }
 
         public WriteFlags()
         {
