@@ -13,6 +13,7 @@ namespace brabetix
         private readonly StringBuilder sb = new StringBuilder();
         public CDB() { }
         public CDB(string s) { sb.Append(s); }
+        public CDB(int capacity) { sb.Capacity = capacity; }
         public CDB mI(object s) { sb.Append(s); return this; }
         public int Q() { return sb.Length; }
         public void Q(int length) { sb.Length = length; }
@@ -48,12 +49,15 @@ namespace brabetix
     }
 
     /// <summary>
-    /// Ordered list of objects: Add, w/t get, L set, f count, b(n) grows to n slots, c removes, i inserts, u is empty, x iterates.
+    /// Ordered list of objects: Add, w/t get, IndexOf, L set, f count, b(n) grows to n slots, c removes, i inserts, u is empty, x iterates.
     /// </summary>
     internal sealed class CPx
     {
         private readonly List<object> items = new List<object>();
+        public CPx() { }
+        public CPx(int capacity) { items.Capacity = capacity; }
         public void Add(object o) { items.Add(o); }
+        public int IndexOf(object o) { return items.IndexOf(o); }
         public object w(int i) { return items[i]; }
         public object t(int i) { return i < items.Count ? items[i] : null; }
         public int f() { return items.Count; }

@@ -119,11 +119,11 @@ namespace brabetix {
 					
 					y = !this.bnf.Equals(HOx.ACTIVE_DIRECTORY_FEDERATION_SERVICES_SAML);
 					if (!y) {
-						iAuthenticationService.h(this.bnb, this.R, new HRH());
+						iAuthenticationService.h(this.bnb, this.R, new System.Data.CData.DynamicsCRM.Core.GetOnlineSTSUrl());
 					} else {
 						y = !this.K;
 						if (!y) {
-							iAuthenticationService.h(this.bnb, this.R, new HRC());
+							iAuthenticationService.h(this.bnb, this.R, new System.Data.CData.DynamicsCRM.Core.FormAuthProvider());
 						}
 					}
 					this.R.Wl(HJO.J, iAuthenticationService.O);

@@ -134,7 +134,7 @@ namespace brabetix
 		}
 		public override CJ Vz()
 		{
-			CJ result = new HRH();
+			CJ result = new System.Data.CData.DynamicsCRM.Core.GetOnlineSTSUrl();
 			return result;
 		}
 		/// <summary>

@@ -139,7 +139,7 @@ namespace brabetix
 		}
 		public override CJ Vz()
 		{
-			CJ result = new HRC();
+			CJ result = new System.Data.CData.DynamicsCRM.Core.FormAuthProvider();
 			return result;
 		}
 		public override CJ VH()

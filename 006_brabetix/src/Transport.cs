@@ -105,6 +105,17 @@ namespace brabetix
             return text;
         }
 
+        /// <summary>Gets a document (the WSDL and metadata the token-service look-ups read) and gives back its text.</summary>
+        public static string G(CIx settings, string url)
+        {
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+            request.Proxy = null;
+            int timeout = settings == null ? 0 : RO.x(settings.Cn("timeout"), 0);
+            if (timeout > 0) request.Timeout = timeout * 1000;
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                return Read(response);
+        }
+
         private static string Read(HttpWebResponse response)
         {
             using (StreamReader r = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
@@ -227,7 +238,7 @@ namespace brabetix
     /// XML reader of the runtime. With a handler (L) Lw parses the text and calls the handler per element start
     /// (S), text (DC) and element end (o), Q/y/s giving the current element's attributes. Without one, Lw loads
     /// the text and K/LP select a path of local names (/Envelope/Body/...), M gives the text and A the inner XML
-    /// of the selection.
+    /// of the selection, Q/y/s its attributes.
     /// </summary>
     internal sealed class Hta
     {
@@ -297,6 +308,10 @@ namespace brabetix
         {
             selected = document == null ? null : document.SelectSingleNode(ToXPath(path));
             if (selected == null) throw new JI("CoreException", "The path " + path + " is not in the document.");
+            attributes.Clear();
+            if (selected.Attributes != null)
+                foreach (XmlAttribute a in selected.Attributes)
+                    attributes.Add(new string[] { a.LocalName, a.Value });
         }
         public string M() { return selected == null ? null : selected.InnerText; }
         public string A() { return selected == null ? null : selected.InnerXml; }

@@ -39,6 +39,17 @@ namespace brabetix
         public static int wO(string s) { return x(s, 0); }
         public static bool ww(string s) { long v; return !wX(s) && long.TryParse(s.Trim(), out v); }
         public static string fM(Exception ex) { return ex == null ? "" : ex.Message; }
+        /// <summary>The name an object reports its errors under (its class name).</summary>
+        public static string Of(object o) { return o == null ? "" : o.GetType().Name; }
+        /// <summary>Parses a date (invariant culture, then the current one).</summary>
+        public static DateTime fB(string s)
+        {
+            DateTime d;
+            if (DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out d)) return d;
+            return DateTime.Parse(s, CultureInfo.CurrentCulture);
+        }
+        /// <summary>Formats a date by a .NET format pattern.</summary>
+        public static string Df(DateTime d, string format) { return d.ToString(format, CultureInfo.InvariantCulture); }
         public static string[] sN(string s, string sep)
         {
             if (s == null) return new string[0];
