@@ -2,11 +2,38 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using EvdeFen.Sql;
-using rscl;
-using rscg;
-using rseo;
+// The namespaces rscl, rscg, rseo and rscf held nothing this file uses; its helpers stand in rfo170L.
 using System.Collections;
-using rscf;
+using Events = rfo170L.cQo;
+using EventArguments = rfo170L.cSp;
+using CommonUtilities = rfo170L.po;
+using IActionHandler = rfo170L.cm;
+using ActionHandlerQuery = rfo170L.JJZ;
+using ActionHandlerQueryMore = rfo170L.JJZ;
+using ActionHandlerUpdate = rfo170L.JmS;
+using ActionHandlerDelete = rfo170L.JJm;
+using ActionHandlerInsert = rfo170L.Jcl;
+using ActionHandlerUpsert = rfo170L.Jmt;
+using ActionHandlerGetUserInfo = rfo170L.JJb;
+using ActionHandlerGetSessionInternal = rfo170L.JJa;
+using ActionHandlerGetCustomReport = rfo170L.JJv;
+using ActionHandlerGetUserAuthorizationURL = rfo170L.JJY;
+using ActionHandlerAbortJob = rfo170L.Jcf;
+using ActionHandlerCloseJob = rfo170L.JcZ;
+using ActionHandlerCreateBatch = rfo170L.JJc;
+using ActionHandlerGetBatchResults = rfo170L.JJx;
+using ActionHandlerGetJob = rfo170L.JJt;
+using ActionHandlerDownloadAttachmentQuery = rfo170L.Jmm;
+using ActionHandlerDescribeObject = rfo170L.JJp;
+using ActionHandlerQueryBatchQuery = rfo170L.JcQ;
+using ActionHandlerGetJobBatchIds = rfo170L.JJr;
+using ActionHandlerConvertLead = rfo170L.JJo;
+using ActionHandlerGetDeleted = rfo170L.JJw;
+using ActionHandlerGetUpdated = rfo170L.JJi;
+using ActionHandlerMerge = rfo170L.JJN;
+using CSharpException = rfo170L.mw;
+using QXmlNode = rfo170L.cQt;
+using VirtualConnector = rfo170L.vw;
 
 namespace rfo170L
 {
@@ -222,7 +249,7 @@ namespace rfo170L
       /*
        * First pull out the Last Result Info table and set all index columns.
        */
-      QG strArrptr = ((VirtualConnector) connection).getQueries();
+      QG strArrptr = ((VirtualConnector) connection).w();
       ColumnInfo[] strArray = new ColumnInfo[1];
       strArray[0] = new ColumnInfo("Id", DATA_TYPE_STRING, 30);
       ColumnInfo[] resultInfoStrArray;
@@ -511,7 +538,7 @@ namespace rfo170L
       } else if (sqlType == StatementType.DELETE) {
         actionName = "delete";
       }
-      queryU = ((VirtualConnector) connection).getQueries();
+      queryU = ((VirtualConnector) connection).w();
       rows = null;
       try {
         rows = queryU.o(tableName);
@@ -668,7 +695,7 @@ namespace rfo170L
         action = "upsert";
       }
       EvdeFen.Sql.IDataConnection conn = (EvdeFen.Sql.IDataConnection) events.Wa("connection");
-      QG queryU = ((VirtualConnector) connection).getQueries();
+      QG queryU = ((VirtualConnector) connection).w();
       int iLimit = BATCH_SIZE;
       if (!CommonUtilities.eX(conn.GetConnectionProperty("batchsize"))) {
         int testVal = CommonUtilities.ew(conn.GetConnectionProperty("batchsize"));

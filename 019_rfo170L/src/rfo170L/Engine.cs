@@ -150,6 +150,26 @@ namespace rfo170L {
 	internal class QG {
 		private vw connection;
 		public QG(vw connection) { this.connection = connection; }
+
+		/// <summary>
+		/// Temporary tables of the connection (kept per connection): k creates one with columns, t drops it, b adds a
+		/// row, o gives its rows, g its columns; i sets the columns of LastResultInfo.
+		/// </summary>
+		private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<vw, Dictionary<string, KeyValuePair<ColumnInfo[], List<cSp>>>> tables =
+			new System.Runtime.CompilerServices.ConditionalWeakTable<vw, Dictionary<string, KeyValuePair<ColumnInfo[], List<cSp>>>>();
+		private Dictionary<string, KeyValuePair<ColumnInfo[], List<cSp>>> Tables { get { return tables.GetValue(connection, c => new Dictionary<string, KeyValuePair<ColumnInfo[], List<cSp>>>(StringComparer.OrdinalIgnoreCase)); } }
+		public void k(string table, ColumnInfo[] columns) { Tables[table] = new KeyValuePair<ColumnInfo[], List<cSp>>(columns, new List<cSp>()); }
+		public void t(string table) { Tables.Remove(table); }
+		public void i(ColumnInfo[] columns) { k("LastResultInfo", columns); }
+		public ColumnInfo[] g(string catalog, string schema, string table) { KeyValuePair<ColumnInfo[], List<cSp>> entry; return Tables.TryGetValue(table, out entry) ? entry.Key : null; }
+		public void b(string table, cSp row) {
+			KeyValuePair<ColumnInfo[], List<cSp>> entry;
+			if (!Tables.TryGetValue(table, out entry)) throw new mw("TableNotFound", "No temporary table " + table + ".");
+			cSp copy = new cSp();
+			copy.FG(row);
+			entry.Value.Add(copy);
+		}
+		public cSp[] o(string table) { KeyValuePair<ColumnInfo[], List<cSp>> entry; return Tables.TryGetValue(table, out entry) ? entry.Value.ToArray() : new cSp[0]; }
 	}
 
 	/// <summary>Marker of the engine connection kind (vw.XQ).</summary>

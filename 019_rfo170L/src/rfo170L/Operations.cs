@@ -29,7 +29,7 @@ namespace rfo170L {
 	/// <summary>A row as a table: FQ, FF (values by position), FW (names to positions), q (a copy).</summary>
 	internal interface cSH {
 		void FQ(bool clear);
-		void FF(crp values);
+		void FF(IList values);
 		void FW(crt positions);
 		cQt q();
 	}
@@ -70,7 +70,7 @@ namespace rfo170L {
 		/// <summary>Adds a value to a name.</summary>
 		public void Ad(string name, string value) { Values(name, true).Add(value); }
 		/// <summary>Sets the value at a position.</summary>
-		public void Se(string name, string value, int index) {
+		public void OO(string name, string value, int index) {
 			List<string> list = Values(name, true);
 			while (list.Count <= index) list.Add(null);
 			list[index] = value;
@@ -99,9 +99,9 @@ namespace rfo170L {
 		public void Clear() { names.Clear(); values.Clear(); }
 		public bool Remove(string name) { if (!values.Remove(name)) return false; names.RemoveAll(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)); return true; }
 
-		private crp positional;
+		private IList positional;
 		public void FQ(bool clear) { if (clear) Clear(); }
-		public void FF(crp row) { positional = row; }
+		public void FF(IList row) { positional = row; }
 		/// <summary>Names the positional values given with FF.</summary>
 		public void FW(crt positions) {
 			if (positions == null || positional == null) return;
@@ -137,7 +137,7 @@ namespace rfo170L {
 		public int WD(string name) { return input.FX(name); }
 		public string Xz(string name, int index) { return input.TE(name, index); }
 		public void TR(string name, string value) { output.TH(name, value); }
-		public void KE(string name, string value, int index) { output.Se(name, value, index); }
+		public void KE(string name, string value, int index) { output.OO(name, value, index); }
 		/// <summary>Pushes the current row to the sink and starts a new one.</summary>
 		public void WD() {
 			if (sink != null) sink.TO(output);

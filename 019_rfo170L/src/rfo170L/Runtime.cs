@@ -15,6 +15,7 @@ namespace rfo170L {
 		public crZ() {}
 		public crZ(string value) { text.Append(value); }
 		public crZ FV(object value) { text.Append(value); return this; }
+		public crZ OT(char[] chars, int start, int count) { text.Append(chars, start, count); return this; }
 		public int J() { return text.Length; }
 		public void d(int length) { text.Length = length; }
 		public int i(string value) { return text.ToString().IndexOf(value, StringComparison.Ordinal); }
@@ -94,6 +95,7 @@ namespace rfo170L {
 		public crH() {}
 		public crH(IEnumerable<T> items) : base(items) {}
 		public T Fa(int index) { return this[index]; }
+		public T FE(int index) { return this[index]; }
 		public int g() { return Count; }
 		public int A() { return Count; }
 	}
@@ -203,6 +205,22 @@ namespace rfo170L {
 			}
 		}
 		public static string mr(Exception e) { return e == null ? "" : e.Message; }
+		/// <summary>The record key of a column's value (its name; records ignore case).</summary>
+		public static string aO(string column) { return column; }
+		/// <summary>
+		/// Sets the fault handling of the calls made with a record: the XPaths of the fault string and code, the codes and
+		/// strings that are not errors, how they compare, the text that marks a failed column, the value format.
+		/// </summary>
+		public static void R(cSp arguments, string[] faultStringPaths, string[] faultCodePaths, string[] hiddenCodes, string[] hiddenStrings, string comparison, string columnFailure, string rowFailure, string format) {
+			foreach (string path in faultStringPaths ?? new string[0]) arguments.TH("faultstringxpath#", path);
+			foreach (string path in faultCodePaths ?? new string[0]) arguments.TH("faultcodexpath#", path);
+			foreach (string code in hiddenCodes ?? new string[0]) arguments.TH("hiddenfaultcode#", code);
+			foreach (string text in hiddenStrings ?? new string[0]) arguments.TH("hiddenfaultstring#", text);
+			arguments.TH("faultcomparison", comparison);
+			if (columnFailure != null) arguments.TH("columnfailure", columnFailure);
+			if (rowFailure != null) arguments.TH("rowfailure", rowFailure);
+			arguments.TH("format", format);
+		}
 		public static bool x() { return false; }
 		public static void ac(object item, string[] names) {}
 		/// <summary>XML escape.</summary>
@@ -270,7 +288,7 @@ namespace rfo170L {
 		}
 		public static crH<string> ad(string s) { return new crH<string>(eh(s, ",")); }
 		public static crH<string> ad(string[] items) { return new crH<string>(items); }
-		public static string am(string format, string[] args) { return string.Format(format, args); }
+		public static string am(string format, params string[] args) { return string.Format(format, args); }
 		public static string[] az(string[] items) { string[] copy = (string[])items.Clone(); Array.Sort(copy, StringComparer.OrdinalIgnoreCase); return copy; }
 		public static crQ mu(IDictionary table) { return new crQ(new ArrayList(table.Keys)); }
 		public static string eI(string name) { return name == null ? null : name.Trim().ToLowerInvariant().Replace(" ", ""); }

@@ -346,7 +346,21 @@ namespace rfo170L {
 		private int position;
 		public void a(bool flag) {}
 		public void r(cJ handler) { this.handler = handler; }
-		public void f(string json) { text = json ?? ""; position = 0; Value(); }
+		public void f(string json) { text = json ?? ""; position = 0; if (handler != null) Value(); }
+		/// <summary>M selects a path (/json/key/...), p gives the JSON text of the value found there.</summary>
+		public void M(string path) { selected = path; }
+		public string p() { PathValue finder = new PathValue(selected); cJ saved = handler; handler = finder; f(text); handler = saved; return finder.Found; }
+		private string selected;
+
+		private class PathValue : cJ {
+			private string path;
+			private List<string> keys = new List<string>();
+			public string Found;
+			public PathValue(string path) { this.path = path; }
+			public void C(string key) { keys.Add(key); }
+			public void Y(string key) { keys.RemoveAt(keys.Count - 1); }
+			public void D(string value) { if (Found == null && string.Equals("/json/" + string.Join("/", keys), path, StringComparison.OrdinalIgnoreCase)) Found = value; }
+		}
 
 		private void Skip() { while (position < text.Length && char.IsWhiteSpace(text[position])) position++; }
 		private void Value() {
@@ -391,6 +405,8 @@ namespace rfo170L {
 
 	/// <summary>Column names: A makes a label a valid column name.</summary>
 	internal static class JG {
+		/// <summary>A CSV field: quoted (quotes doubled) when it holds a comma, quote or line break.</summary>
+		public static string e(string value) { return value.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) < 0 ? value : "\"" + value.Replace("\"", "\"\"") + "\""; }
 		public static string A(string label) { return label == null ? null : System.Text.RegularExpressions.Regex.Replace(label.Trim(), "[^A-Za-z0-9_]+", "_"); }
 	}
 }
