@@ -223,5 +223,54 @@ namespace Rxo180C.Tests {
         }
       }
     }
+
+    private static List<string> ReadCache(string cache, string sql) {
+      List<string> rows = new List<string>();
+      using (DbConnection c = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + cache)) {
+        c.Open();
+        using (DbCommand command = c.CreateCommand()) {
+          command.CommandText = sql;
+          using (DbDataReader reader = command.ExecuteReader())
+            while (reader.Read()) rows.Add(Convert.ToString(reader.GetValue(0), System.Globalization.CultureInfo.InvariantCulture));
+        }
+      }
+      return rows;
+    }
+
+    /// <summary>
+    /// CACHE statements and AutoCache hand the rows to the cache store the caching options name (CacheProvider,
+    /// CacheConnection): a SQLite database, read back with SQLite.
+    /// </summary>
+    [TestMethod]
+    public void CachesQueryRowsIntoTheCacheDatabase() {
+      string cache = Path.Combine(Path.GetTempPath(), "excel_cache_" + Guid.NewGuid().ToString("N") + ".db");
+      try {
+        using (DbConnection c = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + cache)) {
+          c.Open();
+          using (DbCommand command = c.CreateCommand()) {
+            // The store tells the cache store its capabilities in SYS_SQLINFO.
+            command.CommandText = "CREATE TABLE SYS_SQLINFO (NAME VARCHAR(100), VALUE VARCHAR(100)); INSERT INTO SYS_SQLINFO VALUES ('DDL_CAPABILITIES', 'CREATE,DROP,ALTER')";
+            command.ExecuteNonQuery();
+          }
+        }
+        string options = "Excel File=" + path + ";Cache Provider='Mono.Data.Sqlite.SqliteConnection, Mono.Data.Sqlite';Cache Connection='Data Source=" + cache + "'";
+        using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection(options))) {
+          connection.Open();
+          Assert.AreEqual(4, new ExcelCommand("CACHE [Fruit] SELECT Name, Price FROM [Sheet1] ORDER BY Name", connection).ExecuteNonQuery());
+          Assert.AreEqual(2, new ExcelCommand("CACHE WITH TRUNCATE [Fruit] SELECT Name, Price FROM [Sheet1] WHERE Price > 2", connection).ExecuteNonQuery());
+        }
+        CollectionAssert.AreEqual(new[] { "fig", "pear" }, ReadCache(cache, "SELECT Name FROM Fruit ORDER BY Name"));
+
+        // AutoCache with CacheQueryResult caches the rows the query read; without it, the whole table.
+        using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection(options + ";Auto Cache=true;Cache Query Result=true")))
+          Assert.AreEqual(2, Count(connection, "SELECT * FROM [Sheet1] WHERE Qty > 4"));
+        CollectionAssert.AreEqual(new[] { "apple", "plum" }, ReadCache(cache, "SELECT Name FROM Sheet1 ORDER BY Name"));
+        using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection(options + ";Auto Cache=true")))
+          Assert.AreEqual(2, Count(connection, "SELECT * FROM [Sheet1] WHERE Qty > 4"));
+        CollectionAssert.AreEqual(new[] { "4" }, ReadCache(cache, "SELECT COUNT(*) FROM Sheet1"));
+      } finally {
+        if (File.Exists(cache)) File.Delete(cache);
+      }
+    }
   }
 }

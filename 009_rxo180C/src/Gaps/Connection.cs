@@ -20,6 +20,8 @@ namespace rxo180C {
     private bool open;
     private object logListener;
     private Hashtable lastResult = new Hashtable();
+    /// <summary>The cache store the caching options name (CacheProvider, CacheConnection); open while this connection is.</summary>
+    private App.DataProvider.EvdeFen.EvdeFenConnection cacheStore;
     private static int connections;
 
     static ul() {
@@ -118,6 +120,11 @@ namespace rxo180C {
       if (GetConnectionProperty("_userconnection") == null) {
         properties["_userconnection"] = "excel" + System.Threading.Interlocked.Increment(ref connections);
       }
+      if (!string.IsNullOrEmpty(GetConnectionProperty("CacheProvider")) && !string.IsNullOrEmpty(GetConnectionProperty("CacheConnection"))) {
+        cacheStore = new App.DataProvider.EvdeFen.EvdeFenConnection();
+        cacheStore.SetConnection(this);
+        cacheStore.Connect();
+      }
       open = true;
     }
 
@@ -130,7 +137,17 @@ namespace rxo180C {
       }
       tableCache = null;
       columnCache.Clear();
+      if (cacheStore != null) {
+        cacheStore.Disconnect();
+        cacheStore = null;
+      }
       open = false;
+    }
+
+    /// <summary>Copies a result's rows into a table of the cache store (created or altered to fit, emptied first on truncate); gives the rows written.</summary>
+    internal int Cache(IResultSet rows, SqlTable table, bool truncate) {
+      if (cacheStore == null) throw new Ol("ExcelException", "Caching needs the CacheProvider and CacheConnection properties.");
+      return cacheStore.SynchronizeTable(rows, table, new App.DataProvider.EvdeFen.QueryOptions(0, truncate ? 1 : 0)).RowsAffected;
     }
 
     // ---- statements ----
@@ -315,7 +332,24 @@ namespace rxo180C {
       if (parser.GetStatement() == null) {
         throw new Ol("ExcelException", "The statement is not supported: " + parser.GetOriginal());
       }
+      SqlCacheStatement cache = parser.GetCache();
+      if (cache != null) {
+        // CACHE [WITH TRUNCATE] [table] SELECT ...: the query's rows go into the cache store's table.
+        IResultSet rows = connection.GetDataAccess().ExecuteQuery(new SQLQuery(SqlParser.Parse(SqlBuilder.CreateBuilder().Build(cache.GetQuery()))), parameters ?? new QueryParameterCollection(), -1);
+        return new RowsResult(new ColumnInfo[0], new List<object[]>(), connection.Cache(rows, new SqlTable(cache.GetCacheTable().GetName()), cache.IsTruncate()));
+      }
       IResultSet result = connection.GetDataAccess().ExecuteQuery(new SQLQuery(parser), parameters ?? new QueryParameterCollection(), -1);
+      if (parser.GetStatement() is SqlSelectStatement && WY.F(connection.GetConnectionProperty("AutoCache"), false)) {
+        // AutoCache: with CacheQueryResult the rows this query read are cached, else the whole table.
+        SqlTable table = new SqlTable(S().GetName());
+        if (WY.F(connection.GetConnectionProperty("CacheQueryResult"), false)) {
+          RowsResult rows = RowsResult.Read(result);
+          connection.Cache(new RowsResult(rows.Columns, rows.Rows, -1), table, true);
+          result = new RowsResult(rows.Columns, rows.Rows, rows.GetRowsAffected());
+        } else {
+          connection.Cache(connection.GetDataAccess().ExecuteQuery(new SQLQuery(SqlParser.Parse("SELECT * FROM [" + table.GetName().Replace("]", "]]") + "]")), new QueryParameterCollection(), -1), table, true);
+        }
+      }
       return result;
     }
 
