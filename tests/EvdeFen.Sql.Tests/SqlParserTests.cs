@@ -127,6 +127,7 @@ namespace EvdeFen.Sql.Tests {
         SqlCriteria inList = (SqlCriteria)where.GetLeft();
         Assert.AreEqual(ComparisonType.IN, inList.GetOperator());
         Assert.AreEqual(3, ((SqlExpressionList)inList.GetRight()).GetExprList().Length);
+        Assert.AreEqual("1,2,3", inList.GetRight().Evaluate().GetValueAsString(null));
         Assert.IsInstanceOfType(where.GetRight(), typeof(SqlConditionNot));
         Assert.IsNull(update.GetSelect(), "a plain UPDATE has no batch select");
       });
