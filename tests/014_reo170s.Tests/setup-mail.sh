@@ -76,6 +76,8 @@ if (exec 3<>/dev/tcp/127.0.0.1/10143) 2>/dev/null; then
 else
   dovecot -c /etc/dovecot/email-test.conf </dev/null >/dev/null 2>&1
 fi
+# debconf's "No configuration" leaves no main.cf: start from the package's own default.
+[ -f /etc/postfix/main.cf ] || cp /usr/share/postfix/main.cf.debian /etc/postfix/main.cf
 postconf -e 'myhostname = localhost' 'mydestination =' 'inet_interfaces = loopback-only' 'inet_protocols = ipv4' \
   'mynetworks = 127.0.0.0/8' 'relay_domains =' 'virtual_mailbox_domains = localhost' \
   'virtual_transport = lmtp:inet:127.0.0.1:10024' 'smtpd_reject_unlisted_recipient = no' \
