@@ -258,6 +258,18 @@ namespace JsonOperations.Tests
             }
         }
 
+        [TestMethod]
+        public void UnknownTableIsAnError()
+        {
+            string file = WriteFile("people.json", People);
+            using (var conn = new JSONConnection("URI=" + file + ";JSONPath=$.people"))
+            {
+                conn.Open();
+                var e = Assert.ThrowsException<ProviderException>(() => Rows(conn, "SELECT * FROM Nope"));
+                StringAssert.Contains(e.Message, "The table Nope does not exist.");
+            }
+        }
+
         private static List<DataRow2> Run(JSONConnection conn, string operation, params string[] inputs)
         {
             var row = new DataRow2();

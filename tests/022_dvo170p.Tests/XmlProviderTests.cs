@@ -121,10 +121,27 @@ namespace XmlProvider.Tests
 					Assert.IsTrue(reader.Read());
 					Assert.AreEqual("Success", reader["result"]);
 				}
+				XMLCommand exec = new XMLCommand("EXEC CreateSchema TableName='Rack'", connection);
+				using (XMLDataReader reader = exec.ExecuteReader())
+				{
+					Assert.IsTrue(reader.Read());
+					Assert.AreEqual("Success", reader["result"]);
+				}
 			}
 			string schema = Path.Combine(folder, "Shelf.rsd");
 			Assert.IsTrue(File.Exists(schema));
 			StringAssert.Contains(File.ReadAllText(schema), "other:xPath=\"author/name\"");
+			Assert.AreEqual(File.ReadAllText(schema).Replace("\"Shelf\"", "\"Rack\""), File.ReadAllText(Path.Combine(folder, "Rack.rsd")));
+		}
+
+		[TestMethod]
+		public void RefusesUnknownTable()
+		{
+			using (XMLConnection connection = new XMLConnection("URI=" + file + ";XPath=/library/book"))
+			{
+				XMLCommand command = new XMLCommand("SELECT * FROM Nope", connection);
+				StringAssert.Contains(Fails(() => command.ExecuteReader()).Message, "The table Nope does not exist.");
+			}
 		}
 
 		[TestMethod]

@@ -63,6 +63,8 @@ namespace JsonOperations
 				return SysTables();
 			if (PathHelper.q(table, "sys_tablecolumns"))
 				return SysTableColumns();
+			if (core.GetTables(null, null, table).Length == 0)
+				throw new OperationException("JSONProviderError", "The table " + table + " does not exist.");
 
 			ColumnInfo[] columns = core.GetColumns(null, null, table);
 			DataRow2 inputs = core.CreateInputs(core.FindSchema(table));

@@ -127,6 +127,8 @@ namespace dvo170p
 	/// <summary>A command's statement on a connection: Ol runs it with the parameters.</summary>
 	internal class RM
 	{
+		private static readonly Regex Exec = new Regex(@"^\s*EXEC(?:UTE)?\s+(?<name>[\w\.\[\]]+)\s*(?<args>.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+		private static readonly Regex Arg = new Regex(@"\s*@?(?<name>[\w:]+)\s*=\s*(?:'(?<value>(?:[^']|'')*)'|(?<value>[^,\s]+))\s*(?:,|$)");
 		private readonly vg connection;
 		private readonly int commandType;
 		private readonly string text;
@@ -153,6 +155,14 @@ namespace dvo170p
 			connection.Log(2, "Execute", text);
 			if (parser == null)
 				return connection.Root().Execute(null, text, parameters);
+			// EXEC name a='x', ... as text is the call of the procedure with its arguments as parameters.
+			Match exec = Exec.Match(text);
+			if (parser.IsStoredProcedure() && exec.Success)
+			{
+				foreach (Match arg in Arg.Matches(exec.Groups["args"].Value))
+					parameters.Add(new QueryParameter(arg.Groups["name"].Value, (int)DbType.String, arg.Groups["value"].Value.Replace("''", "'")));
+				return connection.Root().Execute(null, exec.Groups["name"].Value.Trim('[', ']'), parameters);
+			}
 			bool schemaOnly = (behavior & (int)CommandBehavior.SchemaOnly) != 0;
 			return connection.access.ExecuteQuery(new SQLQuery(parser), parameters, schemaOnly ? 0 : -1);
 		}

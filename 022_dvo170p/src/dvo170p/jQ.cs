@@ -228,7 +228,8 @@ namespace dvo170p
 		/// <summary>
 		/// Runs a statement. A procedure call ("CreateSchema" or a .rsb script) passes the
 		/// parameters as inputs. A query on a .rsd table runs the script's method for the
-		/// statement (GET for SELECT); any other table is read by the GET operation.
+		/// statement (GET for SELECT); the connection's own table is read by the GET operation,
+		/// and any other table does not exist.
 		/// </summary>
 		public IResultSet ExecuteQuery(SQLQuery query, QueryParameterCollection parameters, int maxRows)
 		{
@@ -252,6 +253,8 @@ namespace dvo170p
 			YQt statement = new YQt(parser, null);
 			EvdeFen.Sql.StatementType type = parser.GetStatementType();
 			string table = parser.GetStatement().GetTable().GetName();
+			if (GetTables(null, null, table).Length == 0)
+				throw new IM("XMLProviderError", "The table " + table + " does not exist.");
 			string script = SchemaFile(table, ".rsd");
 			// With GenerateSchemaFiles=OnUse, the first query of the URI/XPath table writes its schema file.
 			if (script == null && PAM.I(table, "XMLData") && PAM.I(connection.GetConnectionProperty("GenerateSchemaFiles"), "OnUse"))
