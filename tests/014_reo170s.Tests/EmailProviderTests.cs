@@ -100,6 +100,33 @@ namespace Reo170s.Tests
 		}
 
 		[TestMethod]
+		public void OffsetWithLimitSkipsWithinTheSortedMessages() {
+			using (EmailConnection connection = new EmailConnection(Imap)) {
+				string mailbox = MailboxWith(connection, "Two", "a@example.com", "2023-01-02 08:00:00", "One", "a@example.com", "2023-01-01 08:00:00", "Three", "a@example.com", "2023-01-03 08:00:00");
+				Assert.AreEqual("Two", Column(Query(connection, "SELECT Subject FROM [" + mailbox + "] ORDER BY Date LIMIT 1 OFFSET 1"), "Subject"));
+				Execute(connection, "DELETE FROM Mailboxes WHERE Id = @m", "@m", mailbox);
+			}
+		}
+
+		[TestMethod]
+		public void MessagesAreSelectedBySenderName() {
+			using (EmailConnection connection = new EmailConnection(Imap)) {
+				string mailbox = MailboxWith(connection, "From Bob", "Bob <bob@example.com>", "2023-01-01 08:00:00", "From Bobby", "Bobby <bobby@example.com>", "2023-01-02 08:00:00");
+				Assert.AreEqual("From Bob", Column(Query(connection, "SELECT Subject FROM [" + mailbox + "] WHERE FromFriendlyName = 'Bob'"), "Subject"));
+				Execute(connection, "DELETE FROM Mailboxes WHERE Id = @m", "@m", mailbox);
+			}
+		}
+
+		[TestMethod]
+		public void CountWithWhereCountsTheMatchingMessages() {
+			using (EmailConnection connection = new EmailConnection(Imap)) {
+				string mailbox = MailboxWith(connection, "Alpha report", "a@example.com", "2023-01-01 08:00:00", "Beta report", "a@example.com", "2023-01-02 08:00:00", "Gamma note", "a@example.com", "2023-01-03 08:00:00");
+				Assert.AreEqual(2, Query(connection, "SELECT COUNT(*) AS n FROM [" + mailbox + "] WHERE Subject LIKE '%report%'")[0]["n"]);
+				Execute(connection, "DELETE FROM Mailboxes WHERE Id = @m", "@m", mailbox);
+			}
+		}
+
+		[TestMethod]
 		public void InsertWithToAndSubjectSendsTheMessageThroughSmtp() {
 			using (EmailConnection connection = new EmailConnection(Imap)) {
 				string subject = Unique("Sent ");
@@ -158,6 +185,22 @@ namespace Reo170s.Tests
 				Assert.AreEqual("Inbox", Column(Query(pop, "SELECT Mailbox FROM Mailboxes"), "Mailbox"));
 				Execute(pop, "DELETE FROM INBOX WHERE Id = @id", "@id", id);
 				Assert.AreEqual(0, Query(pop, "SELECT Id FROM INBOX WHERE Subject = @s", "@s", subject).Count);
+			}
+		}
+
+		[TestMethod]
+		public void Pop3LimitTakesTheFirstMatchingRowsInOrder() {
+			string tag = Unique("PopLimit");
+			using (EmailConnection imap = new EmailConnection(Imap)) {
+				foreach (string subject in new string[] { tag + " b", tag + " a", "Other " + tag.Substring(8) }) {
+					Execute(imap, "INSERT INTO INBOX (Mailbox, Subject, From, MessageBody) VALUES ('INBOX', @s, 'carol@example.com', 'x')", "@s", subject);
+				}
+			}
+			using (EmailConnection pop = new EmailConnection(Pop)) {
+				Assert.AreEqual(tag + " a," + tag + " b", Column(Query(pop, "SELECT Subject FROM INBOX WHERE Subject LIKE @t ORDER BY Subject LIMIT 2", "@t", tag + "%"), "Subject"));
+				foreach (Dictionary<string, object> row in Query(pop, "SELECT Id FROM INBOX WHERE Subject LIKE @t", "@t", "%" + tag.Substring(8) + "%")) {
+					Execute(pop, "DELETE FROM INBOX WHERE Id = @id", "@id", row["Id"]);
+				}
 			}
 		}
 

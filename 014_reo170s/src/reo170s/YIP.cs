@@ -49,7 +49,8 @@ namespace reo170s
 			try {
 				int count = client.Count;
 				int start = nL.Xp(rd.to("startid")) || rd.to("startid") == "0" ? count - 1 : Index(client, rd.to("startid"));
-				int max = nL.Xp(rd.to("maxitems")) ? 0 : nL.XO(rd.to("maxitems"));
+				// A LIMIT (maxitems then) is taken by the SQL layer after WHERE, ORDER BY and OFFSET: only a listing from startid stops at it.
+				int max = nL.Xp(rd.to("maxitems")) || (rd.parser.GetSelect().GetLimit() > 0 && nL.Xp(rd.to("startid"))) ? 0 : nL.XO(rd.to("maxitems"));
 				bool content = nL.s(rd.to("IncludeMessage"), false);
 				bool uidMode = nL.s(rd.to("uidmode"), false);
 				int listed = 0;

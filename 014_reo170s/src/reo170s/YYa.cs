@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using MailKit;
 using MailKit.Net.Imap;
 using MailKit.Search;
@@ -144,7 +145,7 @@ namespace reo170s
 		protected abstract void Run(YYa imap, Iee rd);
 	}
 
-	/// <summary>imapSearch: messages of a mailbox matching the search criteria / ids, sorted, up to maxitems.</summary>
+	/// <summary>imapSearch: messages of a mailbox matching the search criteria / ids, sorted, up to maxitems (plus the OFFSET under a LIMIT).</summary>
 	internal class YYd : YYb
 	{
 		protected override void Run(YYa imap, Iee rd) {
@@ -152,7 +153,8 @@ namespace reo170s
 			bool uidMode = nL.s(rd.to("uidmode"), false);
 			string query = "";
 			if (!nL.Xp(rd.to("messagestolist"))) query = (uidMode ? "UID " : "") + string.Join(",", nL.Dq(rd.to("messagestolist"), ","));
-			if (!nL.Xp(rd.to("searchcriteria"))) query = (query + " " + rd.to("searchcriteria")).Trim();
+			// FromFriendlyName is searched as FROM (the From header holds the name); the rows keep the exact match.
+			if (!nL.Xp(rd.to("searchcriteria"))) query = (query + " " + Regex.Replace(rd.to("searchcriteria"), "(\"(?:[^\"\\\\]|\\\\.)*\")|\\bFROMFRIENDLYNAME\\b", m => m.Groups[1].Success ? m.Value : "FROM")).Trim();
 			if (query.Length == 0) query = "ALL";
 			IList<UniqueId> uids;
 			if (!nL.Xp(rd.to("sortcriteria"))) {
@@ -161,6 +163,8 @@ namespace reo170s
 				uids = folder.Search(query).UniqueIds;
 			}
 			int max = nL.Xp(rd.to("maxitems")) ? 0 : nL.XO(rd.to("maxitems"));
+			// maxitems is the LIMIT there: the SQL layer skips the OFFSET rows before it takes them.
+			if (max > 0 && rd.parser.GetSelect().GetLimit() > 0) max += Math.Max(rd.parser.GetSelect().GetOffset(), 0);
 			if (max > 0 && uids.Count > max) uids = uids.Take(max).ToList();
 			Fetch(folder, uids, rd, uidMode);
 		}

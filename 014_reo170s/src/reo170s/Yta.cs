@@ -200,6 +200,7 @@ namespace reo170s
                        item.p = column.mY();
                        item.I = criterion.GetOperator();
                        item.m = operand.mL();
+                       conditions.Add(item);
                        test = !item.a.Equals("Id");
                        if (!test)
                       {
