@@ -366,6 +366,15 @@ namespace AddrCode
             }
             iFsClks[0] = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
             iFsClksR[0] = new BinaryReader(iFsClks[0]);
+            fileName = AddrMem.AddrMem.m_LacsLocation + "llk.hs1";
+            if (File.Exists(fileName) == false)
+            {
+                ErrorValues.ErrorValues.m_nError = 22;
+                ErrorValues.ErrorValues.SetErrorString(ErrorValues.ErrorValues.m_nError);
+                return false;
+            }
+            iFsClks[0] = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+            iFsClksR[0] = new BinaryReader(iFsClks[0]);
 
             fileName = AddrMem.AddrMem.m_LacsLocation + "llk.hs2";
             if (File.Exists(fileName) == false)
