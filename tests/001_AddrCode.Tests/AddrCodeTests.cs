@@ -67,6 +67,16 @@ namespace AddrCode.Tests
         }
 
         [TestMethod]
+        public void CodesAnAddressGivenCityAndStateWithoutZip()
+        {
+            Assert.AreEqual(0, coder.AZOpen(data.Ini));
+            Assert.IsTrue(coder.AZSetAddrBlock("12 main st", "", "", "Holtsville", "NY", "", null));
+            string s = "";
+            coder.AZGetResult_zipc(ref s); Assert.AreEqual("00501", s);
+            coder.AZGetResult_addon(ref s); Assert.AreEqual("0012", s);
+        }
+
+        [TestMethod]
         public void AddressThatCannotBeFoundGetsNoZipPlus4()
         {
             Assert.AreEqual(0, coder.AZOpen(data.Ini));
@@ -186,6 +196,31 @@ namespace AddrCode.Tests
             Assert.AreEqual("2", Field(r2, "RECNUM"));
             Assert.AreEqual("PO BOX 7", Field(r2, "DADL1"));
             Assert.AreEqual("HOLTSVILLE", Field(r2, "ICTYI").ToUpperInvariant());
+        }
+
+        [TestMethod]
+        public void StreetProcessWritesARowPerRecordOfTheStreet()
+        {
+            coder.AZClose();
+            StreetTables.Write(data.Dir, "MAIN", "ST", 1, 98, "0012", "0012", 2);
+            Assert.AreEqual(0, coder.AZOpen(data.Ini));
+            byte[] street = Encoding.ASCII.GetBytes("  " + "MAIN".PadRight(28) + "ST  " + "  " + "HOLTSVILLE".PadRight(28) + "NY");
+            Assert.IsTrue(CassProcess.CassProcess.StreetProcess(data.Dir + "main.txt", street));
+            byte[] dbf = File.ReadAllBytes(data.Dir + "main.dbf");
+            int hdr = BitConverter.ToInt16(dbf, 8), len = BitConverter.ToInt16(dbf, 10);
+            Assert.AreEqual(2, BitConverter.ToInt32(dbf, 4));
+            Assert.AreEqual(hdr + 2 * len, dbf.Length);
+            byte[] r = new byte[len];
+            for (int i = 0; i < 2; i++)
+            {
+                Array.Copy(dbf, hdr + i * len, r, 0, len);
+                Assert.AreEqual("MAIN", Field(r, "STR_NAME"));
+                Assert.AreEqual("ST", Field(r, "SUFFIX"));
+                Assert.AreEqual(i == 0 ? "0000000001" : "0000000101", Field(r, "PRIM_LOW"));
+                Assert.AreEqual(i == 0 ? "0000000099" : "0000000199", Field(r, "PRIM_HIGH"));
+                Assert.AreEqual("0012", Field(r, "ADDON_LOW"));
+                Assert.AreEqual("00501", Field(r, "ZIPC"));
+            }
         }
 
         [TestMethod]

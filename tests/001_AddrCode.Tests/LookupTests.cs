@@ -121,29 +121,10 @@ namespace AddrCode.Tests
             }
         }
 
-        /// <summary>eLOT data/index in the layout ElotReader.cs describes, for ZIP 00501.</summary>
-        private void WriteElot()
-        {
-            byte[] hdr = new byte[16];
-            BitConverter.GetBytes((short)16).CopyTo(hdr, 0);
-            Encoding.ASCII.GetBytes("20260101").CopyTo(hdr, 2);
-            byte[] dat = new byte[64];
-            hdr.CopyTo(dat, 0);
-            // flag A + keep route; +2 = 34, DP high 99, sequence 123, route C001 (BCD), DP low 0; end
-            byte[] rec = { 0x42, 34, 99, 123, 0x20, 0x01, 0, 0x01 };
-            rec.CopyTo(dat, 16);
-            File.WriteAllBytes(data.Dir + "elot.dat", dat);
-            int index = ((34 + 501 * 10000) / 100) * 4 + 16;
-            byte[] idx = new byte[index + 8];
-            hdr.CopyTo(idx, 0);
-            BitConverter.GetBytes(16).CopyTo(idx, index);
-            File.WriteAllBytes(data.Dir + "elot.idx", idx);
-        }
-
         [TestMethod]
         public void ElotGivesTheLineOfTravel()
         {
-            WriteElot();
+            TestData.WriteElot(data.Dir, 34);
             Open();
             Parser.CAccuParser.m_rAccuAddrRecord = new Parser.CAccuParser.AccuAddrRecord();
             Encoding.ASCII.GetBytes("12").CopyTo(Parser.CAccuParser.m_rAccuAddrRecord.ppnumA, 0);
@@ -234,6 +215,7 @@ namespace AddrCode.Tests
             using (TestData data = TestData.WithMainStreet())
             {
                 WriteLacs(data.Dir);
+                TestData.WriteElot(data.Dir, 12);
                 AddrCode6 coder = new AddrCode6();
                 Assert.AreEqual(0, coder.AZOpen(data.Ini));
                 try
@@ -243,9 +225,36 @@ namespace AddrCode.Tests
                     coder.AZGetResult_dadl1(ref s); Assert.AreEqual("12 MAIN ST", s);
                     coder.AZGetResult_zipc(ref s); Assert.AreEqual("00501", s);
                     coder.AZGetResult_addon(ref s); Assert.AreEqual("0012", s);
+                    coder.AZGetResult_dpbc(ref s); Assert.AreEqual("128", s);
+                    coder.AZGetResult_elot_num(ref s); Assert.AreEqual("0123", s);
                     coder.AZGetResult_cris(ref s); Assert.AreEqual("C001", s);
                     coder.AZGetLlkRc(ref s); Assert.AreEqual("A", s);
                     coder.AZGetLlkInd(ref s); Assert.AreEqual("Y", s);
+                }
+                finally
+                {
+                    coder.AZClose();
+                }
+            }
+        }
+
+        [TestMethod]
+        public void RdiFilesBesideTheLacsLinkTablesStayBehindTheLicence()
+        {
+            using (TestData data = TestData.WithMainStreet())
+            {
+                WriteLacs(data.Dir);
+                File.WriteAllBytes(data.Dir + "R9", BitTables.Build(4096, "005010012"));
+                File.WriteAllBytes(data.Dir + "R11", BitTables.Build(4096, "00501001212"));
+                AddrCode6 coder = new AddrCode6();
+                Assert.AreEqual(0, coder.AZOpen(data.Ini));
+                try
+                {
+                    Assert.AreEqual(69, coder.AZGetRDI(data.Dir, "00501", "0012", "12"));
+                    string json = coder.AZProcessJSONAddr("{\"Addr_Query\":[{\"AZSETQUERY_IADL1\":\"12 main st\",\"AZSETQUERY_ICTYI\":\"holtsville\",\"AZSETQUERY_ISTAI\":\"NY\",\"AZSETQUERY_IZIPC\":\"00501\"}]}");
+                    Newtonsoft.Json.Linq.JToken a = Newtonsoft.Json.Linq.JObject.Parse(json)["Addr_Result"][0];
+                    Assert.AreEqual("0012", (string)a["addon"]);
+                    Assert.AreEqual("", (string)a["rdi"]);
                 }
                 finally
                 {

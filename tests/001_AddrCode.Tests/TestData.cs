@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace AddrCode.Tests
@@ -115,6 +116,25 @@ namespace AddrCode.Tests
             return d;
         }
 
+        /// <summary>eLOT data/index in the layout ElotReader.cs describes, for ZIP+4 00501-00nn.</summary>
+        public static void WriteElot(string dir, byte addon)
+        {
+            byte[] hdr = new byte[16];
+            BitConverter.GetBytes((short)16).CopyTo(hdr, 0);
+            Encoding.ASCII.GetBytes("20260101").CopyTo(hdr, 2);
+            byte[] dat = new byte[64];
+            hdr.CopyTo(dat, 0);
+            // flag A + keep route; +2 = add-on, DP high 99, sequence 123, route C001 (BCD), DP low 0; end
+            byte[] rec = { 0x42, addon, 99, 123, 0x20, 0x01, 0, 0x01 };
+            rec.CopyTo(dat, 16);
+            File.WriteAllBytes(dir + "elot.dat", dat);
+            int index = ((addon + 501 * 10000) / 100) * 4 + 16;
+            byte[] idx = new byte[index + 8];
+            hdr.CopyTo(idx, 0);
+            BitConverter.GetBytes(16).CopyTo(idx, index);
+            File.WriteAllBytes(dir + "elot.idx", idx);
+        }
+
         public void Dispose()
         {
             try { Directory.Delete(Dir, true); } catch (IOException) { }
@@ -171,16 +191,18 @@ namespace AddrCode.Tests
         /// <summary>
         /// One finance area with one street (name at offset 0 of IDX.11, suffix slot 1, carrier
         /// route C001) and one house range low..low+width with add-on index 0: IDX.1 (at offset
-        /// 0), IDX.11, IDX.24, IDX.25.
+        /// 0), IDX.11, IDX.24, IDX.25; with ranges 2 a second range low+100..low+100+width.
         /// </summary>
-        public static void Write(string dir, string street, string suffix, int low, int width, string addonLow, string addonHigh)
+        public static void Write(string dir, string street, string suffix, int low, int width, string addonLow, string addonHigh, int ranges = 1)
         {
             MemoryStream m = new MemoryStream();
             byte[] sx = SoundexId(street);
             byte[] data = new byte[] {
                 0x08, 0x08, 1,
                 0, 0, 1, 0, 0, (byte)'S', (byte)'C', (byte)'0', (byte)'0', (byte)'1', 0, 0, 0, 0,
-                1, 0x00, (byte)(low & 0xFF), (byte)(low >> 8), (byte)width, 0, 0, 0, 0, 0 };
+                (byte)ranges, 0x00, (byte)(low & 0xFF), (byte)(low >> 8), (byte)width, 0, 0, 0, 0, 0 };
+            if (ranges == 2)
+                data = data.Take(26).Concat(new byte[] { 0x00, (byte)(low + 100), 0, (byte)width, 0, 0, 0, 0, 0 }).ToArray();
             m.Write(new byte[] { 0xD2, 0x04, 0 }, 0, 3);                 // finance number 1234
             m.Write(BitConverter.GetBytes((ushort)(120 + 1)), 0, 2);      // 120 + one soundex entry
             m.Write(BitConverter.GetBytes((uint)data.Length), 0, 4);      // compressed length

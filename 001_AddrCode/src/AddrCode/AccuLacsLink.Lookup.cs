@@ -132,8 +132,8 @@ namespace AddrCode
         /// <summary>
         /// LACSLink conversion: the SHA of the ZIP and the built address line is walked through
         /// the hash tables to the new ZIP+4 and its address. On a conversion the record holds the
-        /// new address, lacs_status 'A' and return code "A "; otherwise return code "00" unless
-        /// the walk set "14" (found, cannot convert).
+        /// new address with its delivery point and eLOT, lacs_status 'A' and return code "A ";
+        /// otherwise return code "00" unless the walk set "14" (found, cannot convert).
         /// </summary>
         public static void Dphs1Xc0(byte[] zip, ref DataLayout.DataLayout.ACCU_ADDR_REC rec, int mode)
         {
@@ -156,6 +156,8 @@ namespace AddrCode
                 rec.lacs_indicator = 'Y';
                 rec.lacs_returnCode[0] = (byte)'A';
                 rec.lacs_returnCode[1] = (byte)' ';
+                // the delivery point (with its check digit) and eLOT of the new address
+                Matcher.Matcher.FindElot(ref rec);
             }
             else if (!(rec.lacs_returnCode[0] == '1' && rec.lacs_returnCode[1] == '4'))
             {

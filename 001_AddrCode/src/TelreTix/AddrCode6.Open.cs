@@ -97,6 +97,12 @@ namespace TelreTix
                 sha.readLacsLinkHeader();
                 AddrMem.lacs_sha256 = sha.isLacsSha256();
                 AddrCode.AccuLacsLink.AccuLacsMem();
+                // the RDI files found beside the LACSLink tables are kept only under the RDI licence
+                if (checkRDIlicense(AddrMem.m_LacsLocation, 1) < 0)
+                {
+                    for (int i = 9; i <= 10; i++) CloseSlot(AddrCode.AccuLacsLink.MemFiles, AddrCode.AccuLacsLink.MemFilesR, i);
+                    AddrCode.AccuLacsLink.Rdi = 0x00;
+                }
             }
             if (AddrMem.m_ExtraLocation.Length > 0)
                 extraHashTables = new ExtraHashTables();

@@ -42,7 +42,7 @@ namespace AddrCode.AccuCityStateLkp
             bool cityAndZip = false;
             string sCity = AccuCityStateParse.AccuCityStateParse.GetPrefixed(city);
             string sState = AccuCityStateParse.AccuCityStateParse.GetPrefixed(state);
-            string sZip = Encoding.ASCII.GetString(zip).Trim();
+            string sZip = Encoding.ASCII.GetString(zip).Trim('\0', ' ');
             AccuCityStateParse.AccuCityStateParse.cityZipCodeCount = 0;
             foreach (byte[] r in table)
             {

@@ -119,7 +119,23 @@ namespace AddrCode.DataDecom
             }
             Array.Copy(DataLayout.DataLayout.sndxInfo.finNum, 0, rec.finance, 0, 6);
             Array.Copy(DataLayout.DataLayout.sndxInfo.inPLLKey, 0, rec.last_line, 0, 6);
-            Array.Copy(AccuCityStateParse.AccuCityStateParse.inZipCode, 0, rec.zip_code, 0, 5);
+            Fill(rec.zip_code, FinanceAreaZip());
+        }
+
+        /// <summary>
+        /// The ZIP of the finance area being searched: the first city-state entry whose street
+        /// table and offset (GetCompressDataOffset) are the current ones; else the input ZIP.
+        /// </summary>
+        private static string FinanceAreaZip()
+        {
+            foreach (DataLayout.DataLayout.ACCU_ZIPCODE_STRUCT z in AddrMem.AddrMem.Get_ZipCode_Struct)
+            {
+                if (z.output_financenum == null || z.output_financenum[0] != DataLayout.DataLayout.sndxInfo.tblNum) continue;
+                uint offset = BitConverter.ToUInt32(z.output_financenum, 1);
+                if ((offset == 1 ? 0 : offset) == DataLayout.DataLayout.sndxInfo.sndxOffset)
+                    return BitConverter.ToInt32(z.output_zipcode, 0).ToString("D5");
+            }
+            return Encoding.ASCII.GetString(AccuCityStateParse.AccuCityStateParse.inZipCode, 0, 5);
         }
 
         /// <summary>The record type letter of a street entry type byte (a letter is kept as is).</summary>
@@ -165,10 +181,47 @@ namespace AddrCode.DataDecom
             return best;
         }
 
-        /// <summary>Loads the street records of the current street into outRec; as LoadDataRecord.</summary>
+        /// <summary>
+        /// StreetProcess: every house number record of the current street (its blocks, as
+        /// LoadDataRecord walks them) goes with its street entry and add-on into outRec at the
+        /// template's fields, as the batch path writes a coded address, and is appended with
+        /// DbaseWrite.
+        /// </summary>
         public static bool LoadStreetDataRecord(byte[] outRec, DataLayout.DataLayout.AccuInputData inDataInfo, short index)
         {
-            return LoadDataRecord(inDataInfo, index);
+            DataLayout.DataLayout.ACCU_INREC noInput = new DataLayout.DataLayout.ACCU_INREC();
+            noInput.Init();
+            bool more = ReadBlock();
+            while (more)
+            {
+                byte[] comp = DataLayout.DataLayout.streetInfo.compData;
+                for (int p = DataLayout.DataLayout.streetInfo.nStartRec * 8; p + 8 <= comp.Length; p += 8)
+                {
+                    byte[] r = new byte[8];
+                    Array.Copy(comp, p, r, 0, 8);
+                    DataLayout.DataLayout.ACCU_ADDR_REC rec = new DataLayout.DataLayout.ACCU_ADDR_REC();
+                    rec.Init();
+                    rec.Clear();
+                    short pos = 0;
+                    GetAddress(r, ref pos);
+                    UpdateAddrRec(ref rec);
+                    BuildStreetRec(r[4], ref rec);
+                    int type = r[4] * DataLayout.DataLayout.streetInfo.nStRecSize + 5;
+                    if (type < DataLayout.DataLayout.streetInfo.streetData.Length)
+                        GetRecordType(new[] { DataLayout.DataLayout.streetInfo.streetData[type] }, ref rec.rec_type, ref rec);
+                    int addon = BitConverter.ToUInt16(r, 6) * 20;
+                    if (!(r[6] == 0x20 && r[7] == 0x20) && addon + 8 <= AddrMem.AddrMem.zp4data.Length)
+                    {
+                        Array.Copy(AddrMem.AddrMem.zp4data, addon, rec.addon_low, 0, 4);
+                        Array.Copy(AddrMem.AddrMem.zp4data, addon + 4, rec.addon_high, 0, 4);
+                    }
+                    for (int i = 0; i < outRec.Length; i++) outRec[i] = DataLayout.DataLayout.SPACE;
+                    BuildRecord.BuildRecord.UpdateRecord(rec, noInput, new DataLayout.DataLayout.AccuMatchingData(), ref outRec, AddrMem.AddrMem.Get_ZipCode_Struct, inDataInfo);
+                    DataFile.DbaseWrite.WriteBuffer(outRec);
+                }
+                more = DataLayout.DataLayout.streetInfo.nNextBlock > 0 && ReadBlock();
+            }
+            return true;
         }
 
         private static readonly string[] Directionals = { "  ", "N ", "S ", "E ", "W ", "NE", "NW", "SE", "SW" };
