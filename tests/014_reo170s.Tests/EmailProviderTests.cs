@@ -189,16 +189,17 @@ namespace Reo170s.Tests
 		}
 
 		[TestMethod]
-		public void Pop3LimitTakesTheFirstMatchingRowsInOrder() {
+		public void LimitTakesTheFirstMatchingRowsInOrder() {
 			string tag = Unique("PopLimit");
 			using (EmailConnection imap = new EmailConnection(Imap)) {
-				foreach (string subject in new string[] { tag + " b", tag + " a", "Other " + tag.Substring(8) }) {
+				foreach (string subject in new string[] { tag + " b", tag + " a", "Other " + tag }) {
 					Execute(imap, "INSERT INTO INBOX (Mailbox, Subject, From, MessageBody) VALUES ('INBOX', @s, 'carol@example.com', 'x')", "@s", subject);
 				}
+				Assert.AreEqual(tag + " a," + tag + " b", Column(Query(imap, "SELECT Subject FROM INBOX WHERE Subject LIKE @t ORDER BY Subject LIMIT 2", "@t", tag + "%"), "Subject"));
 			}
 			using (EmailConnection pop = new EmailConnection(Pop)) {
 				Assert.AreEqual(tag + " a," + tag + " b", Column(Query(pop, "SELECT Subject FROM INBOX WHERE Subject LIKE @t ORDER BY Subject LIMIT 2", "@t", tag + "%"), "Subject"));
-				foreach (Dictionary<string, object> row in Query(pop, "SELECT Id FROM INBOX WHERE Subject LIKE @t", "@t", "%" + tag.Substring(8) + "%")) {
+				foreach (Dictionary<string, object> row in Query(pop, "SELECT Id FROM INBOX WHERE Subject LIKE @t", "@t", "%" + tag + "%")) {
 					Execute(pop, "DELETE FROM INBOX WHERE Id = @id", "@id", row["Id"]);
 				}
 			}

@@ -163,8 +163,9 @@ namespace reo170s
 				uids = folder.Search(query).UniqueIds;
 			}
 			int max = nL.Xp(rd.to("maxitems")) ? 0 : nL.XO(rd.to("maxitems"));
-			// maxitems is the LIMIT there: the SQL layer skips the OFFSET rows before it takes them.
-			if (max > 0 && rd.parser.GetSelect().GetLimit() > 0) max += Math.Max(rd.parser.GetSelect().GetOffset(), 0);
+			// maxitems is the LIMIT there: the SQL layer skips the OFFSET rows before it takes them, and under a WHERE
+			// (which IMAP's search matches more loosely than the rows' filter) it takes them from every message found.
+			if (max > 0 && rd.parser.GetSelect().GetLimit() > 0) max = rd.parser.GetSelect().GetCriteria() != null ? 0 : max + Math.Max(rd.parser.GetSelect().GetOffset(), 0);
 			if (max > 0 && uids.Count > max) uids = uids.Take(max).ToList();
 			Fetch(folder, uids, rd, uidMode);
 		}
