@@ -134,6 +134,22 @@ namespace AssetPaths.Tests
         }
 
         [TestMethod]
+        public void PostANewTweet()
+        {
+            using (TwitterConnection connection = Open())
+            using (TwitterCommand command = connection.CreateCommand())
+            {
+                // An insert without RetweetId posts the text as a new status of the signed-in user.
+                command.CommandText = "INSERT INTO Tweets (Text) VALUES ('Posting through the provider')";
+                Assert.AreEqual(1, command.ExecuteNonQuery());
+                string id = (string)connection.GetLastResult()["ID"];
+                DataTable posted = Query(connection, "SELECT Text, From_User_Screen_Name FROM Tweets WHERE ID = '" + id + "'");
+                Assert.AreEqual("Posting through the provider", posted.Rows[0]["Text"]);
+                Assert.AreEqual("me", posted.Rows[0]["From_User_Screen_Name"]);
+            }
+        }
+
+        [TestMethod]
         public void ReadLists()
         {
             using (TwitterConnection connection = Open())

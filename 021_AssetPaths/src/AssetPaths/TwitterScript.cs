@@ -10,7 +10,7 @@ namespace AssetPaths
 	/// The operations the scripts call: rsb:call op="twitteradoOperation" runs the class its
 	/// operationname attribute names. Where one name covers several REST calls, the inputs pick the
 	/// class (Tweets: searchterms = search, list_id/slug = list statuses, else the home timeline;
-	/// an insert with retweetid = retweet).
+	/// an insert with retweetid = retweet, else a new tweet).
 	/// </summary>
 	internal static class OperationRegistry
 	{
@@ -29,7 +29,7 @@ namespace AssetPaths
 			Register("twitterStatusDelete", c => new StatusDestroy());
 			Register("twitterStatusUpdate", c => {
 				if (TextHelper.IsEmpty(c.GetInput("retweetid")))
-					throw new OperationException("Only retweets can be inserted: set RetweetId.");
+					return new StatusUpdate();
 				c.SetInput("id", c.GetInput("retweetid"));
 				return new StatusRetweet();
 			});

@@ -1,10 +1,10 @@
 // Stand-in for the Twitter REST 1.1 API (which cannot be had here): a small HTTP server on 127.0.0.1
 // serving the calls the Twitter operations make. It keeps the statuses and lists it is given (or that
 // are made through it) in memory: home and mentions timelines, search, retweets of a status and of
-// the user's own statuses, retweet and destroy, list show/statuses/subscribers, and the rate-limit
-// status. Every call needs an OAuth 1.0a Authorization header carrying a signature (its presence is
-// checked, not its value). Each endpoint counts its calls in a window; past its limit it answers
-// 429 with x-rate-limit-reset, as the service does.
+// the user's own statuses, update (a new status by the signed-in user), retweet and destroy, list
+// show/statuses/subscribers, and the rate-limit status. Every call needs an OAuth 1.0a Authorization
+// header carrying a signature (its presence is checked, not its value). Each endpoint counts its calls
+// in a window; past its limit it answers 429 with x-rate-limit-reset, as the service does.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -200,6 +200,14 @@ namespace TwitterStandIn
                         string q = Arg(args, "q") ?? "";
                         JArray found = Page(_statuses.Where(s => q.Split(' ').All(w => ((string)s["full_text"]).IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0)), args);
                         return new JObject { ["statuses"] = found, ["search_metadata"] = new JObject { ["query"] = q, ["count"] = found.Count } };
+                    }
+                case "/statuses/update":
+                    {
+                        string text = Arg(args, "status");
+                        if (text == null) { status = 400; return Error(170, "Missing required parameter: status."); }
+                        JObject update = NewStatus(_nextId++, ScreenName, text, DateTime.UtcNow);
+                        _statuses.Add(update);
+                        return update;
                     }
                 case "/statuses/retweet/:id":
                     {
