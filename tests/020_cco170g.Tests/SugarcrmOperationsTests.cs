@@ -169,6 +169,10 @@ namespace cco170g.Tests
             Assert.IsNull(_server.GetRecord("Accounts", id));
 
             Assert.ThrowsException<SugarcrmException>(() => Run(ops, "DELETE FROM Accounts WHERE Name = @name", "@name", "Nova"));
+
+            // The record is gone: the server answers 404 and the statements change no row.
+            Assert.AreEqual(0, Run(ops, "UPDATE Accounts SET Industry = @industry WHERE Id = @id", "@industry", "Energy", "@id", id).GetRowsAffected());
+            Assert.AreEqual(0, Run(ops, "DELETE FROM Accounts WHERE Id = @id", "@id", id).GetRowsAffected());
         }
 
         [TestMethod]

@@ -33,7 +33,7 @@ namespace EvdeFen.Internal.Services
         public void u(String text)
         {
             JToken document = Parse(text);
-            if (this.handler != null)
+            if (this.handler != null && document != null)
             {
                 this.Report("json", document);
             }
@@ -93,8 +93,15 @@ namespace EvdeFen.Internal.Services
             this.handler.U(name);
         }
 
+        /// <summary>
+        /// The document in the text; empty text (such as the empty reply for a missing record) is no document: null.
+        /// </summary>
         internal static JToken Parse(String text)
         {
+            if (String.IsNullOrWhiteSpace(text))
+            {
+                return null;
+            }
             try
             {
                 using (JsonTextReader reader = new JsonTextReader(new StringReader(text ?? "")))

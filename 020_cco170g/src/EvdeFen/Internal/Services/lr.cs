@@ -59,7 +59,7 @@ namespace EvdeFen.Internal.Services
         {
             JToken document = f.Parse(text);
             List<JToken> nodes = new List<JToken>();
-            if (this.rowPaths.Count == 0)
+            if (this.rowPaths.Count == 0 && document != null)
             {
                 nodes.Add(document);
             }
