@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using EvdeFen.Sql;
 using FacebookConnector;
@@ -21,7 +22,11 @@ namespace FacebookConnector.Tests
         [TestInitialize]
         public void StartServer()
         {
-            _server = new GraphApiServer();
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            _server = new GraphApiServer(port);
             _server.AddToken("tok", "user1");
             _server.AddApp("app1", "secret1");
             _server.Put(JObject.Parse("{'id':'user1','name':'Ann'}"));
@@ -157,10 +162,12 @@ namespace FacebookConnector.Tests
         [TestMethod]
         public void PostUpdateAndDeleteAPost()
         {
+            _server.AddToEdge("page1", "feed", JObject.Parse("{'id':'page1_1','message':'seeded'}"));
             IDataAccess ops = Ops();
             IResultSet inserted = Sql(ops, "INSERT INTO Posts (Target, Message) VALUES ('page1', @m)", "@m", "Fresh bread & cake");
             string id = (string)Rows(inserted).Single()["Id"];
             Assert.AreEqual("Fresh bread & cake", (string)_server.Get(id)["message"]);
+            Assert.AreEqual("seeded", (string)_server.Get("page1_1")["message"], "a new post takes an id no object holds");
             Assert.IsTrue(_server.Requests.Last().StartsWith("POST /v2.2/page1/feed?"));
 
             Assert.AreEqual(1, Sql(ops, "UPDATE Posts SET Message = 'Sold out' WHERE Id = @id", "@id", id).GetRowsAffected());

@@ -13,7 +13,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -38,12 +37,9 @@ namespace GraphApiStandIn
 
         public string BaseUrl { get; private set; }
 
-        public GraphApiServer()
+        /// <summary>Listens on 127.0.0.1 at the port.</summary>
+        public GraphApiServer(int port)
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
             BaseUrl = "http://127.0.0.1:" + port + "/";
             _listener.Prefixes.Add(BaseUrl);
             _listener.Start();
@@ -283,7 +279,7 @@ namespace GraphApiStandIn
 
         private void Create(HttpListenerContext context, string parentId, string edge, NameValueCollection args, Dictionary<string, string> files)
         {
-            string newId = parentId + "_" + (++_created);
+            string newId = NewId(parentId);
             JObject obj = new JObject { ["id"] = newId, ["created_time"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss+0000") };
             foreach (string key in args.AllKeys.Where(k => !string.IsNullOrEmpty(k) && k != "access_token" && k != "appsecret_proof"))
             {
@@ -297,9 +293,17 @@ namespace GraphApiStandIn
             JObject reply = new JObject { ["id"] = newId };
             if (edge == "photos" || edge == "videos")
             {
-                reply["post_id"] = parentId + "_" + (++_created);
+                reply["post_id"] = NewId(parentId);
             }
             Reply(context, 200, reply);
+        }
+
+        /// <summary>A new id under the parent that no object holds.</summary>
+        private string NewId(string parentId)
+        {
+            string id;
+            do id = parentId + "_" + (++_created); while (_objects.ContainsKey(id));
+            return id;
         }
 
         private void Update(HttpListenerContext context, string id, NameValueCollection args)
