@@ -1,17 +1,15 @@
 using System;
-using System.Globalization;
-using System.IO;
 
 namespace gardelio.Licensing
 {
 	/// <summary>
-	/// Reads the registration file kept in the registration folder. The folder is set on an
-	/// instance but kept statically, because callers read the static ExpirationDate right after
-	/// setting it. Without a registration file there is no date (DateTime.MinValue).
+	/// A stand-in for the registration: no registration format or key is part of this build, so
+	/// it always refuses. ExpirationDate is DateTime.MinValue whatever the registration folder
+	/// holds. The folder is set on an instance but kept statically, as callers read the static
+	/// ExpirationDate right after setting it.
 	/// </summary>
 	public class RegistrationWrapper
 	{
-		public const string RegistrationFileName = "registration.lic";
 		private static string registrationFolder;
 
 		public string CustomPathForRegistrationFile
@@ -21,34 +19,11 @@ namespace gardelio.Licensing
 		}
 
 		/// <summary>
-		/// The date the registration file states on its "ExpirationDate=yyyy-MM-dd" line, or
-		/// DateTime.MinValue when the folder holds no such file or line.
+		/// The registration's expiration date: always DateTime.MinValue (no valid registration).
 		/// </summary>
 		public static DateTime ExpirationDate
 		{
-			get
-			{
-				if (string.IsNullOrEmpty(registrationFolder))
-				{
-					return DateTime.MinValue;
-				}
-				string file = Path.Combine(IO.IOHelper.NormalizePath(registrationFolder), RegistrationFileName);
-				if (!File.Exists(file))
-				{
-					return DateTime.MinValue;
-				}
-				foreach (string line in File.ReadAllLines(file))
-				{
-					string[] parts = line.Split(new[] { '=' }, 2);
-					DateTime date;
-					if (parts.Length == 2 && parts[0].Trim() == "ExpirationDate" &&
-						DateTime.TryParseExact(parts[1].Trim(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
-					{
-						return date;
-					}
-				}
-				return DateTime.MinValue;
-			}
+			get { return DateTime.MinValue; }
 		}
 	}
 }

@@ -26,6 +26,8 @@ namespace gardelio.Tests
 					.Replace("Excel File=|DataDirectory|ApiExampleExcel.xlsx", fixture.ConnectionString);
 				string project = Path.Combine(fixture.Folder, "ApiExampleExcel.dmeproj");
 				File.WriteAllText(project, sample);
+				// A plain-text date is no registration: the registration stand-in refuses whatever the folder holds.
+				File.WriteAllText(Path.Combine(fixture.Folder, "registration.lic"), "ExpirationDate=2099-01-01");
 
 				TextWriter console = Console.Out;
 				TextReader input = Console.In;
@@ -43,6 +45,7 @@ namespace gardelio.Tests
 					Console.SetOut(console);
 					Console.SetIn(input);
 				}
+				StringAssert.Contains(output.ToString(), "Expiration time: " + DateTime.MinValue);
 				StringAssert.Contains(output.ToString(), "project: \"ApiExampleExcel\" loaded.");
 				// John/Jon, Mary/Marie and Alice/Alyce, two rows each.
 				StringAssert.Contains(output.ToString(), "Groups: 6");
