@@ -168,6 +168,10 @@ namespace gardelio.Matching
 				bool hasMapped = false;
 				string fieldName = criteria[k].GetMappedFieldName(source.Name, ref hasMapped);
 				int col = hasMapped ? table.GetColumnIndex(fieldName) : -1;
+				if (hasMapped && col < 0)
+				{
+					throw new InvalidDataException("unknown field " + fieldName + " in Criterion: data source " + source.Name + " has no such field");
+				}
 				if (col < 0)
 				{
 					continue;

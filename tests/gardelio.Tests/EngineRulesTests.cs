@@ -257,6 +257,13 @@ namespace gardelio.Tests
 				Assert.ThrowsException<InvalidDataException>(() => new ProjectInfo().Load(badSetting, false, false));
 				Assert.IsFalse(new ProjectInfo().LoadInfoSimple(badSetting, false));
 
+				ProjectInfo misspelt = new ProjectInfo();
+				misspelt.Load(fixture.WriteProject("Misspelt", fixture.SqliteSource("P", "p") +
+					"<MatchDefinition><Criterion Exact=\"true\"><Map Table=\"P\" Field=\"Nmae\" /></Criterion></MatchDefinition>"), true, false);
+				error = Assert.ThrowsException<InvalidDataException>(() => misspelt.MatchEngine.DoIndex());
+				StringAssert.Contains(error.Message, "unknown field Nmae in Criterion: data source P");
+				misspelt.Dispose();
+
 				ProjectInfo simple = new ProjectInfo();
 				Assert.IsTrue(simple.LoadInfoSimple(fixture.WriteProject("Simple", fixture.SqliteSource("P", "p")), false));
 				Assert.AreEqual(1, simple.DataSourceCount);
