@@ -19,6 +19,8 @@ namespace DmeScheduler
         private readonly ProjectTask task;
         private StreamString pipe;
         private volatile bool cancelled;
+        // Set by tests only, to begin behind the registration check.
+        private bool registrationChecked;
 
         public TaskAgent(ProjectTask task)
         {
@@ -36,7 +38,9 @@ namespace DmeScheduler
                 try
                 {
                     string error = null;
-                    bool finished = stage(StageType.CheckRegistration, () => "expires " + RegistrationWrapper.ExpirationDate.ToShortDateString())
+                    bool finished = stage(StageType.CheckRegistration, () => registrationChecked || RegistrationWrapper.ExpirationDate >= DateTime.Today
+                            ? "expires " + RegistrationWrapper.ExpirationDate.ToShortDateString()
+                            : throw new InvalidOperationException("no valid registration (expires " + RegistrationWrapper.ExpirationDate.ToShortDateString() + ")"))
                         && stage(StageType.LoadTaskData, () =>
                         {
                             task.Load(false);

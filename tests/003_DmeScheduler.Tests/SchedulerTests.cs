@@ -106,7 +106,7 @@ namespace DmeScheduler.Tests
         }
 
         [TestMethod]
-        public void Start_RunsTheDueTaskThroughTheEngine_StagesComeThroughThePipe()
+        public void Start_StopsAtTheRegistrationCheck()
         {
             string project = writeProject();
             AgentScheduler saved = new AgentScheduler();
@@ -130,11 +130,8 @@ namespace DmeScheduler.Tests
             string text = output.ToString();
             StringAssert.Contains(text, "2 task(s)");
             StringAssert.Contains(text, "Task 1 (" + project + ") is due.");
-            StringAssert.Contains(text, "Info - Load Project and Configuration: Success - Customers");
-            StringAssert.Contains(text, "Info - Generate Index: Success");
-            StringAssert.Contains(text, "Info - Determine Matches: Success");
-            // John/Jon, Mary/Marie and Alice/Alyce, two rows each.
-            StringAssert.Contains(text, "Info - Generate Master Identifier: Success - 6 grouped records");
+            StringAssert.Contains(text, "Error - License Manager: no valid registration");
+            Assert.IsFalse(text.Contains("Load Task Data"), text);
             Assert.IsFalse(text.Contains("Task 2"), text);
             Assert.IsTrue(text.EndsWith("No task is due." + Environment.NewLine), text);
 
@@ -142,23 +139,27 @@ namespace DmeScheduler.Tests
             loaded.Load();
             Assert.AreEqual(ProjectTask.InvalidTaskIndex, loaded.GetTaskIdToExecute());
             Assert.IsTrue(loaded[0].Jobs.LastRun > DateTime.Now.AddMinutes(-5));
-            StringAssert.Contains(loaded[0].Jobs.ExecutionReport, "Generate Master Identifier");
+            StringAssert.Contains(loaded[0].Jobs.ExecutionReport, "License Manager");
             Assert.AreEqual(DateTime.MinValue, loaded[1].Jobs.LastRun);
         }
 
-        [TestMethod]
-        public void Agent_StopsOnCancelFromThePipe()
+        // Runs the task through an agent that begins behind the registration check (no valid
+        // registration is part of this build) and returns the lines 004's server end reads.
+        private static System.Collections.Generic.List<string> runBehindRegistrationCheck(ProjectTask task, bool cancel)
         {
-            AgentScheduler scheduler = new AgentScheduler();
-            ProjectTask task = addTask(scheduler, 1, writeProject(), DateTime.Now, TimeSpan.Zero, DateTime.MinValue);
+            TaskAgent agentRun = new TaskAgent(task);
+            typeof(TaskAgent).GetField("registrationChecked", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(agentRun, true);
             waitForFreePipe();
             var lines = new System.Collections.Generic.List<string>();
             using (var server = new DmeSchedulerServer.DmeAgentServer())
             {
-                Thread agent = new Thread(new TaskAgent(task).Run) { IsBackground = true };
+                Thread agent = new Thread(agentRun.Run) { IsBackground = true };
                 agent.Start();
                 server.WaitForConnection();
-                server.PostCancelCommand();
+                if (cancel)
+                {
+                    server.PostCancelCommand();
+                }
                 string line;
                 while ((line = server.ProcessSingleCommand()) != "Exiting...")
                 {
@@ -166,6 +167,27 @@ namespace DmeScheduler.Tests
                 }
                 Assert.IsTrue(agent.Join(5000));
             }
+            return lines;
+        }
+
+        [TestMethod]
+        public void Agent_RunsTheXmlSampleThroughTheEngine_StagesComeThroughThePipe()
+        {
+            AgentScheduler scheduler = new AgentScheduler();
+            string project = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "samples", "xml", "XmlCustomers.dmeproj");
+            string text = string.Join("\n", runBehindRegistrationCheck(addTask(scheduler, 1, project, DateTime.Now, TimeSpan.Zero, DateTime.MinValue), false));
+            StringAssert.Contains(text, "Info - Load Project and Configuration: Success - XmlCustomers");
+            StringAssert.Contains(text, "Info - Generate Index: Success");
+            StringAssert.Contains(text, "Info - Determine Matches: Success");
+            // John/Jon and Mary/Marie, two rows each.
+            StringAssert.Contains(text, "Info - Generate Master Identifier: Success - 4 grouped records");
+        }
+
+        [TestMethod]
+        public void Agent_StopsOnCancelFromThePipe()
+        {
+            AgentScheduler scheduler = new AgentScheduler();
+            var lines = runBehindRegistrationCheck(addTask(scheduler, 1, writeProject(), DateTime.Now, TimeSpan.Zero, DateTime.MinValue), true);
             string text = string.Join("\n", lines);
             StringAssert.Contains(text, ": Cancelled");
             StringAssert.StartsWith(lines[lines.Count - 1], "Warning - ");
