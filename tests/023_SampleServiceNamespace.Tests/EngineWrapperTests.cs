@@ -238,5 +238,14 @@ namespace SampleServiceNamespace.Tests
 			Assert.IsFalse(wrapper.InsertRecord("nosuchtable", tableValues("custid=21"), out error));
 			StringAssert.Contains(error, "table not found");
 		}
+
+		[TestMethod]
+		public void AWrongPasswordIsRefused()
+		{
+			using (SqlConnection connection = new SqlConnection(connectionString.Replace("Password=standin", "Password=wrong")))
+			{
+				Assert.AreEqual(18456, Assert.ThrowsException<SqlException>(() => connection.Open()).Number);
+			}
+		}
 	}
 }

@@ -7,7 +7,7 @@ using System.Threading;
 namespace SqlServerStandIn
 {
 	/// <summary>
-	/// Stand-in for SQL Server. Usage: SqlServerStandIn.exe --port 14330 --db /tmp/x.db
+	/// Stand-in for SQL Server. Usage: SqlServerStandIn.exe --port 14330 --db /tmp/x.db [--user sa] [--password standin]
 	/// </summary>
 	public static class Program
 	{
@@ -15,6 +15,8 @@ namespace SqlServerStandIn
 		{
 			int port = 14330;
 			string db = "standin.db";
+			string user = "sa";
+			string password = "standin";
 			for (int i = 0; i + 1 < args.Length; i++)
 			{
 				if (args[i] == "--port")
@@ -25,8 +27,16 @@ namespace SqlServerStandIn
 				{
 					db = args[++i];
 				}
+				else if (args[i] == "--user")
+				{
+					user = args[++i];
+				}
+				else if (args[i] == "--password")
+				{
+					password = args[++i];
+				}
 			}
-			TdsServer server = new TdsServer(port, db);
+			TdsServer server = new TdsServer(port, db, user, password);
 			server.Start();
 			Console.WriteLine("SQL Server stand-in listening on 127.0.0.1:" + server.Port + ", database " + db);
 			Thread.Sleep(Timeout.Infinite);

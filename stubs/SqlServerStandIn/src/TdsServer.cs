@@ -16,10 +16,17 @@ namespace SqlServerStandIn
 	{
 		private readonly TcpListener listener;
 		private readonly string databaseFile;
+		private readonly string user;
+		private readonly string password;
 
-		public TdsServer(int port, string databaseFile)
+		/// <summary>
+		/// Takes only the login given (by default the README's sa/standin).
+		/// </summary>
+		public TdsServer(int port, string databaseFile, string user = "sa", string password = "standin")
 		{
 			this.databaseFile = databaseFile;
+			this.user = user;
+			this.password = password;
 			listener = new TcpListener(IPAddress.Loopback, port);
 		}
 
@@ -42,7 +49,7 @@ namespace SqlServerStandIn
 			{
 				TcpClient client = listener.AcceptTcpClient();
 				client.NoDelay = true;
-				Thread thread = new Thread(() => new TdsSession(client, databaseFile).Run());
+				Thread thread = new Thread(() => new TdsSession(client, databaseFile, user, password).Run());
 				thread.IsBackground = true;
 				thread.Start();
 			}
@@ -65,13 +72,17 @@ namespace SqlServerStandIn
 		private readonly TcpClient client;
 		private readonly NetworkStream stream;
 		private readonly string databaseFile;
+		private readonly string user;
+		private readonly string password;
 		private SqliteBackend backend;
 
-		public TdsSession(TcpClient client, string databaseFile)
+		public TdsSession(TcpClient client, string databaseFile, string user, string password)
 		{
 			this.client = client;
 			this.stream = client.GetStream();
 			this.databaseFile = databaseFile;
+			this.user = user;
+			this.password = password;
 		}
 
 		public void Run()
@@ -89,6 +100,13 @@ namespace SqlServerStandIn
 							writePrelogin(reply);
 							break;
 						case PacketLogin7:
+							string loginUser = loginField(message, 40, false);
+							if (loginUser != user || loginField(message, 44, true) != password)
+							{
+								reply.WriteError(18456, "Login failed for user '" + loginUser + "'.", 14);
+								reply.WriteDone(TokenWriter.DoneError, 0, 0);
+								break;
+							}
 							backend = new SqliteBackend(databaseFile);
 							writeLoginAck(reply);
 							break;
@@ -224,7 +242,23 @@ namespace SqlServerStandIn
 		}
 
 		/// <summary>
-		/// Any user and password are accepted. Answers database, collation and packet size changes,
+		/// A LOGIN7 string whose offset and length (in characters) stand at the given place; a
+		/// password's bytes have their halves swapped and are XORed with 0xA5.
+		/// </summary>
+		private static string loginField(byte[] login, int at, bool password)
+		{
+			byte[] chars = new byte[BitConverter.ToUInt16(login, at + 2) * 2];
+			Buffer.BlockCopy(login, BitConverter.ToUInt16(login, at), chars, 0, chars.Length);
+			for (int i = 0; password && i < chars.Length; i++)
+			{
+				int b = chars[i] ^ 0xA5;
+				chars[i] = (byte)((b << 4) | (b >> 4));
+			}
+			return Encoding.Unicode.GetString(chars);
+		}
+
+		/// <summary>
+		/// After a login the server takes. Answers database, collation and packet size changes,
 		/// LOGINACK for TDS 7.4 and DONE.
 		/// </summary>
 		private static void writeLoginAck(TokenWriter reply)
