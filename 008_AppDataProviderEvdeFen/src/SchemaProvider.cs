@@ -1276,9 +1276,20 @@ namespace App.DataProvider.EvdeFen {
             // other "System.Data.CData." names get a CData dialect, and everything else a generic
             // one.
             DataProvider2 result = prefixToDialectMap.get(providerName.ToUpper());
+            // A "Type.Name, Assembly" name takes the dialect of its type, or of the type's namespace,
+            // and keeps the name so the connection is made from that type.
+            string typeName = providerName.Split(',')[0].Trim();
+            bool typed = result == null && typeName.Length < providerName.Length;
+            if (typed) {
+                result = prefixToDialectMap.get(typeName.ToUpper())
+                    ?? prefixToDialectMap.get(typeName.Substring(0, Math.Max(0, typeName.LastIndexOf('.'))).ToUpper());
+            }
 
             if (result != null) {
                 result = result.CloneProvider();
+                if (typed) {
+                    result.SetProviderName(providerName);
+                }
             }
             else if (providerName.StartsWith("System.Data.CData.")) {
                 result = new CDataProvider(providerName);

@@ -12,7 +12,7 @@ namespace AppDataProviderEvdeFen.Tests {
     [TestClass]
     public class CacheStoreTests {
         private const string SqliteDriver = "Mono.Data.Sqlite.SqliteConnection, Mono.Data.Sqlite";
-        private const string PostgresDriver = "Npgsql";
+        private const string PostgresDriver = "Npgsql.NpgsqlConnection, Npgsql";
 
         private static string NewSqliteFile() {
             string path = Path.Combine(Path.GetTempPath(), "evdefen-" + Guid.NewGuid().ToString("N") + ".db");
@@ -54,9 +54,9 @@ namespace AppDataProviderEvdeFen.Tests {
             Assert.AreEqual(2, rows.Count);
             Assert.AreEqual("Bob", rows[1][1]);
 
-            // The changed result: a City column more, and other rows; the table is altered and emptied first.
-            IResultSet changed = Rows.Of(new[] { "Id", "Name", "City" }, new[] { DbType.Int32, DbType.String, DbType.String },
-                new object[] { 3, "Cy", "Oslo" });
+            // The changed result: a City and a Score column more, and other rows; the table is altered and emptied first.
+            IResultSet changed = Rows.Of(new[] { "Id", "Name", "City", "Score" }, new[] { DbType.Int32, DbType.String, DbType.String, DbType.Double },
+                new object[] { 3, "Cy", "Oslo", 1.5 });
             SyncResult second = store.SynchronizeTable(changed, table, new QueryOptions(0, 1));
             Assert.IsFalse(second.Created);
             Assert.IsTrue(second.Truncated);
@@ -64,6 +64,13 @@ namespace AppDataProviderEvdeFen.Tests {
             Assert.AreEqual(1, rows.Count);
             Assert.AreEqual(3, Convert.ToInt32(rows[0][0]));
             Assert.AreEqual("Oslo", rows[0][2]);
+
+            // Without truncation the rows are updated by key, and inserted where no key matched.
+            SyncResult third = store.SynchronizeTable(Rows.Of(new[] { "Id", "Name" }, new[] { DbType.Int32, DbType.String },
+                new object[] { 3, "Cyd" }, new object[] { 4, "Dee" }), table, new QueryOptions(0, 0));
+            Assert.AreEqual(2, third.RowsAffected);
+            rows = Rows.Read(store, select);
+            Assert.AreEqual("3 Cyd Oslo|4 Dee ", string.Join("|", rows.ConvertAll(r => r[0] + " " + r[1] + " " + r[2])));
             store.Disconnect();
         }
 

@@ -506,6 +506,36 @@ namespace App.DataProvider.EvdeFen {
             return command;
         }
 
+        /// <summary>An UPDATE of every column of the row the key columns match, one parameter a column; null without keys.</summary>
+        public virtual DbCommand BuildUpdateCommand(SqlTable table, ColumnInfo[] columns) {
+            StringBuilder sets = new StringBuilder();
+            StringBuilder keys = new StringBuilder();
+            DbCommand command = B().CreateCommand();
+            for (int n = 0; n < columns.Length; n++) {
+                sets.Append(n > 0 ? ", " : "").Append(Assignment(command, columns[n], "p" + (n + 1)));
+            }
+            for (int n = 0; n < columns.Length; n++) {
+                if (columns[n].GetIsKey()) {
+                    keys.Append(keys.Length > 0 ? " AND " : "").Append(Assignment(command, columns[n], "k" + (n + 1)));
+                }
+            }
+            if (keys.Length == 0) {
+                command.Dispose();
+                return null;
+            }
+            command.CommandText = "UPDATE " + buildTableName(table) + " SET " + sets + " WHERE " + keys;
+            return command;
+        }
+
+        /// <summary>"column = parameter", the parameter added to the command and filled from the column's value.</summary>
+        private string Assignment(DbCommand command, ColumnInfo column, string name) {
+            DbParameter parameter = command.CreateParameter();
+            parameter.ParameterName = PrefixIdentifier(name);
+            parameter.SourceColumn = column.GetColumnAlias();
+            command.Parameters.Add(parameter);
+            return rebuildOptions.QuoteIdentifier(column.GetColumnAlias()) + " = " + parameter.ParameterName;
+        }
+
         public virtual void AddRow(DataTable dt, ColumnInfo[] columns, object[] values) {
             object[] converted = new object[values.Length];
             for (int n = 0; n < values.Length; n++) {

@@ -137,8 +137,9 @@ namespace App.DataProvider.EvdeFen {
     }
 
     /// <summary>
-    /// Writes the rows of a result into the cache table with the provider's INSERT command: the result's columns
-    /// the table has, matched by name; options.D rows a transaction when D is above 0.
+    /// Writes the rows of a result into the cache table: the result's columns the table has, matched by name. A row
+    /// updates the row of its key (the result's key columns), and is inserted where none matched; options.D rows a
+    /// transaction when D is above 0.
     /// </summary>
     internal class TableUpdater : UpdaterBase {
         public TableUpdater(BaseProvider provider, ILogger logger) : base(provider, logger) {
@@ -158,6 +159,7 @@ namespace App.DataProvider.EvdeFen {
             ColumnInfo[] columns = targets.ToArray();
             DataTable rows;
             SyncResult result = new SyncResult();
+            using (DbCommand update = provider.BuildUpdateCommand(table, columns))
             using (DbCommand command = provider.BuildInsertCommand(table, columns, out rows)) {
                 int batch = options == null ? 0 : options.D;
                 int inBatch = 0;
@@ -171,12 +173,8 @@ namespace App.DataProvider.EvdeFen {
                     if (batch > 0 && inBatch == 0) {
                         provider.BeginTransaction();
                     }
-                    command.Transaction = provider.GetTransaction();
-                    foreach (DbParameter parameter in command.Parameters) {
-                        object value = row[parameter.SourceColumn];
-                        parameter.Value = value ?? DBNull.Value;
-                    }
-                    result.RowsAffected += command.ExecuteNonQuery();
+                    int updated = update == null ? 0 : Execute(update, row);
+                    result.RowsAffected += updated > 0 ? updated : Execute(command, row);
                     if (batch > 0 && ++inBatch >= batch) {
                         provider.CommitTransaction();
                         inBatch = 0;
@@ -188,6 +186,15 @@ namespace App.DataProvider.EvdeFen {
             }
             resultSet.Close();
             return result;
+        }
+
+        private int Execute(DbCommand command, DataRow row) {
+            command.Transaction = provider.GetTransaction();
+            foreach (DbParameter parameter in command.Parameters) {
+                object value = row[parameter.SourceColumn];
+                parameter.Value = value ?? DBNull.Value;
+            }
+            return command.ExecuteNonQuery();
         }
     }
 
