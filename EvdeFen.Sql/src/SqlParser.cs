@@ -624,11 +624,11 @@ namespace EvdeFen.Sql {
       return string.IsNullOrEmpty(text) ? null : text;
     }
 
-    /// <summary>a[.b[.c]], allowing empty middle parts (cat..table).</summary>
+    /// <summary>a[.b[.c]], allowing empty middle parts (cat..table); stops before the .* of a table's wildcard.</summary>
     private List<string> ReadDottedName() {
       List<string> parts = new List<string>();
       parts.Add(ReadIdentifier());
-      while (_tokens.LookaheadToken2().Equals(".")) {
+      while (_tokens.LookaheadToken2().Equals(".") && !_tokens.Lookahead(1).Equals("*")) {
         _tokens.NextToken();
         if (_tokens.LookaheadToken2().Equals(".")) {
           parts.Add("");

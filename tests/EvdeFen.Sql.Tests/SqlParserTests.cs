@@ -89,6 +89,15 @@ namespace EvdeFen.Sql.Tests {
     }
 
     [TestMethod]
+    public void Select_WildcardOfATable() {
+      RoundTrip("SELECT p.* FROM People p", parser => {
+        SqlColumn all = parser.GetSelect().GetColumns().Get(0);
+        Assert.IsInstanceOfType(all, typeof(SqlWildcardColumn));
+        Assert.AreEqual("People", all.GetTableName());
+      });
+    }
+
+    [TestMethod]
     public void Insert_ValuesAndSelect() {
       RoundTrip("INSERT INTO Sheet1 (Id, Name, Amount) VALUES (@p1, 'Ann', -2.5), (@p2, NULL, 3)", parser => {
         SqlInsertStatement insert = parser.GetInsert();
