@@ -58,7 +58,7 @@ namespace App.DataProvider.EvdeFen
 					// as pending.
 					if (!(text == null || text.Length <= 0))
 					{
-						Listener.AddSetting(text);
+						Listener.Un(text);
 					}
 					else
 					{

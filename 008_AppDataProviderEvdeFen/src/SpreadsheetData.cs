@@ -878,6 +878,10 @@ namespace App.DataProvider.EvdeFen {
 			this.reader.oN(a);
 		}
 
+		void ProgressListener.Un(string a) {
+			this.AddSetting(a);
+		}
+
 		public virtual void OnStartElement(string a, bool b) {
 		}
 

@@ -380,7 +380,7 @@ namespace App.DataProvider.EvdeFen {
 
     /// <summary>Told each piece of a part's text.</summary>
     internal interface ProgressListener {
-        void AddSetting(string text);
+        void Un(string text);
     }
 
     /// <summary>A workbook's sheet lookups.</summary>

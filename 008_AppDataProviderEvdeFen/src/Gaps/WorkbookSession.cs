@@ -241,7 +241,7 @@ namespace App.DataProvider.EvdeFen {
             }
         }
 
-        public void AddSetting(string piece) { reader.oN(piece); }
+        public void Un(string piece) { reader.oN(piece); }
 
         public void StartPrefixed(string ns, string name, string qualifiedName, bool empty) {
             name = name.Substring(name.IndexOf(':') + 1);
