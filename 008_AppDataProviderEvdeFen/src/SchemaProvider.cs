@@ -757,7 +757,9 @@ namespace App.DataProvider.EvdeFen {
             prefixToDialectMap.put("MySql.Data.MySqlClient".ToUpper(), MySqlInstance);
             prefixToDialectMap.put("System.Data.CData.MySQL".ToUpper(), MySqlCDataInstance);
             prefixToDialectMap.put("Oracle.DataAccess.Client".ToUpper(), OracleInstance);
-            // The key is registered once, with the OracleClient dialect.
+            // The key is registered twice, and the second put replaces the first if the map keeps
+            // one value per key.
+            prefixToDialectMap.put("System.Data.OracleClient".ToUpper(), OracleClientInstance);
             prefixToDialectMap.put("System.Data.OracleClient".ToUpper(), OracleClientAltInstance);
             prefixToDialectMap.put("Microsoft.ACE.OLEDB.12.0".ToUpper(), AccessInstance);
             prefixToDialectMap.put("Microsoft.Jet.OLEDB.4.0".ToUpper(), jetInstance);
@@ -1214,10 +1216,9 @@ namespace App.DataProvider.EvdeFen {
             // The options are built once from the virtual settings and then cached, so later
             // changes to those settings are not reflected.
             if (rebuildOptions == null) {
-                // The options take the marker's prefix, so the "{0}" of the parameter format is left out.
                 rebuildOptions = new RebuildOptions(
                     GetQuoteFormat(),
-                    string.Format(this.GetParameterPrefix(), ""),
+                    this.GetParameterPrefix(),
                     this.SupportsLimit(),
                     this.SupportsTop(),
                     this.SupportsOffset(),

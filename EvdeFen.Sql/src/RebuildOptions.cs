@@ -23,7 +23,7 @@ namespace EvdeFen.Sql {
     }
 
     /// <param name="quoteFormat">Format of a quoted identifier, e.g. "[{0}]" or "\"{0}\"".</param>
-    /// <param name="parameterPrefix">Prefix of named parameters ("@", ":"), or "?" for positional ones.</param>
+    /// <param name="parameterPrefix">Prefix of named parameters ("@", ":") or their format ("@{0}", ":{0}"), or "?" for positional ones.</param>
     /// <param name="resolveParameterValues">Write bound parameter values as literals.</param>
     public RebuildOptions(string quoteFormat, string parameterPrefix, bool useLimit, bool useTop, bool useOffset,
         bool storesUpperCaseIdentifiers, bool storesLowercaseIdentifiers, bool resolveParameterValues) {

@@ -200,7 +200,7 @@ namespace EvdeFen.Sql {
       if (prefix == "?") {
         return "?";
       }
-      return prefix + name;
+      return prefix.Contains("{0}") ? string.Format(prefix, name) : prefix + name;
     }
 
     internal static string StripParameterPrefix(string name) {

@@ -131,7 +131,7 @@ namespace AppDataProviderEvdeFen.Tests {
             Assert.IsInstanceOfType(postgres, typeof(PostgresProvider));
             Assert.AreNotSame(postgres, DataProvider2.Create("Npgsql"), "each caller gets its own copy");
             Assert.AreEqual("\"a\"", postgres.QuoteName("a"));
-            Assert.AreEqual("@", postgres.GetRebuildOptions().GetParameterPrefix());
+            Assert.AreEqual("@{0}", postgres.GetRebuildOptions().GetParameterPrefix());
             Assert.IsInstanceOfType(DataProvider2.Create("System.Data.OracleClient"), typeof(OracleClientProvider));
             Assert.IsInstanceOfType(DataProvider2.CreateFromKind(ProviderKind.SQLite), typeof(SQLiteProvider));
             Assert.IsInstanceOfType(DataProvider2.Create("System.Data.CData.Sheets"), typeof(CDataProvider));
