@@ -64,8 +64,7 @@ internal class ExcelMessages : ResourceBase {
             string tstr = translations.d(s);
             // A missing key leaves the English string in place, so an untranslated message never
             // comes back null.
-            // Keys without a translation ("") keep the English text.
-            if (!string.IsNullOrEmpty(tstr)) {
+            if (tstr != null) {
                 translated = tstr;
             }
         }

@@ -78,6 +78,10 @@ namespace App.DataProvider.EvdeFen {
 
         public static ExcelException V(ExcelMessages messages, string kind, string message, object[] args) {
             string text = messages.Localize(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName, message);
+            // A message whose translation is hidden ("") is given in English.
+            if (text.Length == 0) {
+                text = message;
+            }
             return new ExcelException(kind, args == null || args.Length == 0 ? text : string.Format(text, args));
         }
     }
