@@ -757,7 +757,9 @@ namespace App.DataProvider.EvdeFen {
             prefixToDialectMap.put("MySql.Data.MySqlClient".ToUpper(), MySqlInstance);
             prefixToDialectMap.put("System.Data.CData.MySQL".ToUpper(), MySqlCDataInstance);
             prefixToDialectMap.put("Oracle.DataAccess.Client".ToUpper(), OracleInstance);
-            // The key is registered once, with the OracleClient dialect.
+            // The key is registered twice, and the second put replaces the first if the map keeps
+            // one value per key.
+            prefixToDialectMap.put("System.Data.OracleClient".ToUpper(), OracleClientInstance);
             prefixToDialectMap.put("System.Data.OracleClient".ToUpper(), OracleClientAltInstance);
             prefixToDialectMap.put("Microsoft.ACE.OLEDB.12.0".ToUpper(), AccessInstance);
             prefixToDialectMap.put("Microsoft.Jet.OLEDB.4.0".ToUpper(), jetInstance);
@@ -1214,10 +1216,9 @@ namespace App.DataProvider.EvdeFen {
             // The options are built once from the virtual settings and then cached, so later
             // changes to those settings are not reflected.
             if (rebuildOptions == null) {
-                // The options take the marker's prefix, so the "{0}" of the parameter format is left out.
                 rebuildOptions = new RebuildOptions(
                     GetQuoteFormat(),
-                    string.Format(this.GetParameterPrefix(), ""),
+                    this.GetParameterPrefix(),
                     this.SupportsLimit(),
                     this.SupportsTop(),
                     this.SupportsOffset(),
@@ -1276,9 +1277,20 @@ namespace App.DataProvider.EvdeFen {
             // other "System.Data.CData." names get a CData dialect, and everything else a generic
             // one.
             DataProvider2 result = prefixToDialectMap.get(providerName.ToUpper());
+            // A "Type.Name, Assembly" name takes the dialect of its type, or of the type's namespace,
+            // and keeps the name so the connection is made from that type.
+            string typeName = providerName.Split(',')[0].Trim();
+            bool typed = result == null && typeName.Length < providerName.Length;
+            if (typed) {
+                result = prefixToDialectMap.get(typeName.ToUpper())
+                    ?? prefixToDialectMap.get(typeName.Substring(0, Math.Max(0, typeName.LastIndexOf('.'))).ToUpper());
+            }
 
             if (result != null) {
                 result = result.CloneProvider();
+                if (typed) {
+                    result.SetProviderName(providerName);
+                }
             }
             else if (providerName.StartsWith("System.Data.CData.")) {
                 result = new CDataProvider(providerName);
