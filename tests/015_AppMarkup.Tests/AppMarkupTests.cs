@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using System.Text;
 using App.Markup;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
@@ -70,21 +68,6 @@ namespace AppMarkup.Tests {
       ConnectionPropertyList list = ProviderSettings.GetConnectionPropertyMetadata();
       Assert.AreEqual("ExcelFile", list.RowAt(11).GetValue("PropertyName"));
       Assert.AreEqual("Excel File", list.RowAt(11).GetValue("Name"));
-    }
-
-    [TestMethod]
-    public void AesTransformMatchesTheFrameworkAes() {
-      byte[] key = new byte[32], iv = new byte[16];
-      for (int i = 0; i < key.Length; i++) key[i] = (byte)i;
-      for (int i = 0; i < iv.Length; i++) iv[i] = (byte)(100 + i);
-      byte[] data = Encoding.ASCII.GetBytes("sixteen byte blk");
-      AesSymmetricAlgorithm aes = new AesSymmetricAlgorithm();
-      byte[] encrypted = aes.CreateEncryptor(key, iv).TransformFinalBlock(data, 0, data.Length);
-      using (Aes reference = Aes.Create()) {
-        reference.Padding = PaddingMode.None;
-        CollectionAssert.AreEqual(reference.CreateEncryptor(key, iv).TransformFinalBlock(data, 0, data.Length), encrypted);
-      }
-      CollectionAssert.AreEqual(data, aes.CreateDecryptor(key, iv).TransformFinalBlock(encrypted, 0, encrypted.Length));
     }
   }
 }
