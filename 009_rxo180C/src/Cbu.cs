@@ -91,6 +91,8 @@ namespace rxo180C
         public void a(bool dirty)
         {
             isDirty = dirty;
+            // A change moves the sheet's used range, so the cached sheet maps are built again.
+            maps.Clear();
         }
 
         public CbI w(string name)

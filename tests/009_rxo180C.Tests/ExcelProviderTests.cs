@@ -119,6 +119,38 @@ namespace Rxo180C.Tests {
       }
     }
   
+    /// <summary>The rows of a query, each as its values joined by commas.</summary>
+    private static List<string> Rows(ExcelConnection connection, string sql) {
+      List<string> rows = new List<string>();
+      using (ExcelDataReader reader = new ExcelCommand(sql, connection).ExecuteReader())
+        while (reader.Read()) {
+          object[] values = new object[reader.FieldCount];
+          reader.GetValues(values);
+          rows.Add(string.Join(",", values.Select(v => Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture))));
+        }
+      return rows;
+    }
+
+    /// <summary>A connection's reads and writes see its own earlier changes, buffered (the default) or not.</summary>
+    [TestMethod]
+    public void SeveralChangesOnOneConnection() {
+      foreach (string buffer in new[] { "true", "false" }) {
+        Remove();
+        MakeWorkbook();
+        using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection("Excel File=" + path + ";Buffer Changes=" + buffer))) {
+          connection.Open();
+          new ExcelCommand("INSERT INTO [Sheet1] (Name, Qty, Price) VALUES ('kiwi', 7, 4.5)", connection).ExecuteNonQuery();
+          Assert.AreEqual(2, new ExcelCommand("INSERT INTO [Sheet1] (Name, Qty, Price) VALUES ('lime', 3, 1), ('date', 4, 2)", connection).ExecuteNonQuery());
+          Assert.AreEqual(7, Count(connection, "SELECT * FROM [Sheet1]"), buffer);
+          Assert.AreEqual(1, new ExcelCommand("DELETE FROM [Sheet1] WHERE Name = 'pear'", connection).ExecuteNonQuery());
+          Assert.AreEqual(1, new ExcelCommand("UPDATE [Sheet1] SET Qty = 0 WHERE Name = 'fig'", connection).ExecuteNonQuery());
+          CollectionAssert.AreEqual(new[] { "apple,5", "plum,9", "fig,0", "kiwi,7", "lime,3", "date,4" }, Rows(connection, "SELECT Name, Qty FROM [Sheet1]"), buffer);
+        }
+        using (ExcelConnection connection = Open())
+          CollectionAssert.AreEqual(new[] { "apple,5", "plum,9", "fig,0", "kiwi,7", "lime,3", "date,4" }, Rows(connection, "SELECT Name, Qty FROM [Sheet1]"), buffer);
+      }
+    }
+
     [TestMethod]
     public void ListSheetsAndColumns() {
       using (ExcelConnection connection = Open()) {

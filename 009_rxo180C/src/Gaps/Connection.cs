@@ -20,6 +20,8 @@ namespace rxo180C {
     private bool open;
     private object logListener;
     private Hashtable lastResult = new Hashtable();
+    /// <summary>Whether a statement on this connection has changed the workbook.</summary>
+    internal bool Changed;
     /// <summary>The cache store the caching options name (CacheProvider, CacheConnection); open while this connection is.</summary>
     private App.DataProvider.EvdeFen.EvdeFenConnection cacheStore;
     private static int connections;
@@ -137,6 +139,7 @@ namespace rxo180C {
       }
       tableCache = null;
       columnCache.Clear();
+      Changed = false;
       if (cacheStore != null) {
         cacheStore.Disconnect();
         cacheStore = null;

@@ -37,6 +37,9 @@ namespace rxo180C {
       }
 
       public CuJ L() {
+        // Changes held in memory under the connection's handle are read through the workbook (CWf), not from the file.
+        ul held = owner.connection as ul;
+        if (held != null && held.Changed && held.GetConnectionProperty("_excelFileHandle") != null) return new FormulaOperationProvider();
         return owner.providerSelector.SelectProvider();
       }
     }

@@ -155,6 +155,7 @@ namespace rxo180C {
         input.fz("Table", table);
         for (int i = 0; i < names.Size(); i++) SetValue(input, columns, names.Get(i).GetColumnName(), Evaluator.Value(values.Get(i), null, null, parameters));
         connection.Run(ul.Operation("MELMETRO.EXCELADOOPS.EXECUTEOPERATION"), input, parser);
+        connection.Changed = true;
         count++;
       }
       return new RowsResult(new ColumnInfo[0], new List<object[]>(), count);
@@ -171,6 +172,7 @@ namespace rxo180C {
         input.fz("RowId", id.ToString(CultureInfo.InvariantCulture));
         foreach (SqlColumn column in statement.GetColumns()) SetValue(input, columns, column.GetColumnName(), Evaluator.Value(column.GetValueExpr(), null, null, parameters));
         connection.Run(ul.Operation("MELMETRO.EXCELADOOPS.EXECUTEOPERATION"), input, parser);
+        connection.Changed = true;
       }
       return new RowsResult(new ColumnInfo[0], new List<object[]>(), ids.Count);
     }
@@ -187,6 +189,7 @@ namespace rxo180C {
         input.fz("Table", table);
         input.fz("RowId", id.ToString(CultureInfo.InvariantCulture));
         connection.Run(ul.Operation("MELMETRO.EXCELADOOPS.EXECUTEOPERATION"), input, parser);
+        connection.Changed = true;
       }
       return new RowsResult(new ColumnInfo[0], new List<object[]>(), ids.Count);
     }
