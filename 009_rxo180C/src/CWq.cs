@@ -1,8 +1,9 @@
 namespace rxo180C
 {
     /// <summary>
-    /// Range view that skips the first row of the wrapped range (its header), keeping at least one
-    /// row, and mirrors its cursor onto the inner range.
+    /// Range view that skips the first row of the wrapped range (its header), and mirrors its
+    /// cursor onto the inner range. A header-only range has no data rows, so an append goes right
+    /// under the header.
     /// </summary>
     class CWQ : CWD
     {
@@ -11,10 +12,6 @@ namespace rxo180C
             inner = range;
             J = inner.J.i();
             J.W++;
-            if (J.U < J.W)
-            {
-                J.U = J.W;
-            }
             // Starts at the first data row, so the first se() moves one column right of it rather
             // than starting over via the -1 check.
             se(J.H);

@@ -193,6 +193,7 @@ namespace Rxo180C.Tests {
           connection.Open();
           Assert.AreEqual("Orders", connection.GetSchema("Tables").Rows[0]["TABLE_NAME"]);
           Assert.AreEqual("pen", new ExcelCommand("SELECT Item FROM Orders WHERE Num = 1", connection).ExecuteScalar());
+          CollectionAssert.AreEqual(new[] { "2,1,pen" }, Rows(connection, "SELECT * FROM Orders"), "the first row goes right under the header");
         }
       } finally {
         if (File.Exists(created)) File.Delete(created);
