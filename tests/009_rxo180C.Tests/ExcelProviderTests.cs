@@ -151,6 +151,14 @@ namespace Rxo180C.Tests {
       }
     }
 
+    /// <summary>GROUP BY, DISTINCT and IN (SELECT ...) are not evaluated: a provider error, not wrong rows.</summary>
+    [TestMethod]
+    public void UnsupportedClausesAreRefused() {
+      using (ExcelConnection connection = Open())
+        foreach (string sql in new[] { "SELECT Qty, COUNT(*) FROM [Sheet1] GROUP BY Qty", "SELECT DISTINCT Qty FROM [Sheet1]", "SELECT * FROM [Sheet1] WHERE Name IN (SELECT X FROM [Other])" })
+          Assert.ThrowsException<com.cdata.util.ProviderException>(() => Count(connection, sql), sql);
+    }
+
     [TestMethod]
     public void ListSheetsAndColumns() {
       using (ExcelConnection connection = Open()) {

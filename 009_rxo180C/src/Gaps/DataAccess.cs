@@ -211,6 +211,7 @@ namespace rxo180C {
   /// <summary>
   /// Connection layer of the data-access chain: evaluates a SELECT over the rows of the layer
   /// below (WHERE, ORDER BY, OFFSET/LIMIT and the select list); other statements pass through.
+  /// GROUP BY, HAVING, DISTINCT and sub-queries are refused (sys_sqlinfo reports them unsupported).
   /// </summary>
   internal class VS : ProxyIDataAccess {
     public VS(IDataAccess next) : base(next) { }
@@ -218,6 +219,8 @@ namespace rxo180C {
     public override IResultSet ExecuteQuery(SQLQuery query, QueryParameterCollection parameters, int maxRows) {
       SqlParser parser = query.GetQuery();
       SqlSelectStatement select = parser.GetStatement() as SqlSelectStatement;
+      if (select != null && ((select.GetGroupBy() != null && select.GetGroupBy().Size() > 0) || select.GetHavingClause() != null || select.IsDistinct()))
+        throw new Ol("ExcelException", "GROUP BY, HAVING and DISTINCT are not supported: " + parser.GetOriginal());
       IResultSet inner = _next.ExecuteQuery(query, parameters, maxRows);
       if (select == null) return inner;
       RowsResult rows = RowsResult.Read(inner);
@@ -316,6 +319,7 @@ namespace rxo180C {
         case ComparisonType.IN:
         case ComparisonType.NOT_IN: {
           bool found = false;
+          if (criteria.GetRight() is SqlSubQueryExpression) throw new Ol("ExcelException", "Sub-queries are not supported.");
           SqlExpressionList list = criteria.GetRight() as SqlExpressionList;
           if (list != null) foreach (SqlExpression item in list.GetExprList()) if (Compare(value, Value(item, columns, row, parameters)) == 0) found = true;
           return criteria.GetOperator() == ComparisonType.IN ? found : !found;
