@@ -246,6 +246,8 @@ namespace Rxo180C.Tests {
         using (ExcelDataReader reader = new ExcelCommand("SELECT ColumnName FROM sys_tablecolumns WHERE TableName = 'Sheet1'", connection).ExecuteReader())
           while (reader.Read()) columns.Add(reader.GetString(0));
         CollectionAssert.AreEqual(new[] { "RowId", "Name", "Qty", "Price" }, columns);
+        CollectionAssert.AreEqual(new[] { "Sheet1,RowId", "Sheet1,Name", "Sheet1,Qty", "Sheet1,Price", "Other,RowId", "Other,X" },
+          Rows(connection, "SELECT TableName, ColumnName FROM sys_tablecolumns"), "no WHERE: the columns of every table");
       }
     }
   

@@ -231,6 +231,12 @@ namespace rxo180C {
         return new App.Markup.MetadataDataAccess(this).GetColumns(catalogName, schemaName, tableName);
       }
       ColumnInfo[] columns;
+      if (string.IsNullOrEmpty(tableName)) {
+        // No table named: the columns of every table.
+        List<ColumnInfo> all = new List<ColumnInfo>();
+        foreach (TableInfo table in GetTables(catalogName, schemaName, null)) all.AddRange(GetColumns(catalogName, schemaName, table.GetTableName()));
+        return all.ToArray();
+      }
       if (columnCache.TryGetValue(tableName, out columns)) return columns;
       NYt input = new NYt();
       input.fz("TableName", tableName);
