@@ -159,6 +159,25 @@ namespace Rxo180C.Tests {
           Assert.ThrowsException<com.cdata.util.ProviderException>(() => Count(connection, sql), sql);
     }
 
+    /// <summary>Values written to number columns are stored as numbers, so the columns still read as numbers.</summary>
+    [TestMethod]
+    public void WritesNumbersAsNumbers() {
+      string options = "Excel File=" + path + ";Type Detection Scheme=RowScan";
+      using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection(options))) {
+        new ExcelCommand("INSERT INTO [Sheet1] (Name, Qty, Price) VALUES ('kiwi', 7, 4.5)", connection).ExecuteNonQuery();
+        new ExcelCommand("UPDATE [Sheet1] SET Price = 0.25 WHERE Name = 'pear'", connection).ExecuteNonQuery();
+      }
+      using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection(options)))
+      using (ExcelDataReader reader = new ExcelCommand("SELECT Qty, Price FROM [Sheet1] WHERE Name IN ('kiwi', 'pear') ORDER BY Qty", connection).ExecuteReader()) {
+        Assert.AreEqual(typeof(double), reader.GetFieldType(0));
+        Assert.AreEqual(typeof(double), reader.GetFieldType(1));
+        Assert.IsTrue(reader.Read());
+        Assert.AreEqual(0.25, reader.GetDouble(1));
+        Assert.IsTrue(reader.Read());
+        Assert.AreEqual(7.0, reader.GetDouble(0));
+      }
+    }
+
     [TestMethod]
     public void ListSheetsAndColumns() {
       using (ExcelConnection connection = Open()) {

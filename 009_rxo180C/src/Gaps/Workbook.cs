@@ -22,6 +22,7 @@ namespace rxo180C {
     private int row;
     private int column;
     private bool overwrite;
+    private int type;
     private CWR events;
 
     public void h(Stream stream) { input = stream; }
@@ -163,16 +164,19 @@ namespace rxo180C {
       return style != null && style.DataFormat != 0 && style.DataFormat != 49 ? 1 : 0;
     }
 
-    /// <summary>Writes a value; text that reads as a number is kept as a number only after V(1).</summary>
+    /// <summary>Writes a value; text that reads as a number is kept as a number after V(1) (V gives the type of the value written next).</summary>
     public void C(string value) {
       ICell cell = Cell(true);
       if (value == null) { cell.SetCellType(CellType.Blank); return; }
       if (value.StartsWith("=") && value.Length > 1) { cell.SetCellFormula(value.Substring(1)); return; }
       cell.SetCellValue(value);
+      V(type);
+      type = 0;
     }
 
     /// <summary>Sets the cell's type: 1 number (text is converted), 2 boolean, else text.</summary>
     public void V(int type) {
+      this.type = type;
       ICell cell = Cell(true);
       if (cell.CellType != CellType.String) return;
       string text = cell.StringCellValue;
