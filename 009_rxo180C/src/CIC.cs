@@ -124,6 +124,8 @@ namespace rxo180C
 
     public void sl(int rowIndex)
     {
+      // A sheet without a dimension element is read from A1 on, as wide as its cells.
+      if (this.range == null) this.cO(1, 1, 1, 1);
       int gap = rowIndex - this.lastRow;
       bool skip = gap <= 1;
       if (!skip)
@@ -151,10 +153,16 @@ namespace rxo180C
       {
         return;
       }
-      skip = this.row == null || column < 0 || column >= this.row.Length;
+      skip = this.row == null || column < 0;
       if (skip)
       {
         return;
+      }
+      // A cell past a short dimension widens this row and the rows after it.
+      if (column >= this.row.Length)
+      {
+        this.range = new CIG(this.range.A, column, this.range.y, this.range.T);
+        System.Array.Resize(ref this.row, column + 1);
       }
       skip = !"s".Equals(type);
       if (!skip)
@@ -236,6 +244,7 @@ namespace rxo180C
     }
     public void MH(int column, string style)
     {
+      if (this.range == null) this.cO(1, 1, 1, 1);
       string type = "n";
       bool missing = style == null;
       if (!missing)

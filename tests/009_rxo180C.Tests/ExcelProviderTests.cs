@@ -178,6 +178,23 @@ namespace Rxo180C.Tests {
       }
     }
 
+    /// <summary>A sheet whose dimension is short (as NPOI writes it) or missing is read to its last row.</summary>
+    [TestMethod]
+    public void ReadsPastAShortOrMissingDimension() {
+      foreach (string dimension in new[] { "<dimension ref=\"A1\"/>", "" }) {
+        using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.Open(path, System.IO.Compression.ZipArchiveMode.Update)) {
+          System.IO.Compression.ZipArchiveEntry entry = zip.GetEntry("xl/worksheets/sheet1.xml");
+          string xml;
+          using (StreamReader reader = new StreamReader(entry.Open())) xml = reader.ReadToEnd();
+          entry.Delete();
+          using (StreamWriter writer = new StreamWriter(zip.CreateEntry("xl/worksheets/sheet1.xml").Open()))
+            writer.Write(System.Text.RegularExpressions.Regex.Replace(xml, "<dimension[^>]*/>", dimension));
+        }
+        using (ExcelConnection connection = Open())
+          CollectionAssert.AreEqual(new[] { "apple,5,1.5", "pear,2,2.25", "plum,9,0.5", "fig,1,3" }, Rows(connection, "SELECT Name, Qty, Price FROM [Sheet1]"), dimension);
+      }
+    }
+
     [TestMethod]
     public void ListSheetsAndColumns() {
       using (ExcelConnection connection = Open()) {
