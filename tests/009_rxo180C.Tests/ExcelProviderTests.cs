@@ -195,6 +195,19 @@ namespace Rxo180C.Tests {
       }
     }
 
+    /// <summary>A value starting with = is a formula, calculated on write; with Allow Formula=false it is kept as text.</summary>
+    [TestMethod]
+    public void WritesFormulas() {
+      using (ExcelConnection connection = Open()) {
+        new ExcelCommand("INSERT INTO [Sheet1] (Name, Qty) VALUES ('kiwi', '=B2*2')", connection).ExecuteNonQuery();
+        new ExcelCommand("UPDATE [Sheet1] SET Price = '=C2+1' WHERE Name = 'fig'", connection).ExecuteNonQuery();
+      }
+      using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection("Excel File=" + path + ";Allow Formula=false"))) {
+        new ExcelCommand("INSERT INTO [Sheet1] (Name, Qty) VALUES ('lime', '=1+1')", connection).ExecuteNonQuery();
+        CollectionAssert.AreEqual(new[] { "fig,1,2.5", "kiwi,10,", "lime,=1+1," }, Rows(connection, "SELECT Name, Qty, Price FROM [Sheet1] WHERE RowId > 4"));
+      }
+    }
+
     [TestMethod]
     public void ListSheetsAndColumns() {
       using (ExcelConnection connection = Open()) {

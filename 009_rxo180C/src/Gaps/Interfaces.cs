@@ -45,8 +45,10 @@ namespace rxo180C {
     void Mp(int start, int count);
   }
 
-  /// <summary>Marks the write-side library (CWS).</summary>
-  internal interface CWR { }
+  /// <summary>The write-side library (CWS), told of the engine's formula errors (MU).</summary>
+  internal interface CWR {
+    void MU(int code, string message);
+  }
   /// <summary>Marks the read-only library (CWJ).</summary>
   internal interface CWY { }
   /// <summary>Progress listener of a streamed part.</summary>

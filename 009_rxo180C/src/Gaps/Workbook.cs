@@ -23,6 +23,7 @@ namespace rxo180C {
     private int column;
     private bool overwrite;
     private int type;
+    private bool ignoreCalcErrors;
     private CWR events;
 
     public void h(Stream stream) { input = stream; }
@@ -49,9 +50,24 @@ namespace rxo180C {
       sheet = book.NumberOfSheets > 0 ? book.GetSheetAt(0) : null;
     }
 
-    /// <summary>Recalculates the formulas.</summary>
+    /// <summary>
+    /// Recalculates the formulas cell by cell. A cell that fails is told to the event sink and
+    /// skipped when calculation errors are ignored, and is an error otherwise. The evaluator treats
+    /// every cell as final, so it records no dependencies (its dependency sets fail under Mono).
+    /// </summary>
     public void i() {
-      book.GetCreationHelper().CreateFormulaEvaluator().EvaluateAll();
+      IFormulaEvaluator evaluator = XSSFFormulaEvaluator.Create((XSSFWorkbook)book, new NPOI.SS.Formula.TotallyImmutable(), null);
+      for (int n = 0; n < book.NumberOfSheets; n++)
+        foreach (IRow line in book.GetSheetAt(n))
+          foreach (ICell cell in line)
+            if (cell.CellType == CellType.Formula) {
+              try {
+                evaluator.EvaluateFormulaCell(cell);
+              } catch (Exception ex) {
+                if (events != null) events.MU(0, new CellReference(cell).FormatAsString() + ": " + ex.Message);
+                if (!ignoreCalcErrors) throw new Ol("ExcelException", "The formula in " + book.GetSheetAt(n).SheetName + "!" + new CellReference(cell).FormatAsString() + " could not be calculated: " + ex.Message);
+              }
+            }
     }
 
     public void r(bool value) { overwrite = value; }
@@ -164,11 +180,10 @@ namespace rxo180C {
       return style != null && style.DataFormat != 0 && style.DataFormat != 49 ? 1 : 0;
     }
 
-    /// <summary>Writes a value; text that reads as a number is kept as a number after V(1) (V gives the type of the value written next).</summary>
+    /// <summary>Writes a value (formulas are written by E); text that reads as a number is kept as a number after V(1) (V gives the type of the value written next).</summary>
     public void C(string value) {
       ICell cell = Cell(true);
       if (value == null) { cell.SetCellType(CellType.Blank); return; }
-      if (value.StartsWith("=") && value.Length > 1) { cell.SetCellFormula(value.Substring(1)); return; }
       cell.SetCellValue(value);
       V(type);
       type = 0;
@@ -274,6 +289,7 @@ namespace rxo180C {
         return cell != null && Kind(cell) == CellType.Numeric && DateUtil.IsCellDateFormatted(cell) ? "Date&Time" : "General";
       }
       if (command == "Use1904Dates") return Use1904(book) ? "true" : "false";
+      if (command.StartsWith("IgnoreCalculationErrors=")) ignoreCalcErrors = command.EndsWith("=true");
       return "";
     }
 
