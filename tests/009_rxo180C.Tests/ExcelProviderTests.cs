@@ -119,6 +119,95 @@ namespace Rxo180C.Tests {
       }
     }
   
+    /// <summary>The rows of a query, each as its values joined by commas.</summary>
+    private static List<string> Rows(ExcelConnection connection, string sql) {
+      List<string> rows = new List<string>();
+      using (ExcelDataReader reader = new ExcelCommand(sql, connection).ExecuteReader())
+        while (reader.Read()) {
+          object[] values = new object[reader.FieldCount];
+          reader.GetValues(values);
+          rows.Add(string.Join(",", values.Select(v => Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture))));
+        }
+      return rows;
+    }
+
+    /// <summary>A connection's reads and writes see its own earlier changes, buffered (the default) or not.</summary>
+    [TestMethod]
+    public void SeveralChangesOnOneConnection() {
+      foreach (string buffer in new[] { "true", "false" }) {
+        Remove();
+        MakeWorkbook();
+        using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection("Excel File=" + path + ";Buffer Changes=" + buffer))) {
+          connection.Open();
+          new ExcelCommand("INSERT INTO [Sheet1] (Name, Qty, Price) VALUES ('kiwi', 7, 4.5)", connection).ExecuteNonQuery();
+          Assert.AreEqual(2, new ExcelCommand("INSERT INTO [Sheet1] (Name, Qty, Price) VALUES ('lime', 3, 1), ('date', 4, 2)", connection).ExecuteNonQuery());
+          Assert.AreEqual(7, Count(connection, "SELECT * FROM [Sheet1]"), buffer);
+          Assert.AreEqual(1, new ExcelCommand("DELETE FROM [Sheet1] WHERE Name = 'pear'", connection).ExecuteNonQuery());
+          Assert.AreEqual(1, new ExcelCommand("UPDATE [Sheet1] SET Qty = 0 WHERE Name = 'fig'", connection).ExecuteNonQuery());
+          CollectionAssert.AreEqual(new[] { "apple,5", "plum,9", "fig,0", "kiwi,7", "lime,3", "date,4" }, Rows(connection, "SELECT Name, Qty FROM [Sheet1]"), buffer);
+        }
+        using (ExcelConnection connection = Open())
+          CollectionAssert.AreEqual(new[] { "apple,5", "plum,9", "fig,0", "kiwi,7", "lime,3", "date,4" }, Rows(connection, "SELECT Name, Qty FROM [Sheet1]"), buffer);
+      }
+    }
+
+    /// <summary>GROUP BY, DISTINCT and IN (SELECT ...) are not evaluated: a provider error, not wrong rows.</summary>
+    [TestMethod]
+    public void UnsupportedClausesAreRefused() {
+      using (ExcelConnection connection = Open())
+        foreach (string sql in new[] { "SELECT Qty, COUNT(*) FROM [Sheet1] GROUP BY Qty", "SELECT DISTINCT Qty FROM [Sheet1]", "SELECT * FROM [Sheet1] WHERE Name IN (SELECT X FROM [Other])" })
+          Assert.ThrowsException<com.cdata.util.ProviderException>(() => Count(connection, sql), sql);
+    }
+
+    /// <summary>Values written to number columns are stored as numbers, so the columns still read as numbers.</summary>
+    [TestMethod]
+    public void WritesNumbersAsNumbers() {
+      string options = "Excel File=" + path + ";Type Detection Scheme=RowScan";
+      using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection(options))) {
+        new ExcelCommand("INSERT INTO [Sheet1] (Name, Qty, Price) VALUES ('kiwi', 7, 4.5)", connection).ExecuteNonQuery();
+        new ExcelCommand("UPDATE [Sheet1] SET Price = 0.25 WHERE Name = 'pear'", connection).ExecuteNonQuery();
+      }
+      using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection(options)))
+      using (ExcelDataReader reader = new ExcelCommand("SELECT Qty, Price FROM [Sheet1] WHERE Name IN ('kiwi', 'pear') ORDER BY Qty", connection).ExecuteReader()) {
+        Assert.AreEqual(typeof(double), reader.GetFieldType(0));
+        Assert.AreEqual(typeof(double), reader.GetFieldType(1));
+        Assert.IsTrue(reader.Read());
+        Assert.AreEqual(0.25, reader.GetDouble(1));
+        Assert.IsTrue(reader.Read());
+        Assert.AreEqual(7.0, reader.GetDouble(0));
+      }
+    }
+
+    /// <summary>A sheet whose dimension is short (as NPOI writes it) or missing is read to its last row.</summary>
+    [TestMethod]
+    public void ReadsPastAShortOrMissingDimension() {
+      foreach (string dimension in new[] { "<dimension ref=\"A1\"/>", "" }) {
+        using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.Open(path, System.IO.Compression.ZipArchiveMode.Update)) {
+          System.IO.Compression.ZipArchiveEntry entry = zip.GetEntry("xl/worksheets/sheet1.xml");
+          string xml;
+          using (StreamReader reader = new StreamReader(entry.Open())) xml = reader.ReadToEnd();
+          entry.Delete();
+          using (StreamWriter writer = new StreamWriter(zip.CreateEntry("xl/worksheets/sheet1.xml").Open()))
+            writer.Write(System.Text.RegularExpressions.Regex.Replace(xml, "<dimension[^>]*/>", dimension));
+        }
+        using (ExcelConnection connection = Open())
+          CollectionAssert.AreEqual(new[] { "apple,5,1.5", "pear,2,2.25", "plum,9,0.5", "fig,1,3" }, Rows(connection, "SELECT Name, Qty, Price FROM [Sheet1]"), dimension);
+      }
+    }
+
+    /// <summary>A value starting with = is a formula, calculated on write; with Allow Formula=false it is kept as text.</summary>
+    [TestMethod]
+    public void WritesFormulas() {
+      using (ExcelConnection connection = Open()) {
+        new ExcelCommand("INSERT INTO [Sheet1] (Name, Qty) VALUES ('kiwi', '=B2*2')", connection).ExecuteNonQuery();
+        new ExcelCommand("UPDATE [Sheet1] SET Price = '=C2+1' WHERE Name = 'fig'", connection).ExecuteNonQuery();
+      }
+      using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection("Excel File=" + path + ";Allow Formula=false"))) {
+        new ExcelCommand("INSERT INTO [Sheet1] (Name, Qty) VALUES ('lime', '=1+1')", connection).ExecuteNonQuery();
+        CollectionAssert.AreEqual(new[] { "fig,1,2.5", "kiwi,10,", "lime,=1+1," }, Rows(connection, "SELECT Name, Qty, Price FROM [Sheet1] WHERE RowId > 4"));
+      }
+    }
+
     [TestMethod]
     public void ListSheetsAndColumns() {
       using (ExcelConnection connection = Open()) {
@@ -161,6 +250,7 @@ namespace Rxo180C.Tests {
           connection.Open();
           Assert.AreEqual("Orders", connection.GetSchema("Tables").Rows[0]["TABLE_NAME"]);
           Assert.AreEqual("pen", new ExcelCommand("SELECT Item FROM Orders WHERE Num = 1", connection).ExecuteScalar());
+          CollectionAssert.AreEqual(new[] { "2,1,pen" }, Rows(connection, "SELECT * FROM Orders"), "the first row goes right under the header");
         }
       } finally {
         if (File.Exists(created)) File.Delete(created);
@@ -205,6 +295,8 @@ namespace Rxo180C.Tests {
         using (ExcelDataReader reader = new ExcelCommand("SELECT ColumnName FROM sys_tablecolumns WHERE TableName = 'Sheet1'", connection).ExecuteReader())
           while (reader.Read()) columns.Add(reader.GetString(0));
         CollectionAssert.AreEqual(new[] { "RowId", "Name", "Qty", "Price" }, columns);
+        CollectionAssert.AreEqual(new[] { "Sheet1,RowId", "Sheet1,Name", "Sheet1,Qty", "Sheet1,Price", "Other,RowId", "Other,X" },
+          Rows(connection, "SELECT TableName, ColumnName FROM sys_tablecolumns"), "no WHERE: the columns of every table");
       }
     }
   

@@ -20,6 +20,8 @@ namespace rxo180C {
     private bool open;
     private object logListener;
     private Hashtable lastResult = new Hashtable();
+    /// <summary>Whether a statement on this connection has changed the workbook.</summary>
+    internal bool Changed;
     /// <summary>The cache store the caching options name (CacheProvider, CacheConnection); open while this connection is.</summary>
     private App.DataProvider.EvdeFen.EvdeFenConnection cacheStore;
     private static int connections;
@@ -137,6 +139,7 @@ namespace rxo180C {
       }
       tableCache = null;
       columnCache.Clear();
+      Changed = false;
       if (cacheStore != null) {
         cacheStore.Disconnect();
         cacheStore = null;
@@ -228,6 +231,12 @@ namespace rxo180C {
         return new App.Markup.MetadataDataAccess(this).GetColumns(catalogName, schemaName, tableName);
       }
       ColumnInfo[] columns;
+      if (string.IsNullOrEmpty(tableName)) {
+        // No table named: the columns of every table.
+        List<ColumnInfo> all = new List<ColumnInfo>();
+        foreach (TableInfo table in GetTables(catalogName, schemaName, null)) all.AddRange(GetColumns(catalogName, schemaName, table.GetTableName()));
+        return all.ToArray();
+      }
       if (columnCache.TryGetValue(tableName, out columns)) return columns;
       NYt input = new NYt();
       input.fz("TableName", tableName);

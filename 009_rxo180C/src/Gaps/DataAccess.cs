@@ -155,6 +155,7 @@ namespace rxo180C {
         input.fz("Table", table);
         for (int i = 0; i < names.Size(); i++) SetValue(input, columns, names.Get(i).GetColumnName(), Evaluator.Value(values.Get(i), null, null, parameters));
         connection.Run(ul.Operation("MELMETRO.EXCELADOOPS.EXECUTEOPERATION"), input, parser);
+        connection.Changed = true;
         count++;
       }
       return new RowsResult(new ColumnInfo[0], new List<object[]>(), count);
@@ -171,6 +172,7 @@ namespace rxo180C {
         input.fz("RowId", id.ToString(CultureInfo.InvariantCulture));
         foreach (SqlColumn column in statement.GetColumns()) SetValue(input, columns, column.GetColumnName(), Evaluator.Value(column.GetValueExpr(), null, null, parameters));
         connection.Run(ul.Operation("MELMETRO.EXCELADOOPS.EXECUTEOPERATION"), input, parser);
+        connection.Changed = true;
       }
       return new RowsResult(new ColumnInfo[0], new List<object[]>(), ids.Count);
     }
@@ -187,6 +189,7 @@ namespace rxo180C {
         input.fz("Table", table);
         input.fz("RowId", id.ToString(CultureInfo.InvariantCulture));
         connection.Run(ul.Operation("MELMETRO.EXCELADOOPS.EXECUTEOPERATION"), input, parser);
+        connection.Changed = true;
       }
       return new RowsResult(new ColumnInfo[0], new List<object[]>(), ids.Count);
     }
@@ -208,6 +211,7 @@ namespace rxo180C {
   /// <summary>
   /// Connection layer of the data-access chain: evaluates a SELECT over the rows of the layer
   /// below (WHERE, ORDER BY, OFFSET/LIMIT and the select list); other statements pass through.
+  /// GROUP BY, HAVING, DISTINCT and sub-queries are refused (sys_sqlinfo reports them unsupported).
   /// </summary>
   internal class VS : ProxyIDataAccess {
     public VS(IDataAccess next) : base(next) { }
@@ -215,6 +219,8 @@ namespace rxo180C {
     public override IResultSet ExecuteQuery(SQLQuery query, QueryParameterCollection parameters, int maxRows) {
       SqlParser parser = query.GetQuery();
       SqlSelectStatement select = parser.GetStatement() as SqlSelectStatement;
+      if (select != null && ((select.GetGroupBy() != null && select.GetGroupBy().Size() > 0) || select.GetHavingClause() != null || select.IsDistinct()))
+        throw new Ol("ExcelException", "GROUP BY, HAVING and DISTINCT are not supported: " + parser.GetOriginal());
       IResultSet inner = _next.ExecuteQuery(query, parameters, maxRows);
       if (select == null) return inner;
       RowsResult rows = RowsResult.Read(inner);
@@ -313,6 +319,7 @@ namespace rxo180C {
         case ComparisonType.IN:
         case ComparisonType.NOT_IN: {
           bool found = false;
+          if (criteria.GetRight() is SqlSubQueryExpression) throw new Ol("ExcelException", "Sub-queries are not supported.");
           SqlExpressionList list = criteria.GetRight() as SqlExpressionList;
           if (list != null) foreach (SqlExpression item in list.GetExprList()) if (Compare(value, Value(item, columns, row, parameters)) == 0) found = true;
           return criteria.GetOperator() == ComparisonType.IN ? found : !found;
