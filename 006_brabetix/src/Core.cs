@@ -333,9 +333,6 @@ namespace brabetix
                 {
                     Ix columns = new Ix(GetColumns(GetCatalogName(), GetSchemaName(), table.GetName()));
                     map.M(table.GetName().ToLower(), columns);
-                    // The operations also look a table up by its valid name (its alias when it has one).
-                    if (table.HasAlias())
-                        map.M(table.GetAlias().ToLower(), columns);
                 }
             return map;
         }

@@ -231,7 +231,7 @@ namespace brabetix
 		{
 			CDB builder = new CDB();
 			HCC.Js joins = new HCC.Js(statement.GetTable(), statement.GetJoins());
-			string entityName = statement.GetTable().GetName().ToLower();
+			string entityName = statement.GetTable().GetValidName().ToLower();
 
 			builder.mI("<entity name=\"").mI(entityName).mI("\">").mI("\r\n");
 			builder.mI(BuildEntityBody(statement.GetTable(), joins, statement, tables, resolver, convertOptionValues));
@@ -1443,7 +1443,7 @@ namespace brabetix
 		private string ResolveColumnName(SqlStatement statement, SqlColumn column, Ix columns)
 		{
 			string result = "";
-			string alias = column.HasAlias() ? column.GetAlias() : column.GetColumnName();
+			string alias = column.GetAlias();
 
 			// An ORDER BY name that is not a metadata column is looked up among the select-list
 			// aliases; if nothing matches, the empty string is returned.

@@ -467,14 +467,14 @@ namespace EvdeFen.Sql {
         WriteExpr(column.GetValueExpr(), sb);
       } else if (column is SqlWildcardColumn) {
         if (column.GetTable() != null) {
-          sb.Append(Q(column.GetTable().GetValidName())).Append(".");
+          sb.Append(Q(column.GetTable().GetReferenceName())).Append(".");
         }
         sb.Append("*");
       } else if (column is SqlFormulaColumn) {
         WriteFormula((SqlFormulaColumn)column, sb);
       } else {
-        if (column.GetTable() != null && column.GetTable().GetValidName() != null) {
-          sb.Append(Q(column.GetTable().GetValidName())).Append(".");
+        if (column.GetTable() != null && column.GetTable().GetReferenceName() != null) {
+          sb.Append(Q(column.GetTable().GetReferenceName())).Append(".");
         }
         sb.Append(Q(column.GetColumnName()));
       }

@@ -30,8 +30,9 @@ namespace EvdeFen.Sql {
       _name = name;
     }
 
+    /// <summary>The name the column goes by in the result: its alias, else its name.</summary>
     public string GetAlias() {
-      return _alias;
+      return HasAlias() ? _alias : GetColumnName();
     }
 
     internal void SetAlias(string alias) {

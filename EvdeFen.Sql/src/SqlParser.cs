@@ -120,7 +120,7 @@ namespace EvdeFen.Sql {
 
     /// <summary>The alias of the statement's table (its name when it has none); "" without a statement or table.</summary>
     public string GetAlias() {
-      return _statement == null || _statement.GetTable() == null ? "" : _statement.GetTable().GetValidName();
+      return _statement == null || _statement.GetTable() == null ? "" : _statement.GetTable().GetReferenceName();
     }
 
     public override string ToString() {

@@ -164,7 +164,7 @@ namespace EvdeFen.Sql {
         return null;
       }
       foreach (SqlColumn column in _columns) {
-        if (NamesEqual(column.GetAlias(), name) && TableMatches(column, table)) {
+        if (column.HasAlias() && NamesEqual(column.GetAlias(), name) && TableMatches(column, table)) {
           return column;
         }
       }
@@ -182,7 +182,7 @@ namespace EvdeFen.Sql {
       }
       SqlTable columnTable = column.GetTable();
       return NamesEqual(columnTable.GetAlias(), table) || NamesEqual(columnTable.GetName(), table)
-        || NamesEqual(GetResolvedTableName(columnTable.GetValidName()), GetResolvedTableName(table));
+        || NamesEqual(GetResolvedTableName(columnTable.GetReferenceName()), GetResolvedTableName(table));
     }
 
     internal static bool NamesEqual(string a, string b) {

@@ -74,8 +74,13 @@ namespace EvdeFen.Sql {
       return !string.IsNullOrEmpty(_alias);
     }
 
-    /// <summary>The name the query refers to the table by: its alias, else its name.</summary>
+    /// <summary>The name of the table at the source (its alias left aside).</summary>
     public string GetValidName() {
+      return _name;
+    }
+
+    /// <summary>The name the query refers to the table by: its alias, else its name.</summary>
+    internal string GetReferenceName() {
       return HasAlias() ? _alias : _name;
     }
 

@@ -372,7 +372,7 @@ namespace EvdeFen.Sql
 		/// <summary>The alias of the statement's table (its name when it has none).</summary>
 		public static string GetAlias(this SqlParser parser) {
 			SqlStatement statement = parser.GetStatement();
-			return statement == null || statement.GetTable() == null ? "" : statement.GetTable().GetValidName();
+			return statement == null || statement.GetTable() == null ? "" : statement.GetTable().HasAlias() ? statement.GetTable().GetAlias() : statement.GetTable().GetName();
 		}
 	}
 }
