@@ -263,4 +263,11 @@ namespace System.Data.CData.DynamicsCRM.Services
         public string logicalName, schemaName, primaryAttrName, displayname;
         public string GetQuery() { return logicalName; }
     }
+
+    /// <summary>Pieces of the operations' descriptions (rsb:info).</summary>
+    internal static class DynamicsCRMStubs
+    {
+        /// <summary>The outputs of an entity list (ListEntities).</summary>
+        public const string RSBINFO_ENTITYOUTPUTS = "<output name='entityset'/><output name='schemaname'/><output name='logicalname'/><output name='primaryattribute'/><output name='displayname'/>";
+    }
 }

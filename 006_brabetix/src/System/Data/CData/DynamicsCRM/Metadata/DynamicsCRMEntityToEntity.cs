@@ -26,7 +26,7 @@ internal class ListEntities : HHO, CJ, HHC {
     resultSb.Append("<input name='logfile'           desc='The file where exchanged/transferred data is logged.'/>");
     resultSb.Append("<input name='verbosity'         desc='The detail level to use when logging the exchanged/transferred data to the file specified by the logfile input.'/>");
     resultSb.Append("");
-    resultSb.Append("<output name='entityset'/><output name='schemaname'/><output name='logicalname'/><output name='primaryattribute'/><output name='displayname'/>");
+    resultSb.Append(DynamicsCRMStubs.RSBINFO_ENTITYOUTPUTS);
     resultSb.Append("</rsb:info>");
  
     string result = resultSb.ToString();
