@@ -87,7 +87,7 @@ namespace DynamicsCrmStandIn
                 {
                     object v = Get(row.Main, a.Key);
                     if (v == null) continue;
-                    sb.Append("<a:KeyValuePairOfstringanyType><b:key>").Append(a.Value).Append("</b:key>").Append(OrganizationService.Value(def.Find(a.Key), v)).Append("</a:KeyValuePairOfstringanyType>");
+                    sb.Append("<a:KeyValuePairOfstringanyType><b:key>").Append(a.Value).Append("</b:key>").Append(service.Value(def.Find(a.Key), v)).Append("</a:KeyValuePairOfstringanyType>");
                 }
                 AppendLinked(sb, entity, row);
                 sb.Append("</a:Attributes><a:EntityState i:nil=\"true\"/><a:FormattedValues xmlns:b=\"http://schemas.datacontract.org/2004/07/System.Collections.Generic\">");
@@ -128,7 +128,7 @@ namespace DynamicsCrmStandIn
                     object v = linked == null ? null : Get(linked, name);
                     if (v == null) continue;
                     string key = a.HasAttribute("alias") ? a.GetAttribute("alias") : alias + "." + name;
-                    string inner = OrganizationService.Value(def.Find(name), v).Replace("<b:value ", "<a:Value ").Replace("</b:value>", "</a:Value>");
+                    string inner = service.Value(def.Find(name), v).Replace("<b:value ", "<a:Value ").Replace("</b:value>", "</a:Value>");
                     sb.Append("<a:KeyValuePairOfstringanyType><b:key>").Append(key).Append("</b:key><b:value i:type=\"a:AliasedValue\"><a:AttributeLogicalName>").Append(name)
                         .Append("</a:AttributeLogicalName><a:EntityLogicalName>").Append(def.Name).Append("</a:EntityLogicalName>").Append(inner).Append("</b:value></a:KeyValuePairOfstringanyType>");
                 }

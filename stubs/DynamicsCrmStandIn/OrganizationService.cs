@@ -16,7 +16,7 @@ using System.Xml;
 
 namespace DynamicsCrmStandIn
 {
-    /// <summary>An attribute of an entity: its logical name, type (String, Integer, Decimal, Uniqueidentifier, Picklist, State, Status, DateTime, Boolean) and options.</summary>
+    /// <summary>An attribute of an entity: its logical name, type (String, Integer, Decimal, Uniqueidentifier, Picklist, State, Status, DateTime, Boolean, Lookup, Customer, Owner) and options.</summary>
     public sealed class AttributeDef
     {
         public string Name;
@@ -495,12 +495,29 @@ namespace DynamicsCrmStandIn
             return sb.ToString();
         }
 
-        /// <summary>The attribute value of a record as the service writes it (type and inner XML).</summary>
-        internal static string Value(AttributeDef attr, object value)
+        /// <summary>
+        /// The attribute value of a record as the service writes it (type and inner XML). A Lookup, Customer or Owner
+        /// value (the id of the record it points to) is an EntityReference: the id, the logical name of the entity that
+        /// holds that record and the record's name (its first String attribute).
+        /// </summary>
+        internal string Value(AttributeDef attr, object value)
         {
             string v = SecurityElement.Escape(Convert.ToString(value, CultureInfo.InvariantCulture));
             switch (attr == null ? "String" : attr.Type)
             {
+                case "Lookup":
+                case "Customer":
+                case "Owner":
+                    foreach (EntityDef target in Entities.Values)
+                    {
+                        var record = Records[target.Name].FirstOrDefault(r => string.Equals(Convert.ToString(r[target.PrimaryId]), Convert.ToString(value), StringComparison.OrdinalIgnoreCase));
+                        if (record == null) continue;
+                        AttributeDef name = target.Attributes.FirstOrDefault(a => a.Type == "String");
+                        object text;
+                        return "<b:value i:type=\"a:EntityReference\"><a:Id>" + v + "</a:Id><a:LogicalName>" + target.Name + "</a:LogicalName><a:Name>"
+                            + SecurityElement.Escape(name != null && record.TryGetValue(name.Name, out text) ? Convert.ToString(text) : "") + "</a:Name></b:value>";
+                    }
+                    throw new ServiceFault(-2147220969, attr.Name + " points to " + v + ", which does not exist.");
                 case "Integer": return "<b:value i:type=\"c:int\" xmlns:c=\"http://www.w3.org/2001/XMLSchema\">" + v + "</b:value>";
                 case "Decimal": return "<b:value i:type=\"c:decimal\" xmlns:c=\"http://www.w3.org/2001/XMLSchema\">" + v + "</b:value>";
                 case "Boolean": return "<b:value i:type=\"c:boolean\" xmlns:c=\"http://www.w3.org/2001/XMLSchema\">" + v + "</b:value>";

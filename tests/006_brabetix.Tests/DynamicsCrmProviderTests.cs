@@ -157,6 +157,16 @@ namespace DynamicsCrmProvider.Tests
         }
 
         [TestMethod]
+        public void LookupColumnsReadTheReferencedRecord()
+        {
+            service.Define("lead", "Lead", "leadid:Uniqueidentifier", "subject:String", "parentaccountid:Lookup");
+            service.Add("lead", new Dictionary<string, object> { { "subject", "Renewal" }, { "parentaccountid", acme } });
+            using (DynamicsCRMConnection c = Connect())
+                CollectionAssert.AreEqual(new[] { "Renewal|" + acme + "|account|Acme" },
+                    Rows(c, "SELECT subject, parentaccountid_id, parentaccountid_logicalname, parentaccountid_name FROM lead"));
+        }
+
+        [TestMethod]
         public void ServerFaultsReachTheCaller()
         {
             using (DynamicsCRMConnection c = Connect())
