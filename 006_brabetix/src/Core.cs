@@ -492,6 +492,8 @@ namespace brabetix
             else throw new JI("CoreException", "The statement is not supported.");
             Result r = Run(op, parser, parameters, new CIx());
             if (!(op is HCe)) r.set.affected = r.set.rows.Count;
+            // An empty result keeps its columns: the statement's, named as its rows would be.
+            if (r.set.rows.Count == 0 && statement is SqlSelectStatement) r.set.columns.AddRange(Columns((SqlSelectStatement)statement));
             // A SELECT with more pages marks its last row with rows@next; the next page runs with it as input.
             string next = r.rowsAsRecords.Count == 0 ? null : r.rowsAsRecords[r.rowsAsRecords.Count - 1].Cn("rows@next");
             while (op is HCe && !RO.wX(next))
@@ -503,6 +505,26 @@ namespace brabetix
                 next = page.rowsAsRecords.Count == 0 ? null : page.rowsAsRecords[page.rowsAsRecords.Count - 1].Cn("rows@next");
             }
             return r.set;
+        }
+
+        /// <summary>
+        /// The columns of a SELECT as the SELECT operation (HCe) names them in its rows: an alias, a function by its
+        /// name, a column by its name led in a join by its table's alias, a * by the columns of the table's metadata.
+        /// </summary>
+        private List<string> Columns(SqlSelectStatement select)
+        {
+            List<string> names = new List<string>();
+            foreach (SqlColumn column in select.GetColumns())
+            {
+                SqlTable table = column.GetTable() ?? select.GetTable();
+                string prefix = select.IsJoinQuery() ? (table.HasAlias() ? table.GetAlias() : table.GetName()).ToLower() + "." : "";
+                if (column is SqlWildcardColumn)
+                    foreach (ColumnInfo info in GetColumns(GetCatalogName(), GetSchemaName(), table.GetName()))
+                        names.Add((table == select.GetTable() ? "" : prefix) + info.GetColumnName().ToLower());
+                else
+                    names.Add(column.HasAlias() || column is SqlFormulaColumn ? column.GetAlias().ToLower() : prefix + column.GetColumnName().ToLower());
+            }
+            return names;
         }
 
         /// <summary>The connection test: signs in and asks for the server version.</summary>

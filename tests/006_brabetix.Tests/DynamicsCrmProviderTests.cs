@@ -167,6 +167,20 @@ namespace DynamicsCrmProvider.Tests
         }
 
         [TestMethod]
+        public void EmptyResultKeepsItsColumns()
+        {
+            using (DynamicsCRMConnection c = Connect())
+            {
+                DataTable table = new DataTable();
+                new DynamicsCRMDataAdapter("SELECT name, numberofemployees AS staff FROM account WHERE name = 'none'", c).Fill(table);
+                Assert.AreEqual(0, table.Rows.Count);
+                Assert.AreEqual(2, table.Columns.Count);
+                Assert.AreEqual("name", table.Columns[0].ColumnName);
+                Assert.AreEqual("staff", table.Columns[1].ColumnName);
+            }
+        }
+
+        [TestMethod]
         public void ServerFaultsReachTheCaller()
         {
             using (DynamicsCRMConnection c = Connect())
