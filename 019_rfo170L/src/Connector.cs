@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using EvdeFen.Sql;
-// The namespaces rscl, rscg, rseo and rscf held nothing this file uses; its helpers stand in rfo170L.
 using System.Collections;
 using Events = rfo170L.cQo;
 using EventArguments = rfo170L.cSp;

@@ -1639,7 +1639,6 @@ namespace rfo170L {
 				EvdeFen.Sql.SqlCriteria criteria = (EvdeFen.Sql.SqlCriteria)node;
 				string cName = criteria.GetResolvedLeftName();
 				string op = criteria.GetOperatorAsString();
-				// The time columns are the ones Jce configures (ReplicationDateTimeColumnOOB); ReplicationTimeCheckColumns is never set.
 				string[] timeCheckCols = Jce.bsz.GetConfigAsStringArray(EvdeFen.Sql.DbOptions.ReplicationDateTimeColumnOOB);
 				bool isValidTimeCol = false;
 				if (timeCheckCols != null) {

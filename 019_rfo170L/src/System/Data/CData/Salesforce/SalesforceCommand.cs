@@ -9,7 +9,7 @@ namespace System.Data.CData.Salesforce {
 
   /// <summary>
   /// A SQL statement (or a stored procedure) run on a SalesforceConnection. The licence check of
-  /// the connection runs first, except under Mono where the connection skips it.
+  /// the connection runs first.
   /// </summary>
   public class SalesforceCommand : DbCommand, ICloneable {
     private SalesforceConnection connection;
