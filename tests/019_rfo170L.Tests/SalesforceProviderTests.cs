@@ -145,6 +145,19 @@ namespace Rfo170L.Tests
 		}
 
 		[TestMethod]
+		public void EmptyResultKeepsItsColumns()
+		{
+			using (SalesforceConnection connection = Connect())
+			{
+				DataTable table = new DataTable();
+				new SalesforceDataAdapter("SELECT Name, Industry FROM Account WHERE Name = 'none'", connection).Fill(table);
+				Assert.AreEqual(0, table.Rows.Count);
+				Assert.AreEqual(2, table.Columns.Count);
+				Assert.AreEqual("Industry", table.Columns[1].ColumnName);
+			}
+		}
+
+		[TestMethod]
 		public void GetDeletedProcedureListsDeletedRecords()
 		{
 			using (SalesforceConnection connection = Connect())

@@ -208,7 +208,7 @@ namespace rfo170L {
 			}
 		}
 
-		/// <summary>The rows of an operation as a result set; the columns are the names of the rows (in order).</summary>
+		/// <summary>The rows of an operation as a result set; the columns are the names of the rows (in order), or the statement's when there are none.</summary>
 		internal sealed class Rows : IResultSet {
 			private List<cSp> rows;
 			private List<string> names = new List<string>();
@@ -218,6 +218,9 @@ namespace rfo170L {
 			public Rows(List<cSp> rows, SqlStatement statement, int maxRows) {
 				this.rows = rows;
 				if (maxRows > 0 && rows.Count > maxRows) rows.RemoveRange(maxRows, rows.Count - maxRows);
+				// An empty result keeps the statement's columns (its * expanded to the table's columns, ExpandAsterisk).
+				if (rows.Count == 0 && statement is SqlSelectStatement)
+					foreach (SqlColumn column in statement.GetColumns()) names.Add(column.GetAlias());
 				foreach (cSp row in rows)
 					foreach (string name in row.WV())
 						if (!names.Exists(n => crd.P(n, name)) && !crd.P(name, "rows@next")) names.Add(name);
