@@ -158,6 +158,25 @@ namespace Rfo170L.Tests
 		}
 
 		[TestMethod]
+		public void SysTablesAreAnsweredByTheirScripts()
+		{
+			using (SalesforceConnection connection = Connect())
+			{
+				List<string> rows = new List<string>();
+				using (SalesforceDataReader reader = new SalesforceCommand("SELECT * FROM sys_tables", connection).ExecuteReader())
+					while (reader.Read())
+						rows.Add(reader["TableName"] + ":" + reader["Type"]);
+				CollectionAssert.AreEqual(new[] { "Account:TABLE" }, rows);
+
+				rows.Clear();
+				using (SalesforceDataReader reader = new SalesforceCommand("SELECT * FROM sys_tablecolumns WHERE TableName = 'Account'", connection).ExecuteReader())
+					while (reader.Read())
+						rows.Add(reader["ColumnName"] + ":" + reader["SystemDataType"] + ":" + reader["IsKey"]);
+				CollectionAssert.IsSubsetOf(new[] { "Id:string:true", "Name:string:false", "NumberOfEmployees:double:false" }, rows);
+			}
+		}
+
+		[TestMethod]
 		public void GetDeletedProcedureListsDeletedRecords()
 		{
 			using (SalesforceConnection connection = Connect())

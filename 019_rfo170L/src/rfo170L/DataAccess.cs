@@ -119,6 +119,8 @@ namespace rfo170L {
 			if (statement is SqlSelectStatement) {
 				if (Jce.bsz.GetConfigAsBoolean(DbOptions.ExpandAsteriskColumn, false))
 					ExpandAsterisk((SqlSelectStatement)statement);
+				if (Go.c(statement.GetTableName()))
+					return Local((SqlSelectStatement)statement, maxRows);
 				List<cSp> rows = Run("SELECT", parser, input);
 				return new Rows(rows, statement, maxRows);
 			}
@@ -165,6 +167,40 @@ namespace rfo170L {
 						columns.Insert(at++, new SqlGeneralColumn(columns.Size() > 0 && select.GetJoins() != null && select.GetJoins().Size() > 0 ? table : null, column.GetColumnName()));
 				i = at - 1;
 			}
+		}
+
+		private static readonly System.Text.RegularExpressions.Regex localOperation = new System.Text.RegularExpressions.Regex("(?:<rsb:call|<rsb:script method=\"GET\">\\s*<rsb:push) op=\"salesforceado(\\w+)\"");
+
+		/// <summary>
+		/// A sys_ table: runs the operation its built-in script calls for a read (rsb:call, or rsb:push of the GET
+		/// script) with the WHERE's column = value conditions as inputs, keeps the rows those conditions match and
+		/// gives each in the statement's columns.
+		/// </summary>
+		private Rows Local(SqlSelectStatement select, int maxRows) {
+			cSp conditions = new cSp();
+			if (select.GetCriteria() != null && !Equalities(select.GetCriteria(), conditions))
+				throw new mw("NotSupported", "Only conditions of the form column = value, joined by AND, are supported on " + select.GetTableName() + ".");
+			System.Text.RegularExpressions.Match operation = localOperation.Match(JNu.M().IG(select.GetTableName() + ".RSD"));
+			List<cSp> rows = new List<cSp>();
+			foreach (cSp row in operation.Success ? Run(operation.Groups[1].Value.ToUpperInvariant(), null, conditions) : new List<cSp>()) {
+				if (Array.Exists(conditions.WV(), name => row.FO(name) != null && !crd.P(row.FO(name), conditions.FO(name)))) continue;
+				cSp result = new cSp();
+				foreach (SqlColumn column in select.GetColumns())
+					result.TH(column.GetAlias(), row.FO(column.GetColumnName()));
+				rows.Add(result);
+			}
+			return new Rows(rows, select, maxRows);
+		}
+
+		/// <summary>Puts the column = value conditions of a WHERE (joined by AND) into values; false for any other condition.</summary>
+		private static bool Equalities(SqlExpression criteria, cSp values) {
+			SqlCondition condition = criteria as SqlCondition;
+			if (condition != null)
+				return condition.GetLogicOp() == SqlLogicalOperator.And && Equalities(condition.GetLeft(), values) && Equalities(condition.GetRight(), values);
+			SqlCriteria compare = criteria as SqlCriteria;
+			if (compare == null || compare.GetOperator() != ComparisonType.EQUAL || !(compare.GetLeft() is SqlColumn)) return false;
+			values.TH(((SqlColumn)compare.GetLeft()).GetColumnName(), Value(compare.GetRight()));
+			return true;
 		}
 
 		private static Rows Affected(List<cSp> rows) {
@@ -303,8 +339,21 @@ namespace rfo170L {
 	internal class cmH : ProxyIDataAccess { public cmH(IDataAccess next) : base(next) {} }
 	internal class tr : ProxyIDataAccess { public tr(IDataAccess next) : base(next) {} }
 	internal class Sf : ProxyIDataAccess { public Sf(IDataAccess next) : base(next) {} }
-	/// <summary>Local (sys_) tables: none here.</summary>
-	internal class rl : ProxyIDataAccess { public rl() : base((IDataAccess)null) {} public override void SetConnection(IDataConnection connection) { _connection = connection; } public override ColumnInfo[] GetColumns(string c, string s, string t) { return new ColumnInfo[0]; } }
+	/// <summary>Local (sys_) tables: the columns their built-in script describes (attr name and xs:type).</summary>
+	internal class rl : ProxyIDataAccess {
+		private static readonly System.Text.RegularExpressions.Regex attribute = new System.Text.RegularExpressions.Regex("<attr\\s+name=\"([^\"]+)\"(?:[^>]*xs:type=\"(\\w+)\")?");
+		public rl() : base((IDataAccess)null) {}
+		public override void SetConnection(IDataConnection connection) { _connection = connection; }
+		public override ColumnInfo[] GetColumns(string c, string s, string t) {
+			List<ColumnInfo> columns = new List<ColumnInfo>();
+			foreach (System.Text.RegularExpressions.Match attr in attribute.Matches(JNu.M().IG(t + ".RSD") ?? "")) {
+				string name = attr.Groups[1].Value, type = attr.Groups[2].Success ? attr.Groups[2].Value : "string";
+				columns.Add(new ColumnInfo(columns.Count, name, c, s, t, name, (int)bJ.DbTypeOf(type), 2000, 2000, 0, type,
+					false, false, false, true, true, false, false, null, null, null));
+			}
+			return columns.ToArray();
+		}
+	}
 	/// <summary>Metadata cached in the cache database: handed on as it is.</summary>
 	internal class rY : ProxyIDataAccess { public rY(vw connection, IDataAccess next) : base(connection, next) {} }
 	/// <summary>Queries of the cache database: handed on as it is.</summary>

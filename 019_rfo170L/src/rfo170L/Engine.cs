@@ -57,9 +57,9 @@ namespace rfo170L {
 		public static string N() { return "sink" + System.Threading.Interlocked.Increment(ref next); }
 	}
 
-	/// <summary>Names of tables the engine answers itself (sys_ tables): none here.</summary>
+	/// <summary>Names of tables the engine answers itself: the sys_ tables of the built-in .RSD scripts (JNu).</summary>
 	internal static class Go {
-		public static bool c(string table) { return false; }
+		public static bool c(string table) { return table != null && table.StartsWith("sys_", StringComparison.OrdinalIgnoreCase) && JNu.M().IQ(table + ".RSD"); }
 		public static string v(string table) { return table; }
 	}
 

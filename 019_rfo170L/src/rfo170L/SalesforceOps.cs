@@ -90,7 +90,7 @@ namespace rfo170L {
 	/// <summary>LISTTABLES: the objects of the account (describeGlobal), tables only.</summary>
 	internal class Jcv : Joi, cm, Sk {
 		public string R() {
-			return "<rsb:info desc='Lists the tables.'><input name='tablename' desc='Lists only this table.'/><output name='TableName'/><output name='SupportGetDeleted'/></rsb:info>";
+			return "<rsb:info desc='Lists the tables.'><input name='tablename' desc='Lists only this table.'/><output name='CatalogName'/><output name='SchemaName'/><output name='TableName'/><output name='Type'/><output name='SupportGetDeleted'/></rsb:info>";
 		}
 		public void V(cQo req) {
 			f(req);
@@ -104,8 +104,10 @@ namespace rfo170L {
 			row.Clear();
 			if (!po.em(queryable, true) || (!po.eX(wanted) && !crd.P(wanted, name)))
 				return;
+			L.TR("CatalogName", "Salesforce");
+			L.TR("SchemaName", "Salesforce");
 			L.TR("TableName", name);
-			L.TR("TableType", "TABLE");
+			L.TR("Type", "TABLE");
 			L.TR("SupportGetDeleted", supportGetDeleted);
 			L.WD();
 		}
