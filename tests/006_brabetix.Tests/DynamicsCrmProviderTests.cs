@@ -157,6 +157,30 @@ namespace DynamicsCrmProvider.Tests
         }
 
         [TestMethod]
+        public void LookupColumnsReadTheReferencedRecord()
+        {
+            service.Define("lead", "Lead", "leadid:Uniqueidentifier", "subject:String", "parentaccountid:Lookup");
+            service.Add("lead", new Dictionary<string, object> { { "subject", "Renewal" }, { "parentaccountid", acme } });
+            using (DynamicsCRMConnection c = Connect())
+                CollectionAssert.AreEqual(new[] { "Renewal|" + acme + "|account|Acme" },
+                    Rows(c, "SELECT subject, parentaccountid_id, parentaccountid_logicalname, parentaccountid_name FROM lead"));
+        }
+
+        [TestMethod]
+        public void EmptyResultKeepsItsColumns()
+        {
+            using (DynamicsCRMConnection c = Connect())
+            {
+                DataTable table = new DataTable();
+                new DynamicsCRMDataAdapter("SELECT name, numberofemployees AS staff FROM account WHERE name = 'none'", c).Fill(table);
+                Assert.AreEqual(0, table.Rows.Count);
+                Assert.AreEqual(2, table.Columns.Count);
+                Assert.AreEqual("name", table.Columns[0].ColumnName);
+                Assert.AreEqual("staff", table.Columns[1].ColumnName);
+            }
+        }
+
+        [TestMethod]
         public void ServerFaultsReachTheCaller()
         {
             using (DynamicsCRMConnection c = Connect())
