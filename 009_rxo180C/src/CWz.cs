@@ -137,8 +137,8 @@ namespace rxo180C
                 ra.fO("file", book.o);
                 ra.fO("sheet", map.T());
                 ra.fO("range", map.a());
-                // The echoed rowid is the input value, so an append without rowid reports -1.
-                ra.fO("rowid", "" + rowId);
+                // The RowId of the row written: its 1-based index (CWO.i turns a RowId into row).
+                ra.fO("rowid", "" + (row + 1));
                 ra.fn("Updated workbook: " + book.o, "Cell updated in " + map.T());
             }
             finally

@@ -926,11 +926,11 @@ namespace rxo180C
         {
             DbOption option = dataAccess.GetDbOption ();
 
-            string ddl = WY.Ae (option.DDLCapabilities);
-            bool canModify = ddl == null || (ddl.Contains ("INSERT") && ddl.Contains ("UPDATE") && ddl.Contains ("DELETE"));
-
             string dml = WY.Ae (option.DMLCapabilities);
-            bool canCreate = dml == null || dml.Contains ("CREATE");
+            bool canModify = dml == null || (dml.Contains ("INSERT") && dml.Contains ("UPDATE") && dml.Contains ("DELETE"));
+
+            string ddl = WY.Ae (option.DDLCapabilities);
+            bool canCreate = ddl == null || ddl.Contains ("CREATE");
 
             return canModify && canCreate;
         }

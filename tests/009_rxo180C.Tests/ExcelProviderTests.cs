@@ -329,6 +329,19 @@ namespace Rxo180C.Tests {
       return rows;
     }
 
+    /// <summary>A new SQLite cache database; gives the connection string of the workbook with it as the cache store.</summary>
+    private string NewCacheStore(string cache) {
+      using (DbConnection c = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + cache)) {
+        c.Open();
+        using (DbCommand command = c.CreateCommand()) {
+          // The store tells the cache store its capabilities in SYS_SQLINFO.
+          command.CommandText = "CREATE TABLE SYS_SQLINFO (NAME VARCHAR(100), VALUE VARCHAR(100)); INSERT INTO SYS_SQLINFO VALUES ('DDL_CAPABILITIES', 'CREATE,DROP,ALTER')";
+          command.ExecuteNonQuery();
+        }
+      }
+      return "Excel File=" + path + ";Cache Provider='Mono.Data.Sqlite.SqliteConnection, Mono.Data.Sqlite';Cache Connection='Data Source=" + cache + "'";
+    }
+
     /// <summary>
     /// CACHE statements and AutoCache hand the rows to the cache store the caching options name (CacheProvider,
     /// CacheConnection): a SQLite database, read back with SQLite.
@@ -337,15 +350,7 @@ namespace Rxo180C.Tests {
     public void CachesQueryRowsIntoTheCacheDatabase() {
       string cache = Path.Combine(Path.GetTempPath(), "excel_cache_" + Guid.NewGuid().ToString("N") + ".db");
       try {
-        using (DbConnection c = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + cache)) {
-          c.Open();
-          using (DbCommand command = c.CreateCommand()) {
-            // The store tells the cache store its capabilities in SYS_SQLINFO.
-            command.CommandText = "CREATE TABLE SYS_SQLINFO (NAME VARCHAR(100), VALUE VARCHAR(100)); INSERT INTO SYS_SQLINFO VALUES ('DDL_CAPABILITIES', 'CREATE,DROP,ALTER')";
-            command.ExecuteNonQuery();
-          }
-        }
-        string options = "Excel File=" + path + ";Cache Provider='Mono.Data.Sqlite.SqliteConnection, Mono.Data.Sqlite';Cache Connection='Data Source=" + cache + "'";
+        string options = NewCacheStore(cache);
         using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection(options))) {
           connection.Open();
           Assert.AreEqual(4, new ExcelCommand("CACHE [Fruit] SELECT Name, Price FROM [Sheet1] ORDER BY Name", connection).ExecuteNonQuery());
@@ -362,6 +367,42 @@ namespace Rxo180C.Tests {
         CollectionAssert.AreEqual(new[] { "4" }, ReadCache(cache, "SELECT COUNT(*) FROM Sheet1"));
       } finally {
         if (File.Exists(cache)) File.Delete(cache);
+      }
+    }
+
+    /// <summary>sys_syncstatus gives the result of each sync into the cache store (CACHE, AutoCache), by its REPLICATE statement.</summary>
+    [TestMethod]
+    public void SysSyncStatusGivesTheCacheSyncs() {
+      string cache = Path.Combine(Path.GetTempPath(), "excel_cache_" + Guid.NewGuid().ToString("N") + ".db");
+      try {
+        using (ExcelConnection connection = BehindLicenceCheck(new ExcelConnection(NewCacheStore(cache) + ";Auto Cache=true"))) {
+          connection.Open();
+          new ExcelCommand("CACHE [Fruit] SELECT Name FROM [Sheet1] WHERE Qty > 4", connection).ExecuteNonQuery();
+          Count(connection, "SELECT * FROM [Sheet1]");
+          CollectionAssert.AreEqual(new[] { "Fruit,REPLICATE [Fruit] SELECT [Name] FROM [Sheet1] WHERE [Qty] > 4,S,2", "Sheet1,REPLICATE [Sheet1] SELECT * FROM [Sheet1],S,4" },
+            Rows(connection, "SELECT ReplicateId, Query, Status, AffectedRows FROM sys_syncstatus"));
+        }
+      } finally {
+        if (File.Exists(cache)) File.Delete(cache);
+      }
+    }
+
+    /// <summary>sys_querystats lists the statements run on the connection, with their rows affected.</summary>
+    [TestMethod]
+    public void SysQueryStatsListsTheStatements() {
+      using (ExcelConnection connection = Open()) {
+        new ExcelCommand("UPDATE [Sheet1] SET Qty = 0 WHERE Name LIKE 'p%'", connection).ExecuteNonQuery();
+        CollectionAssert.AreEqual(new[] { "UPDATE [Sheet1] SET Qty = 0 WHERE Name LIKE 'p%',false,2", "SELECT Sql, IsRunning, AffectedRows FROM sys_querystats,true,0" },
+          Rows(connection, "SELECT Sql, IsRunning, AffectedRows FROM sys_querystats"));
+      }
+    }
+
+    /// <summary>sys_identity gives the RowId of each row the last INSERT appended.</summary>
+    [TestMethod]
+    public void SysIdentityGivesTheInsertedRowIds() {
+      using (ExcelConnection connection = Open()) {
+        new ExcelCommand("INSERT INTO [Sheet1] (Name, Qty) VALUES ('kiwi', 7), ('lime', 3)", connection).ExecuteNonQuery();
+        CollectionAssert.AreEqual(new[] { "6,Sheet1,INSERTED", "7,Sheet1,INSERTED" }, Rows(connection, "SELECT Id, Batch, Operation FROM sys_identity"));
       }
     }
   }

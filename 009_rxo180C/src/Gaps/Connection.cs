@@ -24,6 +24,10 @@ namespace rxo180C {
     internal bool Changed;
     /// <summary>The cache store the caching options name (CacheProvider, CacheConnection); open while this connection is.</summary>
     private App.DataProvider.EvdeFen.EvdeFenConnection cacheStore;
+    /// <summary>The sync results of the cache store (sys_syncstatus), made on first use.</summary>
+    private SyncStatusTable syncStatus;
+    /// <summary>The last INSERT (sys_identity).</summary>
+    internal App.Markup.LastOperationStatus LastInsert;
     private static int connections;
 
     static ul() {
@@ -89,8 +93,8 @@ namespace rxo180C {
 
     public Hashtable GetLastResult() { return lastResult; }
 
-    /// <summary>The data-access chain (h), the connection string of the set properties (G) and the cache location (qI), for the replication status store.</summary>
-    internal IDataAccess h(bool enhanced) { return GetDataAccess(); }
+    /// <summary>The cache store (h), the connection string of the set properties (G) and the cache location (qI), for the replication status store.</summary>
+    internal IDataAccess h(bool enhanced) { return new StatusStoreAccess(cacheStore); }
 
     internal string G(bool includeDefaults, bool includeSecrets) {
       System.Text.StringBuilder text = new System.Text.StringBuilder();
@@ -140,6 +144,9 @@ namespace rxo180C {
       tableCache = null;
       columnCache.Clear();
       Changed = false;
+      LastInsert = null;
+      App.Markup.QueryStatisticsTable.Forget(GetConnectionProperty("_userconnection"));
+      syncStatus = null;
       if (cacheStore != null) {
         cacheStore.Disconnect();
         cacheStore = null;
@@ -147,11 +154,31 @@ namespace rxo180C {
       open = false;
     }
 
-    /// <summary>Copies a result's rows into a table of the cache store (created or altered to fit, emptied first on truncate); gives the rows written.</summary>
-    internal int Cache(IResultSet rows, SqlTable table, bool truncate) {
+    /// <summary>
+    /// Copies a query's rows into a table of the cache store (created or altered to fit, emptied first on truncate); gives the
+    /// rows written. The result goes to the status store: S with the rows written, or F with the error.
+    /// </summary>
+    internal int Cache(IResultSet rows, SqlTable table, bool truncate, SqlQueryStatement query) {
       if (cacheStore == null) throw new Ol("ExcelException", "Caching needs the CacheProvider and CacheConnection properties.");
-      return cacheStore.SynchronizeTable(rows, table, new App.DataProvider.EvdeFen.QueryOptions(0, truncate ? 1 : 0)).RowsAffected;
+      string key = SyncStatusTable.Key(table, query);
+      Oz runTime = new Oz(DateTime.UtcNow);
+      int count;
+      try {
+        count = cacheStore.SynchronizeTable(rows, table, new App.DataProvider.EvdeFen.QueryOptions(0, truncate ? 1 : 0)).RowsAffected;
+      } catch (Exception ex) {
+        try { ((SyncStatusTable)GetReplicationStore()).Store.d(key, null, runTime, "F", ex.Message, 0, null); } catch (Exception) { }
+        throw;
+      }
+      ((SyncStatusTable)GetReplicationStore()).Store.d(key, null, runTime, "S", "", count, null);
+      return count;
     }
+
+    internal override object GetReplicationStore() {
+      if (syncStatus == null && cacheStore != null) syncStatus = new SyncStatusTable(Me.N(this, new tH { U = GetConnectionProperty("CacheProvider"), d = GetConnectionProperty("CacheConnection") }));
+      return syncStatus;
+    }
+
+    internal override App.Markup.LastOperationStatus GetLastOperationStatus() { return LastInsert; }
 
     // ---- statements ----
 
@@ -337,7 +364,19 @@ namespace rxo180C {
 
     public SqlParser GetQuery() { return parser; }
 
+    /// <summary>Runs the statement, kept in the query statistics (sys_querystats) with its rows affected.</summary>
     public IResultSet nx(QueryParameterCollection parameters) {
+      App.Markup.QueryStatisticsEntry entry = App.Markup.QueryStatisticsTable.Start(connection.GetConnectionProperty("_userconnection"), parser.GetOriginal());
+      try {
+        IResultSet result = Run(parameters);
+        entry.AffectedRows = result.GetRowsAffected();
+        return result;
+      } finally {
+        entry.IsRunning = false;
+      }
+    }
+
+    private IResultSet Run(QueryParameterCollection parameters) {
       if (parser.GetStatement() == null) {
         throw new Ol("ExcelException", "The statement is not supported: " + parser.GetOriginal());
       }
@@ -345,18 +384,19 @@ namespace rxo180C {
       if (cache != null) {
         // CACHE [WITH TRUNCATE] [table] SELECT ...: the query's rows go into the cache store's table.
         IResultSet rows = connection.GetDataAccess().ExecuteQuery(new SQLQuery(SqlParser.Parse(SqlBuilder.CreateBuilder().Build(cache.GetQuery()))), parameters ?? new QueryParameterCollection(), -1);
-        return new RowsResult(new ColumnInfo[0], new List<object[]>(), connection.Cache(rows, new SqlTable(cache.GetCacheTable().GetName()), cache.IsTruncate()));
+        return new RowsResult(new ColumnInfo[0], new List<object[]>(), connection.Cache(rows, new SqlTable(cache.GetCacheTable().GetName()), cache.IsTruncate(), cache.GetQuery()));
       }
       IResultSet result = connection.GetDataAccess().ExecuteQuery(new SQLQuery(parser), parameters ?? new QueryParameterCollection(), -1);
-      if (parser.GetStatement() is SqlSelectStatement && WY.F(connection.GetConnectionProperty("AutoCache"), false)) {
-        // AutoCache: with CacheQueryResult the rows this query read are cached, else the whole table.
+      if (parser.GetStatement() is SqlSelectStatement && WY.F(connection.GetConnectionProperty("AutoCache"), false) && !S().GetName().StartsWith("sys_", StringComparison.OrdinalIgnoreCase)) {
+        // AutoCache: with CacheQueryResult the rows this query read are cached, else the whole table (sheets only, not the sys_* tables).
         SqlTable table = new SqlTable(S().GetName());
         if (WY.F(connection.GetConnectionProperty("CacheQueryResult"), false)) {
           RowsResult rows = RowsResult.Read(result);
-          connection.Cache(new RowsResult(rows.Columns, rows.Rows, -1), table, true);
+          connection.Cache(new RowsResult(rows.Columns, rows.Rows, -1), table, true, parser.GetSelect());
           result = new RowsResult(rows.Columns, rows.Rows, rows.GetRowsAffected());
         } else {
-          connection.Cache(connection.GetDataAccess().ExecuteQuery(new SQLQuery(SqlParser.Parse("SELECT * FROM [" + table.GetName().Replace("]", "]]") + "]")), new QueryParameterCollection(), -1), table, true);
+          SqlParser all = SqlParser.Parse("SELECT * FROM [" + table.GetName().Replace("]", "]]") + "]");
+          connection.Cache(connection.GetDataAccess().ExecuteQuery(new SQLQuery(all), new QueryParameterCollection(), -1), table, true, all.GetSelect());
         }
       }
       return result;

@@ -149,15 +149,23 @@ namespace rxo180C {
         foreach (SqlColumn column in names) single.Add(column.GetValueExpr());
         valueRows.Add(single);
       }
+      // The RowId of each appended row, for sys_identity.
+      App.Markup.ItemList<App.Markup.IRow> inserted = new App.Markup.ItemList<App.Markup.IRow>();
       foreach (SqlCollection<SqlExpression> values in valueRows) {
         NYt input = new NYt();
         input.fz("operation", "AppendRow");
         input.fz("Table", table);
         for (int i = 0; i < names.Size(); i++) SetValue(input, columns, names.Get(i).GetColumnName(), Evaluator.Value(values.Get(i), null, null, parameters));
-        connection.Run(ul.Operation("MELMETRO.EXCELADOOPS.EXECUTEOPERATION"), input, parser);
+        foreach (NYt appended in connection.Run(ul.Operation("MELMETRO.EXCELADOOPS.EXECUTEOPERATION"), input, parser)) {
+          App.Markup.IRow row = App.Markup.RowFactory.Create();
+          row.SetValue("RowId", appended.et("rowid"));
+          row.SetValue("Success", "true");
+          inserted.Add(row);
+        }
         connection.Changed = true;
         count++;
       }
+      connection.LastInsert = new App.Markup.LastOperationStatus(parser, inserted);
       return new RowsResult(new ColumnInfo[0], new List<object[]>(), count);
     }
 

@@ -1,7 +1,8 @@
 // STAND-INS (compile only): types and members that only code nothing in the part starts uses
 // (009: the formula engine CMV, the chart/comment/style part writers Cxz/CommentsVmlHandler/CfG/
-// ExportCellTable, the SSH/PKCS key readers and EC classes, the replication status store Me/Mx;
-// 015: the sys_querystats/sys_syncstatus/sys_identity sources). Each member is typed from its
+// ExportCellTable, the SSH/PKCS key readers and EC classes, the replication status store's own
+// connection, local file and connection keys (Me), the retry wrapper Mx;
+// 015: the session cursor sys_identity reads when no results are held). Each member is typed from its
 // callers and throws NotSupportedException if it is ever reached; the types on the jobs' paths are
 // written out in the other files of this folder.
 #pragma warning disable
@@ -520,12 +521,5 @@ namespace rxo180C {
   internal partial class bD {
     public bD(params object[] a) { }
     public dynamic K(params object[] a) { throw new System.NotSupportedException("bD.K"); }
-  }
-  internal partial class tH {
-    public tH(params object[] a) { }
-    public dynamic L { get { throw new System.NotSupportedException("tH.L"); } set { } }
-    public dynamic U { get { throw new System.NotSupportedException("tH.U"); } set { } }
-    public dynamic aua { get { throw new System.NotSupportedException("tH.aua"); } set { } }
-    public dynamic d { get { throw new System.NotSupportedException("tH.d"); } set { } }
   }
 }

@@ -182,10 +182,11 @@ namespace rxo180C {
     public NYt es() { return output; }
     public object es(string name) { object service; return services.TryGetValue(name, out service) ? service : null; }
 
-    /// <summary>An informational message of an operation (kept in the log).</summary>
+    /// <summary>Emits the current output item of an operation that ends with a message (kept in the log), as appending, updating and deleting rows do.</summary>
     public void fn(string title, string message) {
       object log;
       if (services.TryGetValue("log", out log)) ((List<string>)log).Add(title + ": " + message);
+      eU();
     }
 
     /// <summary>Fills the inputs an operation's rsb:info gives a default for, when they are not set.</summary>
