@@ -80,7 +80,7 @@ namespace AddrCode
                
                 // rev9search failed, no file SSN exist
                 if (Reverse9lookup.Reverse9Search(ref Rev9) == 0)
-                    return false;
+                    continue;
 
                 DataDecom.DataDecom.GetCompressDataOffset(Rev9, inDataInfo);
                 // Rev9.dataOffset found in Reverse9search()
