@@ -203,6 +203,7 @@ namespace AddrCode
                 log.Debug("GetLCDData() " + error.Message + " " + CAccuTools.CAccuTools.getInputs());
                 log.Debug("GetLCDData() " + error.StackTrace + "\r\n");
                 string debugime = error.Message;
+                return false;
             }
             return true;
         }
