@@ -567,10 +567,16 @@ namespace AddrCode
             // only when Rdi shows the optional data was opened.
             if (Rdi == 0x01)
             {
-                MemFiles[9].Close();
-                MemFilesR[9].Close();
-                MemFiles[10].Close();
-                MemFilesR[10].Close();
+                if (MemFiles[9] != null)
+                {
+                    MemFiles[9].Close();
+                    MemFilesR[9].Close();
+                }
+                if (MemFiles[10] != null)
+                {
+                    MemFiles[10].Close();
+                    MemFilesR[10].Close();
+                }
             }
         }
     }
