@@ -1279,7 +1279,7 @@ namespace AddrCode.CassProcess
                     }
                 }
                 BuildRecord.BuildRecord.UpdateRecord(localCorrData, AddrCode.AddrMem.AddrMem.inData, localMatchData, ref outRec, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct, AddrCode.AddrMem.AddrMem.inDataInfo);
-                // On an exception, the debug streams opened above are not closed by this method.
+                // On an exception, the debug streams opened above are closed by the catch handler.
                 if (AddrCode.AddrMem.AddrMem.m_Debug == 1)
                 {
                     AddrCode.AddrMem.AddrMem.iAZDebugFs[0].Close();
@@ -1290,6 +1290,13 @@ namespace AddrCode.CassProcess
             {
                 log.Debug("AddrProcess() " + e.Message + " " + CAccuTools.CAccuTools.getInputs());
                 log.Debug("AddrProcess() " + e.StackTrace + "\r\n");
+                if (AddrCode.AddrMem.AddrMem.m_Debug == 1)
+                {
+                    if (AddrCode.AddrMem.AddrMem.iAZDebugFw[0] != null)
+                        AddrCode.AddrMem.AddrMem.iAZDebugFw[0].Close();
+                    if (AddrCode.AddrMem.AddrMem.iAZDebugFs[0] != null)
+                        AddrCode.AddrMem.AddrMem.iAZDebugFs[0].Close();
+                }
                 localCorrData.Init();
                 BuildRecord.BuildRecord.UpdateRecord(localCorrData, AddrCode.AddrMem.AddrMem.inData, localMatchData, ref outRec, AddrCode.AddrMem.AddrMem.Get_ZipCode_Struct, AddrCode.AddrMem.AddrMem.inDataInfo);
                 return false;
