@@ -58,6 +58,8 @@ namespace AddrCode.DashData
                         {
                             L = 0;
                             cdata.ZeroAfterDash = 1;
+                            if (i == 9)
+                                break;
                             continue;
                         }
 
