@@ -198,12 +198,11 @@ namespace AddrCode.DataDecom {
 							ndx_ByteBuff[0] = 0;
 							AddrMem.AddrMem.iAZCFr[DataLayout.DataLayout.sndxInfo.tblNum].Read(ndx_ByteBuff, 0, 1);
 							DataLayout.DataLayout.streetInfo.nSTIMRec = ndx_ByteBuff[0];
-							// The street data is read only when it fits the 256 byte limit this
-							// check assumes. When it does not, those bytes stay in the stream and
-							// the reads that follow start inside them.
-							if (DataLayout.DataLayout.streetInfo.nSTIMRec * 2 < 256) {
-								AddrMem.AddrMem.iAZCFr[DataLayout.DataLayout.sndxInfo.tblNum].Read(DataLayout.DataLayout.streetInfo.stImData, 0, DataLayout.DataLayout.streetInfo.nSTIMRec * 2);
-							}
+							// The street data is always read in full, growing stImData when it is
+							// too small, so the reads that follow stay aligned.
+							if (DataLayout.DataLayout.streetInfo.stImData.Length < DataLayout.DataLayout.streetInfo.nSTIMRec * 2)
+								DataLayout.DataLayout.streetInfo.stImData = new byte[DataLayout.DataLayout.streetInfo.nSTIMRec * 2];
+							AddrMem.AddrMem.iAZCFr[DataLayout.DataLayout.sndxInfo.tblNum].Read(DataLayout.DataLayout.streetInfo.stImData, 0, DataLayout.DataLayout.streetInfo.nSTIMRec * 2);
 
 						}
 
@@ -259,7 +258,8 @@ namespace AddrCode.DataDecom {
 
 			while (!bDone) {
 				//Read Data Block from .su  
-				ReadBlock();
+				if (!ReadBlock())
+					return false;
 
 				//Get Primary Range
 				Array.Clear(streetData, 0, streetData.Length);
@@ -270,7 +270,7 @@ namespace AddrCode.DataDecom {
 				//Set location to the first potential special address
 				index = (short)(DataLayout.DataLayout.streetInfo.compData.Length - 8);
 
-				while (!bSpecialFound) {
+				while (!bSpecialFound && index >= 0) {
 					bFlags[0] = DataLayout.DataLayout.streetInfo.compData[index];
 					if (CytaLixCommon.BitIsOn(bFlags, 1)) //Primary Block?
 					{
@@ -296,8 +296,8 @@ namespace AddrCode.DataDecom {
 						} else
 							break;
 					} else {
-						// If no record has bit 1 set, index goes below zero and the next array
-						// access throws.
+						// If no record has bit 1 set, index goes below zero and the search of
+						// this block ends.
 						index -= 8;
 					}
 				} //PRIMARY RANGE LOOP
@@ -315,7 +315,7 @@ namespace AddrCode.DataDecom {
 			// reached the end of a chunk.
 			if (recPos >= 15600 || recPos == 0) {
 				//Check for last self block
-				if (AddrMem.AddrMem.iAZCFs[DataLayout.DataLayout.sndxInfo.tblNum].Length != AddrMem.AddrMem.iAZCFs[DataLayout.DataLayout.sndxInfo.fndx].Position) {
+				if (AddrMem.AddrMem.iAZCFs[DataLayout.DataLayout.sndxInfo.tblNum].Length != AddrMem.AddrMem.iAZCFs[DataLayout.DataLayout.sndxInfo.tblNum].Position) {
 					if (DataLayout.DataLayout.sndxInfo.compresslength > 15600)
 						AddrMem.AddrMem.iAZCFr[DataLayout.DataLayout.sndxInfo.tblNum].Read(DataLayout.DataLayout.streetInfo.compData, 0, 15600);
 					else
