@@ -1721,6 +1721,8 @@ namespace AddrCode.DataDecom
                             {
                                 i++;
                                 CAccuTools.CAccuTools.ClearCharArray(CAccuParser.m_rAccuAddrRecord.psuf1);
+                                if (i > 5)
+                                    i = 5;
                                 break;
                             }
 
@@ -1964,6 +1966,8 @@ namespace AddrCode.DataDecom
                                 if (CAccuParser.m_rAccuAddrRecord.secondaryNumberWithoutUnitID == 0 || Matcher.Matcher.GetMatchCount() != 0)
                                 {
                                     i++;
+                                    CAccuTools.CAccuTools.ClearCharArray(CAccuParser.m_rAccuAddrRecord.ppnam);
+                                    CAccuTools.CAccuTools.CharArrayCat(CAccuParser.m_rAccuAddrRecord.ppnam, CAccuParser.m_rAccuAddrRecord.ppnam8);
                                     break;
                                 }
                             }
