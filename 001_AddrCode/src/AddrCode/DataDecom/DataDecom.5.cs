@@ -93,7 +93,7 @@ namespace AddrCode.DataDecom
                         // Bytes 4 and 5 are read as a little-endian ushort, the byte order
                         // BitConverter uses on Windows.
                         anAddonIndexSec = BitConverter.ToUInt16(cmpBytes, 4);
-                        if (anAddonIndexSec == 1 && anAddonIndexSec == 2)
+                        if (anAddonIndexSec == 1 || anAddonIndexSec == 2)
                         {
                             if (DataLayout.DataLayout.AddressInfo.secondaryData == 2)
                             {
