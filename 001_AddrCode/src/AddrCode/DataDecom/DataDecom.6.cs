@@ -394,6 +394,7 @@ namespace AddrCode.DataDecom
                             // change from the current value flags primaryNumberChanged.
                             CAccuParser.m_rAccuAddrRecord.ppnumAlen = 0;
                             Encoding.ASCII.GetBytes(CytaLixCommon.Accuspaces, 0, 10, backupRec1.prim_in, 0);
+                            primNumsGiven = false;
 
                             for (dpv = 0; dpv < 10; dpv++)
                             {
