@@ -345,7 +345,7 @@ namespace AddrCode.DataDecom
                                 {
                                     val = bRecord[4];
                                     // find the index into the actual street name
-                                    if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 &&
+                                    if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && val > 0 &&
                                           val <= DataLayout.DataLayout.streetInfo.nSTIMRec)
                                     {
                                         // A one-byte street index from the status-4 form is
@@ -693,7 +693,10 @@ namespace AddrCode.DataDecom
                     // --adjust the record position if we have a large chunck
                     if (PrimaryDataCompare.PrimaryMatch == 0 && numRecs > 0)
                     {
-                        recPos += (numRecs * 8);
+                        if (recPos + (numRecs * 8) < DataLayout.DataLayout.streetInfo.compData.Length)
+                            recPos += (numRecs * 8);
+                        else
+                            recPos = DataLayout.DataLayout.streetInfo.compData.Length - 8;
                         numRecs = 0;
                     }
                     //--for the first 8 bytes of bRecord
@@ -744,7 +747,7 @@ namespace AddrCode.DataDecom
                     // this scan runs at most once per call.
                     if (bRecord[0] == 0 && bRecord[1] == 0)
                     {
-                        while (done1)
+                        while (done1 && recPos + 8 <= DataLayout.DataLayout.streetInfo.compData.Length)
                         {
                             Array.Copy(DataLayout.DataLayout.streetInfo.compData, recPos, bRecord, 0, 8);
                             recPos += 8;
@@ -785,7 +788,7 @@ namespace AddrCode.DataDecom
                                     {
                                         val = bRecord[4];
                                         // find the index into the actual street name
-                                        if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 &&
+                                        if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && val > 0 &&
                                               val <= DataLayout.DataLayout.streetInfo.nSTIMRec)
                                         {
                                             val = BitConverter.ToUInt16(DataLayout.DataLayout.streetInfo.stImData, (val - 1) * 2);
