@@ -166,7 +166,7 @@ namespace AddrCode.DataDecom
                                     if (CytaLixCommon.BitIsOn(bitInfo, 4))
                                     {
                                         rl = databuff[4];
-                                        if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && rl <= DataLayout.DataLayout.streetInfo.nSTIMRec)
+                                        if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && rl > 0 && rl <= DataLayout.DataLayout.streetInfo.nSTIMRec)
                                         {
                                             rl = BitConverter.ToUInt16(DataLayout.DataLayout.streetInfo.stImData, (rl - 1) * 2);
                                         }
@@ -717,10 +717,11 @@ namespace AddrCode.DataDecom
                 if (!ReadBlock())
                     return true;
 
-                // recPos is left as it was when nStartRec is 0, so the previous walk's position
-                // carries over.
+                // When nStartRec is 0 the walk starts at the first record of the block.
                 if (DataLayout.DataLayout.streetInfo.nStartRec > 0)
                     recPos = DataLayout.DataLayout.streetInfo.nStartRec * 8;
+                else
+                    recPos = 0;
 
                 while (!bFound)
                 {
@@ -746,7 +747,7 @@ namespace AddrCode.DataDecom
                                 if (CytaLixCommon.BitIsOn(bitInfo, 4))
                                 {
                                     strlen = oPZ[4];
-                                    if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && strlen <= DataLayout.DataLayout.streetInfo.nSTIMRec)
+                                    if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && strlen > 0 && strlen <= DataLayout.DataLayout.streetInfo.nSTIMRec)
                                     {
                                         strlen = BitConverter.ToUInt16(DataLayout.DataLayout.streetInfo.stImData, (strlen - 1) * 2);
                                     }
