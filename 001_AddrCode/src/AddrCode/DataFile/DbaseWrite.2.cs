@@ -2729,7 +2729,7 @@ namespace AddrCode.DataFile
 						else
 							sprFw.Write('\t');
 
-						DataLayout.DataLayout.dbfHdr.errorsLen += 2;
+						DataLayout.DataLayout.dbfHdr.errorsLen += 3;
 					}
 					sOutLoc = (short)(sOutLoc + DataLayout.DataLayout.dbfHdr.errorsLen);
 				}
