@@ -100,6 +100,9 @@ namespace AddrCode.ElotClass
 
         private const int m_nIndexReadSize = 400000;
         private const int m_nDataReadSize = 10240;
+        // Largest header plus record: flag 1, block count 1, Zip4 range 2, DP 1, sequence 2,
+        // route 2, DP 1.
+        private const int m_nMaxRecordSize = 10;
 
         const byte Bit_Flag_Block_Start = 0x80;
         const byte Bit_Flag_Ascending_Value = 0x40;
@@ -538,10 +541,14 @@ namespace AddrCode.ElotClass
         {
             int nResult = 0;
 
-            // Refills the buffer when the position reaches its end; a failed read ends the scan
-            // with -1.
-            if (!(m_nDataBufferPosition < m_nDataBufferSize))
+            // Refills the buffer, keeping any unread bytes, when fewer than a whole record remain
+            // before its end; a failed read ends the scan with -1.
+            int nLeft = m_nDataBufferSize - m_nDataBufferPosition;
+            if (!(m_nDataBufferPosition < m_nDataBufferSize)
+                || (nLeft < m_nMaxRecordSize && m_brElotData.BaseStream.Position < m_brElotData.BaseStream.Length))
             {
+                if (nLeft > 0)
+                    m_brElotData.BaseStream.Position -= nLeft;
                 if (LoadNextDataBlock() != 0)
                     return -1;
                 m_nDataBufferSize = m_baDataBuffer.Length;
