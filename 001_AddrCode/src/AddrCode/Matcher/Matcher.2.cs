@@ -136,15 +136,16 @@ namespace AddrCode.Matcher {
                     // AddrMem.Remove_Rec holds an entry with the same 6-byte finance number and
                     // 28-byte street name and a directional weight in [10, 75). Both directional
                     // ranges are checked, so either side can trigger it.
+                    bool removedStreet = false;
                     if ((streetRecord.nPostDirWeight == 9 || streetRecord.nPreDirWeight == 9) && AddrMem.rmID > 0)
                     {
-                        j = 0;
-                        while (j < AddrMem.rmID)
+                        int rmIdx = 0;
+                        while (rmIdx < AddrMem.rmID)
                         {
-                            if (CytaLixCommon.CompareBytes(streetRecord.finance, 0, AddrMem.Remove_Rec[j].FinanceNumber, 0, 6) == 0 &&
-                               CytaLixCommon.CompareBytes(streetRecord.str_name, 0, AddrMem.Remove_Rec[j].str_name, 0, 28) == 0 &&
-                               ((AddrMem.Remove_Rec[j].nPostDirWeigh >= 10 && AddrMem.Remove_Rec[j].nPostDirWeigh < 75) ||
-                               (AddrMem.Remove_Rec[j].nPreDirWeigh >= 10 && AddrMem.Remove_Rec[j].nPreDirWeigh < 75)))
+                            if (CytaLixCommon.CompareBytes(streetRecord.finance, 0, AddrMem.Remove_Rec[rmIdx].FinanceNumber, 0, 6) == 0 &&
+                               CytaLixCommon.CompareBytes(streetRecord.str_name, 0, AddrMem.Remove_Rec[rmIdx].str_name, 0, 28) == 0 &&
+                               ((AddrMem.Remove_Rec[rmIdx].nPostDirWeigh >= 10 && AddrMem.Remove_Rec[rmIdx].nPostDirWeigh < 75) ||
+                               (AddrMem.Remove_Rec[rmIdx].nPreDirWeigh >= 10 && AddrMem.Remove_Rec[rmIdx].nPreDirWeigh < 75)))
                             {
                                 m_RecordStack_2.RemoveAt((Int16)i, m_RecordStack_2.StreetCount, 'S');
                                 Removemdinfo(streetRecord);
@@ -152,15 +153,21 @@ namespace AddrCode.Matcher {
                                 // The record was removed in place. i is stepped back so the
                                 // element now at i is examined next, and break leaves the
                                 // Remove_Rec scan after the first hit.
+                                removedStreet = true;
                                 i--;
                                 break;
                             }
                             else
                             {
-                                j++;
+                                rmIdx++;
                                 continue;
                             }
                         }
+                    }
+                    if (removedStreet)
+                    {
+                        i++;
+                        continue;
                     }
                     // indicatorRecord still holds only what Init and Clear left in it. Any street
                     // record whose directional, suffix or unit weight differs from those values
@@ -751,8 +758,10 @@ namespace AddrCode.Matcher {
                         CytaLixCommon.DebugInfo(streetRecord);
                         if (AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 0) == true)
                         {
-                            // mdRecordIndex is not recomputed on this path. It still holds the
-                            // value from the last category processed above.
+                            // mdRecordIndex is computed for the confirmed street before its slot
+                            // is filled.
+                            mdRecordIndex = Getmdinfo(streetRecord, inputData);
+                            streetRecord.mdIndex = mdRecordIndex;
                             tpWeights[w++].Set(streetRecord, Convert.ToInt16(i), 0x53, 0x59, 0x4, mdRecordIndex);
                             recordFound = true;
                             break;
@@ -1361,7 +1370,6 @@ namespace AddrCode.Matcher {
                                 if (CytaLixCommon.CompareBytes(streetRecord.addon_low, 0, check2PaddingChar, 0, 4) != 0 &&
                                     CytaLixCommon.CompareBytes(streetRecord.addon_high, 0, check2PaddingChar, 4, 4) != 0)
                                 {
-                                    w++;
                                     // With two bytes per pair, the j < 50 cap allows at most 25
                                     // pairs.
                                     if (j < 50)
@@ -1380,6 +1388,7 @@ namespace AddrCode.Matcher {
                                             {
                                                 resPrimRange[j++] = Convert.ToByte(tpWeights[i].index);
                                                 resPrimRange[j++] = Convert.ToByte(tpWeights[i].type);
+                                                w++;
                                                 if (DataLayout.streetInfo.nAltrNine < 54)
                                                 {
                                                     System.Array.Copy(streetRecord.zip_code, 0, DataLayout.streetInfo.altrNineDigit, DataLayout.streetInfo.nAltrNine * 9, 5);
@@ -1393,6 +1402,7 @@ namespace AddrCode.Matcher {
                                         {
                                             resPrimRange[j++] = Convert.ToByte(tpWeights[i].index);
                                             resPrimRange[j++] = Convert.ToByte(tpWeights[i].type);
+                                            w++;
                                         }
                                     }
                                     // With exactly two candidates and lowerPlus4 set, only one
@@ -1734,7 +1744,16 @@ namespace AddrCode.Matcher {
                         recordFound = false;
 
                     if (recordFound == true)
-                        streetRecord.mdIndex = tpWeights[i].mdIndex;
+                    {
+                        for (Int16 slotIdx = 0; slotIdx < tpWeights.Length; slotIdx++)
+                        {
+                            if (tpWeights[slotIdx].index == i && tpWeights[slotIdx].type == md)
+                            {
+                                streetRecord.mdIndex = tpWeights[slotIdx].mdIndex;
+                                break;
+                            }
+                        }
+                    }
                     if (md != 0x00 && AccuDPV.AccuDPV.VerifyDPV(ref streetRecord, inputData, ref dpvDataKey, 1) == true)
                     {
                         recordFound = true;
@@ -2194,7 +2213,7 @@ namespace AddrCode.Matcher {
                             if (tpWeights[i].type == 0x53)
                             {
                                 m_RecordStack_2.Street[tpWeights[i].index].CopyTo(ref streetRecord);
-                                if ((i + 1) < sumOfRecords)
+                                if ((i + 1) < sumOfRecords && tpWeights[i + 1].type == 0x53)
                                 {
                                     m_RecordStack_2.Street[tpWeights[i + 1].index].CopyTo(ref indicatorRecord);
                                     if (CytaLixCommon.CompareBytes(streetRecord.str_name, 0, indicatorRecord.str_name, 0, 28) != 0)
@@ -2233,7 +2252,12 @@ namespace AddrCode.Matcher {
                         }
                         if (dmdIndex != -1)
                         {
-                            m_RecordStack_2.Street[tpWeights[dmdIndex].index].CopyTo(ref streetRecord);
+                            if (tpWeights[dmdIndex].type == 0x52)
+                                m_RecordStack_2.Route[tpWeights[dmdIndex].index].CopyTo(ref streetRecord);
+                            else if (tpWeights[dmdIndex].type == 0x50)
+                                m_RecordStack_2.POBox[tpWeights[dmdIndex].index].CopyTo(ref streetRecord);
+                            else
+                                m_RecordStack_2.Street[tpWeights[dmdIndex].index].CopyTo(ref streetRecord);
                             UpdateDPVData(ref streetRecord, tpWeights, dmdIndex);
 
                             // An empty add-on is filled from addon_ntl before the DPV recheck. A
@@ -2426,9 +2450,14 @@ namespace AddrCode.Matcher {
                         if ((tpWeights[i].type == 0x52) || (tpWeights[i].type == 0x50))
                         {
                             // The first route or box with a perfect last line returns the record
-                            // that is currently loaded, not the one in this slot.
+                            // of this slot.
                             if (tpWeights[i].nLastLineWeight == Weight1_Perfect)
                             {
+                                if (tpWeights[i].type == 0x52)
+                                    m_RecordStack_2.Route[tpWeights[i].index].CopyTo(ref streetRecord);
+                                else
+                                    m_RecordStack_2.POBox[tpWeights[i].index].CopyTo(ref streetRecord);
+                                UpdateDPVData(ref streetRecord, tpWeights, i);
                                 if ((streetRecord.addon_low[0] == 0x20) &&
                                     ((streetRecord.addon_ntl[0] != ' ') && (streetRecord.addon_ntl[0] != 0x00)))
                                     Array.Copy(streetRecord.addon_ntl, 0, streetRecord.addon_low, 0, 4);
