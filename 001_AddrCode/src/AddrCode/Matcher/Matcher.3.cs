@@ -140,7 +140,11 @@ namespace AddrCode.Matcher
                     else
                     {
                         // A different finance number before any match counts as a skipped entry
-                        // and moves on.
+                        // and moves on; a zero type byte here ends the list unmatched.
+                        if (m_DataInfo[mdiSize] == 0)
+                        {
+                            return (0);
+                        }
                         mdiSize += 26;
                         mdiNum += 1;
                     }
