@@ -29,22 +29,23 @@ namespace AddrCode.Matcher
 
             for (iNameRev = 26; iNameRev >= 0; iNameRev--)
             {
-                // Trailing spaces and zero bytes are skipped while iLen2nd is 0. Because iLen2nd
-                // is never changed, any non-blank character here resets the word length to 1, and
-                // only blanks increase it through the else branch.
+                // Trailing spaces and zero bytes are skipped while iLen2nd is 0. The first
+                // non-blank character sets the word length to 1 and sets iLen2nd, so later
+                // characters increase it through the else branch.
                 if (
                     ((CAccuParser.m_rAccuAddrRecord.ppnam[iNameRev] != 32)
                        && (CAccuParser.m_rAccuAddrRecord.ppnam[iNameRev] != 0))
                             && (iLen2nd == 0))
                 {
                     i2ndlen = 1;
+                    iLen2nd = 1;
                 }
                 else
                 {
                     // The word ends at a space whose right-hand neighbour is not a space. Reading
                     // iNameRev + 1 depends on this branch being reached only after the first pass,
                     // when iNameRev is at most 25.
-                    if ((CAccuParser.m_rAccuAddrRecord.ppnam[iNameRev] == 32)
+                    if ((iLen2nd != 0) && (CAccuParser.m_rAccuAddrRecord.ppnam[iNameRev] == 32)
                         && (CAccuParser.m_rAccuAddrRecord.ppnam[iNameRev + 1] != 32))
                     {
                         if (i2ndlen > 8) return false;  //a secondary identifier longer than 8 is part of the street name
