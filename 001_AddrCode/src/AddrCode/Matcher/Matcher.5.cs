@@ -110,18 +110,18 @@ namespace AddrCode.Matcher
 							m_RecordStack_2.Firm[(int) lVal].CopyTo( ref stack_record_2);
 							if( stack_record_2.nFirmWeight != Weight1_Perfect)
 							{
-								// RemoveAt shifts later entries down, but lVal still advances, so
-								// the entry that moves into this slot is skipped on this pass.
+								// RemoveAt shifts later entries down, so lVal is not advanced and
+								// the entry that moves into this slot is checked next.
 								m_RecordStack_2.RemoveAt(lVal, m_RecordStack_2.FirmCount ,'F');
 								Removemdinfo(stack_record_2);
+								continue;
 							}
 
 							lVal = (short)(lVal + 1);
 						}
 
 						// If one firm remains and the incoming firm is perfect, the remaining one
-						// is dropped if it is below perfect; after the pass above that can only
-						// happen to an entry the shifted removal skipped.
+						// is dropped if it is below perfect.
 						if(m_RecordStack_2.FirmCount == 1)
 						{	
 
@@ -718,8 +718,8 @@ namespace AddrCode.Matcher
 					while( i < m_RecordStack_2.RouteCount)
 					{
 						m_RecordStack_2.Route[(int) i].CopyTo( ref stack_record_2);
-						// Rural route duplicates also need equal last-line weight; any duplicate
-						// ends the call, so the new record is never added.
+						// Rural route duplicates also need equal last-line weight; a duplicate
+						// ends the call unless suite linking replaces it with the new record.
 						if( CytaLixCommon.CompareBytes( stack_record_2.addon_low, 0, record_2.addon_low,0,4) == 0
 							&& CytaLixCommon.CompareBytes( Encoding.ASCII.GetBytes(stack_record_2.sec_low, 0, 8), 0,  
 								Encoding.ASCII.GetBytes(record_2.sec_low, 0, 8),0, 8) == 0
@@ -736,6 +736,7 @@ namespace AddrCode.Matcher
 								{
 									m_RecordStack_2.RemoveAt(i, m_RecordStack_2.RouteCount, 'R');
 									Removemdinfo(stack_record_2);
+									continue;
 								}
                             }
 							return;
