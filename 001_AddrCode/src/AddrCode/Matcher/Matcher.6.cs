@@ -273,15 +273,15 @@ namespace AddrCode.Matcher
                                             if ((storeLen + (indx + 1)) < 29)
                                             {
                                                 if ((CytaLixCommon.CompareBytes(testAddr, indx + 1, stack_record.str_name, i + 1, storeLen) == 0) &&
-                                                           (testAddr[storeLen] == ' '))
+                                                           (((indx + 1 + storeLen) == 28) || (testAddr[indx + 1 + storeLen] == ' ')))
                                                 {
                                                     lvdist = AccuLevnDistance.AccuLevnDis.LD(testAddr, indx + 1, storeLen, stack_record.str_name, i + 1, storeLen);
                                                     // lvdist here covers only the matched word, but the
                                                     // denominator is still the full input length.
                                                     if (((double)((inlen - lvdist) / (double)inlen) * 100) > 80)
                                                     {
-                                                        if ((i + 1 + storeLen + 1 < 28) &&
-                                                         (indx + 1 + storeLen + 1 < 28))
+                                                        if ((i + 1 + storeLen + 2 < 28) &&
+                                                         (indx + 1 + storeLen + 2 < 28))
                                                         {
                                                             // The two characters after the matched word must
                                                             // also agree. The score is then fixed at 80,
@@ -508,6 +508,8 @@ namespace AddrCode.Matcher
                     if ((CParser.m_rAccuAddrRecord.USPSAbbrStreetName == 1) && (CytaLixCommon.CompareBytes(testAddr, 0, stack_record.str_name, 0, inlen) == 0))
                     {
                         CParser.m_rAccuAddrRecord.PerCntMatch = Weight1_Perfect;
+                        if (orgString[0] != '\0')
+                            Array.Copy(orgString, 0, stack_record.str_name, 0, 28);
                         return PerCntMatch;
                     }
                     else if (shortWords > 5)
@@ -571,14 +573,15 @@ namespace AddrCode.Matcher
             if (((CParser.m_rAccuAddrRecord.dropPreDir == true) || (CParser.m_rAccuAddrRecord.dropSuffix == true) || (CParser.m_rAccuAddrRecord.dropUnit == true)) && (((short)((double)((inlen - lvdist) / (double)inlen) * 100) >= 70) && ((short)((double)((inlen - lvdist) / (double)inlen) * 100) != Weight1_Perfect)) && !((inlen + 1 != len) && (len + 1 != inlen) && (inlen != len)))
             {
                 // When the input is longer, its spaces are removed to join the words. The scan
-                // stops at the first double space, and inlen becomes that position.
+                // stops at the first double space or a space in the last byte, and inlen becomes
+                // that position.
                 if (inlen > len)
                 {
                     i = 0;
                     while (i < 28)
                     {
-                        if (((i + 1) < 28) &&
-                         ((testAddr[i] == ' ') && (testAddr[i + 1] == ' ')))
+                        if ((((i + 1) < 28) &&
+                         ((testAddr[i] == ' ') && (testAddr[i + 1] == ' '))) || (((i + 1) == 28) && (testAddr[i] == ' ')))
                         {
                             inlen = i;
                             break;
