@@ -175,6 +175,8 @@ namespace AddrCode.Matching.AccuABRAddresses
                         //
                         while (!bDone)
                         {
+                            if (m * 59 + 57 > readbuf.Length)
+                                return false;
                             //
                             //  If the streetname greater than abr.dat record, no point of checking or return false.
                             //
@@ -221,7 +223,7 @@ namespace AddrCode.Matching.AccuABRAddresses
                                     return false;
 
                                 readbuf = AddrMem.AddrMem.iAZCassFr[(short)EAZDataFile.AZABR].ReadChars(50 * 59);
-                                m = 0;
+                                m = -1;
                             }
                             m++;
                         }
