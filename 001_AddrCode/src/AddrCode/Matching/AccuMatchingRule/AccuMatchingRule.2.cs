@@ -320,7 +320,7 @@ namespace AddrCode.Matching.AccuMatchingRule
                         {
                             return 1;
                         }
-                        else if ((Weight1.altBaseRecord == 'A') && (Weight2.altBaseRecord != 'B') && ((Weight1.nComponentMatch == 0) && (Weight2.nComponentMatch == 0)))
+                        else if ((Weight1.altBaseRecord == 'A') && (Weight2.altBaseRecord != 'A') && ((Weight1.nComponentMatch == 0) && (Weight2.nComponentMatch == 0)))
                         {
                             return -1;
                         }
