@@ -70,8 +70,8 @@ namespace AddrCode.Matching.AccuMatchingRule
                     }
                     else if ((Weight1.Unique_Zipcode == (int)MatchingRules.ChkUniqueZipcode.all_plus4_within_cm_in_same_zip_valid_secondary) && (Weight1.DPV == (int)MatchingRules.FinalFlag.DPV_Conf_full)
                             && (Weight2.Unique_Zipcode == (int)MatchingRules.ChkUniqueZipcode.all_plus4_within_cm_in_same_zip_valid_secondary) && (Weight2.DPV == (int)MatchingRules.FinalFlag.DPV_Conf_full)
-                            && (CAccuParser.m_rAccuAddrRecord.allFirmRecords == (int)MatchingRules.AllReturnedCMRecords.AllRecords_areFirmRecords) ||
-                            (CAccuParser.m_rAccuAddrRecord.allFirmRecords == (int)MatchingRules.AllReturnedCMRecords.AllRecords_areNonFirmRecords))
+                            && ((CAccuParser.m_rAccuAddrRecord.allFirmRecords == (int)MatchingRules.AllReturnedCMRecords.AllRecords_areFirmRecords) ||
+                            (CAccuParser.m_rAccuAddrRecord.allFirmRecords == (int)MatchingRules.AllReturnedCMRecords.AllRecords_areNonFirmRecords)))
                     {
                         // The four ZIP+4 add-on bytes of each candidate are copied into buffers on
                         // the shared record. These buffers are overwritten on every call that
