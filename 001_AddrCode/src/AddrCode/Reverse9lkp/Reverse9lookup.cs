@@ -392,7 +392,7 @@ namespace AddrCode.Reverse9lkp
                     // the trailing end value of the table instead.
                     if (dataSize == 0)
                     {
-                        if (CytaLixCommon.BitIsOn(rv.hdrFlag, 2))
+                        if (!CytaLixCommon.BitIsOn(rv.hdrFlag, 3))
                         {
                             dataSize = blockdata[pos] - posNew;
                             pos += posNew;
@@ -665,9 +665,8 @@ namespace AddrCode.Reverse9lkp
                 iFsRevlkS[0].Seek(0, SeekOrigin.Begin);
                 iFsRevlkS[0].Seek(offset, SeekOrigin.Begin);
 
-                // The whole block is read in one call, so the later per-section reads advance the
-                // stream but leave blockdata as it was, and the offsets below stay relative to
-                // this buffer.
+                // The whole block is read in one call, and each section below is taken from this
+                // buffer, so the offsets below stay relative to it.
                 blocksize = 20000;
                 GetBlockofData(ref blockdata, pos, ref blocksize);
                 rv.fileNum = blockdata[pos]; pos++;
@@ -680,15 +679,10 @@ namespace AddrCode.Reverse9lkp
                 {
                     data[0] = blockdata[pos]; pos++;
                     multisectorData = new byte[data[0] * 17];
-                    pos = 0;
                     multisectorSize = data[0] * 17;
-                    GetBlockofData(ref multisectorData, pos, ref multisectorSize);
+                    Array.Copy(blockdata, pos, multisectorData, 0, multisectorSize);
+                    pos += multisectorSize;
                     blocksize = 1;
-                    if ((!CytaLixCommon.BitIsOn(rv.hdrFlag, 5)) && (!CytaLixCommon.BitIsOn(rv.hdrFlag, 6)))
-                    {
-                        pos = 0;
-                        GetBlockofData(ref blockdata, pos, ref blocksize);
-                    }
                     if (multisectorSize > 0)
                     {
                         if (MultiSectorReverse9Lkp(multisectorData, multisectorSize, nineDigit, ref rv))
@@ -697,29 +691,11 @@ namespace AddrCode.Reverse9lkp
                 }
                 if (CytaLixCommon.BitIsOn(rv.hdrFlag, 5))
                 {
-                    if (CytaLixCommon.BitIsOn(rv.hdrFlag, 4))
-                    {
-                        blocksize = 2;
-                        pos = 0;
-                    }
-                    else
-                    {
-                        blocksize = 1;
-                        blockdata[0] = blockdata[7];
-                        pos = 1;
-                    }
-
-                    GetBlockofData(ref blockdata, pos, ref blocksize);
-                    POBoxSize = BitConverter.ToUInt16(blockdata, 0);
-                    pos = 0;
+                    POBoxSize = BitConverter.ToUInt16(blockdata, pos);
+                    pos += 2;
                     POBoxData = new byte[POBoxSize];
-                    GetBlockofData(ref POBoxData, pos, ref POBoxSize);
-                    if (!CytaLixCommon.BitIsOn(rv.hdrFlag, 6))
-                    {
-                        blocksize = 1;
-                        pos = 0;
-                        GetBlockofData(ref blockdata, pos, ref blocksize);
-                    }
+                    Array.Copy(blockdata, pos, POBoxData, 0, POBoxSize);
+                    pos += POBoxSize;
                     if (POBoxSize > 0)
                     {
                         if (POBoxReverse9Lkp(POBoxData, POBoxSize, nineDigit))
