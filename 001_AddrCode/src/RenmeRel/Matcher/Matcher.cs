@@ -78,14 +78,16 @@ namespace AddrCode.Matcher
             tmpsRecordsting = tmpsRecordsting.Replace("OFFICE ", "");
 
             tmpsRecordsting = tmpsRecordsting.Replace("COMPANY", "");
-            // The spaced form runs first because it removes both spaces; "ACME CO X" becomes
-            // "ACMEX", joining the words either side.
-            tmpsRecordsting = tmpsRecordsting.Replace(" CO ", "");
-            tmpsRecordsting = tmpsRecordsting.Replace(" CO", "");
 
             tmpsRecordsting = tmpsRecordsting.Replace("CORPORATION", "");
             tmpsRecordsting = tmpsRecordsting.Replace(" CORP ", "");
             tmpsRecordsting = tmpsRecordsting.Replace(" CORP", "");
+
+            // The spaced form runs first because it removes both spaces; "ACME CO X" becomes
+            // "ACMEX", joining the words either side.
+            tmpsRecordsting = tmpsRecordsting.Replace(" CO ", "");
+            if (tmpsRecordsting.EndsWith(" CO", StringComparison.Ordinal))
+                tmpsRecordsting = tmpsRecordsting.Substring(0, tmpsRecordsting.Length - 3);
 
             tmpsRecordsting = tmpsRecordsting.Replace("DIVISION", "");
             tmpsRecordsting = tmpsRecordsting.Replace(" DIV ", "");
