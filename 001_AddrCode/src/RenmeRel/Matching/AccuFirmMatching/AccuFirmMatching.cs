@@ -5,8 +5,8 @@ namespace AddrCode.Matching.AccuFirmMatching
     public static class AccuFirmMatching
     {
         /// <summary>
-        /// Shared by every caller; when none of the branches below applies, it keeps the value from
-        /// the previous call.
+        /// Shared by every caller; when none of the branches below applies, it is cleared to its
+        /// initial empty value.
         /// </summary>
         public static char[] recordType = new char[2];
 
@@ -17,6 +17,9 @@ namespace AddrCode.Matching.AccuFirmMatching
         /// <param name="MatchingData">address matching structure</param>
         public static void AccuFirmMatch(DataLayout.DataLayout.AccuInputData CustData, DataLayout.DataLayout.AccuMatchingData MatchingData)
         {
+            recordType[0] = '\0';
+            recordType[1] = '\0';
+
             // Branch order matters: the first branch whose condition holds sets the type, and the
             // later branches are not checked.
             if (MatchingData.primaryAddrMatch == 1 && MatchingData.secondaryAddrMatch1 == 1 && MatchingData.firmAddrMatch == 1)
