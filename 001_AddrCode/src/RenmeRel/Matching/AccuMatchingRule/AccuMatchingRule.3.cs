@@ -122,8 +122,8 @@ namespace AddrCode.Matching.AccuMatchingRule
                     // With no urbanization on input, a 0 beats a -5. Equal address weights with 0
                     // on both sides are reported as a multiple match.
                     if (AddrMem.AddrMem.inData.iprurbLen == 0 && Weight1.nAddrWeight == Weight2.nAddrWeight && Weight1.nUrbWeight == 0 && Weight2.nUrbWeight == 0) return -3; //multi match
-                    if (AddrMem.AddrMem.inData.iprurbLen == 0 && Weight1.nUrbWeight == 0 && Weight2.nUrbWeight == -5) return -1;
-                    if (AddrMem.AddrMem.inData.iprurbLen == 0 && Weight1.nUrbWeight == -5 && Weight2.nUrbWeight == 0) return 1;
+                    if (AddrMem.AddrMem.inData.iprurbLen == 0 && Weight1.nUrbWeight == 0 && Weight2.nUrbWeight == -5) return 1;
+                    if (AddrMem.AddrMem.inData.iprurbLen == 0 && Weight1.nUrbWeight == -5 && Weight2.nUrbWeight == 0) return -1;
                 }
 
                 // When the street name came from the alias table, Weight1 needs at least 85 to
