@@ -10,6 +10,8 @@ namespace TelreTix
 {
 	public partial class AddrCode6 : iAddrCode6
 	{
+		private static readonly byte[] jsonEscapeChars = Encoding.ASCII.GetBytes("\"\\/bfnrtu");
+
 		/// <summary>
 		/// Builds the JSON text for one fixed-width result record. Each field is cut from outRec at
 		/// the offset and length given by DataLayout.dbfHdr, decoded as ASCII, trimmed and written
@@ -17,7 +19,7 @@ namespace TelreTix
 		/// caller's buffer no longer holds the original bytes afterwards. It must be at least as
 		/// long as the largest Loc plus Len in the layout, or Encoding.ASCII.GetString throws
 		/// ArgumentOutOfRangeException partway through and nothing is returned. The values are
-		/// copied as they are; nothing here escapes them beyond blanking quotes.
+		/// copied as they are; nothing here escapes them beyond blanking quotes and lone backslashes.
 		/// </summary>
 		private string GetJSONFormatResult(byte[] outRec, string recordid, bool multiAddress, Int16 moreAddresses)
 		{
@@ -26,7 +28,8 @@ namespace TelreTix
 			// quote (0x22) inside a field would end the JSON string early. This pass replaces each
 			// such byte with a space (0x20). A quote that already follows a backslash (0x5C) is
 			// left alone, so an escaped \" passes through unchanged. For example, the bytes A B "
-			// C become A B space C.
+			// C become A B space C. A backslash that starts no escape is also replaced with a
+			// space, so it cannot escape the closing quote of a field.
 			for (i = 0; i < outRec.Length; i++)
 			{
 				if (outRec[i] == 0x22)
@@ -42,6 +45,15 @@ namespace TelreTix
 					{
 						outRec[i] = 0x20;
 					}
+				}
+				else if (outRec[i] == 0x5C)
+				{
+					// Values hold the JSON text as it came in, so an escape (\\, \", \/, \b, \f,
+					// \n, \r, \t, \u) is kept whole; only a lone backslash is blanked.
+					if (i + 1 < outRec.Length && outRec[i + 1] == 0x5C)
+						i++;
+					else if (i + 1 == outRec.Length || Array.IndexOf(jsonEscapeChars, outRec[i + 1]) < 0)
+						outRec[i] = 0x20;
 				}
 			}
 
