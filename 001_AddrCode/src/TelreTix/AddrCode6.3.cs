@@ -15,6 +15,7 @@ namespace TelreTix
 {
     public partial class AddrCode6 : iAddrCode6
     {
+        private static readonly object multiThreadInDataLock = new object();
 
         public static bool IsEmpty(string s)
         {
@@ -614,9 +615,11 @@ namespace TelreTix
 
             // we have tto call the Reset on inData since the old API did it.
 
+            lock (multiThreadInDataLock) {
             if (AddrCode.AddrMem.AddrMem.inData.iadl1 == null)
                 AddrCode.AddrMem.AddrMem.inData.Init();
             AddrCode.AddrMem.AddrMem.inData.Reset();
+            }
 		
 			addressLine1Length = 0;
 			addressLine2Length = 0;
@@ -850,9 +853,11 @@ namespace TelreTix
 				inRec.iadl3Len = (short)(addressLine3Length + 1);												
 			}			
 			
+			lock (multiThreadInDataLock) {
 			Init_Rec();
 			AddrCode.AddrMem.AddrMem.inData = inRec;
             AddrCode.CassProcess.CassProcess.AddrProcess(ref outputRec);
+			}
 		    return true;
 		}
 
