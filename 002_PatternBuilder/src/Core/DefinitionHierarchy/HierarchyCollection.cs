@@ -26,6 +26,7 @@ namespace PatternBuilder.Core.DefinitionHierarchy
             }
 
             bool result = true;
+            bool[] used = new bool[other.Count];
             int thisPrperty = 0;
             int thisWord = 0;
             foreach(var item in this)
@@ -42,10 +43,12 @@ namespace PatternBuilder.Core.DefinitionHierarchy
 
                 // Only nodes of exactly the same runtime type are tried, so a subclass instance
                 // never matches an instance of its base type.
-                foreach (IHierarchyNode node in other.Where(e => { return e.GetType() == item.GetType(); }))
+                for (int i = 0; i < other.Count; i++)
                 {
-                    if (item.GetType() == node.GetType() && item.Equals(node))
+                    IHierarchyNode node = other[i];
+                    if (!used[i] && item.GetType() == node.GetType() && item.Equals(node))
                     {
+                        used[i] = true;
                         flag = true;
                         break;
                     }
@@ -95,7 +98,7 @@ namespace PatternBuilder.Core.DefinitionHierarchy
 
         public override int GetHashCode()
         {
-            int hashCode = base.GetHashCode();
+            int hashCode = 0;
             foreach (var item in this)
             {
                 // XOR makes the combined value independent of item order.
