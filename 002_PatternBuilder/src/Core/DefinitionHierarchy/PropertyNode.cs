@@ -80,11 +80,9 @@ namespace PatternBuilder.Core.DefinitionHierarchy
             unchecked
             {
                 int hashCode = base.GetHashCode();
-                hashCode = (hashCode * 397) ^ (_definitions != null ? _definitions.GetHashCode() : 0);
                 hashCode = (hashCode * 397) ^ Weight;
                 hashCode = (hashCode * 397) ^ IsRequired.GetHashCode();
                 hashCode = (hashCode * 397) ^ IsSpecial.GetHashCode();
-                hashCode = (hashCode * 397) ^ ExcludeProperty.GetHashCode();
                 hashCode = (hashCode * 397) ^ Order;
                 return hashCode;
             }
