@@ -154,14 +154,17 @@ namespace PatternBuilder.RegularExpressions
 	                break;
 	        }
 
-	        // Whatever branch ran above, these lines hide the three check columns and the clear
-	        // button, and disable the generate, constants and load-test buttons in every mode, so
+	        // Outside Generate mode, these lines hide the three check columns and the clear
+	        // button; the generate, constants and load-test buttons are disabled in every mode, so
 	        // each call to SetMode resets the toolbar to its first step.
-	        gridColumnCheckForDelete.Visible = false;
-	        gridColumnUseAsSource2.Visible = false;
-	        gridColumnUseAsSource1.Visible = false;
+	        if (mode != ModePatternControlType.Generate)
+	        {
+	            gridColumnCheckForDelete.Visible = false;
+	            gridColumnUseAsSource2.Visible = false;
+	            gridColumnUseAsSource1.Visible = false;
 
-            barButtonClearFields.Visibility = BarItemVisibility.Never;
+                barButtonClearFields.Visibility = BarItemVisibility.Never;
+	        }
             // Generate is enabled again only by the Execute handler, Constants only by Generate,
             // and Load Test only by Constants, so the buttons unlock one after another in that
             // order.
