@@ -29,14 +29,14 @@ namespace DmeSchedulerServer
 
 
         /// <summary>
-        /// Loops until an exit command arrives, polling every 500 ms; empty reads (closed pipe) are
-        /// skipped, so a vanished agent keeps this loop spinning.
+        /// Loops until an exit command arrives or the pipe disconnects, polling every 500 ms; empty
+        /// reads are skipped.
         /// </summary>
         public void ProcessCommands()
         {
             bool exit = false;
             string commandString = String.Empty;
-            while (!exit)
+            while (!exit && _agentPipeStream.IsConnected)
             {
                 commandString = _ss.ReadString();
                 if (!String.IsNullOrEmpty(commandString))
