@@ -75,7 +75,8 @@ namespace QuaneVan
 
             //Adds circle label below the plot
             //Areas for labelling information
-            DrawPanel(CircleData);
+            if (CircleData.Count > 0)
+                DrawPanel(CircleData);
         }
 
         /// <summary>
