@@ -15,7 +15,7 @@ namespace brabetix {
     /// The statement is stored before base.jl runs, because WT reads it during evaluation to load
     /// table metadata.
     /// </summary>
-    protected internal virtual EvdeFen.Sql.IQueryEvaluationResult jl(EvdeFen.Sql.SqlQueryStatement statement) {
+    protected internal override EvdeFen.Sql.IQueryEvaluationResult jl(EvdeFen.Sql.SqlQueryStatement statement) {
       currentStatement = statement;
       EvdeFen.Sql.IQueryEvaluationResult result = base.jl(statement);
       return result;
@@ -263,19 +263,19 @@ namespace brabetix {
           operatorperator="NotEqual";
         }
         else if (op.Equals(">=")) {
-          operatorperator="LessEqual";
+          operatorperator="LessThan";
         }
         else if (op.Equals("<>") || op.Equals("!=")) {
           operatorperator="Equal";
         }
         else if (op.Equals("<=")) {
-          operatorperator="GreaterEqual";
-        }
-        else if (op.Equals("<")) {
           operatorperator="GreaterThan";
         }
+        else if (op.Equals("<")) {
+          operatorperator="GreaterEqual";
+        }
         else if (op.Equals(">")) {
-          operatorperator="LessThan";
+          operatorperator="LessEqual";
         }
         else if (op.Equals("LIKE")) {
           operatorperator="NotLike";
