@@ -874,6 +874,8 @@ namespace brabetix {
       // receives the file under its source name.
       if (options.IndexOf("f") < 0)
         overwrite = false;
+      source = this.b(source);
+      destination = this.b(destination);
       if (Directory.Exists(destination))
         destination = Path.Combine(destination, Path.GetFileName(source));
       File.Copy(source, destination, overwrite);
@@ -1012,7 +1014,7 @@ namespace brabetix {
       CPm entry = new CPm(this.b(path));
       if (entry.x())
       {
-        path = Path.GetDirectoryName(path);
+        path = Path.GetDirectoryName(this.b(path));
         path = Path.GetFullPath(path);
       }
       return path;
@@ -1026,6 +1028,7 @@ namespace brabetix {
 
     public CLH(string path)
     {
+      this.configPath = path;
     }
 
     /// <summary>
