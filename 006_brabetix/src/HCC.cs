@@ -15,6 +15,16 @@ namespace brabetix
 		/// </summary>
 		internal vR bnj = null;
 
+		/// <summary>
+		/// Main table of the statement whose filter is being built.
+		/// </summary>
+		private SqlTable filterMainTable = null;
+
+		/// <summary>
+		/// Column information of that main table.
+		/// </summary>
+		private Ix filterMainColumns = null;
+
 		public HCC(vR owner)
 		{
 			bnj = owner;
@@ -292,12 +302,12 @@ namespace brabetix
 
 					SqlTable columnTable = sqlColumn.GetTable();
 
-					// A wildcard qualified with another table's alias stops the scan of the
-					// remaining columns; hasWildcard is already true, so explicitly named columns
+					// A wildcard qualified with another table's alias is skipped here and the scan
+					// goes on; hasWildcard is already true, so explicitly named columns
 					// for this table are not emitted either.
 					if(columnTable != null && !RO.sQ(columnTable.GetAlias(), table.GetAlias()))
 					{
-						break;
+						continue;
 					}
 
 					Ix columns = tables.J(table.GetValidName().ToLower());
@@ -569,7 +579,8 @@ namespace brabetix
 							{
 								if(!RO.wX(columns.Uq(columnName, "MappingAttribute")))
 								{
-									builder.mI(" alias=\"").mI(columnName.ToLower()).mI("\"");
+									alias = columnName;
+									builder.mI(" alias=\"").mI(alias.ToLower()).mI("\"");
 								}
 								else
 								{
@@ -688,6 +699,8 @@ namespace brabetix
 			CDB builder = new CDB();
 			if(statement.GetCriteria() != null)
 			{
+				filterMainTable = statement.GetTable();
+				filterMainColumns = GetTableColumns(tables, filterMainTable);
 				string conditions = BuildCondition(statement.GetCriteria(), tables, table, convertOptionValues);
 				if(!RO.wX(conditions))
 				{
@@ -975,25 +988,25 @@ namespace brabetix
 																{
 																	if(operatorText.Equals("BEGINSWITH"))
 																	{
-																		fetchOperator = "not-begins-with";
+																		fetchOperator = "not-begin-with";
 																	}
 																	else
 																	{
 																		if(operatorText.Equals("NOT BEGINSWITH"))
 																		{
-																			fetchOperator = "begin-with";
+																			fetchOperator = "begins-with";
 																		}
 																		else
 																		{
 																			if(operatorText.Equals("ENDSWITH"))
 																			{
-																				fetchOperator = "not-ends-with";
+																				fetchOperator = "not-end-with";
 																			}
 																			else
 																			{
 																				if(operatorText.Equals("NOT ENDSWITH"))
 																				{
-																					fetchOperator = "end-with";
+																					fetchOperator = "ends-with";
 																				}
 																				else
 																				{
@@ -1053,6 +1066,11 @@ namespace brabetix
 			// A condition on a column qualified with another table's alias is left for that
 			// table's own entity or link-entity body, which calls this method with its own table.
 			if(leftColumn.GetTable() != null && !RO.sQ(leftColumn.GetTable().GetAlias(), table.GetAlias()))
+			{
+				return;
+			}
+			if(leftColumn.GetTable() == null && filterMainTable != null && !RO.sQ(filterMainTable.GetAlias(), table.GetAlias())
+				&& filterMainColumns != null && filterMainColumns.y(leftColumn.GetColumnName()))
 			{
 				return;
 			}
@@ -1144,7 +1162,7 @@ namespace brabetix
 				}
 			}
 
-			if(!RO.wX(extraCombineKey))
+			if(!RO.wX(extraCombineKey) && !comparisonOperator.Equals("null") && !comparisonOperator.Equals("not-null"))
 			{
 				if(RO.wX(value))
 				{
@@ -1272,7 +1290,7 @@ namespace brabetix
 					// trailing % become begins-with, and the % is removed; for example '%abc'
 					// becomes ends-with abc. Patterns with % in both places or in the middle stay
 					// as like/not-like.
-					if(operatorName.Equals("LIKE"))
+					if(operatorName.Equals("LIKE") || (operatorName.Equals("NOT LIKE") && RO.sQ("like", comparisonOperator)))
 					{
 						if(RO.sQ("not-like", comparisonOperator))
 						{
