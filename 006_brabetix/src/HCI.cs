@@ -126,9 +126,9 @@ namespace brabetix
                 else if (commandType is HFO)  // BULK-OPERATIONS
                 {
                     String ver = R.Cn("serverversion");
-                    // This is an ordinal string compare, so "10.0" sorts below "6.0" and would be
-                    // rejected too. An empty server version skips the check.
-                    if (!RO.wX(ver) && ver.CompareTo("6.0") < 0)
+                    // The version parts are compared as numbers. An empty server version skips
+                    // the check.
+                    if (!RO.wX(ver) && CompareVersion(ver, "6.0") < 0)
                     {
                         throw new JI("CoreException", "Batch UPDATE queries (UPDATE-SELECT) are not supported in CRM 4.0 and 2011.");
                     }                    
@@ -142,7 +142,7 @@ namespace brabetix
                 else
                 {
                     String ver = R.Cn("serverversion");
-                    if (!RO.wX(ver) && ver.CompareTo("6.0") < 0)
+                    if (!RO.wX(ver) && CompareVersion(ver, "6.0") < 0)
                     {
                         throw new JI("CoreException", "Batch UPDATE queries (UPDATE-SELECT) are not supported in CRM 4.0 and 2011.");
                     }
@@ -636,6 +636,20 @@ namespace brabetix
 
             this.R.Wl("entitycount", "" + count);
             this.R.Wl("entitystartindex", "" + start);
+        }
+
+        internal static int CompareVersion(string ver, string min)
+        {
+            string[] a = ver.Split('.');
+            string[] b = min.Split('.');
+            for (int i = 0; i < a.Length || i < b.Length; i++)
+            {
+                int x = 0, y = 0;
+                if (i < a.Length && !int.TryParse(a[i], out x)) return ver.CompareTo(min);
+                if (i < b.Length && !int.TryParse(b[i], out y)) return ver.CompareTo(min);
+                if (x != y) return x < y ? -1 : 1;
+            }
+            return 0;
         }
 
 		/// <summary>
