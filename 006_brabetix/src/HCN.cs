@@ -281,6 +281,7 @@ namespace brabetix
         {
             rows.Clear();
             this.R.Wl("tablename", xmlStructure.CC("Table"));
+            ((Cvw)xmlStructure).UF(new HCm(), this.R, this);
 
             for (int n = 0; n < rows.f(); n++)
             {
@@ -992,9 +993,13 @@ namespace brabetix
                 this.R.Wl(HJO.OA, stateCode);
                 this.R.Wl(HJO.OV, statusCode);
             }
-            catch (Exception)
+            catch (JI)
             {
-                throw HRQ.A("CoreException", "");
+                throw;
+            }
+            catch (Exception x)
+            {
+                throw HRQ.A("CoreException", x.Message);
             }
 
             results.Clear();
