@@ -401,7 +401,7 @@ namespace brabetix {
       string dataType = idInfo.GetExtraInfo("DataSourceDataType");
       // The data type comes from the id column, not the reference column. The logical name is
       // lowercased before it is sent.
-      string attribute = BuildAttribute(columnName, dataType, id, logicalName.ToLower(), true);
+      string attribute = BuildAttribute(columnName, dataType, id, logicalName == null ? null : logicalName.ToLower(), true);
       return attribute;
     }
 
