@@ -14,7 +14,7 @@ namespace brabetix {
 
 		public string T() {
 			CDB sb = new CDB();
-			sb.mI("<rsb:info       desc='Executes the optionset table's post method.'>");
+			sb.mI("<rsb:info       desc='Executes the post method of the optionset table.'>");
 			sb.mI("<input name='*' desc='Inputs may vary for various operations.' />");
 			sb.mI("</rsb:info>");
 			string info = sb.ToString();
