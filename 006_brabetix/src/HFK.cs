@@ -300,8 +300,10 @@ namespace brabetix {
     case 21:
       this._attribute.K = value;
 
-      // These flags are set but never cleared in this class, so once a picklist or party list has
-      // been seen, later attributes in the same reply are treated the same way.
+      // These flags are cleared for each attribute and then set from its own type, so a picklist
+      // or party list affects only that attribute.
+      _isOptionList = false;
+      _isPartyList = false;
       if (RO.sQ(this._attribute.K, "Picklist") || RO.sQ(this._attribute.K, "Status") || RO.sQ(this._attribute.K, "State")){
         _isOptionList = true;
       }
