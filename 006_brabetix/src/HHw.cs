@@ -104,13 +104,13 @@ namespace brabetix {
 				// Later indexes supply only option data.
 				entityName=input.WT(HJO.I, startIndex);
 				attributeType=input.WT(HJO.On, startIndex);
-				displayName=input.WT(HJO.Op, startIndex);
+				displayName=System.Security.SecurityElement.Escape(input.WT(HJO.Op, startIndex));
 				name=input.WT(HJO.OJ, startIndex);
 				CDB optionList=new CDB();
 				for (int index=startIndex; index<startIndex+count; index++) {
-					string optionDescription=input.WT(HJO.Om, index);
+					string optionDescription=System.Security.SecurityElement.Escape(input.WT(HJO.Om, index));
 					string optionValue=input.WT(HJO.Wn, index);
-					string optionLabel=input.WT(HJO.WY, index);
+					string optionLabel=System.Security.SecurityElement.Escape(input.WT(HJO.WY, index));
 					args=new string[4];
 					args[0]=optionLabel;
 					args[1]=languageCode;
