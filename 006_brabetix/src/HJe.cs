@@ -88,7 +88,7 @@ namespace brabetix
             // requests.
             if (RO.sQ(rName, "ExecuteWorkflowRequest"))
             {
-                String str = "\n  <soap:Body>\n    <Execute xmlns=\"http://schemas.microsoft.com/xrm/2011/Contracts/Services\" xmlns:i=\"http://www.w3.org/2001/XMLSchema-instance\">\n      <request r:type=\"b:{0}\" xmlns:b=\"http://schemas.microsoft.com/xrm/2011/Contracts\" xmlns:r=\"http://schemas.microsoft.com/crm/2011/Contracts\">          {1}\n        <b:RequestId i:nil=\"true\" />\n        <b:RequestName>{2}</b:RequestName>\n      </request>\n    </Execute>\n  </soap:Body>\n</soap:Envelope>";
+                String str = "\n  <soap:Body>\n    <Execute xmlns=\"http://schemas.microsoft.com/xrm/2011/Contracts/Services\" xmlns:i=\"http://www.w3.org/2001/XMLSchema-instance\">\n      <request i:type=\"r:{0}\" xmlns:b=\"http://schemas.microsoft.com/xrm/2011/Contracts\" xmlns:r=\"http://schemas.microsoft.com/crm/2011/Contracts\">          {1}\n        <b:RequestId i:nil=\"true\" />\n        <b:RequestName>{2}</b:RequestName>\n      </request>\n    </Execute>\n  </soap:Body>\n</soap:Envelope>";
                 String[] argvector = new String[3];
                 argvector[0] = rName;
                 argvector[1] = payload;
