@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using System.Xml.Schema;
 using System.Xml.XPath;
 
@@ -275,7 +276,8 @@ namespace brabetix
         }
         // Placeholder order is {0} display name, {1} option set name, {2} value, {3} language
         // code, {4} label. The entity branch below uses a different order for {3} and {4}.
-        xml2 = RO.so(xml2, displayName, optionSetName, Value, languageCode, label);
+        xml2 = RO.so(xml2, SecurityElement.Escape(displayName), SecurityElement.Escape(optionSetName),
+          SecurityElement.Escape(Value), SecurityElement.Escape(languageCode), SecurityElement.Escape(label));
         // The request fragment is embedded in the shared envelope together with the option set
         // name and the "optionset" marker.
         return RO.so(HHO.o, optionSetName, xml2, "optionset");
