@@ -72,7 +72,7 @@ namespace brabetix {
 			// Builds the description of the plugin's inputs and outputs. timeout, proxy, firewall
 			// and logfile inputs are each added twice.
 			CDB sb = new CDB();
-			sb.mI("<rsb:info                    desc='State entity' statue and state.'>");
+			sb.mI("<rsb:info                    desc='State entity statue and state.'>");
 			sb.mI(HJC.R);
 			sb.mI(HJC.n);
 			sb.mI("<input name=sslcert             desc='The SSL certificate to be accepted from the server. Any other certificate will be rejected. This can take the form of a full PEM certificate, the path to a file containing the certificate, the public key, the MD5 thumbprint, or the SHA-1 thumbprint. If not specified any valid certificate will be accepted.' def='TRUSTED'/>");
