@@ -114,11 +114,11 @@ namespace brabetix
       String entityCount = b.Cn("entitycount");
       int index = RO.x(entityCount, 0);
       int indexStart = RO.x(b.Cn("entityStartIndex"), 0);
-      // The loop runs from 0 up to start plus count. For example, start 2 and count 3 emits
-      // entities 0 to 4, so the start index does not skip any leading entities.
+      // The loop runs from start up to start plus count. For example, start 2 and count 3 emits
+      // entities 2 to 4, so the start index skips the leading entities.
       int indexEnd = indexStart + index;
       String xml = "";
-      for (int i = 0; i < indexEnd; i++)
+      for (int i = indexStart; i < indexEnd; i++)
       {
         // The id goes through HHO.h before use, while the name, attributes and key are used as
         // read.
