@@ -28,6 +28,7 @@ namespace brabetix
 		{
 			// Must run first so that entities is non-null before it is enumerated.
 			this.EnsureEntities();
+			lock (syncRoot)
 			using (CDL<HOa> enumerator = entities.r())
 			{
 				while (enumerator.MoveNext())
