@@ -39,7 +39,7 @@ namespace brabetix
 				string relatedName = j.WT("relatedentityname", index);
 				string relatedId = s(j.WT("relatedentityid", index));
 				// The logical name is lowercased before it is sent.
-				string relatedLogicalName = j.CC("relatedentitylogicalname").ToLower();
+				string relatedLogicalName = j.WT("relatedentitylogicalname", index)?.ToLower();
 				// Related rows use their own field names, so index 0..n-1 here does not collide
 				// with the paramname fields at slots 0 to 2.
 				parameters.UH("relatedid", relatedId, index);
