@@ -1222,10 +1222,11 @@ namespace System.Data.CData.DynamicsCRM {
     }
 
     /// <summary>
-    /// Resets only the typed fields and the undocumented values. The base dictionary is not cleared
-    /// here. The constructor calls this before any keyword is set.
+    /// Resets the typed fields, the undocumented values and the base dictionary. The constructor
+    /// calls this before any keyword is set.
     /// </summary>
     public override void Clear() {
+      base.Clear();
       _AuthScheme = "NTLM";
       _AutoCache = false;
       _CacheConnection = "";
@@ -1881,10 +1882,10 @@ namespace System.Data.CData.DynamicsCRM {
         value = Views;
         return true;
       }
-      // The list is compared with the default case-sensitive Contains, and its entries are lower
-      // case. Only a lower-case key finds an undocumented property. Such a keyword returns true
-      // with a null value when it has not been set, so callers cannot tell "unset" from "not
-      // found" by the result alone.
+      // The list entries are lower case, so the key is lowered before the lookup. Such a keyword
+      // returns true with a null value when it has not been set, so callers cannot tell "unset"
+      // from "not found" by the result alone.
+      key = key.ToLowerInvariant();
       if (ProviderUndocumentedPropertyList.Contains(key)) {
         if (UndocumentedProperties.ContainsKey(key))
           value = UndocumentedProperties[key];
@@ -2179,8 +2180,9 @@ namespace System.Data.CData.DynamicsCRM {
         Views = Convert.ToString(value);
         return true;
       }
-      // The same case-sensitive lookup as in TryGetValue. An allowed key is added on first set and
+      // The same lower-case lookup as in TryGetValue. An allowed key is added on first set and
       // overwritten after that, so a duplicate key in a connection string keeps the last value.
+      key = key.ToLowerInvariant();
       if (ProviderUndocumentedPropertyList.Contains(key)) {
         if (UndocumentedProperties.ContainsKey(key))
           UndocumentedProperties[key] = Convert.ToString(value);
