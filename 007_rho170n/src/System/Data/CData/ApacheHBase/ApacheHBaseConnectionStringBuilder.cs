@@ -961,6 +961,7 @@ namespace System.Data.CData.ApacheHBase
 			// Dropping the dictionary discards every hidden setting; the next access creates an
 			// empty one.
 			_undocumentedProperties = null;
+			base.Clear();
 		}
 
 		/// <summary>
