@@ -34,8 +34,8 @@ xx(Ide.F(KeySizeValue / 8));
 }
 public override void GenerateIV()
 {
-// The feedback size is 128 bits, so 16 bytes, matching the block size.
-xH(Ide.F(FeedbackSizeValue / 8));
+// The block size is 128 bits, so 16 bytes.
+xH(Ide.F(BlockSizeValue / 8));
 }
 public override void xx(byte[] b)
 {
