@@ -39,7 +39,7 @@ namespace App.DataProvider.EvdeFen
                 // Checks for null first. After a reset, a name from the snapshot may no longer
                 // have an entry.
                 CacheEntry entry = this.cache.GetEntry(text);
-                bool flag = entry.IsExpired();
+                bool flag = entry != null && entry.IsExpired();
                 if (flag)
                 {
                     this.cache.Invalidate(text);
