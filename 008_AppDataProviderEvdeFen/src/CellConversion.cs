@@ -290,7 +290,7 @@ internal class CellConversion
 		{
 			foreach(String val in ErrorValues)
 			{
-				if(val.Equals(eValue))
+				if(val.Equals(eValue) && val.Equals(value))
 				{
 					return true;
 				}
