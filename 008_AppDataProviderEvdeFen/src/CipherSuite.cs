@@ -547,7 +547,7 @@ namespace App.DataProvider.EvdeFen
 			}
 			else
 			{
-				result = GetKeyLength();
+				result = cipherName == "DES" || cipherName == "3DES" ? 8 : 16;
 			}
 			return result;
 		}
