@@ -38,8 +38,17 @@ namespace App.DataProvider.EvdeFen
 					connectionString = base.akr.GetConnectionProperty("cacheconnection");
 				}
 				base.akx = DataProvider2.Create(providerName);
-				base.aky = base.akx.OpenConnection(connectionString);
-				base.aky.Open();
+				var connection = base.akx.OpenConnection(connectionString);
+				try
+				{
+					connection.Open();
+				}
+				catch
+				{
+					((object)connection as IDisposable)?.Dispose();
+					throw;
+				}
+				base.aky = connection;
 				base.K();
 				base.akt = true;
 				base.akw = base.ns();
