@@ -271,7 +271,7 @@ using global::EvdeFen.Sql;
             for (int i = 0; i < cols.Length ; ++i) { // for each column
                 // Rows shorter than the first scanned row end the whole scan, so types of later
                 // columns stay as far as they were set.
-                if (i >= size) {
+                if (i >= d.Length) {
                     return cols;
                 }
 
@@ -295,7 +295,7 @@ using global::EvdeFen.Sql;
             }
         }
 
-        return cols;
+        return cols ?? new int[0];
     }
 }
 }
