@@ -259,7 +259,7 @@ internal class ExcelMapQueryCommand : ExcelCommandBase, IExcelCommand {
         } while (cell.cM() == true);
         // The loop ends before the last row gets emitted, so that row is flushed here under the
         // same page and limit rules.
-        if (!is_empty && (orow != cell.cq()) && (ccount < count) && (rowcount < count2))
+        if (!is_empty && (ccount < count) && (rowcount < count2))
         {
 			ccount++;
 			rowcount++;
