@@ -140,9 +140,9 @@ internal class ExcelQueryCommand : ExcelCommandBase, IExcelCommand {
 				if(!sv){
 					output.An(rs);
 					// The page fills when the rows read, skipped all-null ones included, reach
-					// PageSize; the token records the sheet and last row id so the next call can
-					// resume.
-					if (rc == Pagesize) {
+					// or pass PageSize; the token records the sheet and last row id so the next call
+					// can resume.
+					if (rc >= Pagesize) {
 						PagingToken rnt = new PagingToken(sh, rowId);
 						inputs.lk("rows@next", rnt.FormatToken());
 						inputs.Ib();
