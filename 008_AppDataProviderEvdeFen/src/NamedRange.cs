@@ -39,7 +39,7 @@ namespace App.DataProvider.EvdeFen
             string reference = global::StringUtil.T(text, separator + 1);
             string[] parts = StringUtil.li(reference, ":");
             int startPart = 0;
-            int endPart = 1;
+            int endPart = parts.Length > 1 ? 1 : 0;
             int row = 0;
             int column = 1;
             int[] start = CellAddressing.ParseCellAddress(parts[startPart]);
