@@ -73,18 +73,21 @@ namespace App.DataProvider.EvdeFen
             if (flag)
             {
                 this.Tables.Clear();
+                this.missingTables.Clear();
                 this.tablesState = 1;
             }
             flag = this.IsOlderThan(this.viewsLoadedAt, maxAge);
             if (flag)
             {
                 this.Views.Clear();
+                this.missingViews.Clear();
                 this.viewsState = 1;
             }
             flag = this.IsOlderThan(this.proceduresLoadedAt, maxAge);
             if (flag)
             {
                 this.procedures.Clear();
+                this.missingProcedures.Clear();
                 this.proceduresState = 1;
             }
         }
