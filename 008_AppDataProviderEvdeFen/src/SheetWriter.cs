@@ -248,7 +248,7 @@ namespace App.DataProvider.EvdeFen
                     {
                         // Date-styled cells hold serial day numbers; a value that does not parse
                         // as a double throws here.
-                        currentRow[column] = new WrappedValue(DateConversion.ToDateTime(double.Parse((string)value), date1904));
+                        currentRow[column] = new WrappedValue(DateConversion.ToDateTime(double.Parse((string)value, System.Globalization.CultureInfo.InvariantCulture), date1904));
                         return;
                     }
                 }
@@ -263,7 +263,7 @@ namespace App.DataProvider.EvdeFen
                     double number;
                     try
                     {
-                        number = double.Parse((string)value);
+                        number = double.Parse((string)value, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch (System.Exception)
                     {
@@ -336,14 +336,14 @@ namespace App.DataProvider.EvdeFen
         }
 
         /// <summary>
-        /// lastRow is set from FirstColumn minus one, so SkipToRow counts its gap from that value.
+        /// lastRow is set from StartRow minus one, so SkipToRow counts its gap from that value.
         /// </summary>
         private void ApplyBounds(SheetBounds applied)
         {
             if (applied != null)
             {
                 sink.Initialize(bounds.StartRow, bounds.ColumnCount, bounds.FirstColumn, bounds.Padding);
-                lastRow = bounds.FirstColumn - 1;
+                lastRow = bounds.StartRow - 1;
             }
         }
 
