@@ -710,8 +710,8 @@ namespace App.DataProvider.EvdeFen {
 			int c;
 			char h;
 			System.Text.RegularExpressions.Regex i;
-			// When anchored, the regex only gets "^" and no trailing "$", so "a*" also matches
-			// "abc" and "a" matches "ab".
+			// When anchored, the regex gets "^" here and "$" after the pattern, so the whole
+			// text must match.
 			bool k = !this.anchored;
 			if (!k) {
 				a.tI("^");
@@ -749,6 +749,9 @@ namespace App.DataProvider.EvdeFen {
 					a.tI(h);
 					break;
 				}
+			}
+			if (this.anchored) {
+				a.tI("$");
 			}
 			// With no wildcard, no regex is built and Matches falls back to CompareTo equality.
 			k = !b;
