@@ -887,6 +887,7 @@ namespace System.Data.CData.Excel {
     /// Restores the connection string builder to its default state.
     /// </summary>
     public override void Clear() {
+      base.Clear();
       // These defaults must match the DefaultValue attributes and the values restored in Remove.
       // The property grid shows a value as non-default by comparing against those attributes.
       this._AllowFormula = true;
