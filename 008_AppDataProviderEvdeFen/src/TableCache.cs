@@ -110,10 +110,13 @@ namespace App.DataProvider.EvdeFen
         public string[] GetEntryNames()
         {
             ItemList<string> list = new ItemList<string>();
-            ItemEnumerator enumerator = this.entries.Q();
-            while (enumerator.AY())
+            lock (TableCache.syncRoot)
             {
-                list.Add((string)enumerator.AV());
+                ItemEnumerator enumerator = this.entries.Q();
+                while (enumerator.AY())
+                {
+                    list.Add((string)enumerator.AV());
+                }
             }
             return list.u(typeof(string));
         }
