@@ -34,12 +34,12 @@ namespace App.DataProvider.EvdeFen
 			bool flag6 = flag4;
 			if (flag6)
 			{
-				// With option 1 set and DROP allowed, the table is dropped, and the create branch
+				// With option 1 set and both DROP and CREATE allowed, the table is dropped, and the create branch
 				// below then runs as for a new table.
 				bool flag7 = text2.u(1);
 				if (flag7)
 				{
-					bool flag8 = flag2;
+					bool flag8 = flag2 && flag;
 					if (flag8)
 					{
 						this.DropTable(text);
