@@ -21,6 +21,7 @@ namespace rxo180C
 		protected byte[] byl = null;
 		protected int bym = 0;
 		protected bool byn = true;
+		protected byte[] byo = null;
 		private bool disposed = false;
 		protected CRN(byte[] iv, int inputBlockSize, int outputBlockSize, CipherMode mode, PaddingMode padding)
 		{
@@ -29,6 +30,7 @@ namespace rxo180C
 			byj = mode;
 			byk = padding;
 			byi = iv != null ? (byte[]) iv.Clone() : null;
+			byo = iv != null ? (byte[]) iv.Clone() : null;
 			byh = new byte[byf];
 			// The CTS cache holds two blocks, so the final two can be held back for ciphertext
 			// stealing.
@@ -445,6 +447,14 @@ namespace rxo180C
 		public virtual void Of(byte[] first, byte[] second, int count)
 		{
 		}
+		private void ResetChain()
+		{
+			if (byo != null && byi != null)
+			{
+				Array.Copy(byo, 0, byi, 0, Math.Min(byo.Length, byi.Length));
+			}
+			bym = 0;
+		}
 		// TransformFinalBlock
 		// Input:
 		// inputBuffer - byte array containing the data to encrypt
@@ -471,7 +481,9 @@ namespace rxo180C
 			{
 				if (byj == CipherMode.CTS)
 				{
-					return On(inputBuffer, inputOffset, inputCount);
+					byte[] stolen = On(inputBuffer, inputOffset, inputCount);
+					ResetChain();
+					return stolen;
 				}
 				else
 				{
@@ -540,6 +552,7 @@ namespace rxo180C
 					// Do the actual encryption/decryption
 					byte[] transformed = new byte[inputCount];
 					cJ(inputBuffer, inputOffset, inputCount, transformed, 0);
+					ResetChain();
 					byte[] result = transformed;
 					return result;
 				}
@@ -594,8 +607,8 @@ namespace rxo180C
 		}
 		public override void GenerateIV()
 		{
-			// IV length follows the feedback size, which is 16 bytes by default.
-			sQ(CRz.tC(FeedbackSizeValue / 8));
+			// IV length follows the block size, which is 16 bytes.
+			sQ(CRz.tC(BlockSizeValue / 8));
 		}
 		public override ICryptoTransform CreateDecryptor(byte[] rgbKey, byte[] rgbIV)
 		{
