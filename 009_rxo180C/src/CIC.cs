@@ -215,7 +215,7 @@ namespace rxo180C
               skip = !"date".Equals(format);
               if (!skip)
               {
-                this.row[column] = new Oz(CIC.SerialDate.FromSerial(double.Parse((string)value), this.date1904));
+                this.row[column] = new Oz(CIC.SerialDate.FromSerial(double.Parse((string)value, System.Globalization.CultureInfo.InvariantCulture), this.date1904));
                 return;
               }
             }
@@ -228,7 +228,7 @@ namespace rxo180C
             {
               try
               {
-                double parsed = double.Parse((string)value);
+                double parsed = double.Parse((string)value, System.Globalization.CultureInfo.InvariantCulture);
                 number = parsed;
               }
               catch (System.Exception)
