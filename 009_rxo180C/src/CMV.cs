@@ -51,6 +51,7 @@ namespace rxo180C
             m_rebuildCells = new OCM();
             m_sheets = new OCM();
             m_names = new CpC<string, CaG>();
+            m_chartFormulas = new CpC<string, CaG>();
         }
 
         #endregion
@@ -491,14 +492,14 @@ namespace rxo180C
                     {
                         ((CaS)c).K(this.cii);
                     }
-                    // An existing name is only replaced when inbool5 is true; otherwise the CeH
-                    // thrown here is caught below and the name is stored again with a CaG.u
-                    // formula.
+                    // An existing name is only replaced when inbool5 is true; otherwise the error
+                    // is logged and the existing name is kept.
                     if (this.m_names.i(text1))
                     {
                         if (!inbool5)
                         {
-                            throw new CeH(CeQ.Y, "A named range with this name already exists.");
+                            this.m_errors.T().gO(CeQ.Y, "A named range with this name already exists.");
+                            return;
                         }
                         this.m_names.o(text1);
                     }
@@ -596,6 +597,7 @@ namespace rxo180C
                 }
                 if (k2 != null)
                 {
+                    k2.K();
                     k.i(inC, inR);
                     m_dirtyCells.N(k2);
                     m_volatileCells.Remove(k2);
