@@ -43,7 +43,7 @@ namespace rxo180C
                 currentRow = J.W;
                 currentColumn = J.H;
             }
-            if (currentColumn < J.l)
+            else if (currentColumn < J.l)
             {
                 currentColumn++;
             }
