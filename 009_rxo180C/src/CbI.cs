@@ -45,6 +45,7 @@ namespace rxo180C
             userRange = range;
             // Forces the next cursor access to rebuild the cursors for the new range.
             isDefined = false;
+            this.columns = null;
         }
 
         /// <summary>
