@@ -3,6 +3,7 @@ namespace rxo180C
   internal sealed class Cbt : CbD
   {
     private byte[] buffer = new byte[Nla.c];
+    private System.Text.Decoder decoder = System.Text.Encoding.UTF8.GetDecoder();
 
     public Cbt(CbH source) : base(source)
     {
@@ -11,6 +12,7 @@ namespace rxo180C
     public override void sU(string path)
     {
       base.sU(path);
+      this.decoder.Reset();
       ((CbH)this.e).X(path);
     }
 
@@ -27,7 +29,9 @@ namespace rxo180C
       bool done = count <= 0;
       if (!done)
       {
-        this.i.sp(WY.x(this.buffer, 0, count, "utf-8"));
+        char[] chars = new char[this.decoder.GetCharCount(this.buffer, 0, count)];
+        int charCount = this.decoder.GetChars(this.buffer, 0, count, chars, 0);
+        this.i.sp(new string(chars, 0, charCount));
         result = true;
       }
       else
