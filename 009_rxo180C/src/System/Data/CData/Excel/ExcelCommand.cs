@@ -93,9 +93,9 @@ namespace System.Data.CData.Excel {
         // Null or blank text skips parsing but is still stored, so an empty command never enters
         // the parser cache.
         if (!WY.Ac(value)) {
-          // The cache key is lowercased, so texts that differ only in letter case share one parsed
-          // statement, and the first spelling seen is the one parsed.
-          keyText = value.ToLower();
+          // The cache key is the exact text, so texts that differ only in letter case are parsed
+          // separately.
+          keyText = value;
           if (!_sqlParsers.ContainsKey(keyText)) {
             // Parsing happens in the setter, so assigning text the parser rejects fails here
             // rather than at execution.
@@ -361,11 +361,11 @@ namespace System.Data.CData.Excel {
     #endregion
 
     /// <summary>
-    /// Uses the same lowercased cache as the CommandText setter, so a text set earlier is not
+    /// Uses the same cache as the CommandText setter, so a text set earlier is not
     /// parsed again.
     /// </summary>
     internal override SqlParser GetSqlParser(string commandText) {
-      string keyText = commandText.ToLower();
+      string keyText = commandText;
 
       if (_sqlParsers.ContainsKey(keyText)) {
         return _sqlParsers.w(keyText);
