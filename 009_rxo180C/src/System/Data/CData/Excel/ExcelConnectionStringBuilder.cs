@@ -1092,6 +1092,7 @@ namespace System.Data.CData.Excel {
       // Setting this to null discards all hidden options. A new empty dictionary is created the
       // next time one is read or written. The list of allowed hidden names is kept.
       _undocumentedProperties = null;
+      base.Clear();
     }
     
     public override System.Collections.ICollection Keys {
@@ -2233,6 +2234,7 @@ namespace System.Data.CData.Excel {
                                                                             // lowercase, space-free name is in the allowed list.
                                                                             // Any other name returns false, which makes the
                                                                             // indexer throw.
+                                                                            key = key.ToLowerInvariant();
                                                                             if (this.ProviderUndocumentedPropertyList.Contains(key)) {
                                                                               if (this.UndocumentedProperties.ContainsKey(key)) {
                                                                                 // A repeated hidden option overwrites the earlier
