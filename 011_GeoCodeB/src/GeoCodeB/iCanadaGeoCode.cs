@@ -1784,9 +1784,9 @@ namespace GeoCodeB
                             ms.Write(buffer, 0, numRead);
                         }
 
-                        // The bytes are decoded as ASCII, which maps any byte above 127 to '?'.
-                        // Names with accented letters therefore come through changed.
-                        rawJSON = Encoding.ASCII.GetString(ms.ToArray());
+                        // The bytes are decoded as UTF-8, so names with accented letters come
+                        // through intact.
+                        rawJSON = Encoding.UTF8.GetString(ms.ToArray());
                     }
                 }
             }
