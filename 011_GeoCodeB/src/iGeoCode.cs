@@ -322,6 +322,7 @@ public class iGeoCode
         catch (Exception ex)
         {
             String error = ex.Message.ToString();
+            zpcode = 0;
             return false;
         }
     }
@@ -447,6 +448,7 @@ public class iGeoCode
         catch (Exception ex)
         {
             string error = ex.Message.ToString();
+            zpcode = 0;
             ushort i = 0;
             byte[] blankRecTemp = new byte[32];
 
