@@ -555,7 +555,7 @@ namespace System.Data.CData.Access {
       
       // Removes all whitespace so that "Data Source", "datasource" and "Data  Source" all match
       // the same setting.
-      key = Regex.Replace(key, "\\s+", string.Empty);
+      key = Regex.Replace(key, "\\s+", string.Empty).ToLowerInvariant();
       value = null;
       
       if ((_comparer.Compare(key, "datasource") == 0)) {
@@ -609,7 +609,7 @@ namespace System.Data.CData.Access {
     /// </summary>
     private bool TrySetValue(string key, object value) {
       
-      key = Regex.Replace(key, "\\s+", string.Empty);
+      key = Regex.Replace(key, "\\s+", string.Empty).ToLowerInvariant();
       
       if ((_comparer.Compare(key, "datasource") == 0)) {
         DataSource = Convert.ToString(value);
