@@ -185,9 +185,11 @@ namespace dcp170D {
                 string logFile = this.GetConnectionProperty("Logfile");
                 string verbosity = this.GetConnectionProperty("Verbosity");
                 string maxLogFileSize = this.GetConnectionProperty("maxlogfilesize");
-                // Verbosity must be an integer string. Int32.Parse throws on null or non-numeric
-                // text, which fails construction.
-                this.logger = Gk.g(logFile, System.Int32.Parse(verbosity), maxLogFileSize);
+                // Verbosity must be an integer string when present. Int32.Parse throws on
+                // non-numeric text, which fails construction. Without it, no logger is created.
+                if ((verbosity != null)) {
+                    this.logger = Gk.g(logFile, System.Int32.Parse(verbosity), maxLogFileSize);
+                }
             }
         }
         
@@ -458,7 +460,12 @@ namespace dcp170D {
             }
             // Only the metadata is used from this result set.
             results = this.tableReader.k(catalog, schema, table, columns);
-            metadata = results.GetMetadata();
+            try {
+                metadata = results.GetMetadata();
+            }
+            finally {
+                results.Close();
+            }
             // A failure in k or GetMetadata propagates before this line, so nothing is cached for
             // that table.
             this.columnCache.H(key, metadata);
