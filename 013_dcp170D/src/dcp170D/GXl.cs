@@ -48,20 +48,20 @@ namespace dcp170D
 				{ 
 					object oTmp0=f0[i];
 					object oTmp1=f1[i];
-					// Each accumulator grows as acc += 31*acc + hash, so it is multiplied by 32
-					// and the element hash is added; int arithmetic wraps silently on overflow. A
-					// null element adds 0, so a null and a value whose hash is 0 fold the same
-					// way.
-					iAcc0+= 31* iAcc0 + (oTmp0 == null ? 0 : oTmp0.GetHashCode());
-					iAcc1+= 31* iAcc1 + (oTmp1 == null ? 0 : oTmp1.GetHashCode());
+					// Elements are compared in order and the first difference decides. A null
+					// sorts before any value; equal values, or values of one comparable type, are
+					// compared directly, and other values by their text.
+					int iCmp;
+					if(oTmp0 == null || oTmp1 == null) iCmp= (oTmp0 == null ? 0 : 1) - (oTmp1 == null ? 0 : 1);
+					else if(oTmp0.Equals(oTmp1)) iCmp= 0;
+					else if(oTmp0 is IComparable && oTmp0.GetType() == oTmp1.GetType()) iCmp= ((IComparable)oTmp0).CompareTo(oTmp1);
+					else iCmp= string.CompareOrdinal(oTmp0.ToString(), oTmp1.ToString());
+					if(iCmp != 0) return iCmp;
 					i++;
 
 				}
-				// The result is only the difference of two folded hashes, so two different keys
-				// whose hashes fold to the same value compare as equal and land on the same index
-				// entry. The subtraction can also wrap, so its sign need not be consistent between
-				// pairs.
-				int iResult= iAcc1 - iAcc0;
+				// Every element compared equal, so the keys are equal.
+				int iResult= 0;
 				
 				return iResult;  
 			}
@@ -297,9 +297,9 @@ namespace dcp170D
 				{
 					// Metadata
 					EvdeFen.Sql.ColumnInfo[] vColMetadata = GetMetadata();
-					// Values are copied only when the row is non-empty and shorter than the
+					// Values are copied only when the row is non-empty and at least as long as the
 					// metadata. Each column's ordinal is used directly as the index into oData_a.
-					if(oData_a.Length>0&&oData_a.Length<vColMetadata.Length)
+					if(oData_a.Length>0&&oData_a.Length>=vColMetadata.Length)
 					{
 						// Parameters
 						foreach(EvdeFen.Sql.ColumnInfo spqCurr in vColMetadata)
@@ -690,7 +690,7 @@ namespace dcp170D
 					{
 						object[] aCurrC= controller.get_Current();
 						// Register query changes by generating insert statement
-						viewResultSet.RegisterResult(null,aCurrC);
+						if(viewResultSet != null) viewResultSet.RegisterResult(null,aCurrC);
 					}
 				}
 				finally
@@ -703,6 +703,7 @@ namespace dcp170D
 			{
 				// Control
 				if(viewResultSet != null) viewResultSet.RegisterResult(e.Message,null);
+				else throw;
 				
 			}
 			finally
@@ -816,6 +817,7 @@ namespace dcp170D
 						foreach( EvdeFen.Sql.ColumnInfo MtdSrc in vSrc )
 						{
 							// Get target metadata
+							if(!columnMap.ContainsKey(MtdSrc)) continue;
 							EvdeFen.Sql.ColumnInfo MtdTrg = columnMap.T(MtdSrc);
 							// Convert to assigned type
 							object oAux = rsSource.GetValue(MtdSrc.GetOrdinal(),MtdTrg.GetDataType());
@@ -832,8 +834,7 @@ namespace dcp170D
 							oPlan.H(MtdTrg.GetColumnName(),oAux);
 						}
 						// The key array is in vSrc order, limited to the key columns. The target
-						// lookup below builds its key in keyMap.Values order, so the two match
-						// only when keyMap enumerates in that same source order.
+						// lookup below builds its key in the same vSrc order.
 						oIdx_ksv.C( vKyPs.X(), oPlan );
 					}
 				
@@ -843,9 +844,10 @@ namespace dcp170D
 						// Last saved row for target
 						GNs vRowValues = (GNs)rs.GetValue(0);
 						vKyPs.Clear();
-						foreach( EvdeFen.Sql.ColumnInfo MtdTrg in keyMap.Values )
+						foreach( EvdeFen.Sql.ColumnInfo MtdSrc in vSrc )
 						{
-							string sRn= MtdTrg.GetColumnName() ;
+							if(!keyMap.ContainsKey(MtdSrc)) continue;
+							string sRn= keyMap.T(MtdSrc).GetColumnName() ;
 							vKyPs.Add(vRowValues[sRn]);
 						}
 						object[] vKey= vKyPs.X();
@@ -861,6 +863,7 @@ namespace dcp170D
 						// Assign the source values to the target row
 						foreach( EvdeFen.Sql.ColumnInfo MtdSrc in vSrc )
 						{
+							if(!columnMap.ContainsKey(MtdSrc)) continue;
 							string sCn= columnMap.T(MtdSrc).GetColumnName();
 							((IDictionary<string,object>)vRowValues)[sCn]= oPlan.T(sCn);
 						}
@@ -1018,9 +1021,10 @@ namespace dcp170D
 						// Last saved row for target
 						GNs vRowValues = (GNs)rs.GetValue(0);
 						vKyPs.Clear();
-						foreach( EvdeFen.Sql.ColumnInfo MtdTrg in keyMap.Values )
+						foreach( EvdeFen.Sql.ColumnInfo MtdSrc in vSrc )
 						{
-							string sRn= MtdTrg.GetColumnName() ;
+							if(!keyMap.ContainsKey(MtdSrc)) continue;
+							string sRn= keyMap.T(MtdSrc).GetColumnName() ;
 							vKyPs.Add(vRowValues[sRn]);
 						}
 						
