@@ -92,11 +92,11 @@ namespace System.Data.CData.Email
           get { return _commandText; }
           set {
             // Empty or null text is stored as is and never parsed; anything else is parsed once
-            // and cached under its lower-cased form.
+            // and cached under its exact text.
             if (!StringUtils.IsNullOrEmpty(value)) {
-              String commandTextLower = value.ToLower();
-              // Keys are lower-cased, so texts that differ only in letter case share one cached
-              // parse.
+              String commandTextLower = value;
+              // Keys are the exact texts, so texts that differ only in letter case each get their
+              // own parse.
               if (!_sqlParsers.ContainsKey(commandTextLower)) {
                 _sqlParsers[commandTextLower] = SqlParser.Parse(value);
               }
@@ -370,12 +370,12 @@ namespace System.Data.CData.Email
         }
 
         /// <summary>
-        /// Same case-insensitive cache as the CommandText setter, so a parse done there is reused
+        /// Same case-sensitive cache as the CommandText setter, so a parse done there is reused
         /// here.
         /// </summary>
         internal override SqlParser GetSqlParser(string commandText)
         {
-          string commandTextLower = commandText.ToLower();
+          string commandTextLower = commandText;
           if (_sqlParsers.ContainsKey(commandTextLower)) {
             return _sqlParsers[commandTextLower];
           }
