@@ -101,6 +101,7 @@ namespace System.Data.CData.Email
 			// Every default below must match the DefaultValue attribute on its property and the
 			// reset value in Remove. The grid compares against the attribute, so a mismatch would
 			// show a cleared value as changed.
+			base.Clear();
 			_AutoCache = false;
 			_CacheConnection = "";
 			_CacheLocation = "";
@@ -1139,8 +1140,9 @@ namespace System.Data.CData.Email
 		        Views = Convert.ToString(value);
 		        return true;
        	    }
-            else if (ProviderUndocumentedPropertyList.Contains(key))
+            else if (ProviderUndocumentedPropertyList.Contains(key.ToLowerInvariant()))
             {
+                key = key.ToLowerInvariant();
                 // Setting a hidden option a second time overwrites its earlier value and does not
                 // add a duplicate entry.
                 if (UndocumentedProperties.ContainsKey(key))
