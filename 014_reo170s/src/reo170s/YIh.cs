@@ -34,10 +34,10 @@ rb.cP("<input name=maxitems            desc='The maximum number of messages to l
 // With maxlines at 0, the whole message is fetched. A positive value limits only the body lines,
 // because headers are always retrieved.
 rb.cP("<input name=maxlines            desc='The maximum number of message lines besides headers to retrieve. The default (0) retrieves the entire message .' default='0' />");
-rb.cP("<input name=itemsperpage        desc='The maximum number of items to be returned per page.'");
-rb.cP("<input name=startpageindex      desc='The page index to begin listing items at. (Zero-based index)'");
+rb.cP("<input name=itemsperpage        desc='The maximum number of items to be returned per page.' />");
+rb.cP("<input name=startpageindex      desc='The page index to begin listing items at. (Zero-based index)' />");
 rb.cP("<input name=IncludeMessage      desc='Determines whether to include message body and message headers in the listing.  This will greatly decrease performance.' default='FALSE'/>");
-rb.cP("<input name=downloadattachments desc='Whether to return attachment data in the mail msesage. This will be Base64 Encoded. default='FALSE' />");
+rb.cP("<input name=downloadattachments desc='Whether to return attachment data in the mail msesage. This will be Base64 Encoded.' default='FALSE' />");
 // When attachmentfolder is set, attachment data is written to files and the attachmentdata output
 // does not carry it.
 rb.cP("<input name=attachmentfolder    desc='Folder to download attachments to.  If this is set, AttachmentData will not contain data, data will be written to files.' />");
