@@ -129,9 +129,9 @@ internal abstract class CipherTransformBase : ICryptoTransform, IDisposable {
       EncryptCbc(input, inputOffset, inputCount, output, outputOffset);
     }
     else if (mode == CipherMode.OFB) {
-      // A feedback size of 8 selects EncryptOfb or EncryptCfb; any other size selects the
-      // 8-variant handler.
-      if (feedbackSize == 8) {
+      // A feedback size of 8 selects EncryptOfb8 or EncryptCfb8; any other size selects the
+      // full-block handler.
+      if (feedbackSize != 8) {
         EncryptOfb(input, inputOffset, inputCount, output, outputOffset);
       }
       else {
@@ -139,7 +139,7 @@ internal abstract class CipherTransformBase : ICryptoTransform, IDisposable {
       }
     }
     else if (mode == CipherMode.CFB) {
-      if (feedbackSize == 8) {
+      if (feedbackSize != 8) {
         EncryptCfb(input, inputOffset, inputCount, output, outputOffset);
       }
       else {
