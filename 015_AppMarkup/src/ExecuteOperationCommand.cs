@@ -74,7 +74,8 @@ internal class ExecuteOperationCommand : CommandBase, IOperation, IRowHandler {
     /// </summary>
     private void LoadColumns() {
       try {
-        ColumnInfo[] columns = SqlHelper.u(f, W.GetStatement().GetTableName());
+        string tableName = W != null ? W.GetStatement().GetTableName() : this.Y.Xz().vw("table");
+        ColumnInfo[] columns = SqlHelper.u(f, tableName);
         if (columns == null) {
           return;
         }
