@@ -208,7 +208,7 @@ namespace App.Markup
             else
             {
                 copied = System.Math.Min(count, available);
-                this.buffer.CopyTo(spanStart, target, 0, copied);
+                this.buffer.CopyTo(spanStart, target, offset, copied);
                 result = copied;
             }
             return result;
@@ -478,7 +478,7 @@ namespace App.Markup
         }
         private void EndAttributeValue()
         {
-            OnTagName(attributeName);
+            OnAttribute(attributeName, GetTextValue());
             attributeName = "";
             spanStart = position;
             hasEntityValue = false;
@@ -516,7 +516,7 @@ namespace App.Markup
         private void EmitComment()
         {
             this.FlushText(0);
-            OnProcessing(GetCurrentText());
+            OnComment(GetCurrentText());
             discardMark = this.tokenEnd;
         }
         /// <summary>
@@ -920,9 +920,7 @@ namespace App.Markup
                                 {
                                     textStart = position;
                                     if (selfClosing)
-                                        this.EmitEmptyElement();
-                                    else
-                                        this.StartElement(false);
+                                        EndElement(true);
                                     this.state = 8;
                                 }
                                 else
@@ -1205,7 +1203,7 @@ namespace App.Markup
                                 // order.
                                 this.FlushText(0);
                                 string text = this.ResolveEntity(ch);
-                                textEnd = position;
+                                textEnd = ch == ';' ? position : position - 1;
                                 this.EmitDecoded(text);
                                 this.state = 0;
                                 // Only ';' belongs to the entity. Any other terminator is
