@@ -328,7 +328,7 @@ namespace App.Markup
 				this.procedureName = procNameInput;
 				// Same wildcard rule as for schema and table: a pattern becomes null for the
 				// connection, and ListProceduresInfo filters on this.procedureName.
-				procNameInput = TextHelper2.ContainsWildcard(this.procedureName, matchCheck) ? null : matchCheck.ToString();
+				procNameInput = this.procedureName == null || TextHelper2.ContainsWildcard(this.procedureName, matchCheck) ? null : matchCheck.ToString();
 				rowList = ListProceduresInfo(catalogNameInput, schemaNameInput, procNameInput);
 			}
 			else if (TextHelper2.EqualsIgnoreCase("sys_procedureparameters", sqlSelectStatement.GetTableName()))
@@ -337,7 +337,7 @@ namespace App.Markup
 				schemaNameInput = GetFilterValue(sqlSelectStatement, "SchemaName", parameters); //$NON-NLS-1$
 				string procNameInput = GetFilterValue(sqlSelectStatement, "ProcedureName", parameters); //$NON-NLS-1$
 				this.procedureName = procNameInput;
-				procNameInput = TextHelper2.ContainsWildcard(this.procedureName, matchCheck) ? null : matchCheck.ToString();
+				procNameInput = this.procedureName == null || TextHelper2.ContainsWildcard(this.procedureName, matchCheck) ? null : matchCheck.ToString();
 				rowList = ListProcedureParametersInfo(catalogNameInput, schemaNameInput, procNameInput);
 			}
 			else if (TextHelper2.EqualsIgnoreCase("sys_keycolumns", sqlSelectStatement.GetTableName()))
