@@ -1046,6 +1046,7 @@ namespace System.Data.CData.Excel
       _Views = "";
       // The extra options are dropped as well. The list of accepted extra names is kept.
       _undocumentedProperties = null;
+      base.Clear();
       return;
     }
 
