@@ -258,7 +258,7 @@ namespace FacebookConnector {
         // Set the next link 
         string next = row.Y("Nextpage");
         // Only next links that carry a TargetList are exposed for continuation.
-        if (!StringUtil.wb(next) && next.StartsWith("TargetList=")) {
+        if (!StringUtil.wb(next) && next.IndexOf("TargetList=") > -1) {
           Context.TS("rows@next", next);
         }
 
