@@ -176,7 +176,7 @@ namespace FacebookConnector {
           record.rB("Target", "me");
           // The expiry is set to two hours from now in minutes since the epoch. With the 5-minute
           // margin in GetCacheState, a load at minute M is reused until just before M+115.
-          expiresAt = (long)System.TimeSpan.FromTicks((System.DateTime.UtcNow.AddHours((double)2)).Ticks - new System.DateTime(1970, 1, 1).Ticks).TotalMinutes;
+          long newExpiresAt = (long)System.TimeSpan.FromTicks((System.DateTime.UtcNow.AddHours((double)2)).Ticks - new System.DateTime(1970, 1, 1).Ticks).TotalMinutes;
 
           EntityRecord[] retVal = ((IRequestExecutor)procedureParams).Tk(new AccountsQueryCommand(), record);
           bool paging = true;
@@ -218,6 +218,7 @@ namespace FacebookConnector {
           record.rB("Target", target);
           record.rB("RelationType", relationType);
           record.rB("URL", url);
+          expiresAt = newExpiresAt;
         }
       }
     }
