@@ -1248,9 +1248,9 @@ private
          this.Params.rB("Type", "pages");
          if (criteria.ContainsKey("id[=]") && StringUtil.wb(this.SearchTerms))
          {
-            // A fixed id is sent whenever an id filter exists and there are no search terms. The
-            // id value from the filter itself is not used.
-            this.Params.rB("ID", "166793820034304");
+            // The id from the filter is sent whenever an id filter exists and there are no search
+            // terms.
+            this.Params.rB("ID", criteria.d("id[=]"));
          }
       }
       
