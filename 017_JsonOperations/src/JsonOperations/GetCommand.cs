@@ -45,9 +45,9 @@ namespace JsonOperations
 			a = OperationUtils.bb(this.P.PG("enablepaging"), false);
 
 			bov = CommandBase.O.S(_iteratorid);
-			// With paging off, an existing iterator for this key carries on from where the last
+			// With paging on, an existing iterator for this key carries on from where the last
 			// call stopped.
-			if (bov != null && !a)
+			if (bov != null && a)
 			{
 				if (bov.PT())
 				{
@@ -82,7 +82,7 @@ namespace JsonOperations
 				else
 					this.P.Wj("pushrowsnext", "TRUE");
 
-				if (OperationUtils.bb (this.P.PG ("indexxpathnodes"), false)) {
+				if (OperationUtils.bb (this.P.PG ("indexxpathnodes"), true)) {
 					this.P.Wj ("indexparentnodes", "TRUE");
 				} else {
 					this.P.Wj ("indexparentnodes", "FALSE");
