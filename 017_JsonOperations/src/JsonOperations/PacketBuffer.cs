@@ -74,8 +74,8 @@ namespace JsonOperations
 
         public int ReadUInt16At(int index)
         {
-            // The cast through short sign-extends: 0xFFFF reads back as -1.
-            int result = (int)((short)this.Codec.DecodeInteger(this.Buffer, index, 2));
+            // The cast through ushort keeps the value unsigned: 0xFFFF reads back as 65535.
+            int result = (int)((ushort)this.Codec.DecodeInteger(this.Buffer, index, 2));
             return result;
         }
 
@@ -207,8 +207,8 @@ namespace JsonOperations
         }
 
         /// <summary>
-        /// Writes up to the first zero byte. A terminator is appended only when the text had none,
-        /// since an embedded zero already ends the string.
+        /// Writes up to the first zero byte, then a single zero terminator, since an embedded
+        /// zero already ends the string.
         /// </summary>
         public void WriteCString(string text)
         {
@@ -223,11 +223,7 @@ namespace JsonOperations
                 }
             }
             this.WriteRange(array, 0, i);
-            bool flag2 = i == array.Length;
-            if (flag2)
-            {
-                this.WriteIntAsByte(0);
-            }
+            this.WriteIntAsByte(0);
         }
 
         public void WriteIntAsByte(int value)
