@@ -581,7 +581,7 @@ namespace JsonOperations
 
 			// A full block of 'limit' bytes is returned first. With no terminator, everything
 			// unread is returned. Otherwise null means waiting for more data.
-			if (this.WrapIndex(this.writeOffset, -this.readOffset) >= limit)
+			if (limit > 0 && this.WrapIndex(this.writeOffset, -this.readOffset) >= limit)
 			{
 				data = new byte[limit];
 				this.CopyFromBuffer(data, limit);
