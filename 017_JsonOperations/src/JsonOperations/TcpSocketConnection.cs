@@ -55,15 +55,14 @@ namespace JsonOperations
         remoteAddress = null;
 
         // Each lookup gets a fresh token so that a late callback from an older lookup is ignored.
-        // This loop waits only for remoteAddress, so a failed lookup that sets only host.byj does
-        // not end the loop. The local lookup, by contrast, also stops on an error.
+        // This loop waits for remoteAddress or for an error in host.byj, as the local lookup does.
         remoteResolveToken = new Object();
         try
         {
           host.U();
           ThreadPool.QueueUserWorkItem(resolveRemoteCallback, remoteResolveToken);
 
-          while (remoteAddress == null)
+          while (remoteAddress == null && host.byj == null)
           {
             host.Id();
           }
