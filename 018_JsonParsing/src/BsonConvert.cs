@@ -29,7 +29,7 @@ namespace JsonParsing {    /// <summary>
 
         public static string FormatIsoDate(object c) {
             var dtStamp = BsonConvert.ToUtcDateTime(c);
-            string dt = dtStamp.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+            string dt = dtStamp.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
             return dt;
         }
 
