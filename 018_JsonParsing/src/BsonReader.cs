@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace JsonParsing {    internal class BsonBinaryReader {
@@ -151,8 +152,8 @@ namespace JsonParsing {    internal class BsonBinaryReader {
                     current.Name = ReadString(nameLen);
                     OnNameWithType(current.Name, current.Type);
                     // The value state is the type byte plus READ_VALUE_BASE. For example, type 2
-                    // gives 4098, READ_STRING. A type with no matching case leaves ReadNext
-                    // returning true without reading, so reading stops advancing.
+                    // gives 4098, READ_STRING. A type with no matching case makes ReadNext
+                    // throw.
                     readState = READ_VALUE_BASE + current.Type;
 
                     // Embedded documents and arrays get their own context, so that their
@@ -307,7 +308,7 @@ namespace JsonParsing {    internal class BsonBinaryReader {
                     if (!HasBytes(8)) {
                         return false;
                     }
-                    strV = string.Concat(ReadDouble());
+                    strV = ReadDouble().ToString(CultureInfo.InvariantCulture);
                     OnStringValue(strV);
                     OnName(current.Name);
                     readState = READ_TYPE;
@@ -352,11 +353,23 @@ namespace JsonParsing {    internal class BsonBinaryReader {
                     break;
 
                 case READ_DB_POINTER:
-                    if (!HasBytes(12)) {
+                    if (!HasBytes(4)) {
                         return false;
                     }
 
-                    ReadBytes(12);
+                    anchorPos = bufferPos;
+                    anchordlPos = pendingPos;
+                    nameLen = ReadInt32();
+                    if (nameLen < 1)
+                        throw new ParseException("The BSON message is invalid.");
+
+                    if (!HasBytes(nameLen + 12)) {
+                        bufferPos = anchorPos;
+                        pendingPos = anchordlPos;
+                        return false;
+                    }
+
+                    ReadBytes(nameLen + 12);
                     OnStringValue(null);
                     OnName(current.Name);
                     readState = READ_TYPE;
@@ -436,6 +449,9 @@ namespace JsonParsing {    internal class BsonBinaryReader {
                     readState = READ_TYPE;
 
                     break;
+
+                default:
+                    throw new ParseException("The BSON message is invalid.");
             }
 
             return true;
