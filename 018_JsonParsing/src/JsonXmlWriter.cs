@@ -134,7 +134,7 @@ namespace JsonParsing
           name = name.ToLower();
         }
 
-        while (! name.StartsWith("dupe:") && columnMap.ContainsKey((object) name) && (int)columnMap.J(name) != index)
+        while (columnMap.ContainsKey((object) name) && (int)columnMap.J(name) != index)
         {
           name = "dupe:" + name;
         }
@@ -1497,6 +1497,8 @@ namespace JsonParsing
         }
         else if (this.keepFirstValue)
         {
+          this.valueBuffer.g(0);
+          this.valueIsNull = true;
           return;
         }
         else
@@ -1589,6 +1591,10 @@ namespace JsonParsing
                 cell = merged.E(k);
                 if (cell is ruj)
                 {
+                  list = new ruj();
+                  list.a((ruj) cell);
+                  merged.w(list, k);
+                  cell = list;
                   if (pending.E(k) is ruj)
                   {
                     ((ruj) cell).a((ruj) pending.E(k));
