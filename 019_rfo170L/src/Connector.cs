@@ -905,7 +905,7 @@ namespace rfo170L
             EventArguments infoRow = bm.d();
             infoRow.TH("batchid", (string) batchIds[b]);
             infoRow.TH("jobid", jobId);
-            infoRow.TH("objectname", objectName);
+            infoRow.TH("tablename", objectName);
             queryU.b(infoTable, infoRow);
           }
         } catch (Exception ex) {
