@@ -81,6 +81,8 @@ namespace rfo170L {
                     // DER layout is SEQUENCE tag, total length, then two INTEGER tag and length
                     // pairs, adding six bytes; each length fits one byte only while it stays below
                     // 128.
+                    rBytes = DerInteger(rBytes);
+                    sBytes = DerInteger(sBytes);
                     signature = new byte[rBytes.Length + sBytes.Length + 6];
                     int pos = 0;
                     signature[pos++] = 48;
@@ -197,13 +199,12 @@ namespace rfo170L {
             m_p = p;
             m_q = q;
             m_g = new Jwt(1, parameters.G);
-            // Y and X are replaced only when supplied, so an import without one of them keeps the
-            // earlier value.
-            if (parameters.Y != null) {
-                m_y = new Jwt(1, parameters.Y);
-            }
-            if (parameters.X != null) {
-                m_x = new Jwt(1, parameters.X);
+            // Y and X are both replaced; one that is not supplied is cleared, and a missing Y is
+            // computed from X.
+            m_y = parameters.Y != null ? new Jwt(1, parameters.Y) : null;
+            m_x = parameters.X != null ? new Jwt(1, parameters.X) : null;
+            if (m_y == null) {
+                m_y = m_g.M(m_x, m_p);
             }
         }
 
@@ -295,8 +296,9 @@ namespace rfo170L {
             if (m_g == null) {
                 throw new CryptographicException("DSA parameters not set.");
             }
-            // A plain signature splits r at the hash length, so it must be at least that long.
-            if (rgbSignature.Length < rgbHash.Length) {
+            // A plain signature splits r at the byte width of q, so it must be at least that long.
+            int qLength = m_q.J() / 8;
+            if (rgbSignature.Length < qLength) {
                 return false;
             }
 
@@ -323,15 +325,15 @@ namespace rfo170L {
                     return false;
                 }
             } else {
-                // In plain form r takes as many bytes as the hash and s takes the rest.
-                rBytes = new byte[rgbHash.Length];
-                Array.Copy(rgbSignature, 0, rBytes, 0, rgbHash.Length);
-                sLength = rgbSignature.Length - rgbHash.Length;
+                // In plain form r takes as many bytes as q and s takes the rest.
+                rBytes = new byte[qLength];
+                Array.Copy(rgbSignature, 0, rBytes, 0, qLength);
+                sLength = rgbSignature.Length - qLength;
                 if (sLength <= 0) {
                     return false;
                 }
                 sBytes = new byte[sLength];
-                Array.Copy(rgbSignature, rgbHash.Length, sBytes, 0, sLength);
+                Array.Copy(rgbSignature, qLength, sBytes, 0, sLength);
             }
 
             Jwt r = new Jwt(1, rBytes);
@@ -423,6 +425,18 @@ namespace rfo170L {
             }
             // The second integer's length must also fit within the buffer.
             return pos + (signature[pos] & 255) < signature.Length;
+        }
+
+        /// <summary>
+        ///   Returns the value as DER integer contents, with a zero byte before a set top bit.
+        /// </summary>
+        private static byte[] DerInteger(byte[] value) {
+            if ((value[0] & 128) == 0) {
+                return value;
+            }
+            byte[] padded = new byte[value.Length + 1];
+            Array.Copy(value, 0, padded, 1, value.Length);
+            return padded;
         }
 
         /// <summary>
