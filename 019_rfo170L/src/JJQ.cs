@@ -27,7 +27,7 @@ h=request.WY("sessionid");
 else {
 y(request);
 };
-string reportUrl=request.WY("reportUrl"),reportId=request.WY("reportId"),serverUrl=request.WY("serverurl");
+string reportUrl=request.WY("reportUrl"),reportId=request.WY("reportId"),serverUrl=x;
 int hostEnd=serverUrl.IndexOf("salesforce.com/");
 // Cuts the server URL just after "salesforce.com/" so the path can be swapped for the REST path.
 // If that text is absent, IndexOf gives -1 and the cut keeps only the first 14 characters.
