@@ -24,7 +24,7 @@ h=request.WY("sessionid");
 else {
 y(request);
 };
-string reportUrl=request.WY("reportUrl"),reportId=request.WY("reportId"),serverUrl=request.WY("serverurl");
+string reportUrl=request.WY("reportUrl"),reportId=request.WY("reportId"),serverUrl=x;
 int hostEnd=serverUrl.IndexOf("salesforce.com/");
 // Keeps everything up to and including "salesforce.com/"; a server URL without it gives -1 and a
 // 14-character cut.
