@@ -874,6 +874,8 @@ namespace rfo170L
 					string field = crd.l(rest, 0, end + 2);
 					inputs.Add(field);
 					rest = crd.l(rest, end, rest.Length);
+				} else {
+					break;
 				}
 
 				start = rest.IndexOf("<input name");
