@@ -109,6 +109,7 @@ namespace rfo170L
             // Records a failed request so the response is parsed with the error path instead of
             // the batch path.
             bool Error = false;
+            Exception caught = null;
             string xml = "";
             Jx p0 = new Jx(a);
             p0.U(this);
@@ -120,11 +121,12 @@ namespace rfo170L
                 h.M("X-SFDC-Session", a.WY("session_id"));
                 xml = h.b(a.WY("url"));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // The exception is not rethrown. The server's error body is parsed below and
-                // reported through OR.
+                // The server's error body is parsed below and reported through OR; the exception
+                // is rethrown when OR does not throw.
                 Error = true;
+                caught = ex;
             }
             finally
             {
@@ -136,8 +138,9 @@ namespace rfo170L
             // The error path sends the error body to OR, which throws when exceptioncode is set.
             if (Error)
             {
-                p0.y(xml, a.WY("errorElementXPath"));
-                return;
+                if (!string.IsNullOrEmpty(xml))
+                    p0.y(xml, a.WY("errorElementXPath"));
+                throw caught;
             }           
              p0.y(xml, a.WY("repeatElementXPath"));
         }
