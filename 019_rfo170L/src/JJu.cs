@@ -21,7 +21,7 @@ namespace rfo170L
 	{
 	    this.a = j;
 	    this.S = new Jmw(j);
-	    if(!po.eX(j.WY("sessionid")) && !po.eX(j.WY("metadataServerUrl")))
+	    if(po.eX(j.WY("sessionid")) || po.eX(j.WY("metadataServerUrl")))
 			y(j);
 	    else
 	    {
