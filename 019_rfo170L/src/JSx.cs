@@ -93,7 +93,7 @@ namespace rfo170L
 
 			public override int GetHashCode()
 			{
-				return base.GetHashCode();
+				return this.publicValue.GetHashCode() ^ this.parameters.jR().GetHashCode() ^ this.parameters.jK().GetHashCode() ^ this.parameters.jO().GetHashCode();
 			}
 
 			/// <summary>
@@ -162,7 +162,7 @@ namespace rfo170L
 
 			public override int GetHashCode()
 			{
-				return base.GetHashCode();
+				return this.privateValue.GetHashCode() ^ this.parameters.jR().GetHashCode() ^ this.parameters.jK().GetHashCode() ^ this.parameters.jO().GetHashCode();
 			}
 
 			/// <summary>
