@@ -178,7 +178,7 @@ headers=headers+"<SessionHeader xmlns=\"urn:enterprise.soap.sforce.com\"><sessio
 // The AllOrNone header is written only when its value parses as true, so false and an empty value
 // send nothing.
 if(!po.eX(item.WY("AllOrNone"))&&po.em(item.WY("AllOrNone"),false)){
-headers=headers+"<AllOrNoneHeader><allOrNone>"+po.em(item.WY("AllOrNone"),false)+"</allOrNone></AllOrNoneHeader>";
+headers=headers+"<AllOrNoneHeader><allOrNone>"+(po.em(item.WY("AllOrNone"),false)?"true":"false")+"</allOrNone></AllOrNoneHeader>";
 }
 this.S.c(headers);
 this.S.h();
