@@ -167,6 +167,7 @@ namespace rfo170L
         private int state = 1;
         private bool keepWhitespace = false;
         private bool hasBuffered = false;
+        private bool quotedEmitted = false;
         private Jmc handler = null;
         private crZ buffer = new crZ();
 
@@ -305,6 +306,7 @@ namespace rfo170L
             bufferedWhitespace = 0;
             pendingWhitespace = 0;
             this.fieldLength = 0;
+            quotedEmitted = false;
             return;
         }
 
@@ -362,7 +364,14 @@ namespace rfo170L
                         this.DropBufferedWhitespace();
                     }
                 }
-                this.EmitField();
+                if (state == O && quotedEmitted)
+                {
+                    this.ResetField();
+                }
+                else
+                {
+                    this.EmitField();
+                }
                 this.StartField(this.position + 1);
                 state = L;
             }
@@ -423,6 +432,7 @@ namespace rfo170L
                                         state = N;
                                     }
                                     pendingWhitespace = 0;
+                                    quotedEmitted = false;
                                 }
                             }
                         }
@@ -438,6 +448,7 @@ namespace rfo170L
                         {
                             this.EmitField();
                             this.StartField(this.position);
+                            quotedEmitted = true;
                         }
                         pendingWhitespace++;
                         state = O;
@@ -454,10 +465,25 @@ namespace rfo170L
                             {
                                 if (state == O)
                                 {
-                                    if (keepWhitespace)
+                                    if (quotedEmitted)
+                                    {
+                                        this.ResetField();
+                                    }
+                                    else if (keepWhitespace)
                                     {
                                         this.fieldLength += pendingWhitespace;
                                         this.EmitField();
+                                    }
+                                    else
+                                    {
+                                        if (this.fieldLength == 0)
+                                        {
+                                            this.DropBufferedWhitespace();
+                                        }
+                                        if (this.fieldLength > 0 || hasBuffered)
+                                        {
+                                            this.EmitField();
+                                        }
                                     }
                                     this.DropBufferedWhitespace();
                                     pendingWhitespace = 0;
@@ -503,6 +529,7 @@ namespace rfo170L
                                     this.fieldLength += pendingWhitespace;
                                 }
                                 pendingWhitespace = 0;
+                                quotedEmitted = false;
                                 state = L;
                             }
                             else
