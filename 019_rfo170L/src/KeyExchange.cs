@@ -137,8 +137,8 @@ namespace rfo170L
 			generator = new Jwt("2", 10);
 			if (useShortPrime)
 			{
-				prime = new Jwt("ADFD5C434D5AD94D0A7A5C58678D02AE6B1FE7887373951C5AD5C061B28B673E9B61883E77E148D214F2ACB0F753FDE39B33419D82B073F3E7A04D341A269C5B", 16);
-				primeBits = 512;
+				prime = new Jwt(useNamedGroups ? Ffdhe2048Prime : Modp1024Prime, 16);
+				primeBits = (useNamedGroups ? 2048 : 1024);
 			}
 			else
 			{
