@@ -1507,6 +1507,7 @@ namespace System.Data.CData.Salesforce
 	            // Setting this to null drops every advanced value. The UndocumentedProperties
 	            // getter recreates an empty dictionary on next use.
 	            _undocumentedProperties = null;
+	            base.Clear();
             }
         }
 
