@@ -90,7 +90,7 @@ namespace rfo170L {
 			if (!(isOpen || schema != null)) {
 				schema = "Salesforce";
 			}
-			if (tu()) {
+			if (tu() && schema != null) {
 				schema = schema.ToUpper();
 			}
 			string result = schema;
@@ -388,9 +388,9 @@ namespace rfo170L {
 							int ordinal = 0;
 							foreach(ColumnInfo ci in result) {
 								string tName = ci.GetTableName();
-								// With no table name requested, every row is grouped under the
-								// empty requested name rather than its own table name.
-								if (po.eX(tableName)) {
+								// A row without its own table name is grouped under the
+								// requested table name.
+								if (po.eX(tName)) {
 									tName = tableName;
 								}
 								string tableNameKey = tName.ToLower();
@@ -1415,7 +1415,7 @@ namespace rfo170L {
 					} else {
 						tables = new br(cachedTables);
 					}
-				} else if (!includeViews && !tables.e(tableName)) {
+				} else if (!tables.e(tableName)) {
 					cacheHit = false;
 				}
 				if (includeViews) {
