@@ -683,7 +683,7 @@ namespace AssetPaths
 				sqlCollection.Add(sqlGeneralColumn);
 				if (columnInfo.GetIsKey())
 				{
-					SqlValueExpression rightExpression = new SqlValueExpression("@p" + (columns.Length + keyNumber++));
+					SqlValueExpression rightExpression = new SqlValueExpression("@p" + (i + 1));
 					if (sqlConditionNode == null)
 					{
 						sqlConditionNode = new SqlCriteria(sqlGeneralColumn, ComparisonType.EQUAL, rightExpression);
