@@ -63,8 +63,8 @@ namespace AssetPaths
 			
 			makeRequest(cxnLifeCycle, "GET", url, args); // get request
 
-			// This is called without this, so SetNextPage is not invoked and rows get no nextpage.
-			buildOutput(cxnLifeCycle.GetResponse(), "/json");		
+			// Passing this lets SetNextPage set nextpage on each row.
+			buildOutput(cxnLifeCycle.GetResponse(), "/json", this);		
 		}
 		
 		public string GetDescription() {
