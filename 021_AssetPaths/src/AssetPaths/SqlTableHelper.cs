@@ -220,7 +220,7 @@ namespace AssetPaths {
             // numbers that fit are all taken, the shortened prefix is retried, so "Nam" with room
             // for one digit tries "Na0" to "Na9", then "N0" to "N99" and so on.
             String prefix = name.Substring(0, name.Length - 1);
-            int room = maxLength - prefix.Length;
+            int room = maxLength > 0 ? maxLength - prefix.Length : int.MaxValue;
             for (int number = 0; true; number++) {
                 // Once the digit count of the number exceeds the space left under the limit,
                 // shorter prefixes are tried instead of going over the limit.
