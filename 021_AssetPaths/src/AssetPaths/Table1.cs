@@ -58,12 +58,14 @@ namespace AssetPaths {
     }
 
     public string[] GetKeys() {
-      ItemList<string> keys = new ItemList<string>();
-      Cursor cursor = tables.H();
-      while (cursor.Op()) {
-        keys.Add((string)cursor.Ou());
+      lock (syncRoot) {
+        ItemList<string> keys = new ItemList<string>();
+        Cursor cursor = tables.H();
+        while (cursor.Op()) {
+          keys.Add((string)cursor.Ou());
+        }
+        return keys.I(typeof(string));
       }
-      return keys.I(typeof(string));
     }
 
     public TableCacheEntry GetEntry(string tableName) {
@@ -309,7 +311,7 @@ namespace AssetPaths {
       string[] keys = cache.GetKeys();
       foreach (string key in keys) {
         TableCacheEntry entry = cache.GetEntry(key);
-        if (entry.IsExpired()) {
+        if (entry != null && entry.IsExpired()) {
           cache.Invalidate(key);
         }
       }
