@@ -34,10 +34,9 @@ namespace AssetPaths
 
             CacheResult result = new CacheResult();
 
-            // The table state is created once and kept for the life of this object, so a second
-            // Execute call sees the backup, truncation and schema flags left by the first.
-            if (m_TableContext == null)
-                m_TableContext = new TableState();
+            // A new table state is created for each Execute call, so the backup, truncation and
+            // schema flags of an earlier call do not carry over.
+            m_TableContext = new TableState();
 
             if (options.HasAction(1))
             {
@@ -434,13 +433,14 @@ namespace AssetPaths
             foreach (EvdeFen.Sql.ColumnInfo col in diff.DroppedColumns)
             {
                 // Cached columns that have no source match are dropped only under schema option 4.
-                // A drop does not set dirty, so the columns are not read again just because of it.
+                // A drop sets dirty, so the columns are read again afterwards.
                 if (!options.HasSchemaOption(4))
                     continue;
 
                 try
                 {
                     this.DropColumn(table, col);
+                    dirty = true;
                     if (m_Logger != null)
                     {
                         m_Logger.Log(SqlDataSource.LogInfo,
@@ -740,6 +740,9 @@ namespace AssetPaths
             {
                 if (state.IsSchemaChanged || state.IsTruncated)
                     return 2;
+
+                if (state.Columns == null)
+                    return accessTableMode;
 
                 bool hasKey = false;
                 foreach (EvdeFen.Sql.ColumnInfo col in state.Columns)
