@@ -16,8 +16,8 @@ namespace System.Data.CData.XML {
         private NonQueryEventHandler _nonQueryEvent = null;
         private ReaderQueryEventHandler _readerQueryEvent = null;
         /// <summary>
-        /// Parsed SQL cached under the lowercased command text, so texts differing only in case
-        /// share one parse.
+        /// Parsed SQL cached under the exact command text, so texts differing only in case
+        /// each keep their own parse.
         /// </summary>
         private PPf<string, SqlParser> _sqlParsers = new PPf<string, SqlParser>();
         private object SyncObject = new object();
@@ -105,7 +105,7 @@ namespace System.Data.CData.XML {
                 // Empty text is stored but not parsed; any other new text is parsed here, so a
                 // parse error surfaces on assignment and leaves the previous text in place.
                 if (!oU.Pd(value)) {
-                    string key = value.ToLower();
+                    string key = value;
                     if (!this._sqlParsers.ContainsKey(key))
                         this._sqlParsers.D(key, SqlParser.Parse(value));
                 }
@@ -414,9 +414,9 @@ namespace System.Data.CData.XML {
         }
 
         internal override SqlParser GetSqlParser(string commandText) {
-            // Lookups use the lowercased text as key; a miss parses and caches the text before
+            // Lookups use the exact text as key; a miss parses and caches the text before
             // returning it.
-            string key = commandText.ToLower();
+            string key = commandText;
             if (this._sqlParsers.ContainsKey(key))
                 return this._sqlParsers.R(key);
             this._sqlParsers.D(key, SqlParser.Parse(commandText));
