@@ -737,6 +737,8 @@ namespace dvo170p
 				baa = false;
 				e = false;
 				p = null;
+				i = false;
+				baz = d.bdp.g;
 				bad = 0;
 				bav = false;
 				bat = false;
