@@ -117,6 +117,7 @@ namespace dvo170p
 							stream = (PvR)result.Ba(uri, "r", false);
 							byte[] buffer = new byte[10240];
 							string chunk;
+							Decoder decoder = null;
 							int count;
 							while (!aborted && (count = stream.BU(buffer, 0, 10240)) > 0)
 							{
@@ -126,9 +127,14 @@ namespace dvo170p
 									charset = DetectCharset(buffer);
 								}
 
-								// Each chunk is decoded separately, so a multi-byte character
-								// split across a 10240-byte boundary can decode wrongly.
-								chunk = Encoding.GetEncoding(charset).GetString(buffer, 0, count);
+								// One decoder is kept across chunks, so a multi-byte character
+								// split across a 10240-byte boundary is carried into the next chunk.
+								if (decoder == null) {
+									decoder = Encoding.GetEncoding(charset).GetDecoder();
+								}
+								char[] chars = new char[decoder.GetCharCount(buffer, 0, count)];
+								int charCount = decoder.GetChars(buffer, 0, count, chars, 0);
+								chunk = new string(chars, 0, charCount);
 
 								if (this.X.Equals("BASE64")) {
 									chunk = oU.Yt(chunk);
@@ -175,9 +181,10 @@ namespace dvo170p
 
 					string data = b.lJ("data");
 					PAE parameters = new PAE();
-					// Form parameters are only built when data is non-empty; with empty data,
-					// customurlparams and paramname/paramvalue are ignored.
-					if (oU.Pd(data) == false) {
+					// Form parameters are only built when data is non-empty or the method is GET
+					// or DELETE; otherwise, with empty data, customurlparams and
+					// paramname/paramvalue are ignored.
+					if (oU.Pd(data) == false || method.Equals("GET") || method.Equals("DELETE")) {
 						//if "data" has value, append it to "customurlparams" (use "&" to handle both old and new style)
 						if (oU.Pd(b.lJ("customurlparams")) == false) {
 							parameters.Ka(b.lJ("customurlparams"));
@@ -194,9 +201,8 @@ namespace dvo170p
 								string paramName = b.Qp("paramname", index);
 								string paramValue = b.Qp("paramvalue", index);
 
-								// Parameters are joined with "&", but the first one is appended
-								// straight after customurlparams with no separator.
-								if (index > 0) {
+								// Parameters are joined with "&", including after customurlparams.
+								if (parameters.R() > 0) {
 									parameters.Ka("&");
 								}
 								parameters.Ka(paramName);
