@@ -207,7 +207,7 @@ namespace AddrCode.DataDecom
                             else if (CytaLixCommon.BitIsOn(recType, 4))
                             {
                                 StreetIndex = cmpBytes[4];
-                                if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && StreetIndex <= DataLayout.DataLayout.streetInfo.nSTIMRec)
+                                if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && StreetIndex > 0 && StreetIndex <= DataLayout.DataLayout.streetInfo.nSTIMRec)
                                 {
                                     StreetIndex = BitConverter.ToUInt16(DataLayout.DataLayout.streetInfo.stImData, (StreetIndex - 1) * 2);
                                 }
@@ -266,7 +266,7 @@ namespace AddrCode.DataDecom
                                 else if (CytaLixCommon.BitIsOn(recType, 4))
                                 {
                                     StreetIndex = cmpBytes[4];
-                                    if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && StreetIndex <= DataLayout.DataLayout.streetInfo.nSTIMRec)
+                                    if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && StreetIndex > 0 && StreetIndex <= DataLayout.DataLayout.streetInfo.nSTIMRec)
                                     {
                                         StreetIndex = BitConverter.ToUInt16(DataLayout.DataLayout.streetInfo.stImData, (StreetIndex - 1) * 2);
                                     }
@@ -296,7 +296,7 @@ namespace AddrCode.DataDecom
                                     else if (CytaLixCommon.BitIsOn(compRetType, 4))
                                     {
                                         StreetIndex = DataLayout.DataLayout.streetInfo.compData[recPos + 4];
-                                        if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && StreetIndex <= DataLayout.DataLayout.streetInfo.nSTIMRec)
+                                        if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && StreetIndex > 0 && StreetIndex <= DataLayout.DataLayout.streetInfo.nSTIMRec)
                                         {
                                             StreetIndex = BitConverter.ToUInt16(DataLayout.DataLayout.streetInfo.stImData, (StreetIndex - 1) * 2);
                                         }
