@@ -308,7 +308,7 @@ namespace AddrCode.DataDecom
                             else if (CytaLixCommon.BitIsOn(attr, (int)EAttribute.INDEX_3_BYTE))
                             {
                                 cty_idx = rec_buf[4];
-                                if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && cty_idx <= DataLayout.DataLayout.streetInfo.nSTIMRec)
+                                if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && cty_idx > 0 && cty_idx <= DataLayout.DataLayout.streetInfo.nSTIMRec)
                                 {
                                     cty_idx = BitConverter.ToUInt16(DataLayout.DataLayout.streetInfo.stImData, (cty_idx - 1) * 2);
                                 }
@@ -335,7 +335,7 @@ namespace AddrCode.DataDecom
                             else if (CytaLixCommon.BitIsOn(tmp_attr, (int)EAttribute.INDEX_3_BYTE))
                             {
                                 cty_idx = DataLayout.DataLayout.streetInfo.compData[recPos + 4];
-                                if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && cty_idx <= DataLayout.DataLayout.streetInfo.nSTIMRec)
+                                if (DataLayout.DataLayout.streetInfo.nSTIMRec > 0 && cty_idx > 0 && cty_idx <= DataLayout.DataLayout.streetInfo.nSTIMRec)
                                 {
                                     cty_idx = BitConverter.ToUInt16(DataLayout.DataLayout.streetInfo.stImData, (cty_idx - 1) * 2);
                                 }
