@@ -177,7 +177,7 @@ namespace AddrCode.DataDecom
                                     SMoffSet = newSXOverhead[4];
                                     // Byte 4 is a 1-based index into stImData, which holds 2-byte
                                     // entries. Index 0 or any index above nSTIMRec gives offset 0.
-                                    if ((DataLayout.DataLayout.streetInfo.nSTIMRec > 0) && (SMoffSet <= DataLayout.DataLayout.streetInfo.nSTIMRec))
+                                    if ((DataLayout.DataLayout.streetInfo.nSTIMRec > 0) && (SMoffSet > 0) && (SMoffSet <= DataLayout.DataLayout.streetInfo.nSTIMRec))
                                     {
                                         // Index 3 reads bytes 4-5 of stImData.
                                         SMoffSet = BitConverter.ToUInt16(DataLayout.DataLayout.streetInfo.stImData, (SMoffSet - 1) * 2);
@@ -466,7 +466,7 @@ namespace AddrCode.DataDecom
                                     SMoffSet = newSXOverhead[4];
                                     // This is a 1-based 2-byte lookup into stImData. An index of 0
                                     // or above nSTIMRec gives 0.
-                                    if ((DataLayout.DataLayout.streetInfo.nSTIMRec > 0) && (SMoffSet <= DataLayout.DataLayout.streetInfo.nSTIMRec))
+                                    if ((DataLayout.DataLayout.streetInfo.nSTIMRec > 0) && (SMoffSet > 0) && (SMoffSet <= DataLayout.DataLayout.streetInfo.nSTIMRec))
                                     {
                                         SMoffSet = BitConverter.ToUInt16(DataLayout.DataLayout.streetInfo.stImData, (SMoffSet - 1) * 2);
                                     }
@@ -722,7 +722,7 @@ namespace AddrCode.DataDecom
                                     SMoffSet = newSXOverhead[4];
                                     // This is the 1-based stImData lookup. An out-of-range index
                                     // gives 0.
-                                    if ((DataLayout.DataLayout.streetInfo.nSTIMRec > 0) && (SMoffSet <= DataLayout.DataLayout.streetInfo.nSTIMRec))
+                                    if ((DataLayout.DataLayout.streetInfo.nSTIMRec > 0) && (SMoffSet > 0) && (SMoffSet <= DataLayout.DataLayout.streetInfo.nSTIMRec))
                                     {
                                         SMoffSet = BitConverter.ToUInt16(DataLayout.DataLayout.streetInfo.stImData, (SMoffSet - 1) * 2);
                                     }
