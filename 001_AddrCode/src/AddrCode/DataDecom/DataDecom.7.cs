@@ -673,7 +673,7 @@ namespace AddrCode.DataDecom
                 }
                 else
                 {
-                    ReadBlockBuffer();
+                    if (!ReadBlockBuffer()) return true;
                 }
                 #endregion
 
