@@ -760,7 +760,7 @@ namespace AddrCode.Reverse9lkp
                     
                     if (dataSize == 0)
                     {
-                        if (CytaLixCommon.BitIsOn(rv.hdrFlag, 2))
+                        if (!CytaLixCommon.BitIsOn(rv.hdrFlag, 3))
                         {
                             dataSize = blockdata[pos] - posNew;
                             pos += posNew;
