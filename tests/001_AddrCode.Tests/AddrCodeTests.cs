@@ -139,6 +139,24 @@ namespace AddrCode.Tests
             Assert.AreEqual("PO BOX 7", (string)a[1]["dadl1"]);
             Assert.AreEqual("ERROR", coder.AZProcessJSONAddr(null));
         }
+
+        [TestMethod]
+        public void JsonResultStaysValidWhenAFieldEndsInABackslash()
+        {
+            // the 20-character foreign id keeps only the first backslash of the escaped pair
+            string json = "{\"Addr_Query\":[{\"AZSETQUERY_IRECID\":\"1\",\"AZSETQUERY_IADL1\":\"12 main st\",\"AZSETQUERY_ICTYI\":\"holtsville\"," +
+                          "\"AZSETQUERY_ISTAI\":\"NY\",\"AZSETQUERY_IZIPC\":\"00501\",\"AZSETQUERY_IFOREIGNID\":\"ABCDEFGHIJKLMNOPQRS\\\\\"}]}";
+            string result = coder.AZProcessJSONAddr(json);
+            Assert.AreNotEqual("ERROR", result);
+            Newtonsoft.Json.Linq.JObject o = Newtonsoft.Json.Linq.JObject.Parse(result);
+            Newtonsoft.Json.Linq.JArray a = (Newtonsoft.Json.Linq.JArray)o["Addr_Result"];
+            Assert.AreEqual("12 MAIN ST", (string)a[0]["dadl1"]);
+            Assert.AreEqual("ABCDEFGHIJKLMNOPQRS", (string)a[0]["foreignid"]);
+            // a whole escaped backslash passes through
+            result = coder.AZProcessJSONAddr(json.Replace("ABCDEFGHIJKLMNOPQRS", "DEPT"));
+            a = (Newtonsoft.Json.Linq.JArray)Newtonsoft.Json.Linq.JObject.Parse(result)["Addr_Result"];
+            Assert.AreEqual("DEPT\\", (string)a[0]["foreignid"]);
+        }
     }
 }
 

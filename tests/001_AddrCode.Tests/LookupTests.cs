@@ -141,6 +141,31 @@ namespace AddrCode.Tests
         }
 
         [TestMethod]
+        public void ElotFindsARecordAcrossTheDataReadBoundary()
+        {
+            TestData.WriteElot(data.Dir, 34);
+            // 2043 five-byte and 3 seven-byte records of +2 00 put the 0034 record at byte 10236
+            // of the first 10240-byte read, so it runs past its end
+            MemoryStream m = new MemoryStream();
+            byte[] hdr = new byte[16];
+            BitConverter.GetBytes((short)16).CopyTo(hdr, 0);
+            Encoding.ASCII.GetBytes("20260101").CopyTo(hdr, 2);
+            m.Write(hdr, 0, 16);
+            for (int i = 0; i < 2043; i++) m.Write(new byte[] { 0x40, 0, 99, 1, 0 }, 0, 5);
+            for (int i = 0; i < 3; i++) m.Write(new byte[] { 0x42, 0, 99, 1, 0x20, 0x01, 0 }, 0, 7);
+            m.Write(new byte[] { 0x42, 34, 99, 123, 0x20, 0x01, 0, 0x01 }, 0, 8);
+            File.WriteAllBytes(data.Dir + "elot.dat", m.ToArray());
+            Open();
+            Parser.CAccuParser.m_rAccuAddrRecord = new Parser.CAccuParser.AccuAddrRecord();
+            Encoding.ASCII.GetBytes("12").CopyTo(Parser.CAccuParser.m_rAccuAddrRecord.ppnumA, 0);
+            DataLayout.DataLayout.ACCU_ADDR_REC r = Rec("00501", "0034");
+            Encoding.ASCII.GetBytes("C001").CopyTo(r.carr_rt, 0);
+            r.rec_type[0] = (byte)'S';
+            Matcher.Matcher.FindElot(ref r);
+            Assert.AreEqual("0123A", Encoding.ASCII.GetString(r.elot, 0, 5));
+        }
+
+        [TestMethod]
         public void StreetExportWritesOneRowPerStreet()
         {
             // street index IDX.16: id 0 has 2 entries (pointer, suffix slot, pre/post code)
