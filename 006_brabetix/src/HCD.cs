@@ -143,7 +143,7 @@ namespace brabetix {
                 string serverVersion = this.R.Cn("serverversion");
                 // An empty server version is treated as supported. Otherwise the string must
                 // compare at or above "6.0".
-                bool supported = (RO.wX(serverVersion) || (serverVersion.CompareTo("6.0") >= 0));
+                bool supported = (RO.wX(serverVersion) || (HCI.CompareVersion(serverVersion, "6.0") >= 0));
                 if ((supported == false)) {
                     throw new JI("CoreException", "Batch INSERT queries (INSERT-SELECT) are not supported in CRM 4.0 and 2011.");
                 }

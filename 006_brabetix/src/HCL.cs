@@ -64,7 +64,7 @@ namespace brabetix {
 						ExecuteSimpleDelete(dStmt, delete);
 					} else {
 						string crmServerVersion = R.Cn("serverversion");
-						if (!RO.wX(crmServerVersion) && crmServerVersion.CompareTo("6.0") < 0) {
+						if (!RO.wX(crmServerVersion) && HCI.CompareVersion(crmServerVersion, "6.0") < 0) {
 							throw new JI("CoreException", "Upsert queries (UPDATE-SELECT) are not supported in CRM 2011.");
 						} else {
 							ExecuteBulkDelete(dStmt, delete);

@@ -97,7 +97,7 @@ namespace brabetix {
                     string serverVersion = this.R.Cn("serverversion");
                     // Upsert needs a server version of at least "6.0". Single and batch upserts
                     // both go through this check.
-                    if (serverVersion.CompareTo("6.0") < 0) {
+                    if (HCI.CompareVersion(serverVersion, "6.0") < 0) {
                         throw new JI("CoreException", "Upsert queries (UPDATE-SELECT) are not supported in CRM 2011.");
                     }
                     EvdeFen.Sql.SqlUpsertStatement upsert = (EvdeFen.Sql.SqlUpsertStatement)statement;
@@ -117,7 +117,7 @@ namespace brabetix {
                         string serverVersion = this.R.Cn("serverversion");
                         // An empty server version is allowed for INSERT-SELECT, matching the
                         // option-set rule.
-                        bool supported = (RO.wX(serverVersion) || (serverVersion.CompareTo("6.0") >= 0));
+                        bool supported = (RO.wX(serverVersion) || (HCI.CompareVersion(serverVersion, "6.0") >= 0));
                         if ((supported == false)) {
                             throw new JI("CoreException", "Batch INSERT queries (INSERT-SELECT) are not supported in CRM 4.0 and 2011.");
                         }
