@@ -70,10 +70,10 @@ namespace brabetix {
 		private string BuildRequest(CvN input) {
 			string languageCode=input.CC("languageCode");
 			string optionSetName=input.CC(HJO.OJ);
-			string displayName=input.CC(HJO.Op);
+			string displayName=System.Security.SecurityElement.Escape(input.CC(HJO.Op));
 			string optionValue=input.CC(HJO.Wn);
-			string optionLabel=input.CC(HJO.WY);
-			string optionDescription=input.CC(HJO.Om);
+			string optionLabel=System.Security.SecurityElement.Escape(input.CC(HJO.WY));
+			string optionDescription=System.Security.SecurityElement.Escape(input.CC(HJO.Om));
 			// Placeholders: {0} is the label, {1} the language code, {2} the value and {3} the
 			// description. The description is also wrapped in a localized label with the same
 			// language code.
@@ -84,8 +84,8 @@ namespace brabetix {
 			args[1]=languageCode;
 			args[2]=optionValue;
 			args[3]=optionDescription;
-			// Input values are placed into the XML without escaping, so markup characters in a
-			// label or name reach the request as they are.
+			// The label, description and display name are XML-escaped above; the other input
+			// values are placed into the XML as they are.
 			option=RO.so(optionTemplate, args);
 			// The option set is marked global with type Picklist. The request name is
 			// CreateOptionSet, while the declared type is UpdateOptionValueRequest.

@@ -65,10 +65,10 @@ namespace brabetix {
 			if (RO.wX(entityCount)) {
 				entityName=input.CC(HJO.I);
 				attributeType=input.CC(HJO.On);
-				displayName=input.CC(HJO.Op);
+				displayName=System.Security.SecurityElement.Escape(input.CC(HJO.Op));
 				name=input.CC(HJO.OJ);
 				string optionValue=input.CC(HJO.Wn);
-				string optionLabel=input.CC(HJO.WY);
+				string optionLabel=System.Security.SecurityElement.Escape(input.CC(HJO.WY));
 				// When the Wb input is true, the field points at an existing global option set by
 				// name only, and no options are sent.
 				if (RO.K(input.CC(HJO.Wb), false)) {

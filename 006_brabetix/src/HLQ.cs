@@ -325,7 +325,7 @@ namespace brabetix
         // Here {0} is the entity, {1} the attribute (taken from the option set name property), {2}
         // the value, {3} the label and {4} the language code. Keep the argument order in step with
         // the template.
-        xml2 = RO.so(xml2, entityName, optionSetName, Value, label, languageCode);
+        xml2 = RO.so(xml2, entityName, optionSetName, Value, SecurityElement.Escape(label), languageCode);
         return RO.so(HHO.o, entityName, xml2, "entity");
       }
     }
