@@ -12,7 +12,7 @@ namespace brabetix {
 	internal class HHw : HHO, CJ, HHC {
 		public string T() {
 			CDB builder=new CDB();
-			builder.mI("<rsb:info       desc='Executes the optionset table's post method.'>");
+			builder.mI("<rsb:info       desc='Executes the optionset table&apos;s post method.'>");
 			builder.mI("<input name='*' desc='Inputs may vary for various operations.' />");
 			builder.mI("</rsb:info>");
 			string info=builder.ToString();
