@@ -772,7 +772,7 @@ namespace brabetix {
 			for (int i = 0; i < count; i++) {
 				string tname = com.WT("relatedentityname", i);
 				string tvalue = s(com.WT("relatedentityid", i));
-				string tLname = com.CC("relatedentitylogicalname").ToLower();
+				string tLname = com.WT("relatedentitylogicalname", i)?.ToLower();
 				
 				arr.UH("relatedid", tvalue, i);
 				arr.UH("relatedname", tname, i);
