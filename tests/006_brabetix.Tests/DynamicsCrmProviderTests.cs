@@ -92,6 +92,55 @@ namespace DynamicsCrmProvider.Tests
         }
     
         [TestMethod]
+        public void JoinWithAWildcardPerTableReadsTheColumnsOfBoth()
+        {
+            using (DynamicsCRMConnection c = Connect())
+            {
+                DynamicsCRMCommand cmd = c.CreateCommand();
+                cmd.CommandText = "SELECT c.*, a.* FROM contact c INNER JOIN account a ON c.accountnumber = a.accountnumber WHERE c.fullname = 'Bob Ray'";
+                using (DynamicsCRMDataReader r = cmd.ExecuteReader())
+                {
+                    Assert.IsTrue(r.Read());
+                    Assert.AreEqual("Bob Ray", Convert.ToString(r["fullname"]));
+                    Assert.AreEqual("Initech", Convert.ToString(r["a.name"]));
+                }
+            }
+        }
+
+        [TestMethod]
+        public void UnqualifiedWhereColumnOfAJoinFiltersTheMainTable()
+        {
+            service.Define("site", "Site", "siteid:Uniqueidentifier", "sitename:String", "accountnumber:String", "city:String");
+            service.Add("site", new Dictionary<string, object> { { "sitename", "North" }, { "accountnumber", "A1" }, { "city", "Paris" } });
+            service.Add("site", new Dictionary<string, object> { { "sitename", "South" }, { "accountnumber", "A3" }, { "city", "Rome" } });
+            using (DynamicsCRMConnection c = Connect())
+            {
+                CollectionAssert.AreEqual(new[] { "Ann Lee|North" },
+                    Rows(c, "SELECT c.fullname, s.sitename FROM contact c INNER JOIN site s ON c.accountnumber = s.accountnumber WHERE city = 'Rome'"));
+                CollectionAssert.AreEqual(new[] { "Bob Ray|South" },
+                    Rows(c, "SELECT c.fullname, s.sitename FROM contact c INNER JOIN site s ON c.accountnumber = s.accountnumber WHERE sitename = 'South'"));
+            }
+        }
+
+        [TestMethod]
+        public void NotAroundNotLikeKeepsTheMatchingRows()
+        {
+            using (DynamicsCRMConnection c = Connect())
+                CollectionAssert.AreEqual(new[] { "Acme" }, Rows(c, "SELECT name FROM account WHERE NOT (name NOT LIKE 'Ac%')"));
+        }
+
+        [TestMethod]
+        public void ConnectionStringBuilderTakesANewStringAndAnyKeywordCase()
+        {
+            DynamicsCRMConnectionStringBuilder builder = new DynamicsCRMConnectionStringBuilder("User=crmuser;Timeout=30");
+            builder.ConnectionString = "User=other";
+            StringAssert.Contains(builder.ConnectionString, "other");
+            Assert.IsFalse(builder.ConnectionString.ToLowerInvariant().Contains("timeout"), builder.ConnectionString);
+            builder["BatchSize"] = 50;
+            Assert.AreEqual("50", Convert.ToString(builder["BatchSize"]));
+        }
+
+        [TestMethod]
         public void ListsEntitiesAndTheirColumns()
         {
             using (DynamicsCRMConnection c = Connect())
