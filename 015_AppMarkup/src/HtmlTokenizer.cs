@@ -798,9 +798,7 @@ namespace App.Markup
                             this.EndAttributeValue();
                             textStart = position;
                             if (this.buffer[position - 2] == '/')
-                                this.EmitEmptyElement();
-                            else
-                                this.StartElement(false);
+                                EndElement(true);
                             this.state = 8;
                             continue;
                         }
@@ -836,9 +834,7 @@ namespace App.Markup
                                 spanEnd = position - 1;
                                 this.EndAttributeValue();
                                 if (this.buffer[position - 2] == '/')
-                                    this.EmitEmptyElement();
-                                else
-                                    this.StartElement(false);
+                                    EndElement(true);
                                 this.state = 8;
                                 break;
                             default:
@@ -875,9 +871,7 @@ namespace App.Markup
                                 spanEnd = position - 1;
                                 this.EndAttributeValue();
                                 if (this.buffer[position - 2] == '/')
-                                    this.EmitEmptyElement();
-                                else
-                                    this.StartElement(false);
+                                    EndElement(true);
                                 this.state = 8;
                                 break;
                             case '&':
