@@ -69,5 +69,25 @@ namespace AppMarkup.Tests {
       Assert.AreEqual("ExcelFile", list.RowAt(11).GetValue("PropertyName"));
       Assert.AreEqual("Excel File", list.RowAt(11).GetValue("Name"));
     }
+
+    private static string Tokenize(string markup) {
+      Recorder recorder = new Recorder();
+      HtmlTokenizer tokenizer = new HtmlTokenizer(recorder, null);
+      recorder.Tokenizer = tokenizer;
+      tokenizer.EmitString(markup);
+      tokenizer.FinishPending();
+      return string.Join("|", recorder.Events.ToArray());
+    }
+
+    [TestMethod]
+    public void LastAttributeBeforeTagCloseStartsTheElementOnce() {
+      Assert.AreEqual("start:a|attr:b=1|text:x|end:a", Tokenize("<a b=1>x</a>"));
+      Assert.AreEqual("start:a|attr:c=|attr:b=|text:x|end:a", Tokenize("<a c b>x</a>"));
+    }
+
+    [TestMethod]
+    public void TextAfterEntityWithoutSemicolonKeepsItsFirstCharacter() {
+      Assert.AreEqual("start:p|text:Tom |text:&|text: Jerry|end:p", Tokenize("<p>Tom &amp Jerry</p>"));
+    }
   }
 }
