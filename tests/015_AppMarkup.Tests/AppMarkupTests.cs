@@ -89,5 +89,13 @@ namespace AppMarkup.Tests {
     public void TextAfterEntityWithoutSemicolonKeepsItsFirstCharacter() {
       Assert.AreEqual("start:p|text:Tom |text:&|text: Jerry|end:p", Tokenize("<p>Tom &amp Jerry</p>"));
     }
+
+    [TestMethod]
+    public void NewConnectionStringDropsOptionsItLeavesOut() {
+      System.Data.CData.Excel.ExcelConnectionStringBuilder builder = new System.Data.CData.Excel.ExcelConnectionStringBuilder("Excel File=a.xlsx;Header=false");
+      builder.ConnectionString = "Excel File=b.xlsx";
+      Assert.AreEqual("excel file=b.xlsx", builder.ConnectionString.ToLowerInvariant());
+      Assert.IsFalse(builder.ShouldSerialize("Header"));
+    }
   }
 }
