@@ -229,5 +229,14 @@ namespace Rfo170L.Tests
 				Assert.AreEqual(ConnectionState.Closed, connection.State);
 			}
 		}
+
+		[TestMethod]
+		public void NewConnectionStringDropsOptionsItLeavesOut()
+		{
+			SalesforceConnectionStringBuilder builder = new SalesforceConnectionStringBuilder("User=user@example.com;Password=secret");
+			builder.ConnectionString = "User=other@example.com";
+			Assert.IsFalse(builder.ShouldSerialize("Password"));
+			StringAssert.DoesNotMatch(builder.ConnectionString, new System.Text.RegularExpressions.Regex("(?i)password"));
+		}
 	}
 }
