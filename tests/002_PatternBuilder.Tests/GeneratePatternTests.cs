@@ -90,14 +90,14 @@ namespace PatternBuilder.Tests
             using (Form form = Open(screen))
             {
                 ToolStrip toolbar = All(screen).OfType<ToolStrip>().Single();
-                CollectionAssert.AreEqual(new[] { "Выполнить", "Конфигурация генерации", "Выделить константы", "Загрузить данные для теста" },
+                CollectionAssert.AreEqual(new[] { "Сформировать выражение", "Выполнить", "Конфигурация генерации", "Выделить константы", "Загрузить данные для теста" },
                     toolbar.Items.Cast<ToolStripItem>().Where(i => i.Available).Select(i => i.Text).ToArray());
-                // Only Execute starts enabled; the others unlock one after another.
-                CollectionAssert.AreEqual(new[] { "Выполнить" },
+                // Only Execute (and, in Generate mode, the edit button) starts enabled; the others unlock one after another.
+                CollectionAssert.AreEqual(new[] { "Сформировать выражение", "Выполнить" },
                     toolbar.Items.Cast<ToolStripItem>().Where(i => i.Available && i.Enabled).Select(i => i.Text).ToArray());
 
                 DataGridView grid = All(screen).OfType<DataGridView>().Single();
-                CollectionAssert.AreEqual(new[] { "№", "Выражение", "Найденное выражение", "Заголовок", "Тип источника" },
+                CollectionAssert.AreEqual(new[] { "№", "Выражение", "Найденное выражение", "Заголовок", "Тип источника", "Remove Row Src", "Usually should be Source", "Not Handled" },
                     grid.Columns.Cast<DataGridViewColumn>().OrderBy(c => c.DisplayIndex).Select(c => c.HeaderText).ToArray());
                 Assert.IsTrue(grid.Visible);
             }
