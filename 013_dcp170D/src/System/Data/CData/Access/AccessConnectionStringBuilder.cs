@@ -442,8 +442,7 @@ namespace System.Data.CData.Access {
     
     /// <summary>
     /// Resets the fields to the same values the DefaultValue attributes declare, which lets the
-    /// designer grid treat them as unchanged. Entries already in the base dictionary are not
-    /// removed here.
+    /// designer grid treat them as unchanged. Entries in the base dictionary are removed too.
     /// </summary>
     public override void Clear() {
       
@@ -463,6 +462,7 @@ namespace System.Data.CData.Access {
       _Verbosity = "1";
       _Views = "";
       _undocumentedProperties = null;
+      base.Clear();
     }
     
     public override bool Remove(string key) {
