@@ -1309,7 +1309,7 @@ namespace System.Data.CData.ApacheHBase
 		{
             // All whitespace is stripped first, so "Auth Scheme", "AuthScheme" and "auth  scheme"
             // all match "authscheme".
-            key = System.Text.RegularExpressions.Regex.Replace(key, @"\s+", String.Empty);		
+            key = System.Text.RegularExpressions.Regex.Replace(key, @"\s+", String.Empty).ToLowerInvariant();		
 			value = null;
 
 			// Documented keywords always return true, even when the setting was never assigned,
@@ -1544,8 +1544,8 @@ namespace System.Data.CData.ApacheHBase
 				value = this.Views;
 				return true;
 			}
-		// Membership is checked with the list's default case-sensitive comparison, so a hidden
-		// keyword is found only in lower case once spaces are removed.
+		// The key was lower-cased above, so the list's case-sensitive lookup finds a hidden
+		// keyword written in any case.
 		if (this.ProviderUndocumentedPropertyList.Contains(key)) 
 		{
 			if (this.UndocumentedProperties.ContainsKey(key)) 
@@ -1669,7 +1669,7 @@ namespace System.Data.CData.ApacheHBase
 		/// </summary>
 		private bool TrySetValue(String key, Object value)
 		{
-			key = System.Text.RegularExpressions.Regex.Replace(key, @"\s+", String.Empty);
+			key = System.Text.RegularExpressions.Regex.Replace(key, @"\s+", String.Empty).ToLowerInvariant();
 
 			if (_comparer.Compare(key, "authscheme") == 0) 
 			{
