@@ -547,7 +547,7 @@ namespace System.Data.CData.Email
         public override bool TryGetValue(string key, out object value)
         {
             // Remove whitespace from the key
-            key = Regex.Replace(key, @"\s+", String.Empty);
+            key = Regex.Replace(key, @"\s+", String.Empty).ToLowerInvariant();
 
 		    // Value is set here so every false return leaves the out parameter null.
 		    value = null;
