@@ -131,6 +131,37 @@ namespace GeoCodeB.Tests
         }
 
         [TestMethod]
+        public void ZipPastTheIndexStaysAMissOnEveryLookup()
+        {
+            var geo = new iGeoCode();
+            Assert.IsTrue(geo.Open(_base));
+            string blank = new string(' ', 32);
+            string output = null;
+            Assert.AreEqual("0100112 SPRINGFIELD MA 4210 7250", geo.DataLookUp_AX("010011234"));
+            Assert.AreEqual(blank, geo.DataLookUp_AX("999991234"));
+            Assert.AreEqual(blank, geo.DataLookUp_AX("999991234"), "second lookup of the same ZIP");
+            Assert.IsTrue(geo.DataLookUp("010011234", ref output));
+            Assert.IsFalse(geo.DataLookUp("999991234", ref output));
+            Assert.IsFalse(geo.DataLookUp("999991234", ref output), "second lookup of the same ZIP");
+            geo.Close();
+        }
+
+        [TestMethod]
+        public void CanadianPlaceNamesKeepTheirAccents()
+        {
+            using (var fs = File.Create(Path.Combine(_dir, "Canada", "G1.json")))
+            using (var gz = new GZipStream(fs, CompressionMode.Compress))
+            {
+                byte[] data = Encoding.UTF8.GetBytes("{\"G1R4P5\":\"46.8139,-71.2080,Québec QC\"}");
+                gz.Write(data, 0, data.Length);
+            }
+            var geo = new iGeoCode();
+            Assert.IsTrue(geo.Open(_base));
+            Assert.AreEqual("46.8139,-71.2080,Québec QC", geo.DataLookUp_AX("G1R 4P5"));
+            geo.Close();
+        }
+
+        [TestMethod]
         public void CanadianPostalCodeLookupReadsGzipJson()
         {
             var geo = new iGeoCode();
