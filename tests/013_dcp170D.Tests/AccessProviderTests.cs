@@ -74,6 +74,24 @@ namespace AccessProvider.Tests
 		}
 
 		[TestMethod]
+		public void ConnectionStringTakesHiddenOptionsInAnyCase()
+		{
+			AccessConnectionStringBuilder builder = new AccessConnectionStringBuilder("Data Source=" + path + ";BatchSize=5");
+			Assert.AreEqual("5", builder["BatchSize"]);
+			StringAssert.EndsWith(builder.ConnectionString, ";batchsize=5");
+		}
+
+		[TestMethod]
+		public void ClearAndANewConnectionStringDropEarlierSettings()
+		{
+			AccessConnectionStringBuilder builder = new AccessConnectionStringBuilder("Data Source=" + path);
+			builder.ConnectionString = "Offline=true";
+			Assert.AreEqual("offline=True", builder.ConnectionString);
+			builder.Clear();
+			Assert.AreEqual("", builder.ConnectionString);
+		}
+
+		[TestMethod]
 		public void OpensAnMdbFileAndTestsTheConnection()
 		{
 			using (AccessConnection connection = Open())
