@@ -65,6 +65,16 @@ namespace Rho170n.Tests
 		}
 
 		[TestMethod]
+		public void BuilderClearDropsEarlierSettings()
+		{
+			ApacheHBaseConnectionStringBuilder builder = new ApacheHBaseConnectionStringBuilder("Server=127.0.0.1;Port=1");
+			builder.Clear();
+			Assert.AreEqual("", builder.ConnectionString);
+			builder.ConnectionString = "Server=h";
+			Assert.AreEqual("server=h", builder.ConnectionString);
+		}
+
+		[TestMethod]
 		public void ConnectsAndTestsTheService()
 		{
 			connection.TestConnection();
