@@ -147,5 +147,29 @@ namespace JsonParsing.Tests
             byte[] badCode = new Doc().Raw(15, "c", BitConverter.GetBytes(3)).ToBytes();
             Assert.ThrowsException<ParseException>(() => Read(badCode, badCode.Length));
         }
+
+        [TestMethod]
+        [Timeout(10000)]
+        public void UnknownElementTypeIsRejected()
+        {
+            byte[] doc = new Doc().Raw(0x20, "x", BitConverter.GetBytes(1)).ToBytes();
+            Assert.ThrowsException<ParseException>(() => Read(doc, doc.Length));
+        }
+
+        [TestMethod]
+        public void DoublesUseAPointUnderAnyCulture()
+        {
+            var saved = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                byte[] doc = new Doc().Double("score", 1.5).ToBytes();
+                CollectionAssert.Contains(Read(doc, doc.Length), "value 1.5");
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = saved;
+            }
+        }
     }
 }

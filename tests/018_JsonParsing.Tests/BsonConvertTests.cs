@@ -24,5 +24,22 @@ namespace JsonParsing.Tests
             Assert.AreEqual(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).ToLocalTime(), BsonConvert.ToLocalDateTime(null).Value);
             Assert.ThrowsException<ParseException>(() => BsonConvert.ParseTimestamp("1"));
         }
+
+        [TestMethod]
+        public void FormatsIsoDatesUnderAnyCulture()
+        {
+            var saved = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                var thai = new System.Globalization.CultureInfo("th-TH");
+                thai.DateTimeFormat.Calendar = new System.Globalization.ThaiBuddhistCalendar();
+                System.Threading.Thread.CurrentThread.CurrentCulture = thai;
+                Assert.AreEqual("2020-01-01T00:00:00.250Z", BsonConvert.FormatIsoDate(1577836800250L));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = saved;
+            }
+        }
     }
 }

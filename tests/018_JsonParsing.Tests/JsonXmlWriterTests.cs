@@ -76,5 +76,16 @@ namespace JsonParsing.Tests
 
             Assert.ThrowsException<ParseException>(() => new JsonXmlWriter(new riQ(), null, new[] { "/items" }, null, "", 0).Write("{\"items\":[1,}"));
         }
+            [TestMethod]
+        public void ThreeKeysWithOneColumnNameKeepEachColumn()
+        {
+            var output = new riQ();
+            var columns = new StringMap<string, string>();
+            columns.b("$.items.a", "v");
+            columns.b("$.items.b", "v");
+            columns.b("$.items.c", "v");
+            new JsonXmlWriter(output, null, new[] { "$.items" }, columns, JsonXmlWriter.PushEachEntryOption, 0).Write("{\"items\":[{\"a\":1,\"b\":2,\"c\":3}]}");
+            Assert.AreEqual("v=1; dupe:v=2; dupe:dupe:v=3", Row(output.Rows[0]));
+        }
     }
 }
