@@ -99,6 +99,22 @@ namespace AssetPaths.Tests
             Assert.AreEqual(calls, _server.Requests);
         }
             [TestMethod]
+        public void RetweetsOfMeRowsCarryTheNextPageToken()
+        {
+            // 150 retweeted statuses of the signed-in user: more than one page of 100.
+            for (long id = 1000; id < 1150; id++)
+                _server.AddStatus(id, "me", "status " + id)["retweet_count"] = 1;
+            using (TwitterConnection connection = Open())
+            {
+                // The first page holds 100 rows, newest first; each row's NextPageToken reads the page after it.
+                DataTable first = Query(connection, "SELECT ID, NextPageToken FROM Retweets");
+                Assert.AreEqual(100, first.Rows.Count);
+                Assert.AreEqual("1049", first.Rows[99]["NextPageToken"]);
+                Assert.AreEqual(50, Query(connection, "SELECT ID FROM Retweets WHERE NextPageToken = '1049'").Rows.Count);
+            }
+        }
+
+        [TestMethod]
         public void RetweetAndDestroyStatus()
         {
             using (TwitterConnection connection = Open())
