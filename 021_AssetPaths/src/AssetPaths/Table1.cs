@@ -69,7 +69,9 @@ namespace AssetPaths {
     }
 
     public TableCacheEntry GetEntry(string tableName) {
-      return tables.U(tableName.ToLower());
+      lock (syncRoot) {
+        return tables.U(tableName.ToLower());
+      }
     }
 
     public IResultSet ExecuteQuery(CacheCommand command) {
