@@ -290,7 +290,7 @@ namespace FacebookConnector {
           input.TS(name, string.Join(",", scalars.ToArray()));
         }
       } else if (name.Length > 0) {
-        input.TS(name, token.Type == JTokenType.Null ? null : token.Type == JTokenType.Date ? ((DateTime)token).ToString("yyyy-MM-dd'T'HH:mm:sszzz") : token.ToString());
+        input.TS(name, token.Type == JTokenType.Null ? null : token.Type == JTokenType.Date ? ((DateTime)token).ToString("yyyy-MM-dd'T'HH:mm:sszzz", System.Globalization.CultureInfo.InvariantCulture) : token.ToString());
       }
     }
   }
