@@ -1709,6 +1709,7 @@ namespace System.Data.CData.Excel {
       // All whitespace is removed first. For example, "Pool Max Size" becomes "PoolMaxSize", which
       // matches "poolmaxsize" under the case-insensitive comparer.
       key = System.Text.RegularExpressions.Regex.Replace(key, "\\s+", string.Empty);
+      key = key.ToLowerInvariant();
       value = null;
       bool result;
       if ((_comparer.Compare(key, "allowformula") == 0)) {
