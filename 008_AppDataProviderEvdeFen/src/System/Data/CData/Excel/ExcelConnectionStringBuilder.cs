@@ -1360,6 +1360,7 @@ namespace System.Data.CData.Excel {
       // All whitespace is removed before the comparisons. That lets "Row Scan Depth",
       // "RowScanDepth" and "row scan depth" resolve to the same property.
       key = regex.Replace(key, string.Empty);
+      key = key.ToLowerInvariant();
 
       value = null;
             // Documented keywords always succeed and return the typed property value, a bool or a
@@ -1644,6 +1645,7 @@ namespace System.Data.CData.Excel {
       // The same whitespace removal as in TryGetValue is applied here, so setting and reading
       // accept the same keyword spellings.
       key = regex.Replace(key, string.Empty);
+      key = key.ToLowerInvariant();
             if (0 == _comparer.Compare(key, "allowformula")) {
                 // Convert.ToBoolean accepts "true" or "false" in any case, and bool or numeric
                 // values. Any other string throws FormatException, and null gives false.
