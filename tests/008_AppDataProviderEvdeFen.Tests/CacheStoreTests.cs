@@ -94,6 +94,16 @@ namespace AppDataProviderEvdeFen.Tests {
             CacheAndSync(PostgresDriver, cs);
         }
 
+        /// <summary>A store that failed to open fails again on the next Connect instead of passing as connected.</summary>
+        [TestMethod]
+        public void FailedOpenIsNotTakenAsConnected() {
+            string file = Path.Combine(Path.GetTempPath(), "no-dir-" + Guid.NewGuid().ToString("N"), "cache.db");
+            EvdeFenConnection store = new EvdeFenConnection();
+            store.SetConnection(new TestConnection("providername", SqliteDriver, "connectionstring", "Data Source=" + file));
+            Assert.ThrowsException<Mono.Data.Sqlite.SqliteException>(() => store.Connect(), "first");
+            Assert.ThrowsException<Mono.Data.Sqlite.SqliteException>(() => store.Connect(), "again");
+        }
+
         [TestMethod]
         public void UnknownDriverNameIsRefused() {
             TestConnection host = new TestConnection("providername", "No.Such.Driver", "connectionstring", "Data Source=x");

@@ -163,6 +163,42 @@ namespace AppDataProviderEvdeFen.Tests {
             Assert.IsFalse(rows[1].ContainsKey("B"), "an empty cell is left out");
         }
 
+        /// <summary>A page ends once PageSize rows are read even when the row at that count has only empty picked cells.</summary>
+        [TestMethod]
+        public void QueryPagesPastARowWithOnlyEmptyCells() {
+            string path = NewWorkbook();
+            using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Update)) {
+                zip.GetEntry("xl/worksheets/sheet1.xml").Delete();
+                Part(zip, "xl/worksheets/sheet1.xml", "<worksheet xmlns=\"" + Main + "\"><dimension ref=\"A1:B5\"/><sheetData>"
+                    + "<row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"s\"><v>1</v></c></row>"
+                    + "<row r=\"2\"><c r=\"A2\" t=\"s\"><v>3</v></c><c r=\"B2\"><v>1</v></c></row>"
+                    + "<row r=\"3\"><c r=\"A3\" t=\"s\"><v>4</v></c></row>"
+                    + "<row r=\"4\"><c r=\"A4\" t=\"s\"><v>3</v></c><c r=\"B4\"><v>2</v></c></row>"
+                    + "<row r=\"5\"><c r=\"A5\" t=\"s\"><v>4</v></c><c r=\"B5\"><v>3</v></c></row>"
+                    + "</sheetData></worksheet>");
+            }
+            TestConnection connection = new TestConnection("_userconnection", "u-" + Guid.NewGuid(), "Header", "true");
+            List<List<string>> pages = new List<List<string>>();
+            string next = null;
+            for (int call = 0; call < 4; call++) {
+                Host query = new Host();
+                query.Inputs["connection"] = connection;
+                query.Inputs["file"] = path;
+                query.Inputs["sheet"] = "People";
+                query.Inputs["queryid"] = "q2";
+                query.Inputs["query"] = EvdeFen.Sql.SqlParser.Parse("SELECT * FROM People");
+                query.Inputs["internalcolumns"] = "B";
+                query.Inputs["PageSize"] = "2";
+                query.Inputs["rows@next"] = next;
+                new ExcelQueryCommand().Execute(query);
+                pages.Add(query.Items.FindAll(i => i.ContainsKey("rowid")).ConvertAll(r => r["rowid"]));
+                Dictionary<string, string> last = query.Items.Count > 0 ? query.Items[query.Items.Count - 1] : null;
+                next = last != null && last.ContainsKey("rows@next") ? last["rows@next"] : null;
+                if (next == null) break;
+            }
+            Assert.AreEqual("2,4|5", string.Join("|", pages.ConvertAll(p => string.Join(",", p))));
+        }
+
         [TestMethod]
         public void MappedQueryReadsCellsAndPagesRowsWithRichText() {
             string path = NewWorkbook();
