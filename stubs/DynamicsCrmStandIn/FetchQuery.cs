@@ -207,6 +207,8 @@ namespace DynamicsCrmStandIn
                 case "not-like": return value != null && !Like(Convert.ToString(value, CultureInfo.InvariantCulture), first);
                 case "begins-with": return value != null && Convert.ToString(value).StartsWith(first ?? "", StringComparison.OrdinalIgnoreCase);
                 case "ends-with": return value != null && Convert.ToString(value).EndsWith(first ?? "", StringComparison.OrdinalIgnoreCase);
+                case "not-begin-with": return value != null && !Convert.ToString(value).StartsWith(first ?? "", StringComparison.OrdinalIgnoreCase);
+                case "not-end-with": return value != null && !Convert.ToString(value).EndsWith(first ?? "", StringComparison.OrdinalIgnoreCase);
                 case "between": return value != null && values.Count == 2 && Comparer.Instance.Compare(value, values[0]) >= 0 && Comparer.Instance.Compare(value, values[1]) <= 0;
                 default: throw new ServiceFault(-2147220989, "The condition operator " + op + " is not supported.");
             }

@@ -126,7 +126,10 @@ namespace DynamicsCrmProvider.Tests
         public void NotAroundNotLikeKeepsTheMatchingRows()
         {
             using (DynamicsCRMConnection c = Connect())
+            {
                 CollectionAssert.AreEqual(new[] { "Acme" }, Rows(c, "SELECT name FROM account WHERE NOT (name NOT LIKE 'Ac%')"));
+                CollectionAssert.AreEquivalent(new[] { "Acme", "Initech" }, Rows(c, "SELECT name FROM account WHERE NOT (name LIKE 'Gl%')"));
+            }
         }
 
         [TestMethod]
