@@ -95,8 +95,7 @@ namespace System.Data.CData.Excel {
     }
 
     public override Type GetFieldType(int ordinal) {
-      Type type = global::rxo180C.Rl.C(columns[ordinal].GetDataType());
-      return type;
+      return global::rxo180C.Rl.C(columns[ordinal].GetDataType());
     }
 
     public override string GetDataTypeName(int ordinal) { return columns[ordinal].GetDataTypeName(); }

@@ -39,8 +39,7 @@ namespace System.Data.CData.Excel {
     public override void ResetDbType() { dbType = DbType.Object; }
 
     public object Clone() {
-      ExcelParameter copy = (ExcelParameter)MemberwiseClone();
-      return copy;
+      return MemberwiseClone();
     }
   }
 

@@ -217,8 +217,7 @@ namespace System.Data.CData.Email
 		internal string GetQueryName() { return name.TrimStart('@', ':'); }
 
 		object ICloneable.Clone() {
-			EmailParameter copy = (EmailParameter)MemberwiseClone();
-			return copy;
+			return MemberwiseClone();
 		}
 	}
 
