@@ -15,7 +15,7 @@ namespace brabetix {
 		protected internal EvdeFen.Sql.SqlParser I;
 		protected internal QueryParameterCollection D;
 
-		protected internal int bnd = 0;
+		protected internal int behavior = 0;
 		protected internal CIx R = null;
 		protected internal string bnh = null;
 
@@ -25,7 +25,7 @@ namespace brabetix {
 		protected internal HOm m = null;
 		protected internal HCC bne;
 				
-		protected internal HOx bnf;
+		protected internal HOx signInKind;
 		protected internal bool K;
 		protected internal bool bng;
 		protected internal static sz T = sz.s();
@@ -35,7 +35,7 @@ namespace brabetix {
 			this.bnc = (vR) com.Cq("connection");
 			this.I = (EvdeFen.Sql.SqlParser) com.Cq("query");
 			this.D = (QueryParameterCollection) com.Cq("parameters");
-			this.bnd = (int) com.Cq("behavior");
+			this.behavior = (int) com.Cq("behavior");
 			this.bnh = this.bnc.GetConnectionProperty("logfile");
 			this.bni = HCt.Q(this.bnc);
 			this.R = com.CS();
@@ -51,7 +51,7 @@ namespace brabetix {
 			this.R.Wl(HJO.L, this.bnc.GetConnectionProperty("UseNameForPicklistValue")); 
 			
 			this.K = this.bnc.g("InternetFacingDeployment", false);
-			this.bnf = HCt.P(this.bnc);
+			this.signInKind = HCt.P(this.bnc);
 			b = this.K;
 			if (!b) {
 				this.K = HCt.i(this.bnc);
@@ -64,7 +64,7 @@ namespace brabetix {
 				this.R.Wl("authscheme", "basic");
 			}
 			
-			b = !this.bnf.Equals(HOx.ACTIVE_DIRECTORY_FEDERATION_SERVICES_SAML) && !this.bnf.Equals(HOx.AADISOLATED);
+			b = !this.signInKind.Equals(HOx.ACTIVE_DIRECTORY_FEDERATION_SERVICES_SAML) && !this.signInKind.Equals(HOx.AADISOLATED);
 			//if authentication type is AD, then we have to use basic authentication
 			if (!b) {
 				this.R.Wl("authscheme", "basic");
@@ -112,12 +112,12 @@ namespace brabetix {
 			if (!y) {
 				HON iLoginData = new HON();
 				
-				y = !this.bnf.Equals(HOx.ACTIVE_DIRECTORY_FEDERATION_SERVICES_SAML) && !this.K;
+				y = !this.signInKind.Equals(HOx.ACTIVE_DIRECTORY_FEDERATION_SERVICES_SAML) && !this.K;
 				if (!y) {
 					HCs iAuthenticationService = new HCs();
 					this.R.Wl(HJO.J, this.bnc.GetConnectionProperty(HJO.J));
 					
-					y = !this.bnf.Equals(HOx.ACTIVE_DIRECTORY_FEDERATION_SERVICES_SAML);
+					y = !this.signInKind.Equals(HOx.ACTIVE_DIRECTORY_FEDERATION_SERVICES_SAML);
 					if (!y) {
 						iAuthenticationService.h(this.bnb, this.R, new System.Data.CData.DynamicsCRM.Core.GetOnlineSTSUrl());
 					} else {
