@@ -126,18 +126,20 @@ namespace AddrCode.Tests
         {
             TestData.WriteElot(data.Dir, 34);
             Open();
+            Assert.AreEqual("0123A", Elot("0034"));
+            Assert.AreEqual("0000D", Elot("0077"));
+        }
+
+        /// <summary>The eLOT FindElot gives a street record of house number 12 on carrier route C001 in 00501.</summary>
+        private string Elot(string addon)
+        {
             Parser.CAccuParser.m_rAccuAddrRecord = new Parser.CAccuParser.AccuAddrRecord();
             Encoding.ASCII.GetBytes("12").CopyTo(Parser.CAccuParser.m_rAccuAddrRecord.ppnumA, 0);
-            DataLayout.DataLayout.ACCU_ADDR_REC r = Rec("00501", "0034");
+            DataLayout.DataLayout.ACCU_ADDR_REC r = Rec("00501", addon);
             Encoding.ASCII.GetBytes("C001").CopyTo(r.carr_rt, 0);
             r.rec_type[0] = (byte)'S';
             Matcher.Matcher.FindElot(ref r);
-            Assert.AreEqual("0123A", Encoding.ASCII.GetString(r.elot, 0, 5));
-            r = Rec("00501", "0077");
-            Encoding.ASCII.GetBytes("C001").CopyTo(r.carr_rt, 0);
-            r.rec_type[0] = (byte)'S';
-            Matcher.Matcher.FindElot(ref r);
-            Assert.AreEqual("0000D", Encoding.ASCII.GetString(r.elot, 0, 5));
+            return Encoding.ASCII.GetString(r.elot, 0, 5);
         }
 
         [TestMethod]
@@ -156,13 +158,7 @@ namespace AddrCode.Tests
             m.Write(new byte[] { 0x42, 34, 99, 123, 0x20, 0x01, 0, 0x01 }, 0, 8);
             File.WriteAllBytes(data.Dir + "elot.dat", m.ToArray());
             Open();
-            Parser.CAccuParser.m_rAccuAddrRecord = new Parser.CAccuParser.AccuAddrRecord();
-            Encoding.ASCII.GetBytes("12").CopyTo(Parser.CAccuParser.m_rAccuAddrRecord.ppnumA, 0);
-            DataLayout.DataLayout.ACCU_ADDR_REC r = Rec("00501", "0034");
-            Encoding.ASCII.GetBytes("C001").CopyTo(r.carr_rt, 0);
-            r.rec_type[0] = (byte)'S';
-            Matcher.Matcher.FindElot(ref r);
-            Assert.AreEqual("0123A", Encoding.ASCII.GetString(r.elot, 0, 5));
+            Assert.AreEqual("0123A", Elot("0034"));
         }
 
         [TestMethod]

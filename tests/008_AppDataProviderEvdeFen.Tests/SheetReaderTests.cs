@@ -140,23 +140,7 @@ namespace AppDataProviderEvdeFen.Tests {
 
             // Rows come a page at a time; a full page leaves a rows@next token and the next call goes on.
             List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
-            string next = null;
-            for (int call = 0; call < 3; call++) {
-                Host query = new Host();
-                query.Inputs["connection"] = connection;
-                query.Inputs["file"] = path;
-                query.Inputs["sheet"] = "People";
-                query.Inputs["queryid"] = "q1";
-                query.Inputs["query"] = EvdeFen.Sql.SqlParser.Parse("SELECT * FROM People");
-                query.Inputs["internalcolumns"] = "A;B";
-                query.Inputs["PageSize"] = "1";
-                query.Inputs["rows@next"] = next;
-                new ExcelQueryCommand().Execute(query);
-                rows.AddRange(query.Items.FindAll(i => i.ContainsKey("rowid")));
-                Dictionary<string, string> last = query.Items.Count > 0 ? query.Items[query.Items.Count - 1] : null;
-                next = last != null && last.ContainsKey("rows@next") ? last["rows@next"] : null;
-                if (next == null) break;
-            }
+            foreach (List<Dictionary<string, string>> page in QueryPages(connection, path, "q1", "A;B", "1", 3)) rows.AddRange(page);
             CollectionAssert.AreEqual(new[] { "2", "3" }, rows.ConvertAll(r => r["rowid"]));
             CollectionAssert.AreEqual(new[] { "Ann & Co", "Bjørn" }, rows.ConvertAll(r => r["A"]));
             Assert.AreEqual("12.5", rows[0]["B"]);
@@ -178,25 +162,32 @@ namespace AppDataProviderEvdeFen.Tests {
                     + "</sheetData></worksheet>");
             }
             TestConnection connection = new TestConnection("_userconnection", "u-" + Guid.NewGuid(), "Header", "true");
-            List<List<string>> pages = new List<List<string>>();
+            List<List<string>> pages = QueryPages(connection, path, "q2", "B", "2", 4).ConvertAll(p => p.ConvertAll(r => r["rowid"]));
+            Assert.AreEqual("2,4|5", string.Join("|", pages.ConvertAll(p => string.Join(",", p))));
+        }
+
+        /// <summary>Runs SELECT * FROM People a page at a time, handing each call the rows@next token of
+        /// the one before, for at most the given number of calls; gives the data rows of each page.</summary>
+        private static List<List<Dictionary<string, string>>> QueryPages(TestConnection connection, string path, string queryId, string internalColumns, string pageSize, int calls) {
+            List<List<Dictionary<string, string>>> pages = new List<List<Dictionary<string, string>>>();
             string next = null;
-            for (int call = 0; call < 4; call++) {
+            for (int call = 0; call < calls; call++) {
                 Host query = new Host();
                 query.Inputs["connection"] = connection;
                 query.Inputs["file"] = path;
                 query.Inputs["sheet"] = "People";
-                query.Inputs["queryid"] = "q2";
+                query.Inputs["queryid"] = queryId;
                 query.Inputs["query"] = EvdeFen.Sql.SqlParser.Parse("SELECT * FROM People");
-                query.Inputs["internalcolumns"] = "B";
-                query.Inputs["PageSize"] = "2";
+                query.Inputs["internalcolumns"] = internalColumns;
+                query.Inputs["PageSize"] = pageSize;
                 query.Inputs["rows@next"] = next;
                 new ExcelQueryCommand().Execute(query);
-                pages.Add(query.Items.FindAll(i => i.ContainsKey("rowid")).ConvertAll(r => r["rowid"]));
+                pages.Add(query.Items.FindAll(i => i.ContainsKey("rowid")));
                 Dictionary<string, string> last = query.Items.Count > 0 ? query.Items[query.Items.Count - 1] : null;
                 next = last != null && last.ContainsKey("rows@next") ? last["rows@next"] : null;
                 if (next == null) break;
             }
-            Assert.AreEqual("2,4|5", string.Join("|", pages.ConvertAll(p => string.Join(",", p))));
+            return pages;
         }
 
         [TestMethod]
