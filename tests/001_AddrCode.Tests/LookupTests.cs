@@ -260,6 +260,17 @@ namespace AddrCode.Tests
         }
 
         [TestMethod]
+        public void AddressLineTakesTheNumericHouseNumberWhenTheAlphaOneIsBlank()
+        {
+            Parser.CAccuParser.m_rAccuAddrRecord = new Parser.CAccuParser.AccuAddrRecord();
+            "12".CopyTo(0, Parser.CAccuParser.m_rAccuAddrRecord.ppnum, 0, 2);
+            "MAIN".CopyTo(0, Parser.CAccuParser.m_rAccuAddrRecord.ppnam, 0, 4);
+            byte[] line = new byte[50];
+            AccuLacsLink.BuildAddressLine(ref line);
+            Assert.AreEqual("12 MAIN", Encoding.ASCII.GetString(line).Trim());
+        }
+
+        [TestMethod]
         public void RdiFilesBesideTheLacsLinkTablesStayBehindTheLicence()
         {
             using (TestData data = TestData.WithMainStreet())

@@ -137,9 +137,9 @@ namespace AddrCode
                         i = 0;
                         for (; i < 10; i++)
                         {
-                            if (CAccuParser.m_rAccuAddrRecord.ppnumA[i] != '\0' && CAccuParser.m_rAccuAddrRecord.ppnumA[i] != ' ')
+                            if (CAccuParser.m_rAccuAddrRecord.ppnum[i] != '\0' && CAccuParser.m_rAccuAddrRecord.ppnum[i] != ' ')
                             {
-                                Address[k++] = CAccuParser.m_rAccuAddrRecord.ppnumA[i];
+                                Address[k++] = (byte)(CAccuParser.m_rAccuAddrRecord.ppnum[i]);
                                 done = true;
                             }
                         }
