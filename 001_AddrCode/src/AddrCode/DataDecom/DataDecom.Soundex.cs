@@ -197,10 +197,10 @@ namespace AddrCode.DataDecom
                                 // next name does not reuse them.
                                 if (DataLayout.DataLayout.sndxInfo.puerto_Rico_Multi_Sndx > 0)
                                 {
-                                    for (lkpType = 0; lkpType < DataLayout.DataLayout.sndxInfo.puerto_Rico_Multi_Sndx; lkpType++)
+                                    for (i = 0; i < DataLayout.DataLayout.sndxInfo.puerto_Rico_Multi_Sndx; i++)
                                     {
-                                        DataLayout.DataLayout.sndxInfo.comOffset = DataLayout.DataLayout.sndxInfo.cmoffset[lkpType];
-                                        DataLayout.DataLayout.sndxInfo.compresslength = DataLayout.DataLayout.sndxInfo.cmlength[lkpType];
+                                        DataLayout.DataLayout.sndxInfo.comOffset = DataLayout.DataLayout.sndxInfo.cmoffset[i];
+                                        DataLayout.DataLayout.sndxInfo.compresslength = DataLayout.DataLayout.sndxInfo.cmlength[i];
 
                                         if (DataLayout.DataLayout.sndxInfo.comOffset == 0 && DataLayout.DataLayout.sndxInfo.compresslength == 0)
                                             break;
