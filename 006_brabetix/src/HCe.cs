@@ -247,7 +247,7 @@ namespace brabetix
                         {
                             int nRowFrom = (int)ihtColumns.A(columnname);
                             int nRowTo = (int)columnLocations.A(columnname);
-                            if (nRowTo < rowData.f())
+                            if (nRowTo < rowResult.f())
                             {
                                 rowResult.L(
                                     nRowTo,

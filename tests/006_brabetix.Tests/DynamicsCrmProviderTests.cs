@@ -233,6 +233,30 @@ namespace DynamicsCrmProvider.Tests
         }
 
         [TestMethod]
+        public void PassThroughFetchXmlKeepsValuesOfARowThatOmitsAnEmptyAttribute()
+        {
+            // Dee Fox has no account number, so her row holds one value fewer than the collected columns.
+            service.Add("contact", new Dictionary<string, object> { { "fullname", "Dee Fox" }, { "city", "Kyiv" } });
+            System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            System.Reflection.Assembly brabetix = typeof(DynamicsCRMConnection).Assembly;
+            using (DynamicsCRMConnection c = Connect())
+            {
+                c.Open();
+                object input = Activator.CreateInstance(brabetix.GetType("brabetix.CIx"), true);
+                input.GetType().GetMethod("Wl").Invoke(input, new object[] { "FetchXml",
+                    "<fetch><entity name='contact'><attribute name='fullname'/><attribute name='accountnumber'/><attribute name='city'/><order attribute='fullname'/></entity></fetch>" });
+                object inner = typeof(DynamicsCRMConnection).BaseType.GetField("m", hidden).GetValue(c);
+                object result = inner.GetType().GetMethod("Run", hidden).Invoke(inner,
+                    new object[] { Activator.CreateInstance(brabetix.GetType("brabetix.HCe"), true), EvdeFen.Sql.SqlParser.Parse("SELECT * FROM contact"), null, input });
+                List<string> cities = new List<string>();
+                foreach (object row in (System.Collections.IEnumerable)result.GetType().GetField("rowsAsRecords", hidden).GetValue(result))
+                    if (row.GetType().GetMethod("Cn").Invoke(row, new object[] { "@isschema" }) == null)
+                        cities.Add((string)row.GetType().GetMethod("Cn").Invoke(row, new object[] { "city" }));
+                CollectionAssert.AreEqual(new[] { "Rome", "Oslo", "Lima", "Kyiv" }, cities);
+            }
+        }
+
+        [TestMethod]
         public void ServerFaultsReachTheCaller()
         {
             using (DynamicsCRMConnection c = Connect())
