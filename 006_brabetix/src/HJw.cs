@@ -65,8 +65,8 @@ namespace brabetix
 		public void a (CvN inpt) 
 		{
 			i (inpt);
-			device_name = RandomString("", 24);
-			device_password = RandomString("", 24);
+			device_name = RandomString("0123456789abcdefghijklmnopqrstuvwxyz", 24);
+			device_password = RandomString("0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ", 24);
 			
 			
 

@@ -257,6 +257,26 @@ namespace DynamicsCrmProvider.Tests
         }
 
         [TestMethod]
+        public void RegisteringADeviceMakesItsNameAndPassword()
+        {
+            // The credential file is there already, so registering stops before it posts to the live service.
+            string file = System.IO.Path.GetTempFileName();
+            System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            System.Reflection.Assembly brabetix = typeof(DynamicsCRMConnection).Assembly;
+            object input = Activator.CreateInstance(brabetix.GetType("brabetix.CIx"), true);
+            input.GetType().GetMethod("Wl").Invoke(input, new object[] { "devicecredentiallocation", file });
+            object context = Activator.CreateInstance(brabetix.GetType("brabetix.Cvw"), hidden | System.Reflection.BindingFlags.Public, null, new object[] { input, null, null }, null);
+            object register = Activator.CreateInstance(brabetix.GetType("brabetix.HJw"), true);
+            Exception ex = null;
+            try { register.GetType().GetMethod("a").Invoke(register, new[] { context }); }
+            catch (System.Reflection.TargetInvocationException e) { ex = e.InnerException; }
+            finally { System.IO.File.Delete(file); }
+            StringAssert.Contains(ex.Message, "The file already exists");
+            Assert.AreEqual(24, ((string)register.GetType().GetField("device_name", hidden).GetValue(register)).Length);
+            Assert.AreEqual(24, ((string)register.GetType().GetField("device_password", hidden).GetValue(register)).Length);
+        }
+
+        [TestMethod]
         public void ServerFaultsReachTheCaller()
         {
             using (DynamicsCRMConnection c = Connect())
