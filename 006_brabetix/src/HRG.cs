@@ -279,7 +279,7 @@ namespace brabetix {
             I = Q.r();
             while (I.mD()) {
                 string strkey = (string)I.mU();
-                HHQ masterCol = (HHQ)m.A(strkey);
+                HHQ masterCol = (HHQ)Q.A(strkey);
                 env.WU(HJO.Oe, "true");
                 env.WU(HJO.I, masterCol.q);
                 env.WU(HJO.On, masterCol.X);
