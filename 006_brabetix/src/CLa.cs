@@ -40,7 +40,7 @@ namespace brabetix {
       else
       {
         axn.mI("{\r\n");
-        axn.mI("");
+        axn.mI("\"d\" : {\r\n");
         axn.mI("\"EntitySets\" : [\r\n");
       }
     }

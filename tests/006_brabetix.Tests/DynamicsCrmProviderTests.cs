@@ -277,6 +277,21 @@ namespace DynamicsCrmProvider.Tests
         }
 
         [TestMethod]
+        public void ServiceDocumentOfTheOldestVersionClosesWhatItOpens()
+        {
+            System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            System.Reflection.Assembly brabetix = typeof(DynamicsCRMConnection).Assembly;
+            object writer = Activator.CreateInstance(brabetix.GetType("brabetix.CLa"), true);
+            writer.GetType().GetField("Y", hidden).SetValue(writer, 2);
+            object output = Activator.CreateInstance(brabetix.GetType("brabetix.CIB"), true);
+            object entry = Activator.CreateInstance(brabetix.GetType("brabetix.CUR"), true);
+            entry.GetType().GetMethod("Wl").Invoke(entry, new object[] { "odata:name", "account" });
+            writer.GetType().GetMethod("UR").Invoke(writer, new[] { output, entry });
+            writer.GetType().GetMethod("Xg").Invoke(writer, new[] { output });
+            Assert.AreEqual("{\r\n\"d\" : {\r\n\"EntitySets\" : [\r\n\"account\"\r\n]\r\n}\r\n}", output.GetType().GetField("W", hidden).GetValue(output).ToString());
+        }
+
+        [TestMethod]
         public void ServerFaultsReachTheCaller()
         {
             using (DynamicsCRMConnection c = Connect())
