@@ -212,11 +212,10 @@ namespace App.DataProvider.EvdeFen {
             SqlTable tmpTable,
             bool dropOldIfExists) {
 
-            // The catalog is passed for both the catalog and the schema positions, so the temp
-            // table's own schema is never used.
+            // The temp table keeps its own catalog and schema; only its name is adjusted.
             SqlTable result = new SqlTable(
                 tmpTable.GetCatalog(),
-                tmpTable.GetCatalog(),
+                tmpTable.GetSchema(),
                 alterNameLikeTable(tmpTable.GetName()));
 
             // A failed drop is only logged, not thrown, so creation is still attempted when the

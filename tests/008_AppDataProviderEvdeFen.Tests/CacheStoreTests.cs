@@ -136,6 +136,26 @@ namespace AppDataProviderEvdeFen.Tests {
         }
 
         [TestMethod]
+        public void PostgresStoreCreatesTempTableInItsOwnSchema() {
+            string cs = Environment.GetEnvironmentVariable("EVDEFEN_PG");
+            if (string.IsNullOrEmpty(cs)) {
+                Assert.Inconclusive("EVDEFEN_PG is not set: run tests/008_AppDataProviderEvdeFen.Tests/setup-db.sh");
+            }
+            using (DbConnection c = new Npgsql.NpgsqlConnection(cs)) {
+                c.Open();
+                Exec(c, "DROP TABLE IF EXISTS stock; DROP TABLE IF EXISTS stock_new_; CREATE TABLE stock (shop INTEGER NOT NULL PRIMARY KEY, qty INTEGER)");
+            }
+            SchemaProvider store = new SchemaProvider();
+            store.SetConnection(new TestConnection("providername", PostgresDriver, "connectionstring", cs));
+            store.Connect();
+            string catalog = new Npgsql.NpgsqlConnectionStringBuilder(cs).Database;
+            SqlTable temp = store.CreateTempTable(new SqlTable("stock"), new SqlTable(catalog, "public", "stock(new)"), true);
+            Assert.AreEqual("public", temp.GetSchema());
+            Assert.AreEqual(2, store.GetColumns(null, "public", "stock_new_").Length);
+            store.Disconnect();
+        }
+
+        [TestMethod]
         public void DialectRegistryPicksTheDialectOfADriverName() {
             DataProvider2 postgres = DataProvider2.Create("npgsql");
             Assert.IsInstanceOfType(postgres, typeof(PostgresProvider));
