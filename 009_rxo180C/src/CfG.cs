@@ -1080,7 +1080,7 @@ namespace rxo180C{
 			builder.kO("<styleSheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\">");
 			builder.kO(CMJ.m("<numFmts count=\"{0}\">", this.numberFormats.b()));
 			builder.kO(this.numberFormats.i());
-			builder.kO("");
+			builder.kO("</numFmts>");
 			builder.kO(CMJ.m("<fonts count=\"{0}\">", fonts.q()));
 			builder.kO(fonts.u());
 			builder.kO("</fonts>");
