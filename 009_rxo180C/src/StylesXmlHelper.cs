@@ -814,7 +814,7 @@ namespace rxo180C
 
             buffer.kO(ExtraXml);
             buffer.kO(TrailingXml);
-            buffer.kO("");
+            buffer.kO("</xf>");
 
         }
 
