@@ -172,7 +172,7 @@ namespace rxo180C
 
             buffer.kO(owner.dJ());
 
-            buffer.kO("");
+            buffer.kO("</xml>");
 
             string result = buffer.V();
             return result;
