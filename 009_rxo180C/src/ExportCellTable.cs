@@ -49,7 +49,7 @@ namespace rxo180C
             object result = base.ge(row, column);
             if (!(result is CzW))
             {
-                return ((string)result);
+                return result == null ? null : System.Convert.ToString(result);
             }
             else
             {
