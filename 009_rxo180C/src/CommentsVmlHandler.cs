@@ -57,6 +57,7 @@ namespace rxo180C
             }
             else if (name.Equals("ClientData") && state == 3)
             {
+                currentShape.SetObjectType(T("ObjectType"));
                 state = 4;
             }
             else if (name.Equals("textbox") ||
@@ -91,7 +92,6 @@ namespace rxo180C
             }
             else if (name.Equals("ClientData") && state == 4)
             {
-                currentShape.SetObjectType(T("ObjectType"));
                 state = 3;
             }
             else if (name.Equals("Anchor") && state == 4)
