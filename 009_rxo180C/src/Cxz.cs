@@ -350,7 +350,7 @@ namespace rxo180C
                                                 }
                                                 else
                                                 {
-                                                    skip = !name.Equals("spPr");
+                                                    skip = !name.Equals("spPr") || state != 2;
                                                     if (!skip)
                                                     {
                                                         skip = state != 2;
