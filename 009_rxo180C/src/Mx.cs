@@ -83,9 +83,6 @@ namespace rxo180C
                 {
                     Thread.Sleep (this.waitTime);
                     this.RegisterError (ex);
-                    // After each failure the request is sent once with b before fp is tried again.
-                    // An exception from that send is not caught by this loop.
-                    this.b ();
                 }
             }
 
