@@ -296,5 +296,22 @@ namespace JsonOperations.Tests
                 StringAssert.Contains(e.Message, "invalid");
             }
         }
+
+        [TestMethod]
+        public void ErrorMessageAtErrorMsgXPathIsThrown()
+        {
+            const string reply = "{\"error\":\"quota used up\"}";
+            using (var conn = new JSONConnection(""))
+            {
+                conn.Open();
+                var e = Assert.ThrowsException<OperationException>(() => Run(conn, "MELMETRO.JSONPROVIDEROPS.SYSTABLECOLUMNS", "text", reply, "errormsgxpath", "/json/error"));
+                StringAssert.Contains(e.Message, "quota used up");
+                var inputs = new DataRow2();
+                inputs.AddValue("text", reply);
+                inputs.AddValue("errormsgxpath", "/json/error");
+                e = Assert.ThrowsException<OperationException>(() => new JsonRequestOperation().Execute(new CommandContext(conn.ajw, inputs)));
+                StringAssert.Contains(e.Message, "quota used up");
+            }
+        }
     }
 }

@@ -96,7 +96,7 @@ namespace JsonOperations
       		xpaths.Y(context.PO("resultsuccesscode"), "resultsuccesscode");
       	}
       	if(!OperationUtils.Op(context.PO("errormsgxpath"))) {
-      		xpaths.Y(context.PO(""), "errormsgxpath");
+      		xpaths.Y(context.PO("errormsgxpath"), "errormsgxpath");
       	}
       	ItemList<String> repeatElements=new ItemList<String>();
       	for(int index=0; index<context.Ph().PA("repeatelement"); ++index) {
@@ -116,9 +116,9 @@ namespace JsonOperations
       	ResultMap<String, ColumnList<String>> results=this.Processor.k();
       	
       	if(results.ContainsKey("resultcodexpath")) {
-      		if(!results.S("resultcodexpath").o(0).ToLower().Equals(context.PO("resultsuccesscode").ToLower())) { throw new OperationException("XMLGetOps", results.S("").o(0)); }
+      		if(!results.S("resultcodexpath").o(0).ToLower().Equals(context.PO("resultsuccesscode").ToLower())) { throw new OperationException("XMLGetOps", results.S("errormsgxpath").o(0)); }
       	} else if(results.ContainsKey("errormsgxpath")) {
-      		throw new OperationException("XMLGetOps", results.S("").o(0));
+      		throw new OperationException("XMLGetOps", results.S("errormsgxpath").o(0));
       	}
       	
       	

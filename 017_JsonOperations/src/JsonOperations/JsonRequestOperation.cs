@@ -105,10 +105,10 @@ namespace JsonOperations
 					c.Put(a.GetInput("resultsuccesscode"), "resultsuccesscode");
 				}
 
-				u = OperationUtils.IsNullOrEmpty(a.GetInput(""));
+				u = OperationUtils.IsNullOrEmpty(a.GetInput("errormsgxpath"));
 				if (!u)
 				{
-					c.Put(a.GetInput(""), "errormsgxpath");
+					c.Put(a.GetInput("errormsgxpath"), "errormsgxpath");
 				}
 
 				ItemList<string> n = new ItemList<string>();
@@ -149,7 +149,7 @@ namespace JsonOperations
 					u = q.Get("resultcodexpath").Get(0).ToLower().Equals(a.GetInput("resultsuccesscode").ToLower());
 					if (!u)
 					{
-						throw new OperationException("JSONGetOps", q.Get("").Get(0));
+						throw new OperationException("JSONGetOps", q.Get("errormsgxpath").Get(0));
 					}
 				}
 				else
@@ -157,7 +157,7 @@ namespace JsonOperations
 					u = !q.ContainsKey("errormsgxpath");
 					if (!u)
 					{
-						throw new OperationException("JSONGetOps", q.Get("").Get(0));
+						throw new OperationException("JSONGetOps", q.Get("errormsgxpath").Get(0));
 					}
 				}
 			}
