@@ -313,5 +313,16 @@ namespace JsonOperations.Tests
                 StringAssert.Contains(e.Message, "quota used up");
             }
         }
+
+        [TestMethod]
+        public void LoopReadsTextWithoutUri()
+        {
+            using (var conn = new JSONConnection(""))
+            {
+                conn.Open();
+                var nodes = Run(conn, "MELMETRO.JSONPROVIDEROPS.LOOP", "text", People, "jsonpath", "/json/people/");
+                CollectionAssert.AreEqual(new[] { "[1]", "[2]", "[3]" }, nodes.Select(r => r.PG("name")).ToArray());
+            }
+        }
     }
 }

@@ -47,7 +47,7 @@ namespace JsonOperations
       		String uri=context.Pd(context.PO("uri"));
       		String text=context.PO("text");
       		
-      		if( !OperationUtils.Op(uri) ) {
+      		if( !OperationUtils.Op(uri) || mode==2 ) {
       			try{
       				JsonReaderWrapper reader=new JsonReaderWrapper();
       				reader.SetStrict(true);
