@@ -324,5 +324,17 @@ namespace JsonOperations.Tests
                 CollectionAssert.AreEqual(new[] { "[1]", "[2]", "[3]" }, nodes.Select(r => r.PG("name")).ToArray());
             }
         }
+
+        [TestMethod]
+        public void OperationWithoutMethodSendsGet()
+        {
+            using (var http = new LocalHttp((req, body) => Tuple.Create(200, "{\"a\":1}")))
+            using (var conn = new JSONConnection(""))
+            {
+                conn.Open();
+                Run(conn, "MELMETRO.JSONPROVIDEROPS.TESTCONNECTION", "uri", http.Url + "ok.json");
+                StringAssert.StartsWith(http.Seen.Single(), "GET /ok.json");
+            }
+        }
     }
 }

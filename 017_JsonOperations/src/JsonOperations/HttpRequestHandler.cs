@@ -24,7 +24,7 @@ namespace JsonOperations
 			string e = a.GetInput("uri");
 			string f = a.GetInput("text");
 			string i = a.GetInput("charset");
-			string k = a.GetInput("method");
+			string k = OperationUtils.DefaultIfEmpty(a.GetInput("method"), "GET");
 			bool l = OperationUtils.ParseBool(a.GetInput("encodepostdata"), true);
 			string n;
 			bool o;
