@@ -336,5 +336,25 @@ namespace JsonOperations.Tests
                 StringAssert.StartsWith(http.Seen.Single(), "GET /ok.json");
             }
         }
+
+        [TestMethod]
+        public void ReadsUnsignedValuesAboveTheSignedRange()
+        {
+            string file = WriteFile("ports.json", "{\"rows\":[{\"port\":40000,\"size\":3000000000,\"huge\":18000000000000000000}]}");
+            using (var conn = new JSONConnection("URI=" + file + ";JSONPath=$.rows"))
+            {
+                conn.Open();
+                using (var cmd = new JSONCommand("SELECT port, size, huge FROM JSONData", conn))
+                using (var reader = cmd.ExecuteReader())
+                {
+                    Assert.IsTrue(reader.Read());
+                    Assert.AreEqual((ushort)40000, reader.GetUInt16(0));
+                    Assert.AreEqual((ushort)40000, reader.GetUInt16("port"));
+                    Assert.AreEqual(3000000000u, reader.GetUInt32(1));
+                    Assert.AreEqual(3000000000u, reader.GetUInt32("size"));
+                    Assert.AreEqual(18000000000000000000ul, reader.GetUInt64("huge"));
+                }
+            }
+        }
     }
 }

@@ -451,9 +451,8 @@ namespace System.Data.CData.JSON {
     /// <param name="ordinal">The zero-based column ordinal.</param>
     /// <returns>The value of the specified column.</returns>
     public ushort GetUInt16(int ordinal) {
-      // Reads a signed Int16 and reinterprets its bits: -1 is returned as 65535. A stored value
-      // above Int16.MaxValue has to fit the base Int16 read first.
-      return (UInt16)base.GetInt16(ordinal);
+      // Converts the stored value itself, so 65535 is read as is; a value outside 0..65535 throws.
+      return Convert.ToUInt16(GetValue(ordinal), System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -462,7 +461,7 @@ namespace System.Data.CData.JSON {
     /// <param name="name">The name of the column.</param>
     /// <returns>The value of the specified column.</returns>
     public ushort GetUInt16(String name) {
-      return (UInt16)GetInt16(GetOrdinal(name));
+      return GetUInt16(GetOrdinal(name));
     }
 
     /// <summary>
@@ -471,9 +470,9 @@ namespace System.Data.CData.JSON {
     /// <param name="ordinal">The zero-based column ordinal.</param>
     /// <returns>The value of the specified column.</returns>
     public uint GetUInt32(int ordinal) {
-      // Bit reinterpretation of Int32: -1 becomes 4294967295, and values above Int32.MaxValue have
-      // to fit the Int32 read first.
-      return (UInt32)base.GetInt32(ordinal);
+      // Converts the stored value itself, so 4294967295 is read as is; a value outside the UInt32
+      // range throws.
+      return Convert.ToUInt32(GetValue(ordinal), System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -482,7 +481,7 @@ namespace System.Data.CData.JSON {
     /// <param name="name">The name of the column.</param>
     /// <returns>The value of the specified column.</returns>
     public uint GetUInt32(String name) {
-      return (UInt32)GetInt32(GetOrdinal(name));
+      return GetUInt32(GetOrdinal(name));
     }
 
     /// <summary>
@@ -491,8 +490,9 @@ namespace System.Data.CData.JSON {
     /// <param name="ordinal">The zero-based column ordinal.</param>
     /// <returns>The value of the specified column.</returns>
     public ulong GetUInt64(int ordinal) {
-      // Bit reinterpretation of Int64: -1 becomes 18446744073709551615.
-      return (UInt64)base.GetInt64(ordinal);
+      // Converts the stored value itself, so values above Int64.MaxValue are read as is; a value
+      // outside the UInt64 range throws.
+      return Convert.ToUInt64(GetValue(ordinal), System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -501,7 +501,7 @@ namespace System.Data.CData.JSON {
     /// <param name="name">The name of the column.</param>
     /// <returns>The value of the specified column.</returns>
     public ulong GetUInt64(String name) {
-      return (UInt64)GetInt64(GetOrdinal(name));
+      return GetUInt64(GetOrdinal(name));
     }
 
     /// <summary>
