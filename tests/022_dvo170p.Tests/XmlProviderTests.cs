@@ -193,6 +193,21 @@ namespace XmlProvider.Tests
 		}
 
 		[TestMethod]
+		public void ReportsTheErrorMessageFoundAtErrorMsgXPath()
+		{
+			File.WriteAllText(Path.Combine(folder, "Quota.rsb"),
+				"<rsb:script xmlns:rsb='http://www.melmetro.com/ns/rsbscript/2'><rsb:info title='Quota' desc='Quota.'><attr name='error'/></rsb:info>" +
+				"<rsb:set attr='text' value='&lt;r&gt;&lt;error&gt;quota used up&lt;/error&gt;&lt;/r&gt;'/><rsb:set attr='errormsgxpath' value='/r/error'/>" +
+				"<rsb:call op='xmlGet'><rsb:push/></rsb:call></rsb:script>");
+			using (XMLConnection connection = new XMLConnection("Location=" + folder))
+			{
+				XMLCommand command = new XMLCommand("Quota", connection);
+				command.CommandType = CommandType.StoredProcedure;
+				StringAssert.Contains(Fails(() => command.ExecuteReader().Read()).Message, "quota used up");
+			}
+		}
+
+		[TestMethod]
 		public void TestsTheConnection()
 		{
 			new XMLConnection("URI=" + file + ";XPath=/library/book").TestConnection();

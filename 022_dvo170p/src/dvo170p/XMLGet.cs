@@ -107,9 +107,9 @@ internal class XmlGet: YQS, PN, PE {
         {
             elementMap.h(context.lJ("resultsuccesscode"), "resultsuccesscode");
         }
-        if (!(oU.Pd(context.lJ(""))))
+        if (!(oU.Pd(context.lJ("errormsgxpath"))))
         {
-            elementMap.h(context.lJ(""), "errormsgxpath");
+            elementMap.h(context.lJ("errormsgxpath"), "errormsgxpath");
         }
         PPN<string> repeatElements = new PPN<string>();
         for(int index = 0, count = (context.lO().lx("repeatelement")); index < count; ++index) {
@@ -132,12 +132,12 @@ internal class XmlGet: YQS, PN, PE {
         {
             if (!(results.R("resultcodexpath").w(0).ToLower().Equals(context.lJ("resultsuccesscode").ToLower())))
             {
-                throw new IM("XMLGetOps", results.R("").w(0));
+                throw new IM("XMLGetOps", results.R("errormsgxpath").w(0));
             }
         }
         else {
             if (results.ContainsKey("errormsgxpath")) {
-                throw new IM("XMLGetOps", results.R("").w(0));
+                throw new IM("XMLGetOps", results.R("errormsgxpath").w(0));
             }}
     }
 
