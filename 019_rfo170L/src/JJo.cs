@@ -54,7 +54,7 @@ namespace rfo170L {
 			while (index <= context.WD("LeadId")) {
 				request.FV("<leadConverts>");
 				request.FV("<convertedStatus>");
-				request.FV(context.WY("convertedstatus#" + index));
+				request.FV(System.Security.SecurityElement.Escape(context.WY("convertedstatus#" + index)));
 				request.FV("</convertedStatus>");
 				request.FV("<doNotCreateOpportunity>");
 				// An empty flag is sent as FALSE, so each boolean element is always present.
@@ -63,7 +63,7 @@ namespace rfo170L {
 					request.FV("FALSE");
 				}
 				else {
-					request.FV(context.WY("donotcreateopportunity#" + index));
+					request.FV(System.Security.SecurityElement.Escape(context.WY("donotcreateopportunity#" + index)));
 				}
 				request.FV("</doNotCreateOpportunity>");
 				request.FV("<overwriteLeadSource>");
@@ -74,37 +74,37 @@ namespace rfo170L {
 					request.FV("FALSE");
 				}
 				else {
-					request.FV(context.WY("overwriteLeadSource#" + index));
+					request.FV(System.Security.SecurityElement.Escape(context.WY("overwriteLeadSource#" + index)));
 				}
 				request.FV("</overwriteLeadSource>");
 				// Optional elements are written only when their value is non-empty.
 				flag = po.eX(context.WY("opportunityName#" + index));
 				if (!flag) {
 					request.FV("<opportunityName>");
-					request.FV(context.WY("opportunityName#" + index));
+					request.FV(System.Security.SecurityElement.Escape(context.WY("opportunityName#" + index)));
 					request.FV("</opportunityName>");
 				}
-				// The values are appended without XML escaping, so any markup characters in them
-				// reach the request unchanged.
+				// The values are XML-escaped, so any markup characters in them reach the request as
+				// text.
 				request.FV("<leadId>");
-				request.FV(context.WY("leadid#" + index));
+				request.FV(System.Security.SecurityElement.Escape(context.WY("leadid#" + index)));
 				request.FV("</leadId>");
 				flag = po.eX(context.WY("ownerid#" + index));
 				if (!flag) {
 					request.FV("<ownerId>");
-					request.FV(context.WY("ownerid#" + index));
+					request.FV(System.Security.SecurityElement.Escape(context.WY("ownerid#" + index)));
 					request.FV("</ownerId>");
 				}
 				flag = po.eX(context.WY("accountid#" + index));
 				if (!flag) {
 					request.FV("<accountId>");
-					request.FV(context.WY("accountid#" + index));
+					request.FV(System.Security.SecurityElement.Escape(context.WY("accountid#" + index)));
 					request.FV("</accountId>");
 				}
 				flag = po.eX(context.WY("contactid#" + index));
 				if (!flag) {
 					request.FV("<contactId>");
-					request.FV(context.WY("contactid#" + index));
+					request.FV(System.Security.SecurityElement.Escape(context.WY("contactid#" + index)));
 					request.FV("</contactId>");
 				}
 				request.FV("<sendNotificationEmail>");
@@ -115,7 +115,7 @@ namespace rfo170L {
 				else {
 					// The notification flag is lowercased, unlike the other two booleans, which
 					// are sent as given.
-					request.FV(context.WY("sendNotificationEmail#" + index).ToLower());
+					request.FV(System.Security.SecurityElement.Escape(context.WY("sendNotificationEmail#" + index).ToLower()));
 				}
 				request.FV("</sendNotificationEmail>");
 				request.FV("</leadConverts>");

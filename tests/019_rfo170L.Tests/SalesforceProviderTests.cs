@@ -205,6 +205,25 @@ namespace Rfo170L.Tests
 		}
 
 		[TestMethod]
+		public void ConvertLeadSendsAnAmpersandInAValueAsText()
+		{
+			using (SalesforceConnection connection = Connect())
+			{
+				SalesforceCommand command = new SalesforceCommand("ConvertLead", connection);
+				command.CommandType = CommandType.StoredProcedure;
+				command.Parameters.Add("LeadId", "00Q000000000001");
+				command.Parameters.Add("LeadId#1", "00Q000000000001");
+				command.Parameters.Add("ConvertedStatus#1", "Closed - Converted");
+				command.Parameters.Add("OpportunityName#1", "Smith & Sons");
+				Exception error = null;
+				try { command.ExecuteReader().Dispose(); } catch (Exception e) { error = e; }
+				// The stand-in has no convertLead: it reads the request as XML and then refuses the operation.
+				Assert.IsNotNull(error);
+				StringAssert.Contains(error.Message, "INVALID_OPERATION");
+			}
+		}
+
+		[TestMethod]
 		public void RecordErrorOfAnUpdateIsThrown()
 		{
 			using (SalesforceConnection connection = Connect())
