@@ -68,6 +68,8 @@ namespace FacebookConnector
                     {
                         System.Threading.Thread.Sleep(1000);
                     }
+                    state.WindowStart = TokenBuffer.P();
+                    state.UsagePercent = 0;
                 }
             }
             else

@@ -260,6 +260,29 @@ namespace FacebookConnector.Tests
             Assert.ThrowsException<FacebookException>(() => Ops("").TestConnection());
         }
 
+        // An ad insights request on a connection whose usage always comes back at 100%.
+        private class FullUsageQuery : PagedQueryBase, IOperation, IOperationInfo
+        {
+            public void Execute(ParamSource input) { input.TS("throttlepercent", "1"); input.ea(); }
+            public string GetDescription() { return ""; }
+            public void AddRow(EntityRecord record) { Results.Add(((IRowAdapter)record).K()); }
+        }
+
+        [TestMethod]
+        public void Throttle_WaitsAgainInEachWindowWhileUsageStaysHigh()
+        {
+            KeyValueStore<string, object> objects = new KeyValueStore<string, object>();
+            objects.P("connection", new ApiConnection("OAuthAccessToken=" + Guid.NewGuid().ToString("N") + ";ThrottleSeconds=2"));
+            FullUsageQuery query = new FullUsageQuery();
+            query.Initialize(new ParamSource(null, objects, null));
+            query.ExecuteThrottled(query, new EntityRecord(), query);
+            query.ExecuteThrottled(query, new EntityRecord(), query);   // waits out the first window
+
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+            query.ExecuteThrottled(query, new EntityRecord(), query);
+            Assert.IsTrue(watch.ElapsedMilliseconds >= 900, "the third request waited " + watch.ElapsedMilliseconds + " ms");
+        }
+
         [TestMethod]
         public void ApiErrorReply_IsRaisedWithItsMessageAndCode()
         {
