@@ -185,7 +185,7 @@ internal abstract class GraphQueryOperationBase : InsightsOperationBase
 
 			// -- if there is a "business" input, generate an extra parameter for it
 			if(!(StringUtil.wb(input.eo("business"))))
-				parameters.s("business", this.ToUnixTimestamp("business"));
+				parameters.s("business", this.ToUnixTimestamp(input.eo("business")));
 
 
 			//add any date query

@@ -260,6 +260,20 @@ namespace FacebookConnector.Tests
             Assert.ThrowsException<FacebookException>(() => Ops("").TestConnection());
         }
 
+        [TestMethod]
+        public void Search_SendsTheBusinessInputValue()
+        {
+            EntityRecord inputs = new EntityRecord();
+            foreach (string[] input in new[] { new[] { "GraphURL", _server.BaseUrl }, new[] { "Version", "2.2" }, new[] { "AccessToken", "tok" }, new[] { "SearchTerms", "Bakery" }, new[] { "business", "123456789" } })
+            {
+                inputs.rB(input[0], input[1]);
+            }
+            // The stand-in has no search endpoint: it takes the request and refuses it.
+            Exception error = Assert.ThrowsException<FacebookException>(() => new IdSelector().Execute(new ParamSource(inputs, null, null)));
+            StringAssert.Contains(error.Message, "Object with ID 'search' does not exist");
+            StringAssert.Contains(_server.Requests.Single(), "business=123456789");
+        }
+
         // An ad insights request on a connection whose usage always comes back at 100%.
         private class FullUsageQuery : PagedQueryBase, IOperation, IOperationInfo
         {
