@@ -35,6 +35,14 @@ namespace DynamicsCrmProvider.Tests
             service.Dispose();
         }
 
+        private const System.Reflection.BindingFlags Hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+
+        // An object of one of the provider's internal classes, made through its non-public constructor.
+        private static object Internal(string name)
+        {
+            return Activator.CreateInstance(typeof(DynamicsCRMConnection).Assembly.GetType("brabetix." + name), true);
+        }
+
         private DynamicsCRMConnection Connect(string password = "secret")
         {
             return new DynamicsCRMConnection("Url=" + service.Url + "/TestOrg;User=crmuser;Password=" + password + ";CRMVersion=CRM2011+;AuthScheme=BASIC");
@@ -237,19 +245,17 @@ namespace DynamicsCrmProvider.Tests
         {
             // Dee Fox has no account number, so her row holds one value fewer than the collected columns.
             service.Add("contact", new Dictionary<string, object> { { "fullname", "Dee Fox" }, { "city", "Kyiv" } });
-            System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            System.Reflection.Assembly brabetix = typeof(DynamicsCRMConnection).Assembly;
             using (DynamicsCRMConnection c = Connect())
             {
                 c.Open();
-                object input = Activator.CreateInstance(brabetix.GetType("brabetix.CIx"), true);
+                object input = Internal("CIx");
                 input.GetType().GetMethod("Wl").Invoke(input, new object[] { "FetchXml",
                     "<fetch><entity name='contact'><attribute name='fullname'/><attribute name='accountnumber'/><attribute name='city'/><order attribute='fullname'/></entity></fetch>" });
-                object inner = typeof(DynamicsCRMConnection).BaseType.GetField("m", hidden).GetValue(c);
-                object result = inner.GetType().GetMethod("Run", hidden).Invoke(inner,
-                    new object[] { Activator.CreateInstance(brabetix.GetType("brabetix.HCe"), true), EvdeFen.Sql.SqlParser.Parse("SELECT * FROM contact"), null, input });
+                object inner = typeof(DynamicsCRMConnection).BaseType.GetField("m", Hidden).GetValue(c);
+                object result = inner.GetType().GetMethod("Run", Hidden).Invoke(inner,
+                    new object[] { Internal("HCe"), EvdeFen.Sql.SqlParser.Parse("SELECT * FROM contact"), null, input });
                 List<string> cities = new List<string>();
-                foreach (object row in (System.Collections.IEnumerable)result.GetType().GetField("rowsAsRecords", hidden).GetValue(result))
+                foreach (object row in (System.Collections.IEnumerable)result.GetType().GetField("rowsAsRecords", Hidden).GetValue(result))
                     if (row.GetType().GetMethod("Cn").Invoke(row, new object[] { "@isschema" }) == null)
                         cities.Add((string)row.GetType().GetMethod("Cn").Invoke(row, new object[] { "city" }));
                 CollectionAssert.AreEqual(new[] { "Rome", "Oslo", "Lima", "Kyiv" }, cities);
@@ -261,34 +267,30 @@ namespace DynamicsCrmProvider.Tests
         {
             // The credential file is there already, so registering stops before it posts to the live service.
             string file = System.IO.Path.GetTempFileName();
-            System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            System.Reflection.Assembly brabetix = typeof(DynamicsCRMConnection).Assembly;
-            object input = Activator.CreateInstance(brabetix.GetType("brabetix.CIx"), true);
+            object input = Internal("CIx");
             input.GetType().GetMethod("Wl").Invoke(input, new object[] { "devicecredentiallocation", file });
-            object context = Activator.CreateInstance(brabetix.GetType("brabetix.Cvw"), hidden | System.Reflection.BindingFlags.Public, null, new object[] { input, null, null }, null);
-            object register = Activator.CreateInstance(brabetix.GetType("brabetix.HJw"), true);
+            object context = Activator.CreateInstance(typeof(DynamicsCRMConnection).Assembly.GetType("brabetix.Cvw"), Hidden | System.Reflection.BindingFlags.Public, null, new object[] { input, null, null }, null);
+            object register = Internal("HJw");
             Exception ex = null;
             try { register.GetType().GetMethod("a").Invoke(register, new[] { context }); }
             catch (System.Reflection.TargetInvocationException e) { ex = e.InnerException; }
             finally { System.IO.File.Delete(file); }
             StringAssert.Contains(ex.Message, "The file already exists");
-            Assert.AreEqual(24, ((string)register.GetType().GetField("device_name", hidden).GetValue(register)).Length);
-            Assert.AreEqual(24, ((string)register.GetType().GetField("device_password", hidden).GetValue(register)).Length);
+            Assert.AreEqual(24, ((string)register.GetType().GetField("device_name", Hidden).GetValue(register)).Length);
+            Assert.AreEqual(24, ((string)register.GetType().GetField("device_password", Hidden).GetValue(register)).Length);
         }
 
         [TestMethod]
         public void ServiceDocumentOfTheOldestVersionClosesWhatItOpens()
         {
-            System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            System.Reflection.Assembly brabetix = typeof(DynamicsCRMConnection).Assembly;
-            object writer = Activator.CreateInstance(brabetix.GetType("brabetix.CLa"), true);
-            writer.GetType().GetField("Y", hidden).SetValue(writer, 2);
-            object output = Activator.CreateInstance(brabetix.GetType("brabetix.CIB"), true);
-            object entry = Activator.CreateInstance(brabetix.GetType("brabetix.CUR"), true);
+            object writer = Internal("CLa");
+            writer.GetType().GetField("Y", Hidden).SetValue(writer, 2);
+            object output = Internal("CIB");
+            object entry = Internal("CUR");
             entry.GetType().GetMethod("Wl").Invoke(entry, new object[] { "odata:name", "account" });
             writer.GetType().GetMethod("UR").Invoke(writer, new[] { output, entry });
             writer.GetType().GetMethod("Xg").Invoke(writer, new[] { output });
-            Assert.AreEqual("{\r\n\"d\" : {\r\n\"EntitySets\" : [\r\n\"account\"\r\n]\r\n}\r\n}", output.GetType().GetField("W", hidden).GetValue(output).ToString());
+            Assert.AreEqual("{\r\n\"d\" : {\r\n\"EntitySets\" : [\r\n\"account\"\r\n]\r\n}\r\n}", output.GetType().GetField("W", Hidden).GetValue(output).ToString());
         }
 
         [TestMethod]
