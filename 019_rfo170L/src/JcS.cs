@@ -1410,13 +1410,13 @@ namespace rfo170L {
 			}
 			builder.FV(nameLeft);
 			if (operator2.Equals("IS")) {
-				if (negate) {
+				if (!negate) {
 					builder.FV(" = null ");
 				} else {
 					builder.FV(" != null ");
 				}
 			} else if (operator2.Equals("IS NOT")) {
-				if (!negate) {
+				if (negate) {
 					builder.FV(" = null ");
 				} else {
 					builder.FV(" != null ");

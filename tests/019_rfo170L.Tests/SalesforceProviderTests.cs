@@ -85,6 +85,20 @@ namespace Rfo170L.Tests
 		}
 	
 		[TestMethod]
+		public void IsNullSelectsTheRowsWithoutAValue()
+		{
+			server.AddRecord("Account", new Dictionary<string, string> { { "Name", "Hooli" }, { "NumberOfEmployees", "7" } });
+			using (SalesforceConnection connection = Connect())
+			{
+				List<string> names = new List<string>();
+				using (SalesforceDataReader reader = new SalesforceCommand("SELECT Name FROM Account WHERE Industry IS NULL", connection).ExecuteReader())
+					while (reader.Read())
+						names.Add((string)reader["Name"]);
+				CollectionAssert.AreEqual(new[] { "Hooli" }, names);
+			}
+		}
+
+		[TestMethod]
 		public void PagesThroughQueryMore()
 		{
 			server.PageSize = 2;
