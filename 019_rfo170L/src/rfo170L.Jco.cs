@@ -27,12 +27,12 @@ namespace rfo170L
             }
             do
             {
-                if (!po.eX(cdl.WY("Id")))
+                if (po.eX(pathstring) && !po.eX(cdl.WY("Id")))
                 {
                     info.TH("query", "SELECT Name,Body FROM Document WHERE Id = '" + po.ed(cdl.WY("Id")) + "'");
                     cdl.KH(new JJZ(), info, this);
                 }
-                else if (!po.eX(cdl.WY("Name")))
+                else if (po.eX(pathstring) && !po.eX(cdl.WY("Name")))
                 {
                     string str = "";
                     if (!po.eX(cdl.WY("Folderid")))
@@ -42,7 +42,7 @@ namespace rfo170L
                     info.TH("query", "SELECT Name,Body FROM Document WHERE Name = '" + po.ed(cdl.WY("Name")) + "' " + str);
                     cdl.KH(new JJZ(), info, this);
                 }
-                else if (!po.eX(cdl.WY("Folderid")))
+                else if (po.eX(pathstring) && !po.eX(cdl.WY("Folderid")))
                 {
                     info.TH("query", "SELECT Name,Body FROM Document WHERE Folderid = '" + po.ed(cdl.WY("Folderid")) + "'");
                     cdl.KH(new JJZ(), info, this);
