@@ -55,11 +55,12 @@ namespace rfo170L
                 else
                 {
                     info.TH("querylocator", pathstring);
-                    cdl.KH(new Jmm(), info, this);
+                    cdl.KH(new JJZ(), info, this);
                 }
                 for (int i = 0; i < results.t(); i++)
                 {
                     cQt buffer2 = (cQt)results.g(i);
+                    pathstring = buffer2.g("rows@next");
                     if (!(po.eX(buffer2.g("body")) || po.eX(buffer2.g("name"))))
                     {
                         string str3 = path + "\\" + buffer2.g("name");
@@ -68,7 +69,6 @@ namespace rfo170L
                         po.e(cdl, po.ak(str4), str3);
                         cdl.TR("filename", buffer2.g("name"));
                         cdl.TR("fullpath", str3);
-                        pathstring = buffer2.g("rows@next");
                         cdl.WD();
                     }
                 }
