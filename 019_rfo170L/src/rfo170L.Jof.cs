@@ -35,7 +35,7 @@ namespace rfo170L
 
 		private void CreateQuerySchema(cQo cdl, string str, string str2, string str3)
 		{
-			if (po.eX(str3))
+			if (po.eX(this.j.GetConnectionProperty("Location")))
 			{
                 throw new mu("Please set the Location connection string property. The Location is the folder where schema files are created; it must be specified to define new schemas.");
 			}
