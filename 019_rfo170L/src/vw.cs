@@ -600,7 +600,7 @@ namespace rfo170L {
 									column = ApplyIdentifierCase(column);
 								}
 								IndexInfo index = new IndexInfo(catalog,
-									schema, table, column,
+									schema, table, indexInfo.GetIndexName(),
 									column, indexInfo.GetIsprimary(), indexInfo.GetIsUnique(),
 									indexInfo.GetType(), indexInfo.GetExtraInfo(""), indexInfo.GetOrdinal(), null);
 								indexes.Add(index);
