@@ -602,7 +602,7 @@ namespace rfo170L {
 								IndexInfo index = new IndexInfo(catalog,
 									schema, table, indexInfo.GetIndexName(),
 									column, indexInfo.GetIsprimary(), indexInfo.GetIsUnique(),
-									indexInfo.GetType(), indexInfo.GetExtraInfo(""), indexInfo.GetOrdinal(), null);
+									indexInfo.GetType(), indexInfo.GetSortOrder(), indexInfo.GetOrdinal(), null);
 								indexes.Add(index);
 							}
 							results = indexes.r(typeof(IndexInfo));
