@@ -171,9 +171,9 @@ namespace rfo170L
             {
                 num++;
             }
-            this.b(array, 0, num);
-            // The string is cut at its first NUL. A terminator is added only when the encoded text
-            // had none.
+            this.b(array, 0, num < array.Length ? num + 1 : num);
+            // The string is cut after its first NUL, which then ends it. A terminator is added only
+            // when the encoded text had none.
             if (num == array.Length)
             {
                 this.r(0);
