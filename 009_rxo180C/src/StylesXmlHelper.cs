@@ -857,9 +857,9 @@ namespace rxo180C
             if (!format.Id.Equals(""))
             {
                 int id = int.Parse(format.Id);
-                if (id > CfG.j)
+                if (id >= CfG.j)
                 {
-                    CfG.j = id;
+                    CfG.j = id + 1;
                 }
             }
             formats.Add(format);
