@@ -628,7 +628,7 @@ namespace rxo180C
                                                                                                                                                 skip = !name.Equals("numLit");
                                                                                                                                                 if (!skip)
                                                                                                                                                 {
-                                                                                                                                                    skip = state != 7;
+                                                                                                                                                    skip = state != 6;
                                                                                                                                                     if (!skip)
                                                                                                                                                     {
                                                                                                                                                         this.currentSeries.kU(this.q());
