@@ -663,14 +663,14 @@ namespace rxo180C
                                                                                                                                                     skip = !name.Equals("strLit");
                                                                                                                                                     if (!skip)
                                                                                                                                                     {
-                                                                                                                                                        skip = state != 9;
+                                                                                                                                                        skip = state != 6;
                                                                                                                                                         if (!skip)
                                                                                                                                                         {
                                                                                                                                                             this.currentSeries.kY(this.q());
                                                                                                                                                         }
                                                                                                                                                         else
                                                                                                                                                         {
-                                                                                                                                                            skip = state != 14;
+                                                                                                                                                            skip = state != 11;
                                                                                                                                                             if (!skip)
                                                                                                                                                             {
                                                                                                                                                                 this.currentSeries.kf(this.q());
