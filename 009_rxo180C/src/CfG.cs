@@ -1041,6 +1041,10 @@ namespace rxo180C{
 			dxfsXml = null;
 			tableStylesXml = null;
 			extLstXml = null;
+			cachedIndex = -1;
+			cachedStyle = null;
+			lastStyleIndex = -1;
+			lastStyle = null;
 			j = 200;
 		}
 		
