@@ -34,8 +34,8 @@ namespace rxo180C {
         }
         public override string ToString() {
             Nkf s = new Nkf();
-            s.WR("");
-            if (!this.prefix.Equals("xmlns"))
+            s.WR("xmlns");
+            if (!this.prefix.Equals("xmlns") && !this.prefix.Equals(""))
             {
                 s.WR(":" + this.prefix);
             }

@@ -405,5 +405,11 @@ namespace Rxo180C.Tests {
         CollectionAssert.AreEqual(new[] { "6,Sheet1,INSERTED", "7,Sheet1,INSERTED" }, Rows(connection, "SELECT Id, Batch, Operation FROM sys_identity"));
       }
     }
+
+    [TestMethod]
+    public void NamespaceWritesItsDeclaration() {
+      Assert.AreEqual("xmlns:c=\"urn:c\"", new rxo180C.CuN("urn:c", "c").ToString());
+      Assert.AreEqual("xmlns=\"urn:d\"", new rxo180C.CuN("urn:d", "").ToString());
+    }
   }
 }
