@@ -263,6 +263,25 @@ namespace DynamicsCrmProvider.Tests
         }
 
         [TestMethod]
+        public void CreatingAGlobalOptionSetSendsACreateOptionSetRequest()
+        {
+            using (DynamicsCRMConnection c = Connect())
+            {
+                c.Open();
+                object inner = typeof(DynamicsCRMConnection).BaseType.GetField("m", Hidden).GetValue(c);
+                Type builders = inner.GetType().Assembly.GetType("brabetix.HOs");
+                var set = System.Linq.Expressions.Expression.Parameter(builders);
+                Delegate pick = System.Linq.Expressions.Expression.Lambda(typeof(Func<,>).MakeGenericType(builders, builders.GetMethod("Vn").ReturnType),
+                    System.Linq.Expressions.Expression.Call(set, builders.GetMethod("Vn")), set).Compile();
+                object input = Internal("CIx");
+                foreach (string[] pair in new[] { new[] { "optionsetname", "new_size" }, new[] { "optionsetdisplayname", "Size" }, new[] { "optionvalue", "1" }, new[] { "optionlabel", "Small" }, new[] { "languageCode", "1033" } })
+                    input.GetType().GetMethod("Wl").Invoke(input, pair);
+                inner.GetType().GetMethod("RunVerb", Hidden).Invoke(inner, new[] { pick, input });
+                StringAssert.Contains(service.Requests[service.Requests.Count - 1], "<c:OrganizationRequest i:type=\"a:CreateOptionSetRequest\">");
+            }
+        }
+
+        [TestMethod]
         public void RegisteringADeviceMakesItsNameAndPassword()
         {
             // The credential file is there already, so registering stops before it posts to the live service.
