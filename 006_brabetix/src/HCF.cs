@@ -42,8 +42,8 @@ namespace brabetix {
 				// An unqualified column falls back to the statement's own table; lookups are
 				// lower-cased to match the mapping keys.
 				string tableName = column.GetTable() == null ? sqlParser.GetStatement().GetTableName() : column.GetTableName();
-				// Columns whose table has no mapping are dropped from every split query, so they
-				// are never sent.
+				// Columns whose table has no mapping are dropped from every split query; they are
+				// sent only when no column has a mapping and the query comes back unchanged.
 				if (!tableMapping.ContainsKey(tableName.ToLower())) {
 					continue;
 				}
@@ -96,8 +96,8 @@ namespace brabetix {
 					throw new JI("CoreException", ex.Message);
 				}
 			}
-			// Can be empty if no column matched a mapped table.
-			return splitQueries.h();
+			// If no column matched a mapped table, the query comes back unchanged.
+			return splitQueries.t() == 0 ? new EvdeFen.Sql.SQLQuery[] { query } : splitQueries.h();
 		}
 	}
 }
