@@ -721,7 +721,7 @@ namespace brabetix
         {
             CDB builder = new CDB();
 
-            builder.mI("");
+            builder.mI("xmlns");
 
             if (!prefix.Equals("xmlns"))
                 builder.mI(":" + prefix);

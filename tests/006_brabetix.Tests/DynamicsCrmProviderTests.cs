@@ -313,6 +313,14 @@ namespace DynamicsCrmProvider.Tests
         }
 
         [TestMethod]
+        public void NamespaceDeclarationReadsAsAnXmlnsAttribute()
+        {
+            Type ns = typeof(DynamicsCRMConnection).Assembly.GetType("brabetix.XMLNamespace");
+            Assert.AreEqual("xmlns:a=\"urn:a\"", Activator.CreateInstance(ns, "urn:a", "a").ToString());
+            Assert.AreEqual("xmlns=\"urn:d\"", Activator.CreateInstance(ns, "urn:d", "xmlns").ToString());
+        }
+
+        [TestMethod]
         public void ServerFaultsReachTheCaller()
         {
             using (DynamicsCRMConnection c = Connect())
