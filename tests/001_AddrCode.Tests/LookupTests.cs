@@ -259,6 +259,34 @@ namespace AddrCode.Tests
             }
         }
 
+        // The scan starts at entry 1 (offset 8) and reads 8000-byte blocks; lower (zero) entries come
+        // before the key. At 8008 the key is the first entry of the second block.
+        [DataTestMethod]
+        [DataRow(16016, 8008)]
+        public void LacsLinkFindsAKeyAfterLowerEntries(int length, int keyAt)
+        {
+            using (TestData data = TestData.WithMainStreet())
+            {
+                WriteLacs(data.Dir);
+                byte[] idx = new byte[length];
+                Array.Copy(File.ReadAllBytes(data.Dir + "llk_rv9.idx"), 8, idx, keyAt, 8);
+                File.WriteAllBytes(data.Dir + "llk_rv9.idx", idx);
+                TestData.WriteElot(data.Dir, 12);
+                AddrCode6 coder = new AddrCode6();
+                Assert.AreEqual(0, coder.AZOpen(data.Ini));
+                try
+                {
+                    Assert.IsTrue(coder.AZSetAddrBlock("RR 2 BOX 5", "", "", "Holtsville", "NY", "00501", ""));
+                    string s = "";
+                    coder.AZGetResult_dadl1(ref s); Assert.AreEqual("12 MAIN ST", s);
+                }
+                finally
+                {
+                    coder.AZClose();
+                }
+            }
+        }
+
         [TestMethod]
         public void AddressLineTakesTheNumericHouseNumberWhenTheAlphaOneIsBlank()
         {

@@ -702,11 +702,12 @@ namespace AddrCode
                         else if (hwork == 2) more = false;
                         
                         // 7992 is the last 8-byte entry in the 8000-byte buffer. The next block is
-                        // read from the stream's current position.
+                        // read from the stream's current position; -8 lets the step below land on
+                        // its first entry.
                         if (fileOff >= 7992)
                         {
                             MemFilesR[4].Read(idxBuffer, 0, 8000);
-                            fileOff = 0;
+                            fileOff = -8;
                         }
                         if (MemFiles[4].Position == MemFiles[4].Length) more = false;
                         if (fidx > 2) fidx++;
