@@ -260,9 +260,11 @@ namespace AddrCode.Tests
         }
 
         // The scan starts at entry 1 (offset 8) and reads 8000-byte blocks; lower (zero) entries come
-        // before the key. At 8008 the key is the first entry of the second block.
+        // before the key. At 8008 the key is the first entry of the second block; at 16 it is the
+        // second entry of the last block read.
         [DataTestMethod]
         [DataRow(16016, 8008)]
+        [DataRow(24, 16)]
         public void LacsLinkFindsAKeyAfterLowerEntries(int length, int keyAt)
         {
             using (TestData data = TestData.WithMainStreet())

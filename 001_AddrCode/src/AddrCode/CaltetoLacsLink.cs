@@ -706,10 +706,10 @@ namespace AddrCode
                         // its first entry.
                         if (fileOff >= 7992)
                         {
-                            MemFilesR[4].Read(idxBuffer, 0, 8000);
+                            cnt = MemFilesR[4].Read(idxBuffer, 0, 8000);
                             fileOff = -8;
                         }
-                        if (MemFiles[4].Position == MemFiles[4].Length) more = false;
+                        if (MemFiles[4].Position == MemFiles[4].Length && fileOff + 8 >= cnt) more = false;
                         if (fidx > 2) fidx++;
                         if (hwork == 2)
                         {                  
