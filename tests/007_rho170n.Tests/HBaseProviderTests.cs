@@ -158,6 +158,15 @@ namespace Rho170n.Tests
 		}
 
 		[TestMethod]
+		public void ServerWithItsPortAndNoSlashSelectsRows()
+		{
+			connection.Close();
+			connection = new ApacheHBaseConnection("Server=http://127.0.0.1:" + server.Port + ";Port=80");
+			connection.Open();
+			CollectionAssert.AreEqual(new[] { "Bob" }, Column("SELECT [info:name] FROM people WHERE RowKey = 'bob'", "info:name"));
+		}
+
+		[TestMethod]
 		public void MissingTableIsReported()
 		{
 			StringAssert.Contains(Wrap(() => Column("SELECT * FROM nosuchtable", "RowKey")), "404");

@@ -754,9 +754,9 @@ namespace rho170n
                 }
                 string withPort = url.Substring(0, pathStart)
                     + ":" + settings.Hf("port") + url.Substring(pathStart);
-                url = withPort.EndsWith("/") ? withPort : withPort + "/";
+                url = withPort;
             }
-            return url;
+            return url.EndsWith("/") ? url : url + "/";
         }
 
         protected internal string CreateScanner(IqM context)
