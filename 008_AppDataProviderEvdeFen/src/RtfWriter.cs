@@ -218,7 +218,7 @@ namespace App.DataProvider.EvdeFen
 				}
 				if (enc == 0)
 				{
-					sb.Append(@"\u" + (int)(c));
+					sb.Append(@"\u" + (int)(c) + " ");
 					continue;
 				}
 

@@ -59,5 +59,10 @@ namespace AppDataProviderEvdeFen.Tests {
             StringAssert.Contains(rtf, "Caf\\'e9");
             Assert.IsTrue(rtf.EndsWith("}"));
         }
+
+        [TestMethod]
+        public void RtfUnicodeCharFollowedByDigitKeepsTheDigit() {
+            StringAssert.Contains(new RtfWriter(0).EncodeText("\u4e2d1", 0), "\\u20013 1");
+        }
     }
 }
