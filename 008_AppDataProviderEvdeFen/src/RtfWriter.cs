@@ -195,7 +195,7 @@ namespace App.DataProvider.EvdeFen
 			int i = 0;
 			int len = str.Length;
 			if (enc == 0)
-				sb.Append("\\uc0");
+				sb.Append("\\uc0 ");
 			while (i <= len - 1)
 			{
 				char c = str[i++];

@@ -63,6 +63,7 @@ namespace AppDataProviderEvdeFen.Tests {
         [TestMethod]
         public void RtfUnicodeCharFollowedByDigitKeepsTheDigit() {
             StringAssert.Contains(new RtfWriter(0).EncodeText("\u4e2d1", 0), "\\u20013 1");
+            StringAssert.StartsWith(new RtfWriter(0).EncodeText("5 apples", 0), "\\uc0 5 apples");
         }
     }
 }

@@ -221,7 +221,7 @@ namespace AppDataProviderEvdeFen.Tests {
             CollectionAssert.AreEqual(new[] { "2", "3" }, rows.ConvertAll(r => r["rowid"]));
             Assert.AreEqual("12.5", rows[0]["Score"]);
             Assert.AreEqual("2000-01-02T12:00:00", rows[1]["Born"]);
-            StringAssert.Contains(rows[1]["Name"], "\\b \\uc0Bj\\ud\\b0 ", "the bold run");
+            StringAssert.Contains(rows[1]["Name"], "\\b \\uc0 Bj\\ud\\b0 ", "the bold run");
             StringAssert.StartsWith(rows[1]["Name"], "{\\rtf1");
 
             map.Inputs["version"] = "97-2003";
