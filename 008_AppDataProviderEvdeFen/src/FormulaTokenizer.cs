@@ -112,7 +112,7 @@ namespace App.DataProvider.EvdeFen
 							length++;
 							while (cursor + length < cs.Length && (cs[cursor + length] != '\'' || (cursor + length + 2 < cs.Length && cs[cursor + length + 1] == '\'')))
 							{
-								if (cs[cursor + length] == '"')
+								if (cs[cursor + length] == '\'')
 									length += 2;
 								else
 									length++;

@@ -227,5 +227,14 @@ namespace AppDataProviderEvdeFen.Tests {
             map.Inputs["version"] = "97-2003";
             Assert.ThrowsException<ExcelException>(() => new ExcelMapQueryCommand().Execute(map));
         }
+
+        [TestMethod]
+        public void FormulaTokenizerKeepsQuotedSheetNameWithDoubledQuote() {
+            FormulaTokenizer tokens = new FormulaTokenizer("SUM('O''Brien'!A:A,2)");
+            List<string> found = new List<string>();
+            for (string token = tokens.NextToken(); token != null; token = tokens.NextToken())
+                found.Add(token);
+            CollectionAssert.AreEqual(new[] { "SUM", "(", "'O''Brien'!A:A", ",", "2", ")" }, found, string.Join("|", found));
+        }
     }
 }
