@@ -123,9 +123,14 @@ namespace JsonParsing {    /// <summary>
 
                 case STATE_N_M_COMMA:
                     handled = new bool[1];
+                    // As for member values, the quote state is taken before this character updates
+                    // it, and a bracket or ',' inside a quoted string is plain text.
+                    bool inItemQuotation = quoteChar != '\0';
+                    av = null;
                     // A nested object or array is parsed straight away and kept in pendingValue.
                     // Text gathered after it, up to the next ',' or ']', is then ignored.
-                    av = TryReadValue(c, handled);
+                    if (!inItemQuotation)
+                        av = TryReadValue(c, handled);
                     if (handled[0])
                     {
                         pendingValue = av;
@@ -134,21 +139,29 @@ namespace JsonParsing {    /// <summary>
 
                     // Bracket depth means a comma inside a call such as Timestamp(1, 2) does not
                     // end the item.
-                    if (c == '(') {
+                    if (IsQuotationOrDoubleQuotation(c)) {
+                        if (quoteChar == '\0') {
+                            quoteChar = c;
+                        }
+                        else if (quoteChar == c) {
+                            quoteChar = '\0';
+                        }
+                    }
+                    else if (c == '(' && !inItemQuotation) {
                         scanInFunctionBracket += 1;
                     }
-                    else if (c == ')') {
+                    else if (c == ')' && !inItemQuotation) {
                         scanInFunctionBracket -= 1;
                     }
 
-                    if (c == ',' && scanInFunctionBracket == 0) {
+                    if (c == ',' && scanInFunctionBracket == 0 && !inItemQuotation) {
                         state = STATE_M_COMMA;
                         // An empty array "[]" still adds one item, built from the empty text
                         // gathered before ']'.
                         AddArrayItem(pendingValue == null ? TakeValue() : pendingValue);
                         pendingValue = null;
                     }
-                    else if (c == ']' && scanInFunctionBracket == 0) {
+                    else if (c == ']' && scanInFunctionBracket == 0 && !inItemQuotation) {
                         state = STATE_END;
                         AddArrayItem(pendingValue == null ? TakeValue() : pendingValue);
                         pendingValue = null;

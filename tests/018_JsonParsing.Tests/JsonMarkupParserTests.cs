@@ -66,6 +66,13 @@ namespace JsonParsing.Tests
         }
 
         [TestMethod]
+        public void ArrayKeepsCommaAndBracketInsideQuotedItem()
+        {
+            BsonElement tags = Child(Parse("{tags: [\"a, b\", \"[c]\", \"d(\"]}"), "tags");
+            CollectionAssert.AreEqual(new[] { "a, b", "[c]", "d(" }, tags.b.Select(c => c.U).ToArray());
+        }
+
+        [TestMethod]
         public void RejectsBadMarkupAndUnknownFunctions()
         {
             var colon = Assert.ThrowsException<ParseException>(() => Parse("{\"a\" 1}"));
