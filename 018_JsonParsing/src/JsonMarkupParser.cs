@@ -261,10 +261,10 @@ namespace JsonParsing {    /// <summary>
                                 quoteChar = '\0';
                             }
                         }
-                        else if (c == '(') {
+                        else if (c == '(' && !inQuotation) {
                             scanInFunctionBracket += 1;
                         }
-                        else if (c == ')') {
+                        else if (c == ')' && !inQuotation) {
                             scanInFunctionBracket -= 1;
                         }
 

@@ -73,6 +73,14 @@ namespace JsonParsing.Tests
         }
 
         [TestMethod]
+        public void MemberKeepsParenthesisInsideQuotedValue()
+        {
+            BsonElement doc = Parse("{note: \"see (1\", n: 2}");
+            Assert.AreEqual("see (1", Child(doc, "note").U);
+            Assert.AreEqual("2", Child(doc, "n").U);
+        }
+
+        [TestMethod]
         public void RejectsBadMarkupAndUnknownFunctions()
         {
             var colon = Assert.ThrowsException<ParseException>(() => Parse("{\"a\" 1}"));
