@@ -136,6 +136,9 @@ namespace cco170g.Tests
             rows = Rows(Run(ops, "SELECT Name FROM Accounts WHERE Industry = @a OR Name = @b ORDER BY Name", "@a", "Retail", "@b", "Zeta"));
             CollectionAssert.AreEqual(new[] { "Bolt", "Zeta" }, rows.Select(r => r[0]).ToArray());
 
+            rows = Rows(Run(ops, "SELECT Name FROM Accounts WHERE Industry = @a AND Name = @b OR Name = @c ORDER BY Name", "@a", "Banking", "@b", "Acme", "@c", "Bolt"));
+            CollectionAssert.AreEqual(new[] { "Acme", "Bolt" }, rows.Select(r => r[0]).ToArray(), "the ANDed pair stays one choice of the OR");
+
             for (int i = 0; i < 30; i++)
             {
                 _server.AddRecord("Accounts", new JObject(new JProperty("name", "Bulk" + i.ToString("00")), new JProperty("industry", "Energy")));

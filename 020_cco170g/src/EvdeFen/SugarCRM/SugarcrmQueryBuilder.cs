@@ -36,7 +36,8 @@ namespace EvdeFen.SugarCRM
 			
 			if ( parser != null && parser.GetSelect() != null && parser.GetSelect().GetCriteria() != null )
 			{
-				parseWhere(parser.GetSelect().GetCriteria(), andFilterBuilder, orFilterBuilder, false, _moduleInfo);
+				SqlConditionNode criteria = parser.GetSelect().GetCriteria();
+				parseWhere(criteria, andFilterBuilder, orFilterBuilder, criteria is SqlCondition && ((SqlCondition)criteria).GetLogicOp() == SqlLogicalOperator.Or, _moduleInfo);
 			}
 						
 			if ( andFilterBuilder.Length > 0 )
@@ -131,6 +132,25 @@ namespace EvdeFen.SugarCRM
 				case SqlLogicalOperator.Or:
 					isOrCondition = true;
 					break;
+				}
+				
+				// A group under the other operator, such as "a AND b" in "a AND b OR c", is built
+				// apart and added to the enclosing list as one filter, so it keeps its meaning.
+				if ( isOrCondition != isInOrCondition )
+				{
+					StringBuilder groupBuilder = new StringBuilder();
+					parseWhere(sqlCondition.GetRight(), groupBuilder, groupBuilder, isOrCondition, moduleInfo);
+					parseWhere(sqlCondition.GetLeft(), groupBuilder, groupBuilder, isOrCondition, moduleInfo);
+					StringBuilder listBuilder = isInOrCondition ? orFilterBuilder : andFilterBuilder;
+					if ( groupBuilder.Length > 0 )
+					{
+						if ( listBuilder.Length > 0 )
+						{
+							listBuilder.Append(",");
+						}
+						listBuilder.Append("{\"" + (isOrCondition ? "$or" : "$and") + "\":[" + groupBuilder.ToString() + "]}");
+					}
+					return;
 				}
 				
 				parseWhere(sqlCondition.GetRight(), andFilterBuilder, orFilterBuilder, isOrCondition, moduleInfo);
