@@ -214,7 +214,7 @@ namespace dvo170p {
 				PRl headers=c.I("");
 				headers.QC("WWW-Authenticate","Basic realm=\"EvdeFen Web Server\"");
 				PRl response=c.I("_response");
-				if(!Plh.c(user)){
+				if(Plh.c(user)){
 					response.QC("statuscode","401");
 					response.QC("statusdescription","Unauthorized.");
 					request.b().f(401,"Unauthorized.");
