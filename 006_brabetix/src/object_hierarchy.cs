@@ -723,7 +723,7 @@ namespace brabetix
 
             builder.mI("xmlns");
 
-            if (!prefix.Equals("xmlns"))
+            if (!prefix.Equals("xmlns") && !prefix.Equals(""))
                 builder.mI(":" + prefix);
             builder.mI("=\"" + namespaceUri + "\"");
 
