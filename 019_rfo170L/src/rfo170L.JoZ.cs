@@ -31,12 +31,12 @@ namespace rfo170L
             }
             do
             {
-                if (!po.eX(cdl.WY("Id")))
+                if (po.eX(str) && !po.eX(cdl.WY("Id")))
                 {
                     info.TH("query", "SELECT Name,Body FROM Attachment WHERE Id = '" + po.ed(cdl.WY("Id")) + "'");
                     cdl.KH(new JJZ(), info, this);
                 }
-                else if (!po.eX(cdl.WY("Name")))
+                else if (po.eX(str) && !po.eX(cdl.WY("Name")))
                 {
                     info.TH("query", "SELECT Name,Body FROM Attachment WHERE Name = '" + po.ed(cdl.WY("Name")) + "' And ParentId='" + po.ed(cdl.WY("ObjectId")) + "'");
                     cdl.KH(new JJZ(), info, this);
@@ -49,11 +49,12 @@ namespace rfo170L
                 else
                 {
                     info.TH("querylocator", str);
-                    cdl.KH(new Jmm(), info, this);
+                    cdl.KH(new JJZ(), info, this);
                 }
                 for (int i = 0; i < results.t(); i++)
                 {
                     cQt buffer2 = (cQt)results.g(i);
+                    str = buffer2.g("rows@next");
                     if (!(po.eX(buffer2.g("body")) || po.eX(buffer2.g("name"))))
                     {
                         string str5 = str3 + "\\" + buffer2.g("name");
@@ -62,7 +63,6 @@ namespace rfo170L
                         po.e(cdl, po.ak(path), str5);
                         cdl.TR("filename", buffer2.g("name"));
                         cdl.TR("fullpath", str5);
-                        str = buffer2.g("rows@next");
                         cdl.WD();
                     }
                 }
