@@ -318,6 +318,7 @@ namespace DynamicsCrmProvider.Tests
             Type ns = typeof(DynamicsCRMConnection).Assembly.GetType("brabetix.XMLNamespace");
             Assert.AreEqual("xmlns:a=\"urn:a\"", Activator.CreateInstance(ns, "urn:a", "a").ToString());
             Assert.AreEqual("xmlns=\"urn:d\"", Activator.CreateInstance(ns, "urn:d", "xmlns").ToString());
+            Assert.AreEqual("xmlns=\"urn:e\"", Activator.CreateInstance(ns, "urn:e", "").ToString());
         }
 
         [TestMethod]
