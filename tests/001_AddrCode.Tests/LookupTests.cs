@@ -230,42 +230,14 @@ namespace AddrCode.Tests
                 File.WriteAllBytes(dir + f, new byte[1]);
         }
 
-        [TestMethod]
-        public void LacsLinkConvertsARuralRouteAddress()
-        {
-            using (TestData data = TestData.WithMainStreet())
-            {
-                WriteLacs(data.Dir);
-                TestData.WriteElot(data.Dir, 12);
-                AddrCode6 coder = new AddrCode6();
-                Assert.AreEqual(0, coder.AZOpen(data.Ini));
-                try
-                {
-                    Assert.IsTrue(coder.AZSetAddrBlock("RR 2 BOX 5", "", "", "Holtsville", "NY", "00501", ""));
-                    string s = "";
-                    coder.AZGetResult_dadl1(ref s); Assert.AreEqual("12 MAIN ST", s);
-                    coder.AZGetResult_zipc(ref s); Assert.AreEqual("00501", s);
-                    coder.AZGetResult_addon(ref s); Assert.AreEqual("0012", s);
-                    coder.AZGetResult_dpbc(ref s); Assert.AreEqual("128", s);
-                    coder.AZGetResult_elot_num(ref s); Assert.AreEqual("0123", s);
-                    coder.AZGetResult_cris(ref s); Assert.AreEqual("C001", s);
-                    coder.AZGetLlkRc(ref s); Assert.AreEqual("A", s);
-                    coder.AZGetLlkInd(ref s); Assert.AreEqual("Y", s);
-                }
-                finally
-                {
-                    coder.AZClose();
-                }
-            }
-        }
-
-        // The scan starts at entry 1 (offset 8) and reads 8000-byte blocks; lower (zero) entries come
-        // before the key. At 8008 the key is the first entry of the second block; at 16 it is the
+        // The index scan starts at entry 1 (offset 8) and reads 8000-byte blocks; lower (zero) entries
+        // come before the key. At 8008 the key is the first entry of the second block; at 16 it is the
         // second entry of the last block read.
         [DataTestMethod]
+        [DataRow(16, 8)]
         [DataRow(16016, 8008)]
         [DataRow(24, 16)]
-        public void LacsLinkFindsAKeyAfterLowerEntries(int length, int keyAt)
+        public void LacsLinkConvertsARuralRouteAddress(int length, int keyAt)
         {
             using (TestData data = TestData.WithMainStreet())
             {
@@ -281,6 +253,13 @@ namespace AddrCode.Tests
                     Assert.IsTrue(coder.AZSetAddrBlock("RR 2 BOX 5", "", "", "Holtsville", "NY", "00501", ""));
                     string s = "";
                     coder.AZGetResult_dadl1(ref s); Assert.AreEqual("12 MAIN ST", s);
+                    coder.AZGetResult_zipc(ref s); Assert.AreEqual("00501", s);
+                    coder.AZGetResult_addon(ref s); Assert.AreEqual("0012", s);
+                    coder.AZGetResult_dpbc(ref s); Assert.AreEqual("128", s);
+                    coder.AZGetResult_elot_num(ref s); Assert.AreEqual("0123", s);
+                    coder.AZGetResult_cris(ref s); Assert.AreEqual("C001", s);
+                    coder.AZGetLlkRc(ref s); Assert.AreEqual("A", s);
+                    coder.AZGetLlkInd(ref s); Assert.AreEqual("Y", s);
                 }
                 finally
                 {
