@@ -232,12 +232,14 @@ namespace AddrCode.Tests
 
         // The index scan starts at entry 1 (offset 8) and reads 8000-byte blocks; lower (zero) entries
         // come before the key. At 8008 the key is the first entry of the second block; at 16 it is the
-        // second entry of the last block read.
+        // second entry of the last block read. A box number longer than the new house number leaves none
+        // of its digits in it.
         [DataTestMethod]
-        [DataRow(16, 8)]
-        [DataRow(16016, 8008)]
-        [DataRow(24, 16)]
-        public void LacsLinkConvertsARuralRouteAddress(int length, int keyAt)
+        [DataRow(16, 8, "5")]
+        [DataRow(16016, 8008, "5")]
+        [DataRow(24, 16, "5")]
+        [DataRow(16, 8, "5678")]
+        public void LacsLinkConvertsARuralRouteAddress(int length, int keyAt, string box)
         {
             using (TestData data = TestData.WithMainStreet())
             {
@@ -250,7 +252,7 @@ namespace AddrCode.Tests
                 Assert.AreEqual(0, coder.AZOpen(data.Ini));
                 try
                 {
-                    Assert.IsTrue(coder.AZSetAddrBlock("RR 2 BOX 5", "", "", "Holtsville", "NY", "00501", ""));
+                    Assert.IsTrue(coder.AZSetAddrBlock("RR 2 BOX " + box, "", "", "Holtsville", "NY", "00501", ""));
                     string s = "";
                     coder.AZGetResult_dadl1(ref s); Assert.AreEqual("12 MAIN ST", s);
                     coder.AZGetResult_zipc(ref s); Assert.AreEqual("00501", s);

@@ -461,12 +461,14 @@ namespace AddrCode
 
                             pmpct = 0;
                             // Strips leading '0' characters from the 10-digit primary number
-                            // before it goes into ppnumA. When all ten are '0', ppnumA keeps its
+                            // before it goes into ppnumA, which is cleared first so a shorter number
+                            // leaves none of the input's digits. When all ten are '0', ppnumA keeps its
                             // earlier contents.
                             for (; pmpct < 10; pmpct++)
                             {
                                 if (pj[AccuOtLayout.otPrimaryLoc + pmpct] != '0')
                                 {
+                                    Array.Clear(CAccuParser.m_rAccuAddrRecord.ppnumA, 0, 10);
                                     Array.Copy(pj, AccuOtLayout.otPrimaryLoc + pmpct, CAccuParser.m_rAccuAddrRecord.ppnumA, 0, 10 - pmpct);                                   
                                     break;
                                 }
