@@ -122,6 +122,13 @@ namespace AddrCode.Tests
         }
 
         [TestMethod]
+        public void UrbanizationWithAWordMoreThanTheRecordScoresBelowAFullMatch()
+        {
+            Assert.AreEqual(100, Matcher.UrbLookup.CompareUrbLines("URB VILLA", "Urbanization Villa"));
+            Assert.AreEqual(60, Matcher.UrbLookup.CompareUrbLines("URB VILLA NUEVA", "URB VILLA"));
+        }
+
+        [TestMethod]
         public void ElotGivesTheLineOfTravel()
         {
             TestData.WriteElot(data.Dir, 34);

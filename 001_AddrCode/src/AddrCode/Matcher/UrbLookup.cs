@@ -56,9 +56,9 @@ namespace AddrCode.Matcher
 
 			nInWords = InputUrb.Count;
 			nWords = RecordUrb.Count;
-			// Words beyond the shorter list are not rebuilt, so extra record words still count
-			// against the final score.
-			for (nWord = 0; nWord < nInWords && nWord < nWords; nWord++)
+			// Input words beyond the record's last word have no record word to match and are kept
+			// unchanged, so extra words on either side still count against the final score.
+			for (nWord = 0; nWord < nInWords; nWord++)
 			{
 				nWordCount = 0;
 				nBestMatch = 0;
@@ -68,7 +68,7 @@ namespace AddrCode.Matcher
 				// A word with no table entry leaves this list empty, so the loop below is skipped
 				// and the input word is kept unchanged.
 				FetchAltUrbWords(AltUrbWords, InputUrb[nWord]);	// Fetch alternate words for InputUrb[nWord]
-				nWordCount = AltUrbWords.Count;	// Size of the alternate words list.
+				nWordCount = nWord < nWords ? AltUrbWords.Count : 0;	// Size of the alternate words list.
 				BestUrbWord = InputUrb[nWord];
 
 				for (idx = 0; idx < nWordCount; idx++)
