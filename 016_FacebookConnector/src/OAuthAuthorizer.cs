@@ -77,8 +77,8 @@ yyP.X(config, input, true, 0);
 		// longer-lived tokens skip the exchange and take the else branch.
 		if(!(StringUtil.wb(input.eo("Extend_Access_Token"))) && expiresIn < 86400) {
 			string extend = input.eo("Extend_Access_Token").ToLower();
-			// The exchange needs the client id and secret, so without both nothing is requested
-			// and no token is reported from this block.
+			// The exchange needs the client id and secret, so without both, or when extending is
+			// turned off, nothing is requested and the token is reported as in the else branch below.
 			if((extend.Equals("true") || extend.Equals("t") || extend.Equals("1")) && !(StringUtil.wb(input.eo("client_id"))) && !(StringUtil.wb(input.eo("client_secret")))) {
 					UploadRequest request = new UploadRequest(input.ec());
 					request.t("application/x-www-form-urlencoded");
@@ -95,6 +95,9 @@ yyP.X(config, input, true, 0);
 				// A fixed 5184000 seconds (60 days) is reported for the extended token rather than
 				// a value read from the response.
 				Request.TS("ExpiresIn", "5184000");
+			} else {
+				Request.TS("ExpiresIn", "3600");
+				Request.TS("OAuthAccessToken", config.cH());
 			}
 		} else {
 			// Without an extension request the token is reported with a fixed one-hour lifetime of

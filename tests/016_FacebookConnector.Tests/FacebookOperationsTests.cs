@@ -221,6 +221,12 @@ namespace FacebookConnector.Tests
             StringAssert.StartsWith((string)token["OAuthAccessToken"], "LL");
             Assert.AreEqual("5184000", token["ExpiresIn"]);
 
+            // Extend_Access_Token = false keeps the short-lived token.
+            _server.AddCode("code3", "user1");
+            token = Rows(Exec(ops, "EXEC GetOAuthAccessToken AuthMode = 'WEB', Verifier = 'code3', Extend_Access_Token = 'false'")).Single();
+            StringAssert.StartsWith((string)token["OAuthAccessToken"], "SL");
+            Assert.AreEqual("3600", token["ExpiresIn"]);
+
             // A used code is refused, with the reply's message.
             Exception error = Assert.ThrowsException<WrappedException>(() => Exec(ops, "EXEC GetOAuthAccessToken AuthMode = 'WEB', Verifier = 'code1'"));
             StringAssert.Contains(error.Message, "Invalid verification code format.");
