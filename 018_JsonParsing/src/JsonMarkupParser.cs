@@ -115,6 +115,12 @@ namespace JsonParsing {    /// <summary>
                     if (IsWhiteSpace(c))
                         return;
 
+                    // A ']' right after '[' closes an empty array, which has no item.
+                    if (c == ']' && container.b.g() == 0) {
+                        state = STATE_END;
+                        return;
+                    }
+
                     // This first character after '[' or ',' starts a new array item. TakeValue
                     // throws away any leftover text so the item begins empty.
                     state = STATE_N_M_COMMA;
@@ -156,8 +162,6 @@ namespace JsonParsing {    /// <summary>
 
                     if (c == ',' && scanInFunctionBracket == 0 && !inItemQuotation) {
                         state = STATE_M_COMMA;
-                        // An empty array "[]" still adds one item, built from the empty text
-                        // gathered before ']'.
                         AddArrayItem(pendingValue == null ? TakeValue() : pendingValue);
                         pendingValue = null;
                     }

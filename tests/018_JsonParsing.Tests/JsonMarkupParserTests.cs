@@ -56,6 +56,7 @@ namespace JsonParsing.Tests
             Assert.AreEqual("1", Child(tags.b[2], "x").U);
             BsonElement y = Child(Child(doc, "sub"), "y");
             CollectionAssert.AreEqual(new[] { "1", "2" }, y.b.Select(c => c.U).ToArray());
+            Assert.AreEqual(0, Child(Parse("{e: [ ], n: 1}"), "e").b.Count, "an empty array has no items");
             Assert.AreEqual(13, doc.b.Count);
 
             // Pretty-printed text leaves line breaks after the last value of an object.
