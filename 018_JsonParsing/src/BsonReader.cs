@@ -320,8 +320,9 @@ namespace JsonParsing {    internal class BsonBinaryReader {
                     }
 
                     long low = ReadInt32(), high = ReadInt32();
-                    // Low and high halves are added, not combined; the sum is scaled by 1000.
-                    strV = (low + high) * 1000 + "";
+                    // The low half is the increment, an ordinal within the second, and is not a
+                    // time; the high half, the seconds, is scaled by 1000 to milliseconds.
+                    strV = high * 1000 + "";
                     OnStringValue(strV);
                     OnName(current.Name);
                     readState = READ_TYPE;

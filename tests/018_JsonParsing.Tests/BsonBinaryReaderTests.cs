@@ -94,6 +94,7 @@ namespace JsonParsing.Tests
                 .Double("score", 1.5)
                 .Bool("ok", true)
                 .DateTime("when", 1000)
+                .Raw(17, "ts", BitConverter.GetBytes((1577836800L << 32) | 5))   // timestamp: increment 5 in the low half, seconds in the high half
                 .Null("none")
                 .Binary("uid", 4, uuid)
                 .Binary("raw", 0, new byte[] { 1, 2, 0xE9 })
@@ -117,6 +118,7 @@ namespace JsonParsing.Tests
                 "start score:1", "value 1.5", "end score",
                 "start ok:8", "value true", "end ok",
                 "start when:9", "value 1000", "end when",
+                "start ts:17", "value 1577836800000", "end ts",
                 "start none:10", "value <null>", "end none",
                 "start uid:5", "value 00112233-4455-6677-8899-aabbccddeeff", "end uid",
                 "start raw:5", "value \u0001\u0002é", "end raw",
