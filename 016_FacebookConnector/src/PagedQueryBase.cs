@@ -331,7 +331,7 @@ namespace FacebookConnector
                         TokenBuffer date = TokenBuffer.E((long)StringUtil.K(cellValue, 0), true);
                         cellValue = string.Concat(date.G(), " ", date.d());
                     }
-                    else if (Columns.n(column) == 17)
+                    else if (Columns.n(column) == 17 && !StringUtil.wb(cellValue) && StringUtil.wI(cellValue))
                     {
                         TokenBuffer date = TokenBuffer.E((long)StringUtil.K(cellValue, 0), true);
                         cellValue = date.P("");
