@@ -94,7 +94,7 @@ internal abstract class GraphQueryOperationBase : InsightsOperationBase
 	//
 	public string BuildMeUrl(ParamSource input)
 	{
-		string url = string.Format("https://graph.facebook.com/v{0}/me/", (object)input.eo("Version"));
+		string url = string.Format("https://graph.facebook.com/v{0}/me/?", (object)input.eo("Version"));
 
 		return url;
 	}
