@@ -965,12 +965,12 @@ internal sealed class StringInterner {
   public override EvdeFen.Sql.SqlExpression ReadTerm (SqlTokenizer tokenizer) {
    SqlToken token = tokenizer.LookaheadToken2();
 			if ((token.Kind == 0 && token.Value.Contains("!"))) {
-				tokenizer.NextToken();
 				String value = token.Value;
 				int separator = value.IndexOf('!');
 				String columnName = Nkk.o(value, 0, separator);
 				String formula = Nkk.m(value, separator + 1);
 				if (WY.MM(formula, "RTF")) {
+					tokenizer.NextToken();
 					SqlCollection<SqlExpression> arguments = new SqlCollection<SqlExpression>();
 					arguments.Add(new SqlGeneralColumn(columnName));
 					SqlFormulaColumn formulaColumn = new SqlFormulaColumn(formula, columnName, arguments);

@@ -151,6 +151,15 @@ namespace Rxo180C.Tests {
       }
     }
 
+    /// <summary>A column whose name holds '!' is read as a column; only Column!RTF is the dialect's own term.</summary>
+    [TestMethod]
+    public void SelectsAColumnWhoseNameHoldsAnExclamationMark() {
+      Remove();
+      Workbooks.Write(path, new KeyValuePair<string, object[][]>("Sheet1", new object[][] { new object[] { "Name", "Done!" }, new object[] { "apple", "yes" }, new object[] { "pear", "no" } }));
+      using (ExcelConnection connection = Open())
+        CollectionAssert.AreEqual(new[] { "apple,yes" }, Rows(connection, "SELECT Name, [Done!] FROM [Sheet1] WHERE [Done!] = 'yes'"));
+    }
+
     /// <summary>GROUP BY, DISTINCT and IN (SELECT ...) are not evaluated: a provider error, not wrong rows.</summary>
     [TestMethod]
     public void UnsupportedClausesAreRefused() {
