@@ -136,8 +136,8 @@ namespace rxo180C
         }
 
         /// <summary>
-        /// Inverse of o: letters give a zero-based column index, but "R5" returns 5, a one-based
-        /// row number.
+        /// Inverse of o: letters give a zero-based column index, and "R5" gives 4, a zero-based
+        /// row index.
         /// </summary>
         public int j(string name)
         {
@@ -173,7 +173,7 @@ namespace rxo180C
                 {
                     throw CWV.E("ExcelException", "Sheet is invalid: {0}", name);
                 }
-                result = rowNumber;
+                result = rowNumber - 1;
             }
             return result;
         }
