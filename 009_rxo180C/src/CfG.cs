@@ -1298,7 +1298,7 @@ namespace rxo180C{
 					xf.l = style.tH();
 				}
 				
-				this.lastStyle = style;
+				this.lastStyle = style.tF();
 				lastStyleIndex = cellXfs.b(xf);
 				result = lastStyleIndex;
 			}
