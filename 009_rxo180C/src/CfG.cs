@@ -1224,7 +1224,7 @@ namespace rxo180C{
 				style.G(CMJ.w(xf.t));
 				style.r(CMJ.S(xf.g));
 				cachedIndex = index;
-				cachedStyle = style;
+				cachedStyle = style.tF();
 				result = style;
 			}
 			
