@@ -510,14 +510,15 @@ namespace SampleServiceNamespace
 			}
 			if (useLog)
 			{
-				// The log is read again on every search, so changes made after the previous search
-				// are seen.
+				// The log is read again and reindexed on every search, so changes made after the
+				// previous search are seen.
 				importedLogTable = importLogTable();
 				dataSourceInfoLog.InputTable.ReplaceWith(importedLogTable, FileAccess.ReadWrite, FileShare.Read, false);
 				dataSourceInfoLog.InputTable.MakeReadOnlyShareable();
+				matchEngine.ReindexSingleDataSource(2);
 			}
 
-			// Only the search source changed, so only it is reindexed.
+			// The search source changed, so it is reindexed.
 			matchEngine.ReindexSingleDataSource(dataSourceSearchIndex);
 			matchEngine.LoadAllInMemory = true;
 			matchEngine.DoMatch(records, noContinuousMatching: false, eventIndex: 0);
@@ -638,9 +639,10 @@ namespace SampleServiceNamespace
 			localMatchEngine.ClearPairToMatchList();
 			localMatchEngine.DoIndex();
 
-			// The last source added. Every earlier source is paired with it.
-			dataSourceSearchIndex = projectInfo.DataSourceCount - 1;
-			for (int i = 0; i < projectInfo.DataSourceCount - 1; i++)
+			// The search source, added right after the table (and before the log source). Every
+			// earlier source is paired with it.
+			dataSourceSearchIndex = 1;
+			for (int i = 0; i < dataSourceSearchIndex; i++)
 			{
 				localMatchEngine.AddPairToMatchList(i, dataSourceSearchIndex);
 			}

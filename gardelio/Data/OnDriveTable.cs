@@ -134,6 +134,12 @@ namespace gardelio.Data
 		/// </summary>
 		public void ReplaceWith(OnDriveTable other, FileAccess access, FileShare share, bool disposeOther)
 		{
+			// A table read again under this table's name holds the same file: it keeps it open
+			// only for reading, so this table can write it.
+			if (other.fileName == fileName)
+			{
+				other.open(FileAccess.Read, FileShare.ReadWrite);
+			}
 			open(FileAccess.ReadWrite, FileShare.Read);
 			copyFrom(other);
 			Flush();

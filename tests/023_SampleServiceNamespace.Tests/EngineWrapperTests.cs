@@ -221,6 +221,23 @@ namespace SampleServiceNamespace.Tests
 			Assert.AreEqual(0, wrapper.FindMatches("customers", searchValues(new[] { "", "Jones", "" }), 1).RecordCount);
 		}
 
+		/// <summary>
+		/// With the change log the search records are matched against the table and the log: a
+		/// record the log marks deleted (D) since loading drops out, one it adds (I) is found.
+		/// </summary>
+		[TestMethod]
+		public void SearchWithTheChangeLogSeesTheChangesSinceLoading()
+		{
+			execute("create table customerslog (custid int, firstname varchar(50), lastname varchar(50), city varchar(50), lastupdate datetime, ACTION varchar(1))");
+			using (EngineWrapper logWrapper = new EngineWrapper("customers", true))
+			{
+				CollectionAssert.AreEquivalent(new[] { "1:1", "2:1" }, customerGroups(logWrapper.FindMatches("customers", searchValues(new[] { "Jonn", "Smith", "" }), 1)));
+				execute("insert into customerslog values (2, 'Jon', 'Smith', 'Boston', getdate(), 'D')");
+				execute("insert into customerslog values (8, 'John', 'Smith', 'Boston', getdate(), 'I')");
+				CollectionAssert.AreEquivalent(new[] { "1:1", "8:1" }, customerGroups(logWrapper.FindMatches("customers", searchValues(new[] { "Jonn", "Smith", "" }), 1)));
+			}
+		}
+
 		[TestMethod]
 		public void InsertUpdateAndDeleteChangeTheTableAndSaySo()
 		{
