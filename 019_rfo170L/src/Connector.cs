@@ -632,7 +632,7 @@ namespace rfo170L
           }
           iBatchEntryNo++;
           // A full batch is sent as soon as iLimit rows are collected and numbering restarts at 0;
-          // the arguments are not cleared, so later batches reuse the same positions. Example: 450
+          // its row entries are then cleared, so a later batch sends only its own rows. Example: 450
           // rows with a limit of 200 go out as 200, 200 and a final 50.
           if (iBatchEntryNo == iLimit) {
             eventArguments.TH("connectionobject", connectionObject);
@@ -644,6 +644,11 @@ namespace rfo170L
             }
             ExecCommand(getActionHandler(operation), events,eventArguments, headers);
             iBatchEntryNo = 0;
+            foreach (string name in eventArguments.WV()) {
+              if (name.StartsWith("new:") || name.StartsWith("null:") || name.Equals("id")) {
+                eventArguments.Remove(name);
+              }
+            }
           }
         }
         // Sends the last partial batch; with exactly a multiple of iLimit rows this count is 0 and
