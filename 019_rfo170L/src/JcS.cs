@@ -182,7 +182,7 @@ namespace rfo170L {
 							ci.FV(",");
 						}
 						ci.FV(build.g);
-						if (((EvdeFen.Sql.SqlSelectStatement)_statement).GetGroupBy() != null && ((EvdeFen.Sql.SqlSelectStatement)_statement).GetGroupBy().Size() > 0 && po.eX(column.GetTableName()) && _hasJoins) {
+						if (((EvdeFen.Sql.SqlSelectStatement)_statement).GetGroupBy() != null && ((EvdeFen.Sql.SqlSelectStatement)_statement).GetGroupBy().Size() > 0 && !po.eX(column.GetTableName()) && _hasJoins) {
 							String fieldName = GetGroupFieldName(column.GetTableName() + "_" + column.GetColumnName(), fieldIndex);
 							if (po.ey(fieldName, "GroupField" + fieldIndex)) {
 								fieldIndex++;
