@@ -385,10 +385,10 @@ namespace SampleServiceNamespace
 				{
 					searchInProgress = false;
 				}
+				comparator = new FinalResultRowsComparator(resultsTable);
+				resultsTable.Sort(comparator);
+				return resultsTable;
 			}
-			comparator = new FinalResultRowsComparator(resultsTable);
-			resultsTable.Sort(comparator);
-			return resultsTable;
 		}
 
 		/// <summary>
