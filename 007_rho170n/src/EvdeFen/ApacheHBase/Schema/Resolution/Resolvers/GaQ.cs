@@ -245,7 +245,7 @@ namespace EvdeFen.ApacheHBase.Schema.Resolution.Resolvers
 					}
 					else if(oper.ToUpper().Equals("NOT IN"))
 					{
-						oper = "!=";
+						oper = "=";
 						not = true;
 					}
 
@@ -371,7 +371,7 @@ namespace EvdeFen.ApacheHBase.Schema.Resolution.Resolvers
 				{
 					ApacheHBaseSearchRowKey request = new ApacheHBaseSearchRowKey(value);
 					request.SetFilterType("BinaryComparator");
-					request.SetOperator(GetOperator(oper));
+					request.SetOperator(not ? GetNotOperator(oper) : GetOperator(oper));
 
 					attrib = request;
 				}
@@ -409,7 +409,7 @@ namespace EvdeFen.ApacheHBase.Schema.Resolution.Resolvers
 				{
 					ApacheHBaseSearchValue request = new ApacheHBaseSearchValue();
 					request.SetColumnName(columnName);
-					request.SetOperator(GetOperator(oper));
+					request.SetOperator(not ? GetNotOperator(oper) : GetOperator(oper));
 					request.SetPassIfMissing(true);
 					request.SetFilterType("BinaryComparator");
 					request.SetQueryConditionDescription(value);
@@ -478,6 +478,14 @@ namespace EvdeFen.ApacheHBase.Schema.Resolution.Resolvers
 			}
 
 			return returnVal;
+		}
+
+		private string GetNotOperator(string qlOperator)
+		{
+			string[] operators = { "=", "!=", ">", "<=", ">=", "<" };
+			int idx = Array.IndexOf(operators, qlOperator);
+
+			return GetOperator(idx >= 0 ? operators[idx ^ 1] : qlOperator);
 		}
 
 	}
