@@ -133,8 +133,8 @@ namespace rho170n {
           C = base.CreateScanner(c);
         } else {
           C = HBaseRestCore.GetServiceUrl(c.Hl()) + c.Hl("tablename") + "/" + c.Hl("row_key");
-          if(!RG.xW(c.Hl("column"))) {
-            C = C + "/" + c.Hl("column");
+          for (int i = 0; i < c.HS("columns"); i++) {
+            C = C + (i == 0 ? "/" : ",") + c.ly("columns", i);
           }
 
           if (!RG.xW(c.Hl("timestamp"))) {
