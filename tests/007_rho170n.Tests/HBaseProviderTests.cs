@@ -109,6 +109,7 @@ namespace Rho170n.Tests
 			CollectionAssert.AreEqual(new[] { "alice", "anna" }, Column("SELECT RowKey FROM people WHERE RowKey LIKE 'a%'", "RowKey"));
 			CollectionAssert.AreEqual(new[] { "carol" }, Column("SELECT RowKey, [info:city] FROM people WHERE [info:city] = 'Oslo'", "RowKey"));
 			CollectionAssert.AreEqual(new[] { "alice", "anna", "carol" }, Column("SELECT RowKey FROM people WHERE NOT [info:name] = 'Bob'", "RowKey"));
+			CollectionAssert.AreEqual(new[] { "alice", "anna", "bob", "carol" }, Column("SELECT RowKey FROM people WHERE NOT ([info:name] = 'Alice' AND [info:age] = '45')", "RowKey"));
 			CollectionAssert.AreEqual(new[] { "alice", "bob" }, Column("SELECT RowKey FROM people WHERE RowKey = 'alice' OR RowKey = 'bob'", "RowKey"));
 			CollectionAssert.AreEqual(new[] { "alice", "anna" }, Column("SELECT RowKey FROM people LIMIT 2", "RowKey"));
 			CollectionAssert.AreEqual(new[] { "bob" }, Column("SELECT RowKey FROM people WHERE RowKey LIKE '%b'", "RowKey"));

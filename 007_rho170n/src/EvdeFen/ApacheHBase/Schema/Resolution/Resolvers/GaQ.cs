@@ -180,7 +180,7 @@ namespace EvdeFen.ApacheHBase.Schema.Resolution.Resolvers
 								}
 							}
 
-							search.SetOperator(0);
+							search.SetOperator(not ? 1 : 0);
 							break;
 						case SqlLogicalOperator.Or:
 							if(validate)
@@ -191,7 +191,7 @@ namespace EvdeFen.ApacheHBase.Schema.Resolution.Resolvers
 								}
 							}
 
-							search.SetOperator(1);
+							search.SetOperator(not ? 0 : 1);
 							break;
 						default:
 							throw new CSException("ApacheHBaseAttributeBuilder", "Invalid logical operator.  Only the AND and OR operators are supported.");
