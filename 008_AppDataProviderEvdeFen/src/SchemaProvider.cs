@@ -54,11 +54,17 @@ namespace App.DataProvider.EvdeFen {
                 null);
             // OpenConnection only creates the connection and assigns the connection string; it is
             // opened on the next step.
-            adoDbConnection = dialect.OpenConnection(
+            DbConnection connection = dialect.OpenConnection(
                 connString);
 
             // Open a connection.
-            adoDbConnection.Open();
+            try {
+                connection.Open();
+            } catch {
+                connection.Dispose();
+                throw;
+            }
+            adoDbConnection = connection;
 
             // The session time zone is changed right after opening and before the instance is
             // marked connected.

@@ -102,6 +102,10 @@ namespace AppDataProviderEvdeFen.Tests {
             store.SetConnection(new TestConnection("providername", SqliteDriver, "connectionstring", "Data Source=" + file));
             Assert.ThrowsException<Mono.Data.Sqlite.SqliteException>(() => store.Connect(), "first");
             Assert.ThrowsException<Mono.Data.Sqlite.SqliteException>(() => store.Connect(), "again");
+            SchemaProvider generic = new SchemaProvider();
+            generic.SetConnection(new TestConnection("providername", SqliteDriver, "connectionstring", "Data Source=" + file));
+            Assert.ThrowsException<Mono.Data.Sqlite.SqliteException>(() => generic.Connect(), "generic store");
+            Assert.ThrowsException<Mono.Data.Sqlite.SqliteException>(() => generic.Connect(), "generic store again");
         }
 
         [TestMethod]
