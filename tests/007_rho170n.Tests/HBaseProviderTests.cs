@@ -139,6 +139,7 @@ namespace Rho170n.Tests
 			Assert.IsFalse(people.Rows.ContainsKey("carol"));
 			StringAssert.Contains(Wrap(() => new ApacheHBaseCommand("DELETE FROM people WHERE RowKey IN ('alice', 'bob')", connection).ExecuteNonQuery()), "one row");
 			StringAssert.Contains(Wrap(() => new ApacheHBaseCommand("DELETE FROM people WHERE RowKey = 'alice' OR [info:name] = 'Bob'", connection).ExecuteNonQuery()), "Invalid use of OR");
+			StringAssert.Contains(Wrap(() => new ApacheHBaseCommand("DELETE FROM people WHERE RowKey != 'alice'", connection).ExecuteNonQuery()), "RowKey must be specified");
 			Assert.IsTrue(people.Rows.ContainsKey("alice"));
 		}
 

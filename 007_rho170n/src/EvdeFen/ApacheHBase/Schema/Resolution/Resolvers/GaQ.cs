@@ -303,7 +303,10 @@ namespace EvdeFen.ApacheHBase.Schema.Resolution.Resolvers
 							inValues.Append(valueString.Trim());
 						}
 
-						addToAttributes(rowkeyAttributes, columnName, inValues.ToString());
+						if(!not && oper.Equals("="))
+						{
+							addToAttributes(rowkeyAttributes, columnName, inValues.ToString());
+						}
 
 						if(request != null)
 						{
@@ -321,7 +324,10 @@ namespace EvdeFen.ApacheHBase.Schema.Resolution.Resolvers
 							SqlValue val = value.Evaluate();
 							valueString = val.GetValueAsString("");
 
-							addToAttributes(rowkeyAttributes, columnName, valueString);
+							if(!not && oper.Equals("="))
+							{
+								addToAttributes(rowkeyAttributes, columnName, valueString);
+							}
 
 							returnAttribs = createAttribute(expr, columnName, valueString, oper, not, attributes);
 						}
