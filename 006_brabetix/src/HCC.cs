@@ -901,12 +901,26 @@ namespace brabetix
 					}
 					AppendCriteria(builder, sqlCriteria, table, fetchOperator, GetTableColumns(tables, table), convertOptionValues);
 				}
+				else if(expression is SqlConditionNot && ((SqlConditionNot)expression).GetCondition() is SqlCondition)
+				{
+					// NOT around a group is written as the other operator over the negated operands:
+					// NOT (a AND b) as NOT a OR NOT b, and NOT (a OR b) as NOT a AND NOT b.
+					SqlCondition group = (SqlCondition)((SqlConditionNot)expression).GetCondition();
+					builder.mI(BuildCondition(new SqlCondition(new SqlConditionNot(group.GetLeft()),
+						group.GetLogicOp() == SqlLogicalOperator.And ? SqlLogicalOperator.Or : SqlLogicalOperator.And,
+						new SqlConditionNot(group.GetRight())), tables, table, convertOptionValues));
+				}
+				else if(expression is SqlConditionNot && ((SqlConditionNot)expression).GetCondition() is SqlConditionNot)
+				{
+					// NOT NOT a is a.
+					builder.mI(BuildCondition(((SqlConditionNot)((SqlConditionNot)expression).GetCondition()).GetCondition(), tables, table, convertOptionValues));
+				}
 				else if(expression is SqlConditionNot)
 				{
 					SqlConditionNot sqlConditionNot = (SqlConditionNot)expression;
 
-					// The cast assumes NOT wraps a single comparison; a NOT around an AND/OR group
-					// throws an InvalidCastException here.
+					// The cast assumes NOT wraps a single comparison; NOT around an AND/OR group or
+					// around another NOT is handled above.
 					SqlCriteria negatedCriteria = (SqlCriteria)sqlConditionNot.GetCondition();
 
 					string operatorText = negatedCriteria.GetOperatorAsString().ToUpper();

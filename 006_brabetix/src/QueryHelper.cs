@@ -252,6 +252,19 @@ namespace brabetix {
       if (expression is EvdeFen.Sql.SqlCondition) {
         EvdeFen.Sql.SqlCondition condition = (EvdeFen.Sql.SqlCondition)expression;
         AppendConditionGroup(builder, condition, table, metadataMap, convertValues);
+      } else if (expression is EvdeFen.Sql.SqlConditionNot
+          && ((EvdeFen.Sql.SqlConditionNot)expression).GetCondition() is EvdeFen.Sql.SqlCondition) {
+        // NOT around a group is written as the other operator over the negated operands:
+        // NOT (a AND b) as NOT a OR NOT b, and NOT (a OR b) as NOT a AND NOT b.
+        EvdeFen.Sql.SqlCondition group = (EvdeFen.Sql.SqlCondition)((EvdeFen.Sql.SqlConditionNot)expression).GetCondition();
+        AppendConditionGroup(builder, new EvdeFen.Sql.SqlCondition(new EvdeFen.Sql.SqlConditionNot(group.GetLeft()),
+          group.GetLogicOp().Equals(EvdeFen.Sql.SqlLogicalOperator.And) ? EvdeFen.Sql.SqlLogicalOperator.Or : EvdeFen.Sql.SqlLogicalOperator.And,
+          new EvdeFen.Sql.SqlConditionNot(group.GetRight())), table, metadataMap, convertValues);
+      } else if (expression is EvdeFen.Sql.SqlConditionNot
+          && ((EvdeFen.Sql.SqlConditionNot)expression).GetCondition() is EvdeFen.Sql.SqlConditionNot) {
+        // NOT NOT a is a.
+        AppendCriteria(builder, ((EvdeFen.Sql.SqlConditionNot)((EvdeFen.Sql.SqlConditionNot)expression).GetCondition()).GetCondition(),
+          metadataMap, table, convertValues, nested);
       } else if (expression is EvdeFen.Sql.SqlConditionNot) {
         EvdeFen.Sql.SqlConditionNot notCondition = (EvdeFen.Sql.SqlConditionNot)expression;
         // NOT is expressed by inverting the operator, because the condition format has no negation

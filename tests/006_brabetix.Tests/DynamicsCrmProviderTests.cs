@@ -137,6 +137,10 @@ namespace DynamicsCrmProvider.Tests
             {
                 CollectionAssert.AreEqual(new[] { "Acme" }, Rows(c, "SELECT name FROM account WHERE NOT (name NOT LIKE 'Ac%')"));
                 CollectionAssert.AreEquivalent(new[] { "Acme", "Initech" }, Rows(c, "SELECT name FROM account WHERE NOT (name LIKE 'Gl%')"));
+                CollectionAssert.AreEqual(new[] { "Acme" }, Rows(c, "SELECT name FROM account WHERE NOT (name LIKE 'Gl%' OR numberofemployees > 200)"));
+                using (DynamicsCRMConnection q = new DynamicsCRMConnection(c.ConnectionString + ";QueryMethod=QueryExpression"))
+                    try { Rows(q, "SELECT name FROM account WHERE NOT (name LIKE 'Gl%' OR numberofemployees > 200)"); } catch (DynamicsCRMException) { } // the stand-in reads FetchXML only
+                StringAssert.Contains(service.Requests[service.Requests.Count - 1], "<a:Operator>LessEqual</a:Operator>");
             }
         }
 
