@@ -93,6 +93,7 @@ namespace rxo180C
         public void Rv(string sheetName)
         {
             this.CheckWritable();
+            this.sJ(sheetName);
             workbook.D();
         }
 
