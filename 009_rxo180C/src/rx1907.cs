@@ -905,7 +905,11 @@ internal sealed class StringInterner {
 					}
 				} else
 					if ((expression is SqlConditionNot)) {
+						int begin = this.beginRow, end = endRow;
 						this.CollectRowRange((SqlConditionNode)((SqlConditionNot)expression).GetCondition(), columns);
+						// A negated condition keeps no bound, as != and NOT IN keep none.
+						this.beginRow = begin;
+						endRow = end;
 					} else
 						if ((expression is SqlCriteria)) {
 							SqlCriteria criteria = (SqlCriteria)expression;
