@@ -268,8 +268,8 @@ internal sealed class StringInterner {
   public RegexMatcher(string input, MatchCollection matches) {
 			this.input = input;
 			this.matches = matches;
-			// Reset loads the first match, so Found tells whether the input matched at all. Group
-			// is only valid after Find returned true.
+			// Reset tells whether the input matched at all (Found) and leaves the first match to
+			// the first Find. Group is only valid after Find returned true.
 			this.Reset();
 		}
 		public bool Found() {
@@ -302,7 +302,7 @@ internal sealed class StringInterner {
 			this.start = 0;
 			this.end = 0;
 			this.previousEnd = 0;
-			this.found = this.Find();
+			this.found = this.matches != null && this.matches.Count > 0;
 		}
  }
 
