@@ -149,7 +149,7 @@ namespace JsonParsing {    /// <summary>
                         if (quoteChar == '\0') {
                             quoteChar = c;
                         }
-                        else if (quoteChar == c) {
+                        else if (quoteChar == c && !nextIsEscapeCharacter) {
                             quoteChar = '\0';
                         }
                     }
@@ -159,6 +159,9 @@ namespace JsonParsing {    /// <summary>
                     else if (c == ')' && !inItemQuotation) {
                         scanInFunctionBracket -= 1;
                     }
+                    // A backslash inside quotes escapes the next character, so an escaped quote does
+                    // not close the string.
+                    nextIsEscapeCharacter = inItemQuotation && c == '\\' && !nextIsEscapeCharacter;
 
                     if (c == ',' && scanInFunctionBracket == 0 && !inItemQuotation) {
                         state = STATE_M_COMMA;
@@ -261,7 +264,7 @@ namespace JsonParsing {    /// <summary>
                             if (quoteChar == '\0') {
                                 quoteChar = c;
                             }
-                            else if (quoteChar == c) {
+                            else if (quoteChar == c && !nextIsEscapeCharacter) {
                                 quoteChar = '\0';
                             }
                         }
@@ -271,6 +274,7 @@ namespace JsonParsing {    /// <summary>
                         else if (c == ')' && !inQuotation) {
                             scanInFunctionBracket -= 1;
                         }
+                        nextIsEscapeCharacter = inQuotation && c == '\\' && !nextIsEscapeCharacter;
 
                         if (c == ',' && scanInFunctionBracket == 0 && !inQuotation) {
                             state = STATE_F_M_NAME;

@@ -79,6 +79,12 @@ namespace JsonParsing.Tests
             BsonElement doc = Parse("{note: \"see (1\", n: 2}");
             Assert.AreEqual("see (1", Child(doc, "note").U);
             Assert.AreEqual("2", Child(doc, "n").U);
+
+            // An escaped quote does not close the string, so the comma after it stays in the value.
+            doc = Parse("{q: \"say \\\"hi\\\", then\", t: ['it\\'s, ok'], n: 3}");
+            Assert.AreEqual("say \\\"hi\\\", then", Child(doc, "q").U);
+            Assert.AreEqual("it\\'s, ok", Child(doc, "t").b.Single().U);
+            Assert.AreEqual("3", Child(doc, "n").U);
         }
 
         [TestMethod]
