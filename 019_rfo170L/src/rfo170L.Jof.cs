@@ -39,7 +39,7 @@ namespace rfo170L
 			{
                 throw new mu("Please set the Location connection string property. The Location is the folder where schema files are created; it must be specified to define new schemas.");
 			}
-			int num = str2.ToLower().LastIndexOf("limit");
+			int num = System.Text.RegularExpressions.Regex.Match(str2, @"\slimit\s+\d+[^']*$", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Index;
 			this.G.TH("query", (num > 0) ? (crd.l(str2, 0, num) + " LIMIT 1") : (str2 + " LIMIT 1"));
 			this.S.Clear();
 			cdl.KH(new JJZ(), this.G, this);

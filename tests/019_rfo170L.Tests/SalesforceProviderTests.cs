@@ -219,6 +219,30 @@ namespace Rfo170L.Tests
 		}
 
 		[TestMethod]
+		public void CreateSchemaKeepsTheWordLimitInAText()
+		{
+			string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			System.IO.Directory.CreateDirectory(folder);
+			using (SalesforceConnection connection = Connect())
+			{
+				connection.ConnectionString += ";Location=" + folder;
+				connection.Open();
+				// The CreateSchema operation is reached through the innermost data access of the engine.
+				const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+				object engine = typeof(SalesforceConnection).BaseType.GetField("engine", flags).GetValue(connection);
+				object core = engine.GetType().GetField("connection", flags).GetValue(engine);
+				EvdeFen.Sql.IDataAccess access = (EvdeFen.Sql.IDataAccess)core.GetType().GetMethod("tf").Invoke(core, null);
+				while (access.GetNext() != null)
+					access = access.GetNext();
+				object input = Activator.CreateInstance(access.GetType().Assembly.GetType("rfo170L.cSp"), true);
+				input.GetType().GetMethod("TH", new[] { typeof(string), typeof(string) }).Invoke(input, new object[] { "TableName", "Named" });
+				input.GetType().GetMethod("TH", new[] { typeof(string), typeof(string) }).Invoke(input, new object[] { "SOQL", "SELECT Name FROM Account WHERE Name != 'limit'" });
+				access.GetType().GetMethod("Run", flags).Invoke(access, new object[] { "CREATESCHEMA", null, input });
+				StringAssert.Contains(System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "Named.rsd")), "<attr name='Name'");
+			}
+		}
+
+		[TestMethod]
 		public void ConvertLeadSendsAnAmpersandInAValueAsText()
 		{
 			using (SalesforceConnection connection = Connect())
