@@ -642,10 +642,10 @@ namespace rxo180C
                                                                                                                                                         }
                                                                                                                                                         else
                                                                                                                                                         {
-                                                                                                                                                            skip = state != 13;
+                                                                                                                                                            skip = state != 11;
                                                                                                                                                             if (!skip)
                                                                                                                                                             {
-                                                                                                                                                                this.currentSeries.kp(this.q());
+                                                                                                                                                                this.currentSeries.kF(this.q());
                                                                                                                                                             }
                                                                                                                                                             else
                                                                                                                                                             {
@@ -1171,6 +1171,13 @@ namespace rxo180C
             public void kf(string value)
             {
                 this.xValStrLitXml = value;
+            }
+            /// <summary>
+            /// xVal标签的 numLit
+            /// </summary>
+            public void kF(string value)
+            {
+                this.xValNumLitXml = value;
             }
             /// <summary>
             /// yVal标签的 numLit
