@@ -37,6 +37,11 @@ namespace rxo180C
         /// <returns></returns>
         public int AddOrGetIndex(CellFont font)
         {
+            if (font.Underline.Length == 0)
+            {
+                font.Underline = "none";
+            }
+
             for (int k = 0; k < fonts.h(); k++)
             {
                 if (((CellFont)fonts.m(k)).IsSame(font))
