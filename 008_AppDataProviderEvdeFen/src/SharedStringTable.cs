@@ -54,7 +54,7 @@ namespace App.DataProvider.EvdeFen
 				sb.Append(XmlText.Escape(si.text));
 				sb.Append("</t></si>");
 			}
-			sb.Append("");
+			sb.Append("</sst>");
 			return sb.GetText();
 		}
 

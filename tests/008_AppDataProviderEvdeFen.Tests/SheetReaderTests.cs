@@ -74,6 +74,13 @@ namespace AppDataProviderEvdeFen.Tests {
 
                 Assert.ThrowsException<QPX>(() => workbook.GetRelationId("Nope"));
             }
+
+            // The shared strings written out read back as XML.
+            SharedStringTable table = new SharedStringTable();
+            table.AddEntry("Ann & Co");
+            System.Xml.XmlDocument written = new System.Xml.XmlDocument();
+            written.LoadXml(table.ToXml());
+            Assert.AreEqual("Ann & Co", written.DocumentElement.InnerText);
         }
 
         private static List<object[]> ReadCursor(RowCursor cursor) {
