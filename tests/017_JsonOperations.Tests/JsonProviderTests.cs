@@ -153,6 +153,12 @@ namespace JsonOperations.Tests
                 Assert.IsTrue(types.ContainsKey("note"), "a column only later rows hold is listed");
                 CollectionAssert.Contains(Rows(conn, "SELECT TableName, ColumnName, DataTypeName FROM sys_tablecolumns"), "JSONData|age|integer");
             }
+            using (var conn = new JSONConnection("URI=" + WriteFile("none.json", "{\"people\":[]}") + ";JSONPath=$.people"))
+            {
+                conn.Open();
+                Assert.AreEqual(0, conn.GetSchema("Columns").Rows.Count, "a document without rows has no columns");
+                Assert.AreEqual(0, Rows(conn, "SELECT * FROM JSONData").Count);
+            }
         }
 
         [TestMethod]

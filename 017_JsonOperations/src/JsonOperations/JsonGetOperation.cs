@@ -184,6 +184,7 @@ namespace JsonOperations
                /// Writes out the columns for the table after receiving the first N rows.
       	private void WriteColumns(ICommandContext  context){
       		
+      		if(ColumnNames==null) { return; }	//no rows, no columns
       		if(OperationUtils.bb(context.PO("sorttablecolumns"),true))
       			ColumnNames=OperationUtils.yv(ColumnNames);
       		for(int column=0; column<ColumnNames.Length; ++column){
