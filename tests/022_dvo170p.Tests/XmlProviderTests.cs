@@ -106,6 +106,14 @@ namespace XmlProvider.Tests
 				Assert.AreEqual("double", types["price"]);
 				Assert.AreEqual("string", types["title"]);
 			}
+			File.WriteAllText(file, "<?xml version=\"1.0\"?><library></library>");
+			using (XMLConnection connection = new XMLConnection("URI=" + file + ";XPath=/library/book"))
+			{
+				connection.Open();
+				Assert.AreEqual(0, connection.GetSchema("Columns", new string[] { null, null, "XMLData" }).Rows.Count, "a document without rows has no columns");
+				using (XMLDataReader reader = new XMLCommand("SELECT * FROM XMLData", connection).ExecuteReader())
+					Assert.IsFalse(reader.Read());
+			}
 		}
 
 		[TestMethod]

@@ -121,6 +121,10 @@ internal class XmlGetColumns: YQS, PN, PE {
     }
 
     private void pushColumns(PvS context) {
+        if (this.columnNames == null)
+        {
+            return;
+        }
         if (oU.nQ(context.lJ("sorttablecolumns"), true))
         {
             this.columnNames = oU.YS(this.columnNames);
