@@ -240,6 +240,7 @@ namespace Rfo170L.Tests
 				access.GetType().GetMethod("Run", flags).Invoke(access, new object[] { "CREATESCHEMA", null, input });
 				StringAssert.Contains(System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "Named.rsd")), "<attr name='Name'");
 			}
+			System.IO.Directory.Delete(folder, true);
 		}
 
 		[TestMethod]
